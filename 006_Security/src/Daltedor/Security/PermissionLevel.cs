@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace DALTEDOR.Security
+{
+    public enum PermissionLevel
+    {
+        Web = 1,
+        List = 1 << 1,
+        ListItem = 3
+    }
+}

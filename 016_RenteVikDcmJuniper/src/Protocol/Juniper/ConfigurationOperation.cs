@@ -1,0 +1,12 @@
+namespace RenteVik.Dcm.Juniper.Protocol.Juniper
+{
+    public enum ConfigurationOperation
+    {
+        NoAction,
+        Merge,
+        Replace,
+        Create,
+        ReplaceIfChanged,
+        Delete,
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+
+namespace DALTEDOR.AB.Common.Util
+{
+	/// <summary>
+	/// Проверка данных
+	/// </summary>
+	public class CheckHelper
+	{
+		/// <summary>
+		/// Проверка значения на null
+		/// </summary>
+		/// <param name="value">Значение для проверки</param>
+		/// <param name="arg">Название данных для информации в исключении</param>
+		/// <remarks>Производится проверка только ссылочных типов</remarks>
+		public static void CheckNull(object value, string arg)
+		{
+			if (value == null)
+			{
+				throw new ArgumentNullException(arg);
+			}
+		}
+	}
+}

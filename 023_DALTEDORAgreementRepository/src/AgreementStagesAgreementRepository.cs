@@ -1,0 +1,9 @@
+using DALTEDOR.Repository.Repository;
+
+namespace DALTEDOR.Agreement.Repository
+{
+    public class AgreementStagesAgreementRepository : BaseEntityRepository<AgreementStagesAgreementEntity>
+    {
+
+    }
+}

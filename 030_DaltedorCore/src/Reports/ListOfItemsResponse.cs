@@ -1,0 +1,11 @@
+/*
+ * Wraps the list of items returned by the item report.
+ */
+using Daltedor.Core.Services;
+
+namespace Daltedor.Core.Reports;
+
+public sealed class ListOfItemsResponse
+{
+    public List<ItemDto> Items { get; set; } = new();
+}

@@ -1,0 +1,13 @@
+/*
+ * Lists payment-type totals; the grand total is summed afresh on each read.
+ */
+using Daltedor.Core.Services;
+
+namespace Daltedor.Core.Reports;
+
+public sealed class PaymentTypesReportResponse
+{
+    public List<PaymentTypeDto> PaymentTypes { get; set; } = new();
+
+    public decimal Total => PaymentTypes.Sum(p => p.Total);
+}

@@ -1,0 +1,13 @@
+/*
+ * Lists tax-amount totals and sums them afresh on each read.
+ */
+using Daltedor.Core.Services;
+
+namespace Daltedor.Core.Reports;
+
+public sealed class TaxAmountsReportResponse
+{
+    public List<TaxAmountDto> TaxAmounts { get; set; } = new();
+
+    public decimal Total => TaxAmounts.Sum(t => t.Total);
+}

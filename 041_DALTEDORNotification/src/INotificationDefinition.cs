@@ -1,0 +1,7 @@
+namespace DALTEDOR.Notification
+{
+    public interface INotificationDefinition
+    {
+        NotificationMessage GetNotification(NotificationContext entityContext);
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALTEDOR.Notification
+{
+    public interface ITemplateEngine
+    {
+        string Parse(string templateText, object dataModel);
+    }
+}

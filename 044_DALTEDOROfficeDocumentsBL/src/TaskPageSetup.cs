@@ -1,0 +1,23 @@
+using Microsoft.Practices.Unity;
+using Microsoft.SharePoint;
+using DALTEDOR.SharePointDataModel;
+
+namespace DALTEDOR.OfficeDocuments.BL
+{
+    /// <summary>
+    /// Служба для работы с настройками модели данных Задачника.
+    /// </summary>
+    public class TaskPageSetup
+    {
+        [Dependency("DALTEDOR.TaskPage")]
+        public DataModel DataModel { get; set; }
+
+        [Dependency]
+        public DataModelConfigurationService DataModelConfigurationService { get; set; }
+
+        public void Install(SPWeb web)
+        {
+            DataModelConfigurationService.Install(DataModel, "TaskPage", web);
+        }
+    }
+}

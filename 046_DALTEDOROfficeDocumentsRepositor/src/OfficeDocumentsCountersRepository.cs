@@ -1,0 +1,9 @@
+using DALTEDOR.Repository.Repository;
+using DALTEDOR.Caml;
+using Microsoft.SharePoint;
+
+namespace DALTEDOR.OfficeDocuments.Repository
+{ 
+    public class OfficeDocumentsCountersRepository : BaseEntityRepository<OfficeDocumentsCountersEntity>
+    {}
+}

@@ -1,0 +1,6 @@
+using DALTEDOR.Repository.Repository;
+
+namespace DALTEDOR.OrderStationery.Repository
+{
+    public class StationeryCatalogRepository : BaseEntityRepository<StationeryCatalogEntity> { }
+}

@@ -1,0 +1,12 @@
+namespace DALTEDOR.SharePoint.Interoperation.Entity
+{
+    /// <remarks/>
+    public enum CalendarType
+    {
+        /// <remarks/>
+        SharePoint,
+
+        /// <remarks/>
+        Exchange,
+    }
+}

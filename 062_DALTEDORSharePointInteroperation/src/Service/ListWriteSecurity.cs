@@ -1,0 +1,12 @@
+namespace DALTEDOR.SharePoint.Interoperation.Service
+{
+    // Уровень доступа на запись ко всем записям в списке.
+    public enum ListWriteSecurity
+    {
+        CreateAndEditAllItems = 1,
+
+        CreateItemsAndEditItemsThatWereCreatedByTheUser,
+
+        None = 4
+    }
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using Microsoft.SharePoint;
+using DALTEDOR.Logging.Utilities;
+using DALTEDOR.SharePoint.Entities;
+using DALTEDOR.SharePoint.Interoperation.Contracts;
+using DALTEDOR.SharePoint.Interoperation.Queries;
+using DALTEDOR.SharePoint.Interoperation.Service;
+
+namespace DALTEDOR.SharePointDataModel.UpgradeElements
+{
+    public class SetChoicesInListColumn : FieldUpgradeElement
+    {
+        public string[] Choices { get; set; }
+
+        public SetChoicesInListColumn()
+        {
+            this.Choices = new string[] { };
+        }
+
+        public override void ApplyFieldSettings(DataModel model, Microsoft.SharePoint.SPWeb web, Microsoft.SharePoint.SPList list, IDictionary<string, object> context)
+        {
+            fieldServiceInst.SetChoiceValues(web, list, FieldInternalName, Choices);
+        }
+
+        public override void RollbackFieldSettings(DataModel model, Microsoft.SharePoint.SPWeb web, Microsoft.SharePoint.SPList list, IDictionary<string, object> context)
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using Microsoft.SharePoint;
+using DALTEDOR.SharePoint.Interoperation.Service;
+
+namespace DALTEDOR.SharePointDataModel.UpgradeElements
+{
+    public class SetHomePage: IUpgardeElement
+    {
+        public string WebRelativeURL;
+
+        public void Apply(DataModel model, SPWeb web, IDictionary<string, object> context)
+        {
+            PageService srvice = new PageService();
+            srvice.SetAsHome(web, WebRelativeURL);
+        }
+
+        public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context)
+        {
+        }
+    }
+}

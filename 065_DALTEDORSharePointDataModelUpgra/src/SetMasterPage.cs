@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using Microsoft.SharePoint;
+using Microsoft.SharePoint.Utilities;
+using DALTEDOR.Logging.Utilities;
+using DALTEDOR.SharePoint.Entities;
+using DALTEDOR.SharePoint.Interoperation.Contracts;
+using DALTEDOR.SharePoint.Interoperation.Queries;
+using DALTEDOR.SharePoint.Interoperation.Service;
+
+namespace DALTEDOR.SharePointDataModel.UpgradeElements
+{
+    public class SetMasterPage : IUpgardeElement
+    {
+        public const string PreviousMasterPageUrlName = "PreviousMasterPageUrlName";
+        public const string PreviousCustomMasterPageUrlName = "PreviousCustomMasterPageUrlName";
+
+        #region Properties
+
+        public string MasterPageUrl { get; set; }
+
+        #endregion
+
+        #region Public methods
+
+        public void Apply(DataModel model, Microsoft.SharePoint.SPWeb web, IDictionary<string, object> context)
+        {
+            context.Add(PreviousMasterPageUrlName, web.MasterUrl);
+            context.Add(PreviousCustomMasterPageUrlName, web.CustomMasterUrl);
+
+            SetMasterPageUrls(web, this.MasterPageUrl, this.MasterPageUrl);
+        }
+
+        public void Rollback(DataModel model, Microsoft.SharePoint.SPWeb web, System.Collections.Generic.IDictionary<string, object> context)
+        {
+            var previousMasterPageUrlName = context[PreviousCustomMasterPageUrlName] as string;
+            var previousSystemMasterPageUrlName = context[PreviousMasterPageUrlName] as string;
+
+            SetMasterPageUrls(web, previousMasterPageUrlName, previousSystemMasterPageUrlName);
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private void SetMasterPageUrls(Microsoft.SharePoint.SPWeb web, string customMasterUrl, string masterUrl)
+        {
+            bool unsafe0 = web.AllowUnsafeUpdates;
+            web.AllowUnsafeUpdates = true;
+
+            web.MasterUrl = SPUtility.ConcatUrls(web.ServerRelativeUrl, masterUrl);
+            web.CustomMasterUrl = SPUtility.ConcatUrls(web.ServerRelativeUrl, customMasterUrl);
+            web.Update();
+            web.AllowUnsafeUpdates = unsafe0;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using Microsoft.SharePoint;
+using DALTEDOR.Logging.Utilities;
+using DALTEDOR.SharePoint.Entities;
+using DALTEDOR.SharePoint.Interoperation.Contracts;
+using DALTEDOR.SharePoint.Interoperation.Queries;
+using DALTEDOR.SharePoint.Interoperation.Service;
+
+namespace DALTEDOR.SharePointDataModel.UpgradeElements
+{
+    public class ShowFieldInForm : FieldUpgradeElement
+    {
+        public PAGETYPE FormType { get;set; }
+
+        public override void ApplyFieldSettings(DataModel model, Microsoft.SharePoint.SPWeb web, Microsoft.SharePoint.SPList list, IDictionary<string, object> context)
+        {
+            fieldServiceInst.SetFieldVisibleInForm(web, list, FieldInternalName, FormType, true);
+        }
+
+        public override void RollbackFieldSettings(DataModel model, Microsoft.SharePoint.SPWeb web, Microsoft.SharePoint.SPList list, IDictionary<string, object> context)
+        {
+        }
+    }
+}

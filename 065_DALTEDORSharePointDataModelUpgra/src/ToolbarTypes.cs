@@ -1,0 +1,7 @@
+namespace DALTEDOR.SharePointDataModel.UpgradeElements
+{
+    public static class ToolbarTypes
+    {
+        public static readonly string None = "None";
+    }
+}

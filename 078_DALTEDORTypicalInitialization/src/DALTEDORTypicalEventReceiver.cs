@@ -1,0 +1,12 @@
+namespace DALTEDOR.Typical.Initialization
+{
+    using DALTEDOR.SharePoint.Unity;
+
+    public class DALTEDORTypicalEventReceiver : UnityItemEventReceiver
+    {
+        protected override void UnityConfiguration() 
+        {
+            DALTEDORTypicalUnityConfiguration.EnsureConfigured();
+        }
+    }
+}

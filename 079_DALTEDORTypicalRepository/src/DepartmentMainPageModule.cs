@@ -1,0 +1,6 @@
+namespace DALTEDOR.Typical.Repository
+{
+    public class DepartmentMainPageModule
+    {
+    }
+}

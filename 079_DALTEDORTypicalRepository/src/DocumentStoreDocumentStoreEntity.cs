@@ -1,0 +1,22 @@
+using Microsoft.SharePoint;
+using DALTEDOR.Repository.Entities;
+using DALTEDOR.Common;
+using DALTEDOR.Repository;
+using System.Diagnostics.Contracts;
+
+
+namespace DALTEDOR.Typical.Repository
+{
+    /// <summary>
+    /// Сущность соответствует списку - Бланки документов
+    /// </summary>
+    public class DocumentStoreDocumentStoreEntity : BaseEntity
+    {
+
+        /// <summary>
+        /// Заголовок
+        /// </summary>
+        public string Title { get; set; }
+
+    }
+}

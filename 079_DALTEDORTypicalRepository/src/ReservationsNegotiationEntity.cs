@@ -1,0 +1,38 @@
+using System;
+using Microsoft.SharePoint;
+using DALTEDOR.Repository.Entities;
+using DALTEDOR.Common;
+using DALTEDOR.Repository;
+using System.Diagnostics.Contracts;
+
+
+namespace DALTEDOR.Typical.Repository
+{
+    /// <summary>
+    /// Сущность соответствует списку - Бронирование переговорных комнат
+    /// </summary>
+    public class ReservationsNegotiationEntity : BaseEntity
+    {
+
+        /// <summary>
+        /// Дата начала события
+        /// </summary>
+        public DateTime EventDate { get; set; }
+
+        /// <summary>
+        /// Дата конца события
+        /// </summary>
+        public DateTime EndDate { get; set; }
+
+        /// <summary>
+        /// Местонахождение
+        /// </summary>
+        public string Location { get; set; }
+
+        /// <summary>
+        /// Название переговорной комнаты
+        /// </summary>
+        public SPFieldLookupValue Negotiation { get; set; }
+
+    }
+}

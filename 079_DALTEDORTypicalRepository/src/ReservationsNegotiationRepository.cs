@@ -1,0 +1,19 @@
+using DALTEDOR.Repository.Entities;
+using DALTEDOR.Repository.Repository;
+using DALTEDOR.Repository;
+using System.Diagnostics.Contracts;
+using Microsoft.SharePoint;
+using DALTEDOR.Caml;
+
+using Microsoft.SharePoint.Administration;
+
+
+namespace DALTEDOR.Typical.Repository
+{
+    /// <summary>
+    /// Репозиторий для работы со списком - Бронирование переговорных комнат
+    /// </summary>
+    public class ReservationsNegotiationRepository : BaseEntityRepository<ReservationsNegotiationEntity>
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using DALTEDOR.Repository.Entities;
+using DALTEDOR.Repository.Repository;
+using DALTEDOR.Repository;
+using System.Diagnostics.Contracts;
+using Microsoft.SharePoint;
+using DALTEDOR.Caml;
+using Microsoft.SharePoint.WebPartPages;
+using DALTEDOR.Common;
+
+using Microsoft.Office.DocumentManagement.DocumentSets;
+using Microsoft.SharePoint.Administration;
+
+
+namespace DALTEDOR.Typical.Repository
+{
+    /// <summary>
+    /// Репозиторий для работы со списком - Данные о погоде
+    /// </summary>
+    public class WeatherModuleWeatherInfoRepository : BaseEntityRepository<WeatherModuleWeatherInfoEntity>
+    {
+    }
+}

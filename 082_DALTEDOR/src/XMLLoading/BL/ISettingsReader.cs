@@ -1,0 +1,7 @@
+namespace DALTEDOR.XMLLoading.BL
+{
+    public interface ISettingsReader
+    {
+        ListSyncSetting[] ReadSettings();
+    }
+}
