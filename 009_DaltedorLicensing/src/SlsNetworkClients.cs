@@ -277,7 +277,7 @@ public sealed class SlsClient
             var root = doc.RootElement;
             return new SlsActivation(
                 Ok: true,
-                StatusCode: (int)resp.StatusCode,
+                Status: (int)resp.StatusCode,
                 Token: Get(root, "token"),
                 LicenseKey: Get(root, "license_key"),
                 Tier: Get(root, "tier"),

@@ -249,15 +249,15 @@ public sealed class ServerTrustPolicy : IServerTrustPolicy
         if (!built)
         {
             var statuses = string.Join("; ", chain.ChainStatus.Select(s => s.StatusInformation.Trim()));
-            return new ServerTrustResult(false, $"Server certificate failed system validation: {statuses}", thumbprint, spki, TrustMode.System);
+            return new ServerTrustResult(false, $"Server certificate failed system validation: {statuses}", thumbprint, spki, TrustMode.SystemDefault);
         }
 
         if (!hostOk)
         {
-            return new ServerTrustResult(false, $"Server certificate is valid against the OS trust store but does not match hostname '{host}'.", thumbprint, spki, TrustMode.System);
+            return new ServerTrustResult(false, $"Server certificate is valid against the OS trust store but does not match hostname '{host}'.", thumbprint, spki, TrustMode.SystemDefault);
         }
 
-        return new ServerTrustResult(true, "Server certificate is valid against the OS trust store and matches the hostname.", thumbprint, spki, TrustMode.System);
+        return new ServerTrustResult(true, "Server certificate is valid against the OS trust store and matches the hostname.", thumbprint, spki, TrustMode.SystemDefault);
     }
 
     private static bool MatchesHostname(X509Certificate2 certificate, string host)
@@ -267,13 +267,8 @@ public sealed class ServerTrustPolicy : IServerTrustPolicy
         // When a SAN extension exists the CN is never consulted, even if no DNS entry matches.
         if (san is not null)
         {
-            // Splits the extension's formatted text on commas and keeps entries with the "DNS
-            // Name=" prefix, stripping it, so "DNS Name=api.example.lan" yields "api.example.lan";
-            // other entry kinds such as IP addresses are dropped.
-            var dns = san.Format(false)
-                         .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
-                         .Where(s => s.StartsWith("DNS Name=", StringComparison.OrdinalIgnoreCase))
-                         .Select(s => s["DNS Name=".Length..]);
+            // Reads the DNS entries of the extension; other entry kinds such as IP addresses are dropped.
+            var dns = new X509SubjectAlternativeNameExtension(san.RawData, san.Critical).EnumerateDnsNames();
 
             foreach (var name in dns)
             {

@@ -1,0 +1,14 @@
+/*
+ * Fetches the tax service's public environment configuration.
+ */
+using System.Security.Cryptography.X509Certificates;
+using Daltedor.Configuration;
+
+namespace Daltedor.Networking;
+
+public interface IEnvironmentConfigurationClient
+{
+    Task<TaxCorePublicConfiguration> FetchAsync(
+        string apiBaseUrl, IReadOnlyList<X509Certificate2> trustedRoots,
+        CancellationToken cancellationToken = default);
+}

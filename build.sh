@@ -1,0 +1,19 @@
+#!/usr/bin/env bash
+# Builds every project of Daltedor.sln and runs every test, installing what is missing first:
+# Debian packages (Mono for the net48 parts, SoftHSM2/OpenSC for the card key, libgdiplus, chrony)
+# and the local dotnet tools (pwsh). Usage: bash build.sh
+set -euo pipefail
+cd "$(dirname "$0")"
+
+packages="mono-complete libgdiplus softhsm2 opensc chrony"
+missing=""
+for p in $packages; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
+if [ -n "$missing" ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
+fi
+if [ -f .config/dotnet-tools.json ]; then dotnet tool restore; fi
+
+export MONO_IOMAP=all
+dotnet build Daltedor.sln -nologo -v q
+dotnet test Daltedor.sln --no-build -nologo
