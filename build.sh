@@ -5,7 +5,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-packages="mono-complete libgdiplus softhsm2 opensc chrony"
+packages="mono-complete libgdiplus softhsm2 opensc openssl chrony"
 missing=""
 for p in $packages; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
 if [ -n "$missing" ]; then
@@ -16,4 +16,5 @@ if [ -f .config/dotnet-tools.json ]; then dotnet tool restore; fi
 
 export MONO_IOMAP=all
 dotnet build Daltedor.sln -nologo -v q
+bash stubs/make-certs.sh
 dotnet test Daltedor.sln --no-build -nologo

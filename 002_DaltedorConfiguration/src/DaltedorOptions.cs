@@ -5,7 +5,8 @@ namespace Daltedor.Configuration;
 public enum SmartCardProvider
 {
     Pkcs11,
-    WindowsCertStore
+    WindowsCertStore,
+    ExternalHelper
 }
 
 public sealed class DaltedorOptions

@@ -10,6 +10,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Net.Pkcs11Interop.Common;
 using Net.Pkcs11Interop.HighLevelAPI;
+using System.Security.Cryptography.X509Certificates;
 using Daltedor.Configuration;
 
 namespace Daltedor.SmartCard;

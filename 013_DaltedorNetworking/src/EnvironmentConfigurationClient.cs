@@ -31,7 +31,7 @@ public sealed class EnvironmentConfigurationClient : IEnvironmentConfigurationCl
         _log = logger;
     }
 
-    public async Task<TaxCorePublicConfiguration> FetchAsync(
+    public async Task<TaxCorePublicConfiguration?> FetchAsync(
         string apiBaseUrl, IReadOnlyList<X509Certificate2> trustedRoots,
         CancellationToken cancellationToken = default)
     {

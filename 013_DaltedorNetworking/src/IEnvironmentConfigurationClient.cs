@@ -1,5 +1,5 @@
 /*
- * Fetches the tax service's public environment configuration.
+ * Fetches the tax service's public environment configuration, and probes whether the service answers.
  */
 using System.Security.Cryptography.X509Certificates;
 using Daltedor.Configuration;
@@ -8,7 +8,11 @@ namespace Daltedor.Networking;
 
 public interface IEnvironmentConfigurationClient
 {
-    Task<TaxCorePublicConfiguration> FetchAsync(
+    Task<TaxCorePublicConfiguration?> FetchAsync(
+        string apiBaseUrl, IReadOnlyList<X509Certificate2> trustedRoots,
+        CancellationToken cancellationToken = default);
+
+    Task<(bool reachable, string message)> ProbeAsync(
         string apiBaseUrl, IReadOnlyList<X509Certificate2> trustedRoots,
         CancellationToken cancellationToken = default);
 }

@@ -22,7 +22,7 @@ namespace Juniper
       {
         JuniperRpcProxy proxy = new JuniperRpcProxy(conn);
         LoginSuccessResponse response = proxy.RequestLogin(login, password);
-        if (response.Status == LoginSuccessResponse.LoginStatus.Failed)
+        if (response.Status == LoginSuccessResponse.LoginStatus.Fail)
           throw new ApplicationException("Неверное имя пользователя или пароль");
         object result = ExecuteCommand(proxy);
         proxy.EndSession();

@@ -1,5 +1,4 @@
 using RenteVik.Dcm.Juniper.Protocol.Juniper;
-using RenteVik.Dcm.Juniper.Protocol.Juniper.Conf;
 using System;
 using System.Collections.Generic;
 using System.Management.Automation;

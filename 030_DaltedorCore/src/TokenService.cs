@@ -161,7 +161,7 @@ public sealed class TokenService : ITokenService, ITaxCoreTokenProvider, IDispos
         try
         {
             // An explicit readerName overrides the configured one; card errors go through
-            // MapCardError, so BadPin becomes PinNotOk.
+            // MapCardError, so LoginFailed becomes PinNotOk.
             session = _keyProvider.OpenSession(pin, readerName ?? _options.ReaderName);
         }
         catch (SmartCardException ex)
@@ -225,12 +225,11 @@ public sealed class TokenService : ITokenService, ITaxCoreTokenProvider, IDispos
     /// <summary>Map a card-level defect to the response code it raises.</summary>
     private static ResponseCodes MapCardError(SmartCardErrorKind kind) => kind switch
     {
-        SmartCardErrorKind.CardLocked => ResponseCodes.CardLocked,
-        SmartCardErrorKind.BadPin => ResponseCodes.PinNotOk,
-        SmartCardErrorKind.ReaderUnavailable or SmartCardErrorKind.NoCard =>
+        SmartCardErrorKind.PinLocked => ResponseCodes.CardLocked,
+        SmartCardErrorKind.LoginFailed => ResponseCodes.PinNotOk,
+        SmartCardErrorKind.NoReader or SmartCardErrorKind.NoCard =>
             ResponseCodes.SeNotPresent,
-        SmartCardErrorKind.CertificateExpired or SmartCardErrorKind.CertificateMissing
-            or SmartCardErrorKind.Pkcs11Failure =>
+        SmartCardErrorKind.NoCertificate or SmartCardErrorKind.ModuleNotFound =>
             ResponseCodes.DeviceNotConfigured,
         _ => ResponseCodes.Unknown,
     };

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Management.Automation;
-using SmarterMail.Wrapper.Collection;
 using SmarterMail.Wrapper.Entity;
 using SmarterMail.Wrapper.Service;
 

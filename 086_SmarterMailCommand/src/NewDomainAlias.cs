@@ -1,5 +1,4 @@
 using System.Management.Automation;
-using SmarterMail.Wrapper.Collection;
 using SmarterMail.Wrapper.Entity;
 using SmarterMail.Wrapper.Service;
 

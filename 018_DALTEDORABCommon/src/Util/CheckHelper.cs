@@ -20,5 +20,18 @@ namespace DALTEDOR.AB.Common.Util
 				throw new ArgumentNullException(arg);
 			}
 		}
+
+		/// <summary>
+		/// Проверка условия
+		/// </summary>
+		/// <param name="condition">Условие, которое должно выполняться</param>
+		/// <param name="message">Сообщение исключения, если условие не выполнено</param>
+		public static void CheckCondition(bool condition, string message)
+		{
+			if (!condition)
+			{
+				throw new ArgumentException(message);
+			}
+		}
 	}
 }

@@ -279,7 +279,7 @@ public sealed class AuditBackgroundService : BackgroundService
             if (!_tokenService.HasValidToken)
                 await _tokenService.AcquireTokenAsync(pin, _uid, _options.ReaderName, cancellationToken).ConfigureAwait(false);
         }
-        catch (DaltedorException ex) when (ex.Code == ResponseCodes.ServerNotTrusted)
+        catch (DaltedorException ex) when (ex.Code == ResponseCodes.CertificateValidationFailed)
         {
             // The DALTEDOR can't talk to TaxCore at all, so raise a throttled critical admin alert.
             if ((DateTime.UtcNow - _lastTlsAlertUtc) >= BlockedWarnInterval)

@@ -198,15 +198,15 @@ public sealed class AuditService : IAuditService
     // A malformed base64 string throws here, before the card is touched.
     var proofBytes = Convert.FromBase64String(proofBase64);
     var result = session.EndAudit(proofBytes);
-    if (result == EndAuditOutcome.Completed)
+    if (result == EndAuditOutcome.Applied)
     {
       logger.LogInformation("Audit completed (EndAudit): the card cleared the audited amount. Invoices signed after the audit started stay unaudited until the next one.");
     }
-    else if (result == EndAuditOutcome.Stale)
+    else if (result == EndAuditOutcome.Superseded)
     {
       logger.LogWarning("Audit confirmation not applied (it was for an older audit). Nothing to do: the app waits for the current one.");
     }
-    // Any outcome other than Completed or Stale is returned without a log entry.
+    // Any outcome other than Applied or Superseded is returned without a log entry.
     return result;
   }
 }

@@ -102,11 +102,11 @@ public sealed class CommandProcessor : ICommandProcessor
                     }
 
                     case DaltedorCommandType.ForwardProofOfAudit:
-                        // Only a Rejected outcome is a failure; every other outcome of
-                        // CompleteAudit counts as accepted.
+                        // Only a Superseded outcome (the card refused it) is a failure; every
+                        // other outcome of CompleteAudit counts as accepted.
                         accepted = _auditService.CompleteAudit(
                             RequireSession(session),
-                            RequirePayload(cmd)) != EndAuditOutcome.Rejected;
+                            RequirePayload(cmd)) != EndAuditOutcome.Superseded;
                         break;
 
                     case DaltedorCommandType.ForwardSecureElementDirective:

@@ -28,8 +28,8 @@ public sealed record PosInvoiceResult(
 /// <summary>Item totals and net/tax split of an invoice before it is signed.</summary>
 public sealed record InvoicePreview(
     decimal Total,
-    decimal Tax,
-    decimal Net,
+    decimal TaxAmount,
+    decimal TotalBeforeTax,
     IReadOnlyList<PreviewTaxLine> TaxLines);
 
 public sealed record PreviewTaxLine(

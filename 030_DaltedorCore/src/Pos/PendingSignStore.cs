@@ -7,6 +7,7 @@
  */
 using System.Text.Json;
 using LiteDB;
+using JsonSerializer = System.Text.Json.JsonSerializer;
 using Daltedor.Core.Fiscalization;
 using Daltedor.Core.Storage;
 

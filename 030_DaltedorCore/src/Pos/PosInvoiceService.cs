@@ -9,6 +9,7 @@
  */
 using System.Text.Json;
 using LiteDB;
+using JsonSerializer = System.Text.Json.JsonSerializer;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Daltedor.Configuration;
@@ -237,7 +238,7 @@ public sealed class PosInvoiceService : IPosInvoiceService
         if (request.ReferentDocumentDT is { } refDt &&
             DateTime.SpecifyKind(refDt, DateTimeKind.Local).ToUniversalTime() >= now)
         {
-            throw new InvoiceValidationException(new()
+            throw new InvoiceValidationException(new List<ValidationError>
             {
                 new ValidationError("referentDocumentDT", ValidationCode.FieldOutOfRange),
             });

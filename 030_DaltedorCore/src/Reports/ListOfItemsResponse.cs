@@ -1,7 +1,6 @@
 /*
  * Wraps the list of items returned by the item report.
  */
-using Daltedor.Core.Services;
 
 namespace Daltedor.Core.Reports;
 

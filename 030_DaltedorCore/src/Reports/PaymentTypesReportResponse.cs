@@ -1,7 +1,6 @@
 /*
  * Lists payment-type totals; the grand total is summed afresh on each read.
  */
-using Daltedor.Core.Services;
 
 namespace Daltedor.Core.Reports;
 

@@ -1,7 +1,7 @@
 /*
  * Answers sales-report queries by pulling invoice records from the store for a time window and an
  * optional uid, then folding them with LINQ into totals and grouped breakdowns. Every report
- * passes records through IsFinancial, so only regular and advance invoices feed money figures.
+ * passes records through IsFinancial, so only normal and advance invoices feed money figures.
  * Per-invoice amounts go through Signed, so a refund's positive stored values count as negative.
  * Record and Exists write to and look up in the same store the reports read, so an invoice saved
  * with Record shows up in later queries over its window. Each call queries the store afresh, and
@@ -233,11 +233,11 @@ public sealed class ReportService : IReportService
         invoice.Transaction == DaltedorTransactionType.Refund ? -value : value;
 
     /// <summary>
-    /// Only regular and advance invoices count toward the money-flow figures.
+    /// Only normal and advance invoices count toward the money-flow figures.
     /// </summary>
     private static bool IsFinancial(ReportInvoice invoice) => invoice.Type switch
     {
-        DaltedorInvoiceType.Regular or DaltedorInvoiceType.Advance => true,
+        DaltedorInvoiceType.Normal or DaltedorInvoiceType.Advance => true,
         _ => false,
     };
 }

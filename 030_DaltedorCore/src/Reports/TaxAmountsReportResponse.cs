@@ -1,7 +1,6 @@
 /*
  * Lists tax-amount totals and sums them afresh on each read.
  */
-using Daltedor.Core.Services;
 
 namespace Daltedor.Core.Reports;
 

@@ -46,7 +46,7 @@ public sealed class LiteDbInvoiceRecoveryStore : IInvoiceRecoveryStore
     {
         [BsonId]
         public string RequestId { get; set; } = string.Empty;
-        public InvoiceResultDto Result { get; set; } = new();
+        public InvoiceResultDto Result { get; set; } = null!;
         /// <summary>
         /// CreatedUtc is written on every save but never read in this class.
         /// </summary>

@@ -11,7 +11,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.AddDomainResponse AddDomain(SmarterMail.Wrapper.MailDomain.AddDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/AddDomain", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/AddDomain", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.AddDomainResponse> AddDomainAsync(SmarterMail.Wrapper.MailDomain.AddDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/AddDomainEx", ReplyAction="*")]
@@ -19,7 +18,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.AddDomainExResponse AddDomainEx(SmarterMail.Wrapper.MailDomain.AddDomainExRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/AddDomainEx", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/AddDomainEx", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.AddDomainExResponse> AddDomainExAsync(SmarterMail.Wrapper.MailDomain.AddDomainExRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UpdateDomainNameAndPath", ReplyAction="*")]
@@ -27,7 +25,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.UpdateDomainNameAndPathResponse UpdateDomainNameAndPath(SmarterMail.Wrapper.MailDomain.UpdateDomainNameAndPathRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UpdateDomainNameAndPath", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/UpdateDomainNameAndPath", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.UpdateDomainNameAndPathResponse> UpdateDomainNameAndPathAsync(SmarterMail.Wrapper.MailDomain.UpdateDomainNameAndPathRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GenerateDomainKeysCert", ReplyAction="*")]
@@ -35,7 +32,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GenerateDomainKeysCertResponse GenerateDomainKeysCert(SmarterMail.Wrapper.MailDomain.GenerateDomainKeysCertRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GenerateDomainKeysCert", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GenerateDomainKeysCert", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GenerateDomainKeysCertResponse> GenerateDomainKeysCertAsync(SmarterMail.Wrapper.MailDomain.GenerateDomainKeysCertRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainKeysCert", ReplyAction="*")]
@@ -43,7 +39,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainKeysCertResponse GetDomainKeysCert(SmarterMail.Wrapper.MailDomain.GetDomainKeysCertRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainKeysCert", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainKeysCert", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainKeysCertResponse> GetDomainKeysCertAsync(SmarterMail.Wrapper.MailDomain.GetDomainKeysCertRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/RenameDomain", ReplyAction="*")]
@@ -51,7 +46,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.RenameDomainResponse RenameDomain(SmarterMail.Wrapper.MailDomain.RenameDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/RenameDomain", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/RenameDomain", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.RenameDomainResponse> RenameDomainAsync(SmarterMail.Wrapper.MailDomain.RenameDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ReloadDomain", ReplyAction="*")]
@@ -59,7 +53,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.ReloadDomainResponse ReloadDomain(SmarterMail.Wrapper.MailDomain.ReloadDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ReloadDomain", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/ReloadDomain", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.ReloadDomainResponse> ReloadDomainAsync(SmarterMail.Wrapper.MailDomain.ReloadDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UpdateDomain", ReplyAction="*")]
@@ -67,7 +60,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.UpdateDomainResponse UpdateDomain(SmarterMail.Wrapper.MailDomain.UpdateDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UpdateDomain", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/UpdateDomain", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.UpdateDomainResponse> UpdateDomainAsync(SmarterMail.Wrapper.MailDomain.UpdateDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetRequestedDomainDefaults", ReplyAction="*")]
@@ -75,7 +67,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetRequestedDomainDefaultsResponse GetRequestedDomainDefaults(SmarterMail.Wrapper.MailDomain.GetRequestedDomainDefaultsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetRequestedDomainDefaults", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetRequestedDomainDefaults", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetRequestedDomainDefaultsResponse> GetRequestedDomainDefaultsAsync(SmarterMail.Wrapper.MailDomain.GetRequestedDomainDefaultsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetRequestedDomainSettings", ReplyAction="*")]
@@ -83,7 +74,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetRequestedDomainSettingsResponse GetRequestedDomainSettings(SmarterMail.Wrapper.MailDomain.GetRequestedDomainSettingsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetRequestedDomainSettings", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetRequestedDomainSettings", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetRequestedDomainSettingsResponse> GetRequestedDomainSettingsAsync(SmarterMail.Wrapper.MailDomain.GetRequestedDomainSettingsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetRequestedDomainDefaults", ReplyAction="*")]
@@ -91,7 +81,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.SetRequestedDomainDefaultsResponse SetRequestedDomainDefaults(SmarterMail.Wrapper.MailDomain.SetRequestedDomainDefaultsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetRequestedDomainDefaults", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/SetRequestedDomainDefaults", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.SetRequestedDomainDefaultsResponse> SetRequestedDomainDefaultsAsync(SmarterMail.Wrapper.MailDomain.SetRequestedDomainDefaultsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetRequestedDomainSettings", ReplyAction="*")]
@@ -99,7 +88,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.SetRequestedDomainSettingsResponse SetRequestedDomainSettings(SmarterMail.Wrapper.MailDomain.SetRequestedDomainSettingsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetRequestedDomainSettings", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/SetRequestedDomainSettings", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.SetRequestedDomainSettingsResponse> SetRequestedDomainSettingsAsync(SmarterMail.Wrapper.MailDomain.SetRequestedDomainSettingsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/DeleteDomain", ReplyAction="*")]
@@ -107,7 +95,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.DeleteDomainResponse DeleteDomain(SmarterMail.Wrapper.MailDomain.DeleteDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/DeleteDomain", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/DeleteDomain", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.DeleteDomainResponse> DeleteDomainAsync(SmarterMail.Wrapper.MailDomain.DeleteDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainsWithProperties", ReplyAction="*")]
@@ -115,7 +102,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetAllDomainsWithPropertiesResponse GetAllDomainsWithProperties(SmarterMail.Wrapper.MailDomain.GetAllDomainsWithPropertiesRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainsWithProperties", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetAllDomainsWithProperties", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetAllDomainsWithPropertiesResponse> GetAllDomainsWithPropertiesAsync(SmarterMail.Wrapper.MailDomain.GetAllDomainsWithPropertiesRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomains", ReplyAction="*")]
@@ -123,7 +109,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetAllDomainsResponse GetAllDomains(SmarterMail.Wrapper.MailDomain.GetAllDomainsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomains", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetAllDomains", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetAllDomainsResponse> GetAllDomainsAsync(SmarterMail.Wrapper.MailDomain.GetAllDomainsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainCounts", ReplyAction="*")]
@@ -131,7 +116,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainCountsResponse GetDomainCounts(SmarterMail.Wrapper.MailDomain.GetDomainCountsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainCounts", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainCounts", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainCountsResponse> GetDomainCountsAsync(SmarterMail.Wrapper.MailDomain.GetDomainCountsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainAliasesWithProperties", ReplyAction="*")]
@@ -139,7 +123,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetAllDomainAliasesWithPropertiesResponse GetAllDomainAliasesWithProperties(SmarterMail.Wrapper.MailDomain.GetAllDomainAliasesWithPropertiesRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainAliasesWithProperties", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetAllDomainAliasesWithProperties", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetAllDomainAliasesWithPropertiesResponse> GetAllDomainAliasesWithPropertiesAsync(SmarterMail.Wrapper.MailDomain.GetAllDomainAliasesWithPropertiesRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainAliases", ReplyAction="*")]
@@ -147,7 +130,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetAllDomainAliasesResponse GetAllDomainAliases(SmarterMail.Wrapper.MailDomain.GetAllDomainAliasesRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainAliases", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetAllDomainAliases", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetAllDomainAliasesResponse> GetAllDomainAliasesAsync(SmarterMail.Wrapper.MailDomain.GetAllDomainAliasesRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainUsersWithProperties", ReplyAction="*")]
@@ -155,7 +137,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetAllDomainUsersWithPropertiesResponse GetAllDomainUsersWithProperties(SmarterMail.Wrapper.MailDomain.GetAllDomainUsersWithPropertiesRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainUsersWithProperties", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetAllDomainUsersWithProperties", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetAllDomainUsersWithPropertiesResponse> GetAllDomainUsersWithPropertiesAsync(SmarterMail.Wrapper.MailDomain.GetAllDomainUsersWithPropertiesRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainUsers", ReplyAction="*")]
@@ -163,7 +144,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainUsersResponse GetDomainUsers(SmarterMail.Wrapper.MailDomain.GetDomainUsersRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainUsers", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainUsers", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainUsersResponse> GetDomainUsersAsync(SmarterMail.Wrapper.MailDomain.GetDomainUsersRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainStatistics", ReplyAction="*")]
@@ -171,7 +151,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainStatisticsResponse GetDomainStatistics(SmarterMail.Wrapper.MailDomain.GetDomainStatisticsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainStatistics", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainStatistics", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainStatisticsResponse> GetDomainStatisticsAsync(SmarterMail.Wrapper.MailDomain.GetDomainStatisticsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainStatistics", ReplyAction="*")]
@@ -179,7 +158,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetAllDomainStatisticsResponse GetAllDomainStatistics(SmarterMail.Wrapper.MailDomain.GetAllDomainStatisticsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetAllDomainStatistics", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetAllDomainStatistics", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetAllDomainStatisticsResponse> GetAllDomainStatisticsAsync(SmarterMail.Wrapper.MailDomain.GetAllDomainStatisticsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetPrimaryDomainAdmin", ReplyAction="*")]
@@ -187,7 +165,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetPrimaryDomainAdminResponse GetPrimaryDomainAdmin(SmarterMail.Wrapper.MailDomain.GetPrimaryDomainAdminRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetPrimaryDomainAdmin", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetPrimaryDomainAdmin", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetPrimaryDomainAdminResponse> GetPrimaryDomainAdminAsync(SmarterMail.Wrapper.MailDomain.GetPrimaryDomainAdminRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetPrimaryDomainAdmin", ReplyAction="*")]
@@ -195,7 +172,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.SetPrimaryDomainAdminResponse SetPrimaryDomainAdmin(SmarterMail.Wrapper.MailDomain.SetPrimaryDomainAdminRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetPrimaryDomainAdmin", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/SetPrimaryDomainAdmin", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.SetPrimaryDomainAdminResponse> SetPrimaryDomainAdminAsync(SmarterMail.Wrapper.MailDomain.SetPrimaryDomainAdminRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainDefaults", ReplyAction="*")]
@@ -203,7 +179,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainDefaultsResponse GetDomainDefaults(SmarterMail.Wrapper.MailDomain.GetDomainDefaultsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainDefaults", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainDefaults", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainDefaultsResponse> GetDomainDefaultsAsync(SmarterMail.Wrapper.MailDomain.GetDomainDefaultsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/DisableDomain", ReplyAction="*")]
@@ -211,7 +186,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.DisableDomainResponse DisableDomain(SmarterMail.Wrapper.MailDomain.DisableDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/DisableDomain", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/DisableDomain", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.DisableDomainResponse> DisableDomainAsync(SmarterMail.Wrapper.MailDomain.DisableDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/EnableDomain", ReplyAction="*")]
@@ -219,7 +193,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.EnableDomainResponse EnableDomain(SmarterMail.Wrapper.MailDomain.EnableDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/EnableDomain", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/EnableDomain", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.EnableDomainResponse> EnableDomainAsync(SmarterMail.Wrapper.MailDomain.EnableDomainRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainInfo", ReplyAction="*")]
@@ -227,7 +200,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainInfoResponse GetDomainInfo(SmarterMail.Wrapper.MailDomain.GetDomainInfoRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainInfo", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainInfo", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainInfoResponse> GetDomainInfoAsync(SmarterMail.Wrapper.MailDomain.GetDomainInfoRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainSettings", ReplyAction="*")]
@@ -235,7 +207,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainSettingsResponse GetDomainSettings(SmarterMail.Wrapper.MailDomain.GetDomainSettingsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainSettings", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainSettings", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainSettingsResponse> GetDomainSettingsAsync(SmarterMail.Wrapper.MailDomain.GetDomainSettingsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainForwarding", ReplyAction="*")]
@@ -243,7 +214,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainForwardingResponse GetDomainForwarding(SmarterMail.Wrapper.MailDomain.GetDomainForwardingRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainForwarding", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainForwarding", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainForwardingResponse> GetDomainForwardingAsync(SmarterMail.Wrapper.MailDomain.GetDomainForwardingRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainForwardingBlock", ReplyAction="*")]
@@ -251,7 +221,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainForwardingBlockResponse GetDomainForwardingBlock(SmarterMail.Wrapper.MailDomain.GetDomainForwardingBlockRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainForwardingBlock", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainForwardingBlock", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainForwardingBlockResponse> GetDomainForwardingBlockAsync(SmarterMail.Wrapper.MailDomain.GetDomainForwardingBlockRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainForwardingBlockByTargetAddress", ReplyAction="*")]
@@ -259,7 +228,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.GetDomainForwardingBlockByTargetAddressResponse GetDomainForwardingBlockByTargetAddress(SmarterMail.Wrapper.MailDomain.GetDomainForwardingBlockByTargetAddressRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDomainForwardingBlockByTargetAddress", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/GetDomainForwardingBlockByTargetAddress", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.GetDomainForwardingBlockByTargetAddressResponse> GetDomainForwardingBlockByTargetAddressAsync(SmarterMail.Wrapper.MailDomain.GetDomainForwardingBlockByTargetAddressRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetDomainForwardingBlock", ReplyAction="*")]
@@ -267,7 +235,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.SetDomainForwardingBlockResponse SetDomainForwardingBlock(SmarterMail.Wrapper.MailDomain.SetDomainForwardingBlockRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetDomainForwardingBlock", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/SetDomainForwardingBlock", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.SetDomainForwardingBlockResponse> SetDomainForwardingBlockAsync(SmarterMail.Wrapper.MailDomain.SetDomainForwardingBlockRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetDomainForwardingBlockByTargetAddress", ReplyAction="*")]
@@ -275,7 +242,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.SetDomainForwardingBlockByTargetAddressResponse SetDomainForwardingBlockByTargetAddress(SmarterMail.Wrapper.MailDomain.SetDomainForwardingBlockByTargetAddressRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetDomainForwardingBlockByTargetAddress", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/SetDomainForwardingBlockByTargetAddress", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.SetDomainForwardingBlockByTargetAddressResponse> SetDomainForwardingBlockByTargetAddressAsync(SmarterMail.Wrapper.MailDomain.SetDomainForwardingBlockByTargetAddressRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/AddDomainForwardingBlock", ReplyAction="*")]
@@ -283,7 +249,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.AddDomainForwardingBlockResponse AddDomainForwardingBlock(SmarterMail.Wrapper.MailDomain.AddDomainForwardingBlockRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/AddDomainForwardingBlock", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/AddDomainForwardingBlock", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.AddDomainForwardingBlockResponse> AddDomainForwardingBlockAsync(SmarterMail.Wrapper.MailDomain.AddDomainForwardingBlockRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/DeleteDomainForwardingBlock", ReplyAction="*")]
@@ -291,7 +256,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.DeleteDomainForwardingBlockResponse DeleteDomainForwardingBlock(SmarterMail.Wrapper.MailDomain.DeleteDomainForwardingBlockRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/DeleteDomainForwardingBlock", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/DeleteDomainForwardingBlock", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.DeleteDomainForwardingBlockResponse> DeleteDomainForwardingBlockAsync(SmarterMail.Wrapper.MailDomain.DeleteDomainForwardingBlockRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/DeleteDomainForwardBlockByTargetAddress", ReplyAction="*")]
@@ -299,7 +263,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.DeleteDomainForwardBlockByTargetAddressResponse DeleteDomainForwardBlockByTargetAddress(SmarterMail.Wrapper.MailDomain.DeleteDomainForwardBlockByTargetAddressRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/DeleteDomainForwardBlockByTargetAddress", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/DeleteDomainForwardBlockByTargetAddress", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.DeleteDomainForwardBlockByTargetAddressResponse> DeleteDomainForwardBlockByTargetAddressAsync(SmarterMail.Wrapper.MailDomain.DeleteDomainForwardBlockByTargetAddressRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetDomainArchiveRule", ReplyAction="*")]
@@ -307,7 +270,6 @@ namespace SmarterMail.Wrapper.MailDomain {
         SmarterMail.Wrapper.MailDomain.SetDomainArchiveRuleResponse SetDomainArchiveRule(SmarterMail.Wrapper.MailDomain.SetDomainArchiveRuleRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/SetDomainArchiveRule", ReplyAction="*")]
-        [System.ServiceModel.FaultContractAttribute(typeof(SmarterMail.Wrapper.MailDomain.APIFaultException), Action="http://tempuri.org/SetDomainArchiveRule", Name="APIFaultException")]
         System.Threading.Tasks.Task<SmarterMail.Wrapper.MailDomain.SetDomainArchiveRuleResponse> SetDomainArchiveRuleAsync(SmarterMail.Wrapper.MailDomain.SetDomainArchiveRuleRequest request);
     }
     

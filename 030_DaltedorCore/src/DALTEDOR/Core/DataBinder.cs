@@ -85,7 +85,7 @@ namespace DALTEDOR.Core
                 }
                 else
                 {
-                    SetPropertyValue(target, expr, value);
+                    SetIndexedPropertyValue(target, expr, value);
                 }
             }
         }
@@ -118,7 +118,7 @@ namespace DALTEDOR.Core
 
         public static string GetFinalPropertyValue(object container, string expression, string format)
         {
-            object obj = GetPropertyValue(container, expression);
+            object obj = GetFinalPropertyValue(container, expression);
             if (obj == null || obj == DBNull.Value)
             {
                 return string.Empty;

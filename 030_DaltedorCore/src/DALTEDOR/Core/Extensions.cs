@@ -139,6 +139,8 @@ namespace DALTEDOR.Core
 			}
 		}
 
+#if !NET472_OR_GREATER
+		// В .NET 4.7.2+ есть такой же Enumerable.ToHashSet: два метода дали бы неоднозначный вызов.
 		public static HashSet<T> ToHashSet<T>(this IEnumerable<T> items)
 		{
 			return new HashSet<T>(items);
@@ -148,6 +150,7 @@ namespace DALTEDOR.Core
 		{
 			return new HashSet<T>(items, comparer);
 		}
+#endif
 
 		public static string ConcatWith<T>(this IEnumerable<T> items, string separator)
 		{

@@ -18,7 +18,7 @@ namespace DALTEDOR.Core
                 return secondPart;
 
             if (secondPart == null)
-                return secondPart;
+                return firstPart;
 
             if (firstPart.EndsWith(@"/", StringComparison.OrdinalIgnoreCase))
             {
