@@ -266,7 +266,7 @@ public static class DaltedorApiHost
         app.MapGet("/", () => "Hello, this is PELTANIX ESDC!").ExcludeFromDescription();
 
         RouteGroupBuilder v3 = app.MapGroup("/api/v3");
-        v3.MapGet("/attention", (ISmartCardService cards, ISecureElementService se, string reader) =>
+        v3.MapGet("/attention", (ISmartCardService cards, ISecureElementService se, string? reader) =>
         {
             string attention;
             try
@@ -284,7 +284,7 @@ public static class DaltedorApiHost
         })
         .WithName("GetAttention");
 
-        v3.MapGet("/status", (ISecureElementService se, ISmartCardService cards, ISePinCache pinCache, ITaxRateStore taxRates, IConfigurationStore configStore, IDaltedorClock clock, IOptions<DaltedorOptions> options, ITaxCoreEndpoint endpoint, IInvoiceRecordStore invoices, string reader) =>
+        v3.MapGet("/status", (ISecureElementService se, ISmartCardService cards, ISePinCache pinCache, ITaxRateStore taxRates, IConfigurationStore configStore, IDaltedorClock clock, IOptions<DaltedorOptions> options, ITaxCoreEndpoint endpoint, IInvoiceRecordStore invoices, string? reader) =>
         {
             DaltedorOptions opts = options.Value;
             DeviceIdentity dev = opts.Device;
@@ -347,7 +347,7 @@ public static class DaltedorApiHost
 
         // Environment parameters - the endpoints published in this DALTEDOR's certificate.
         // Read off the card; no PIN needed.
-        v3.MapGet("/environment-parameters", (ISecureElementService se, IConfigurationStore configStore, ILoggerFactory lf, string reader) =>
+        v3.MapGet("/environment-parameters", (ISecureElementService se, IConfigurationStore configStore, ILoggerFactory lf, string? reader) =>
         {
             string uid;
             try
@@ -369,7 +369,7 @@ public static class DaltedorApiHost
             .WithName("GetTaxCoreParams")
             .ExcludeFromDescription();
 
-        v3.MapGet("/tax-rates", (ITaxRateStore taxRates, IDaltedorClock clock, ISecureElementService se, ILoggerFactory lf, string reader) =>
+        v3.MapGet("/tax-rates", (ITaxRateStore taxRates, IDaltedorClock clock, ISecureElementService se, ILoggerFactory lf, string? reader) =>
         {
             try
             {
@@ -391,7 +391,7 @@ public static class DaltedorApiHost
             .WithName("GetTaxRates")
             .ExcludeFromDescription();
 
-        v3.MapGet("/encryption-certificate", (ISecureElementService se, ITaxCorePublicKeyProvider keyProvider, ILoggerFactory lf, string reader) =>
+        v3.MapGet("/encryption-certificate", (ISecureElementService se, ITaxCorePublicKeyProvider keyProvider, ILoggerFactory lf, string? reader) =>
             TaxCoreSpec(se, reader, lf, s =>
             {
                 string uid = TaxCoreCertificate.Parse(s.ExportCertificate()).Uid;
@@ -401,7 +401,7 @@ public static class DaltedorApiHost
             .WithName("GetEncryptionCertificate")
             .ExcludeFromDescription();
 
-        v3.MapPost("/initialize", async (ISecureElementService se, IDaltedorInitializationService init, ILoggerFactory lf, string reader, CancellationToken ct) =>
+        v3.MapPost("/initialize", async (ISecureElementService se, IDaltedorInitializationService init, ILoggerFactory lf, string? reader, CancellationToken ct) =>
         {
             byte[] certDer;
             try
@@ -444,7 +444,7 @@ public static class DaltedorApiHost
 
         // Validates the PIN against the Secure Element, caches it for signing and answers with the
         // status code (0100 on success).
-        v3.MapPost("/pin", async (HttpRequest req, ISecureElementService se, ISePinCache pinCache, ITokenService tokens, IDaltedorApiClient api, ICommandProcessor commandProcessor, ITaxRateStore taxRates, TaxRateProvisioning taxProvisioning, ITaxCoreEndpoint endpoint, ICaChainResolver caChainResolver, IPinLockoutStore pinLockout, IDaltedorClock clock, ILoggerFactory lf, LicenseService licenseSvc, IOptions<DaltedorOptions> notifyOptions, string reader, CancellationToken ct) =>
+        v3.MapPost("/pin", async (HttpRequest req, ISecureElementService se, ISePinCache pinCache, ITokenService tokens, IDaltedorApiClient api, ICommandProcessor commandProcessor, ITaxRateStore taxRates, TaxRateProvisioning taxProvisioning, ITaxCoreEndpoint endpoint, ICaChainResolver caChainResolver, IPinLockoutStore pinLockout, IDaltedorClock clock, ILoggerFactory lf, LicenseService licenseSvc, IOptions<DaltedorOptions> notifyOptions, string? reader, CancellationToken ct) =>
         {
             using var body = new StreamReader(req.Body);
             string raw = await body.ReadToEndAsync();
@@ -572,7 +572,7 @@ public static class DaltedorApiHost
             .WithName("VerifyPIN");
 
         // Reloads the card's tax rates from the server using the cached PIN.
-        v3.MapPost("/tax-rates/resync", async (ISecureElementService se, ISePinCache pinCache, ITokenService tokens, IDaltedorApiClient api, ICommandProcessor commandProcessor, ITaxRateStore taxRates, TaxRateProvisioning taxProvisioning, ITaxCoreEndpoint endpoint, IDaltedorClock clock, ILoggerFactory lf, LicenseService licenseSvc, IOptions<DaltedorOptions> notifyOptions, string reader, CancellationToken ct) =>
+        v3.MapPost("/tax-rates/resync", async (ISecureElementService se, ISePinCache pinCache, ITokenService tokens, IDaltedorApiClient api, ICommandProcessor commandProcessor, ITaxRateStore taxRates, TaxRateProvisioning taxProvisioning, ITaxCoreEndpoint endpoint, IDaltedorClock clock, ILoggerFactory lf, LicenseService licenseSvc, IOptions<DaltedorOptions> notifyOptions, string? reader, CancellationToken ct) =>
         {
             if (!pinCache.TryGet(out char[]? pin))
             {
@@ -648,17 +648,17 @@ public static class DaltedorApiHost
             .WithName("DiagnosticsSend")
             .ExcludeFromDescription();
 
-        v3.MapGet("/se/version", (ISecureElementService se, ILoggerFactory lf, string reader) =>
+        v3.MapGet("/se/version", (ISecureElementService se, ILoggerFactory lf, string? reader) =>
             TaxCoreSpec(se, reader, lf, s => new { version = s.Version.ToString() }))
             .WithName("GetSeVersion")
             .ExcludeFromDescription();
 
-        v3.MapGet("/se/pin-tries", (ISecureElementService se, ILoggerFactory lf, string reader) =>
+        v3.MapGet("/se/pin-tries", (ISecureElementService se, ILoggerFactory lf, string? reader) =>
             TaxCoreSpec(se, reader, lf, s => new { triesLeft = s.GetPinTriesLeft() }))
             .WithName("GetPinTries")
             .ExcludeFromDescription();
 
-        v3.MapGet("/se/amount-status", (ISecureElementService se, ILoggerFactory lf, string reader) =>
+        v3.MapGet("/se/amount-status", (ISecureElementService se, ILoggerFactory lf, string? reader) =>
             TaxCoreSpec(se, reader, lf, s =>
             {
                 AmountStatus amounts = s.GetAmountStatus();
@@ -667,7 +667,7 @@ public static class DaltedorApiHost
             .WithName("GetAmountStatus")
             .ExcludeFromDescription();
 
-        v3.MapPost("/audit/run", async (ISecureElementService se, IAuditOrchestrator audit, ITaxCoreEndpoint endpoint, ILoggerFactory lf, string reader, CancellationToken ct) =>
+        v3.MapPost("/audit/run", async (ISecureElementService se, IAuditOrchestrator audit, ITaxCoreEndpoint endpoint, ILoggerFactory lf, string? reader, CancellationToken ct) =>
         {
             try
             {
@@ -704,7 +704,7 @@ public static class DaltedorApiHost
             .WithName("RunAudit")
             .ExcludeFromDescription();
 
-        v3.MapPost("/audit/local/export", (ISecureElementService se, ILocalAuditService local, ITaxCoreEndpoint endpoint, ILoggerFactory lf, string path, string reader) =>
+        v3.MapPost("/audit/local/export", (ISecureElementService se, ILocalAuditService local, ITaxCoreEndpoint endpoint, ILoggerFactory lf, string path, string? reader) =>
         {
             try
             {
@@ -727,7 +727,7 @@ public static class DaltedorApiHost
             .WithName("LocalAuditExport")
             .ExcludeFromDescription();
 
-        v3.MapPost("/audit/local/import", (ISecureElementService se, ILocalAuditService local, ILoggerFactory lf, string path, string reader) =>
+        v3.MapPost("/audit/local/import", (ISecureElementService se, ILocalAuditService local, ILoggerFactory lf, string path, string? reader) =>
         {
             try
             {
@@ -754,7 +754,7 @@ public static class DaltedorApiHost
             .WithName("LocalAuditImport")
             .ExcludeFromDescription();
 
-        v3.MapGet("/se/safety", (ISecureElementService se, ILoggerFactory lf, string reader) =>
+        v3.MapGet("/se/safety", (ISecureElementService se, ILoggerFactory lf, string? reader) =>
             TaxCoreSpec(se, reader, lf, s =>
             {
                 CardSafetyStatus safety = CardSafety.GetStatus(s);
@@ -772,7 +772,7 @@ public static class DaltedorApiHost
             .WithName("GetCardSafety")
             .ExcludeFromDescription();
 
-        v3.MapGet("/se/identity", (ISecureElementService se, ITaxCoreEndpoint endpoint, ILoggerFactory lf, string reader) =>
+        v3.MapGet("/se/identity", (ISecureElementService se, ITaxCoreEndpoint endpoint, ILoggerFactory lf, string? reader) =>
             TaxCoreSpec(se, reader, lf, s =>
             {
                 byte[] der = s.ExportCertificate();
@@ -802,7 +802,7 @@ public static class DaltedorApiHost
             .WithName("GetSeIdentity")
             .ExcludeFromDescription();
 
-        v3.MapPost("/se/verify-pin", async (PinRequest request, ISecureElementService se, IPinLockoutStore pinLockout, LicenseService licenseSvc, IOptions<DaltedorOptions> notifyOptions, ILoggerFactory lf, string reader, CancellationToken ct) =>
+        v3.MapPost("/se/verify-pin", async (PinRequest request, ISecureElementService se, IPinLockoutStore pinLockout, LicenseService licenseSvc, IOptions<DaltedorOptions> notifyOptions, ILoggerFactory lf, string? reader, CancellationToken ct) =>
         {
             string uid;
             try
@@ -922,14 +922,14 @@ public static class DaltedorApiHost
 
         v3.MapPost("/invoices/journal", (JournalRenderRequest request, IJournalService journal) =>
         {
-            JournalRenderResult rendered = journal.Build(request.Model, request.QrCodeBase64);
+            JournalResult rendered = journal.Build(request.Model, request.QrCodeBase64);
             return Results.File(rendered.Pdf, "application/pdf", "receipt.pdf");
         })
             .WithName("RenderJournal")
             .ExcludeFromDescription();
 
         // Primary signing endpoint. The PIN comes from the cache filled by POST /api/v3/pin.
-        v3.MapPost("/invoices", async (InvoiceRequestStringV3 request, HttpRequest http, IPosInvoiceService pos, ISecureElementService se, ISePinCache pinCache, IConfigurationStore configStore, LicenseGate gate, RequestIdLock requestIdLock, AuditTrigger auditTrigger, ILoggerFactory lf, string reader, CancellationToken ct) =>
+        v3.MapPost("/invoices", async (InvoiceRequestStringV3 request, HttpRequest http, IPosInvoiceService pos, ISecureElementService se, ISePinCache pinCache, IConfigurationStore configStore, LicenseGate gate, RequestIdLock requestIdLock, AuditTrigger auditTrigger, ILoggerFactory lf, string? reader, CancellationToken ct) =>
         {
             // Idempotency: concurrent POSTs carrying the same RequestId header are serialized, so a
             // retry finds the earlier result instead of signing twice. The header is optional.
@@ -1137,7 +1137,7 @@ public static class DaltedorApiHost
             .WithName("GetInvoiceHistory")
             .ExcludeFromDescription();
 
-        v3.MapGet("/audit/status", (IAuditQueue queue, AuditCadence cadence, ILocalAuditBoundaryStore localBoundary, string uid) =>
+        v3.MapGet("/audit/status", (IAuditQueue queue, AuditCadence cadence, ILocalAuditBoundaryStore localBoundary, string? uid) =>
         {
             // A status probe must also notice a card-side audit.
             if (!string.IsNullOrEmpty(uid)) cadence.ReconcileCard(uid);
@@ -1156,7 +1156,7 @@ public static class DaltedorApiHost
             .WithName("GetAuditStatus")
             .ExcludeFromDescription();
 
-        v3.MapGet("/audit/history", (IAuditEventLogStore eventLog, string uid, int? count) =>
+        v3.MapGet("/audit/history", (IAuditEventLogStore eventLog, string? uid, int? count) =>
         {
             IEnumerable<AuditEvent> recent = string.IsNullOrEmpty(uid)
                 ? Array.Empty<AuditEvent>()
@@ -1186,7 +1186,7 @@ public static class DaltedorApiHost
             .ExcludeFromDescription();
 
         // --- Legacy V2 routes -----------------------------------------------------------------
-        Func<ISmartCardService, ISecureElementService, string, IResult> attentionV2 = (cards, se, reader) =>
+        Func<ISmartCardService, ISecureElementService, string?, IResult> attentionV2 = (cards, se, reader) =>
         {
             string gsc;
             try
@@ -1241,12 +1241,12 @@ public static class DaltedorApiHost
             .WithName("GetSignedInvoiceV2");
 
         app.MapGet("/api/environment-parameters",
-            ((ISecureElementService se, IConfigurationStore configStore, ILoggerFactory lf, string reader) =>
+            ((ISecureElementService se, IConfigurationStore configStore, ILoggerFactory lf, string? reader) =>
                 V2TaxAuthorityParamsResponse(se, configStore, lf, reader)))
              .WithName("GetTaxAuthorityParamsV2");
 
         app.MapGet("/api/Status/GetTaxAuthorityParams",
-            ((ISecureElementService se, IConfigurationStore configStore, ILoggerFactory lf, string reader) =>
+            ((ISecureElementService se, IConfigurationStore configStore, ILoggerFactory lf, string? reader) =>
                 V2TaxAuthorityParamsResponse(se, configStore, lf, reader)))
             .WithName("GetTaxAuthorityParamsV2Spec");
     }
@@ -1313,7 +1313,7 @@ public static class DaltedorApiHost
         licenseSvc.NotifyAdminAsync(eventType, severity, message, options.Value.Notifications.AdminAlertEmail, ct);
 
     /// <summary>Notifies the administrator when a wrong PIN has left the card with no tries.</summary>
-    private static async Task NotifyIfCardNowLockedAsync(ISecureElementService se, string reader, string uid, LicenseService licenseSvc, IOptions<DaltedorOptions> options, CancellationToken ct)
+    private static async Task NotifyIfCardNowLockedAsync(ISecureElementService se, string? reader, string uid, LicenseService licenseSvc, IOptions<DaltedorOptions> options, CancellationToken ct)
     {
         try
         {
@@ -1336,7 +1336,7 @@ public static class DaltedorApiHost
     /// Runs <paramref name="op"/> on a card session and returns its result, or the card error.
     /// A missing card is logged once until a card is seen again.
     /// </summary>
-    private static IResult TaxCoreSpec<T>(ISecureElementService se, string reader, ILoggerFactory lf, Func<ISecureElementSession, T> op)
+    private static IResult TaxCoreSpec<T>(ISecureElementService se, string? reader, ILoggerFactory lf, Func<ISecureElementSession, T> op)
     {
         try
         {
@@ -1490,7 +1490,7 @@ public static class DaltedorApiHost
     /// <summary>
     /// Legacy route for clients that still ask for the saved TaxCore configuration of the inserted card.
     /// </summary>
-    private static IResult V2TaxAuthorityParamsResponse(ISecureElementService se, IConfigurationStore configStore, ILoggerFactory lf, string reader)
+    private static IResult V2TaxAuthorityParamsResponse(ISecureElementService se, IConfigurationStore configStore, ILoggerFactory lf, string? reader)
     {
         string uid;
         try
@@ -1508,7 +1508,7 @@ public static class DaltedorApiHost
         return saved is not null ? Results.Ok(saved) : GscError(lf.CreateLogger("Pos.Fiscalization"), "2400");
     }
 
-    private static async Task<IResult> PosVerifyPinV2(HttpRequest req, ISecureElementService se, ISePinCache pinCache, ITokenService tokens, IDaltedorApiClient api, ICommandProcessor commandProcessor, ITaxRateStore taxRates, TaxRateProvisioning taxProvisioning, ITaxCoreEndpoint endpoint, ICaChainResolver caChainResolver, IPinLockoutStore pinLockout, IDaltedorClock clock, ILoggerFactory lf, LicenseService licenseSvc, IOptions<DaltedorOptions> notifyOptions, string reader, CancellationToken ct)
+    private static async Task<IResult> PosVerifyPinV2(HttpRequest req, ISecureElementService se, ISePinCache pinCache, ITokenService tokens, IDaltedorApiClient api, ICommandProcessor commandProcessor, ITaxRateStore taxRates, TaxRateProvisioning taxProvisioning, ITaxCoreEndpoint endpoint, ICaChainResolver caChainResolver, IPinLockoutStore pinLockout, IDaltedorClock clock, ILoggerFactory lf, LicenseService licenseSvc, IOptions<DaltedorOptions> notifyOptions, string? reader, CancellationToken ct)
     {
         using var body = new StreamReader(req.Body);
         string raw = await body.ReadToEndAsync();
@@ -1639,7 +1639,7 @@ public static class DaltedorApiHost
     /// <summary>
     /// V2 /api/status: device identity, card state and whether a PIN is needed.
     /// </summary>
-    private static IResult StatusResponse(ISecureElementService se, ISmartCardService cards, ISePinCache pinCache, IDaltedorClock clock, IOptions<DaltedorOptions> options, ITaxCoreEndpoint endpoint, IInvoiceRecordStore invoices, string reader)
+    private static IResult StatusResponse(ISecureElementService se, ISmartCardService cards, ISePinCache pinCache, IDaltedorClock clock, IOptions<DaltedorOptions> options, ITaxCoreEndpoint endpoint, IInvoiceRecordStore invoices, string? reader)
     {
         DeviceIdentity dev = options.Value.Device;
         DateTime dt = clock.DaltedorNow();
@@ -1695,7 +1695,7 @@ public static class DaltedorApiHost
     }
 
     /// <summary>V2 sign: signs with the PIN cached by an earlier /api/pin call.</summary>
-    private static async Task<IResult> PosSignInvoiceV2(InvoiceFiscalizationRequestStringV2 request, HttpRequest http, IPosInvoiceService pos, ISecureElementService se, ISePinCache pinCache, IConfigurationStore configStore, LicenseGate gate, AuditTrigger auditTrigger, ILoggerFactory lf, string reader)
+    private static async Task<IResult> PosSignInvoiceV2(InvoiceFiscalizationRequestStringV2 request, HttpRequest http, IPosInvoiceService pos, ISecureElementService se, ISePinCache pinCache, IConfigurationStore configStore, LicenseGate gate, AuditTrigger auditTrigger, ILoggerFactory lf, string? reader)
     {
         PosInvoiceRequest typedRequest = V2InvoiceRequestParser.Parse(request, out var v2ParseErrors);
         if (v2ParseErrors.Count > 0)

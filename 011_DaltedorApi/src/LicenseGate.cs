@@ -209,7 +209,7 @@ public sealed class LicenseGate
             var status = StatusFor(cert);
             if (status.State == FreeLimitState.Ok) return Ok;
 
-            var why = status.Reason == FreeLimitReason.TurnoverExceeded
+            var why = status.Reason == FreeLimitReason.Turnover
                 ? $"TIN {cert.Tin} is over the FJ${100000m:N0} Free edition limit " +
                   $"(FJ${status.Turnover:N2} this year across all PCs). ESDC Pro is required"
                 : $"this PC has not reached Veltrix for over {FreeEditionRules.NoContactLimit.TotalDays:N0} days, " +

@@ -88,7 +88,7 @@ internal sealed class StandInCard
                 0x33 => Reply(CertParams(), shortLe),
                 0x13 => RequirePin(() => SignInvoice(state, data)),
                 0x15 => RequirePin(() => state.LastSigned is { } last ? Reply(last, null) : Sw(0x6A88)),
-                0x21 => RequirePin(() => StartAudit(state)),
+                0x21 => StartAudit(state),
                 0x20 => EndAudit(state, data),
                 0x12 => RequirePin(() => state.AuditPayload is { } p ? Reply(p, null) : Sw(0x6306)),
                 0x40 => ForwardDirective(state, data),

@@ -67,6 +67,7 @@ public sealed class AuditTests : CoreTest
     [Fact]
     public void A_proof_of_audit_the_card_refuses_is_acked_as_failed()
     {
+        Sign(Invoice(5m));
         using var session = OpenSession();
         Get<IAuditService>().BuildProofRequest(session);
         var forged = new DaltedorCommand

@@ -1,8 +1,8 @@
 /*
  * Opens Secure Element sessions over PC/SC: takes the card lock, establishes a context, picks the
  * named reader or else the first reader with a card, connects to it and hands all three to a
- * PcscSecureElementSession, which releases them on Dispose. No reader or card gives a
- * SecureElementException with the "no card found" cashier code (2220).
+ * PcscSecureElementSession, which releases them on Dispose. No reader holding a card gives a
+ * SecureElementException with the "card not present" code (1300); a card that can't be reached, 2220.
  */
 using Microsoft.Extensions.Logging;
 using PCSC;
@@ -58,6 +58,6 @@ public sealed class PcscSecureElementService : ISecureElementService
             }
         }
 
-        throw new SecureElementException(0, "No reader holds a card.", 2220);
+        throw new SecureElementException(0, "No reader holds a card.", 1300);
     }
 }
