@@ -17,4 +17,12 @@ if [ -f .config/dotnet-tools.json ]; then dotnet tool restore; fi
 export MONO_IOMAP=all
 dotnet build Daltedor.sln -nologo -v q
 bash stubs/make-certs.sh
+# One TaxCore stand-in for every test project that needs it (they reuse a running one).
+(cd stubs/TaxCoreServer && exec dotnet bin/Debug/net10.0/TaxCoreServer.dll) >/tmp/daltedor-taxcore-tests.log 2>&1 &
+taxcore=$!
+trap 'kill $taxcore 2>/dev/null || true' EXIT
+until (exec 3<>/dev/tcp/127.0.0.1/7443) 2>/dev/null; do
+  kill -0 $taxcore 2>/dev/null || { cat /tmp/daltedor-taxcore-tests.log; exit 1; }
+  sleep 0.5
+done
 dotnet test Daltedor.sln --no-build -nologo

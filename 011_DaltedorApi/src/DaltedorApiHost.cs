@@ -22,6 +22,8 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
+using Serilog;
+using ILogger = Microsoft.Extensions.Logging.ILogger;
 using Microsoft.Net.Http.Headers;
 using Microsoft.OpenApi;
 using Daltedor.Configuration;
@@ -65,6 +67,13 @@ public static class DaltedorApiHost
     {
         // Core: configuration-driven options, smart-card infrastructure, ESDC pipeline services.
         builder.Services.AddDaltedor(builder.Configuration);
+
+        // The day's log file, in serilog's line layout, that DiagnosticsUploadService uploads:
+        // <DataDirectory>/logs/daltedor-yyyyMMdd.log.
+        string dataDirectory = builder.Configuration.GetSection("Daltedor").Get<DaltedorOptions>()?.DataDirectory ?? DaltedorPaths.MachineData;
+        builder.Logging.AddSerilog(new LoggerConfiguration()
+            .WriteTo.File(Path.Combine(dataDirectory, "logs", "daltedor-.log"), rollingInterval: RollingInterval.Day, shared: true)
+            .CreateLogger(), dispose: true);
 
         // API surface: OpenAPI document generation and Swagger UI. MapEndpoints enables both.
         builder.Services.AddEndpointsApiExplorer();
@@ -116,7 +125,7 @@ public static class DaltedorApiHost
 
         // Licensing: the device's license state, the licensing account (sign in/out), and the token verifier.
         builder.Services.AddSingleton(_ => new LicenseTokenVerifier());
-        builder.Services.AddSingleton(_ => new LicenseStore(DaltedorPaths.MachineData, DeviceFingerprint.Compute()));
+        builder.Services.AddSingleton(sp => new LicenseStore(sp.GetRequiredService<IOptions<DaltedorOptions>>().Value.DataDirectory, DeviceFingerprint.Compute()));
         builder.Services.AddSingleton(sp =>
         {
             LicensingOptions lic = sp.GetRequiredService<IOptions<DaltedorOptions>>().Value.Licensing;
@@ -479,7 +488,7 @@ public static class DaltedorApiHost
             {
                 _ = NotifyAdminAsync(licenseSvc, notifyOptions, "pin.elevation_requested", "warning",
                     $"Card {uid}: too many wrong PIN attempts ({pinLockout.GetFailureCount(uid)}). Windows-administrator approval requested.", ct);
-                if (!await WindowsElevation.PromptAsync(PinBlockMessage(uid, pinLockout), ct))
+                if (!await AdministratorApprovesAsync(PinBlockMessage(uid, pinLockout), ct))
                 {
                     pinCache.Clear();
                     _ = NotifyAdminAsync(licenseSvc, notifyOptions, "pin.elevation_declined", "warning", $"Card {uid}: administrator approval was declined or timed out — attempt blocked.", ct);
@@ -820,7 +829,7 @@ public static class DaltedorApiHost
             {
                 _ = NotifyAdminAsync(licenseSvc, notifyOptions, "pin.elevation_requested", "warning",
                     $"Card {uid}: too many wrong PIN attempts ({pinLockout.GetFailureCount(uid)}). Windows-administrator approval requested.", ct);
-                if (!await WindowsElevation.PromptAsync(PinBlockMessage(uid, pinLockout), ct))
+                if (!await AdministratorApprovesAsync(PinBlockMessage(uid, pinLockout), ct))
                 {
                     _ = NotifyAdminAsync(licenseSvc, notifyOptions, "pin.elevation_declined", "warning", $"Card {uid}: administrator approval was declined or timed out — attempt blocked.", ct);
                     return Results.Json(new
@@ -1044,22 +1053,22 @@ public static class DaltedorApiHost
         })
             .WithName("GetSignedInvoice");
 
-        v3.MapGet("/reports/daily", (IReportService reports, DateTime from, DateTime to, string uid)
+        v3.MapGet("/reports/daily", (IReportService reports, DateTime from, DateTime to, string? uid)
             => Results.Ok(reports.GetDailyReport(from, to, uid)))
             .WithName("GetDailyReport")
             .ExcludeFromDescription();
 
-        v3.MapGet("/reports/payment-types", (IReportService reports, DateTime from, DateTime to, string uid)
+        v3.MapGet("/reports/payment-types", (IReportService reports, DateTime from, DateTime to, string? uid)
             => Results.Ok(reports.GetPaymentTypes(from, to, uid)))
             .WithName("GetPaymentTypes")
             .ExcludeFromDescription();
 
-        v3.MapGet("/reports/tax-amounts", (IReportService reports, DateTime from, DateTime to, string uid)
+        v3.MapGet("/reports/tax-amounts", (IReportService reports, DateTime from, DateTime to, string? uid)
             => Results.Ok(reports.GetTaxAmounts(from, to, uid)))
             .WithName("GetTaxAmounts")
             .ExcludeFromDescription();
 
-        v3.MapGet("/reports/list-of-items", (IReportService reports, DateTime from, DateTime to, string uid)
+        v3.MapGet("/reports/list-of-items", (IReportService reports, DateTime from, DateTime to, string? uid)
             => Results.Ok(reports.GetListOfItems(from, to, uid)))
             .WithName("GetListOfItems")
             .ExcludeFromDescription();
@@ -1309,6 +1318,22 @@ public static class DaltedorApiHost
              + "A Windows administrator must approve before the next attempt is allowed. The Secure Element locks permanently after 5 total wrong attempts — approve only if you're sure the operator has the correct PIN.";
     }
 
+    /// <summary>
+    /// The Windows-administrator approval prompt. Where it can't be shown (no user32, no desktop
+    /// session) nobody can approve, so the attempt counts as declined.
+    /// </summary>
+    private static async Task<bool> AdministratorApprovesAsync(string reason, CancellationToken ct)
+    {
+        try
+        {
+            return await WindowsElevation.PromptAsync(reason, ct);
+        }
+        catch (Exception e) when (e is not OperationCanceledException)
+        {
+            return false;
+        }
+    }
+
     private static Task NotifyAdminAsync(LicenseService licenseSvc, IOptions<DaltedorOptions> options, string eventType, string severity, string message, CancellationToken ct) =>
         licenseSvc.NotifyAdminAsync(eventType, severity, message, options.Value.Notifications.AdminAlertEmail, ct);
 
@@ -1540,7 +1565,7 @@ public static class DaltedorApiHost
         {
             _ = NotifyAdminAsync(licenseSvc, notifyOptions, "pin.elevation_requested", "warning",
                 $"Card {uid}: too many wrong PIN attempts ({pinLockout.GetFailureCount(uid)}). Windows-administrator approval requested.", ct);
-            if (!await WindowsElevation.PromptAsync(PinBlockMessage(uid, pinLockout), ct))
+            if (!await AdministratorApprovesAsync(PinBlockMessage(uid, pinLockout), ct))
             {
                 pinCache.Clear();
                 _ = NotifyAdminAsync(licenseSvc, notifyOptions, "pin.elevation_declined", "warning", $"Card {uid}: administrator approval was declined or timed out — attempt blocked.", ct);

@@ -55,7 +55,7 @@ public sealed class DiagnosticsUploadService(
     /// </summary>
     private DateTime _lastStatusUtc = DateTime.MinValue;
 
-    private static string StatePath => Path.Combine(DaltedorPaths.MachineData, "diagnostics-upload.json");
+    private string StatePath => Path.Combine(options.CurrentValue.DataDirectory, "diagnostics-upload.json");
 
     private bool AccreditationTelemetryActive
     {
@@ -288,11 +288,11 @@ public sealed class DiagnosticsUploadService(
         return JsonSerializer.Serialize(snapshot);
     }
 
-    private static string LogFileFor(DateTime localDay) => Path.Combine(DaltedorPaths.Logs, $"daltedor-{localDay:yyyyMMdd}.log");
+    private string LogFileFor(DateTime localDay) => Path.Combine(options.CurrentValue.DataDirectory, "logs", $"daltedor-{localDay:yyyyMMdd}.log");
 
     /// <summary>The new lines since the cursor. A partly written line is held back by
     /// yielding only through the last newline — it's sent once it completes.</summary>
-    private static (string Text, long Pos, string File) ReadNewLines(UploadState state)
+    private (string Text, long Pos, string File) ReadNewLines(UploadState state)
     {
         var today = LogFileFor(DateTime.Now);
         // While the cursor still points at an earlier day's file, its unread tail is drained
@@ -365,7 +365,7 @@ public sealed class DiagnosticsUploadService(
         return (Encoding.UTF8.GetString(buffer, 0, lastNewline + 1), pos + lastNewline + 1);
     }
 
-    private static UploadState LoadState()
+    private UploadState LoadState()
     {
         try
         {
@@ -382,11 +382,11 @@ public sealed class DiagnosticsUploadService(
         }
     }
 
-    private static void SaveState(UploadState state)
+    private void SaveState(UploadState state)
     {
         try
         {
-            Directory.CreateDirectory(DaltedorPaths.MachineData);
+            Directory.CreateDirectory(options.CurrentValue.DataDirectory);
             File.WriteAllText(StatePath, JsonSerializer.Serialize(state, StateJson));
         }
         catch
