@@ -19,12 +19,9 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using Daltedor.Api;
-using Daltedor.App.Services;
 using Daltedor.Configuration;
 using Daltedor.Core;
-using Daltedor.Core.Fiscal;
 using Daltedor.Core.Security;
-using Daltedor.Core.Settings;
 using DispatcherTimer = System.Windows.Threading.DispatcherTimer;
 using Daltedor.Licensing;
 using Daltedor.SmartCard;
@@ -132,5 +129,5 @@ public partial class MainViewModel : ObservableObject
         }
     }
 
-    internal static string EncodeHtml(string v) => System.Net.WebUtility.HtmlEncode(v);
+    internal static string Attr(string v) => System.Net.WebUtility.HtmlEncode(v);
 }

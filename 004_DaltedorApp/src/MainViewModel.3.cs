@@ -17,7 +17,6 @@ using System.Text.Json;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Daltedor.Core.Fiscalization;
-using Daltedor.Core.Persistence;
 using Daltedor.Core.Reports;
 using Microsoft.Extensions.Logging;
 using System.Windows;
@@ -332,7 +331,7 @@ public partial class MainViewModel : ObservableObject
                 {
                     // When a finished import is on record, its done view replaces the missing-file
                     // error.
-                    ShowLocalImportDone(prompt: false);
+                    ShowLocalImportDone(automatic: false);
                 }
                 else
                 {

@@ -10,6 +10,7 @@
  */
 using System.Collections.ObjectModel;
 using System.Diagnostics;
+using System.IO;
 using System.Text;
 using System.Text.Json;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -18,11 +19,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using Daltedor.Api;
 using Daltedor.Licensing;
-using Daltedor.Core.Config;
 using Daltedor.Core.Metering;
-using Daltedor.Core.Logging;
-using Daltedor.Core.Receipts;
-using Daltedor.Core.Store;
 using Daltedor.Configuration;
 using Daltedor.SmartCard;
 
@@ -818,7 +815,7 @@ public partial class MainViewModel : ObservableObject
     // JSON helpers.
     // ------------------------------------------------------------------
 
-    private static string Str(JsonElement e, string prop, string fallback) =>
+    private static string Str(JsonElement e, string prop, string fallback = "") =>
         e.ValueKind == JsonValueKind.Object && e.TryGetProperty(prop, out JsonElement v) && v.ValueKind is not JsonValueKind.Null
             ? v.ValueKind == JsonValueKind.String ? v.GetString() ?? fallback : v.ToString()
             : fallback;

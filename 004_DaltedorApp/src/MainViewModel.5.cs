@@ -11,6 +11,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Daltedor.Api;
 using Daltedor.Core.Metering;
+using Daltedor.Licensing;
 
 namespace Daltedor.App;
 
@@ -105,8 +106,8 @@ public partial class MainViewModel : ObservableObject
         var showCheckNow = status.State != FreeLimitState.Ok && status.Reason == FreeLimitReason.NoContact;
 
         // Invoices still sign without the helper but cannot be sent — surface that with a fix card.
-        var helperState = _helperHealth?.State ?? NativeHelperState.NotChecked;
-        var helperProblem = helperState is NativeHelperState.Unreachable or NativeHelperState.Degraded;
+        var helperState = _helperHealth?.State ?? NativeHelperState.Unknown;
+        var helperProblem = helperState is NativeHelperState.Missing or NativeHelperState.Blocked;
         // Every action flag is cleared before the checks below, so only the branch that returns
         // can turn its button back on. This keeps a button from an earlier call from lingering.
         HeroShowsFixSmartCard = false;

@@ -12,9 +12,7 @@ using System.Windows;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Daltedor.Configuration;
-using Daltedor.Core.Data;
 using Daltedor.Core.Security;
-using Daltedor.Core.Services;
 using Daltedor.Licensing;
 using Daltedor.SmartCard;
 
@@ -105,8 +103,6 @@ public partial class MainViewModel : ObservableObject
         }
     }
 
-    [ObservableProperty] private bool _tourActive;
-    [ObservableProperty] private int _tourIndex;
     /// <summary>
     /// Both tour properties go through the same refresh.
     /// </summary>

@@ -25,8 +25,6 @@ using Daltedor.Core;
 using Daltedor.Core.Audit;
 using Daltedor.Core.Metering;
 using Daltedor.Core.Online;
-using Daltedor.Core.Reporting;
-using Daltedor.Core.Services;
 using Daltedor.Core.Storage;
 using Daltedor.Configuration;
 using Daltedor.Licensing;
@@ -189,14 +187,14 @@ public partial class MainViewModel : ObservableObject
         settingsMessage = string.Empty;
         NetworkExposureOptions = new ObservableCollection<NetworkExposureOption>
         {
-            new NetworkExposureOption(NetworkExposure.Loopback, "This PC only  ·  loopback (recommended)"),
+            new NetworkExposureOption(NetworkExposure.PcOnly, "This PC only  ·  loopback (recommended)"),
             new NetworkExposureOption(NetworkExposure.LocalNetwork, "Local network  ·  other PCs on your LAN"),
             new NetworkExposureOption(NetworkExposure.Public, "Public  ·  internet-facing (unauthenticated!)"),
         };
         licenseKeyInput = string.Empty;
         licenseMessage = string.Empty;
         turnoverNotice = string.Empty;
-        seatPickerMessage = string.Empty;
+        _seatPickerMessage = string.Empty;
         AvailableSeats = new ObservableCollection<SeatOption>();
         _tour =
         [
@@ -212,24 +210,24 @@ public partial class MainViewModel : ObservableObject
             new TourStep(5, "SettingsNetworkCard", "Who can reach it", "Keep XPOS ESDC to this PC (recommended), or open it to other tills on your network."),
             new TourStep(5, null, "You're all set", "That's the tour. Replay it any time from About > Take a tour."),
         ];
-        diagnosticsMessage = string.Empty;
-        heroTitle = "Checking…";
-        heroSubtitle = string.Empty;
-        heroState = "Warn";
+        _diagnosticsMessage = string.Empty;
+        _heroTitle = "Checking…";
+        _heroSubtitle = string.Empty;
+        _heroState = "Warn";
         _isFijiTime = true;
         _smartCardRunning = true;
         _setupCheckedUtc = DateTime.MinValue;
         _freeStatus = FreeLimitStatus.Ok;
         _freeStatusAtUtc = DateTime.MinValue;
         RecentInvoices = new ObservableCollection<SignedInvoiceVm>();
-        chipCardText = "—";
-        chipCardState = "Idle";
-        chipPinText = "—";
-        chipPinState = "Idle";
-        chipFrcsText = "—";
-        chipFrcsState = "Idle";
-        chipAuditText = "—";
-        chipAuditState = "Idle";
+        _chipCardText = "—";
+        _chipCardState = "Idle";
+        _chipPinText = "—";
+        _chipPinState = "Idle";
+        _chipFrcsText = "—";
+        _chipFrcsState = "Idle";
+        _chipAuditText = "—";
+        _chipAuditState = "Idle";
 
         _helperHealth = helperHealth;
         _licenseGate = licenseGate;

@@ -1,7 +1,7 @@
 /*
  * Immutable row records holding display-ready text for the tax-rate table, the invoice preview's
  * tax block and the guided tour, plus a selector option pairing a NetworkExposure value with its
- * label.
+ * label, and the main window's code-behind (the window itself is MainWindow.xaml).
  */
 using Daltedor.Configuration;
 using Daltedor.Core;
@@ -34,4 +34,22 @@ public sealed record NetworkExposureOption(NetworkExposure Value, string Display
     /// Display rather than the record's generated member listing.
     /// </summary>
     public override string ToString() => Display;
+}
+
+/// <summary>
+/// The main window. Its controls bind the view model (DataContext); the PIN box can't be bound,
+/// so its button hands the PIN to <see cref="MainViewModel.VerifyPinAsync"/> here.
+/// </summary>
+public partial class MainWindow : System.Windows.Window
+{
+    public MainWindow() => InitializeComponent();
+
+    /// <summary>Shows a notice from the view model in the bar at the top of the window.</summary>
+    public void ShowNotification(string title, string message) => Notification.Text = title + ": " + message;
+
+    private async void VerifyPin_Click(object sender, System.Windows.RoutedEventArgs e)
+    {
+        await ((MainViewModel)DataContext).VerifyPinAsync(PinBox.Password);
+        PinBox.Clear();
+    }
 }

@@ -4,7 +4,6 @@ using DALTEDOR.AB.Common.Util;
 using System.Collections.Generic;
 using Microsoft.SharePoint.Deployment;
 using Microsoft.SharePoint;
-using DALTEDOR.AB.Common.Impl.WSS.Util;
 using System.IO;
 
 namespace DALTEDOR.AB.Common.SP10.Migration

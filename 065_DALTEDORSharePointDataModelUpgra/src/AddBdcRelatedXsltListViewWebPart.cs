@@ -3,7 +3,6 @@ using System.Reflection;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint.WebPartPages;
-using DALTEDOR.Logging.Services;
 using DALTEDOR.SharePoint.Interoperation.Service;
 using System.Web.UI.WebControls.WebParts;
 

@@ -93,6 +93,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
                     InternalName, DisplayName);
                 throw new ApplicationException(msg);
             }
+            context["ExistBefore"] = false;
 
             SPList list = ListServiceInst.GetList(web, ListInternalName);
 

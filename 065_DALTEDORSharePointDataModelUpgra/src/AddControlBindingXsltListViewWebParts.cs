@@ -28,7 +28,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             {
                 try
                 {
-                    var webpart = limitedWebPartManager.WebParts.Cast<WebPart>()
+                    var webpart = limitedWebPartManager.WebParts.Cast<System.Web.UI.WebControls.WebParts.WebPart>()
                         .Where(wp => wp.Title == XsltListViewWebPartTitle)
                         .First() as XsltListViewWebPart;
 

@@ -9,7 +9,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
     {
         public string PageName;
         public string LibraryInternalName;
-        public PageLayouts Layout = PageLayouts.DefaultTemplate;
+        public PageLayouts Layout = PageLayouts.Body;
 
         public void Apply(DataModel model, SPWeb web, IDictionary<string, object> context)
         {

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Publishing;
 using System.Web.UI.WebControls.WebParts;
-using DALTEDOR.Logging.Utilities;
-using DALTEDOR.SharePoint.Entities;
-using DALTEDOR.SharePoint.Interoperation.Contracts;
 using DALTEDOR.SharePoint.Interoperation.Service;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements

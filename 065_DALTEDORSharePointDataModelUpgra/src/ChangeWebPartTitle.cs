@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
-using DALTEDOR.Logging.Services;
 using DALTEDOR.SharePoint.Interoperation.Service;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements

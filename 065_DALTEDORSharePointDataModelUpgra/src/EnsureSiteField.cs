@@ -82,7 +82,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements {
 					new AddColumnToSite(this.ColumnInfo) {
 						GroupDescription = this.GroupDescription,
 						IsRequired = isRequired,
-						RichText = noteColInfo.RichTextMode != RichTextMode.Custom
+						RichText = noteColInfo.RichText
 					}.Apply(model, web, localContext);
 				}
 				else {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.SharePoint;
 using DALTEDOR.SharePoint.Interoperation.Service;
-using DALTEDOR.SharePointDataModel.Service;
 using DALTEDOR.SharePointDataModel;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements

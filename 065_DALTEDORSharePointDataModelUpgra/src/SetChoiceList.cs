@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALTEDOR.Logging.Utilities;
-using DALTEDOR.SharePoint.Entities;
 using DALTEDOR.SharePoint.Interoperation.Service;
 using Microsoft.SharePoint.Taxonomy;
 using System.Collections.Specialized;
 using System.Collections;
-using DALTEDOR.Core.Extensions;
+using DALTEDOR.Core;
 using Microsoft.SharePoint;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements
@@ -41,13 +39,13 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             {
                 using (SPWeb webSite = web.Site.RootWeb)
                 {
-                    fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(webSite, InternalName));
+                    fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(webSite, new[] { InternalName }));
 
                 }
             }
             else
             {
-                fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(web, InternalName));
+                fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(web, new[] { InternalName }));
             }
 
             var choiceField = fields.Single() as SPFieldChoice;
@@ -68,12 +66,12 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             {
                 using (SPWeb webSite = web.Site.RootWeb)
                 {
-                    fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(webSite, InternalName));
+                    fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(webSite, new[] { InternalName }));
                 }
             }
             else
             {
-                fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(web, InternalName));
+                fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(web, new[] { InternalName }));
             }
             
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.SharePoint;
-using DALTEDOR.SharePointDataModel.Service;
 using DALTEDOR;
 using DALTEDOR.SharePointDataModel;
 using SPFieldTypes = Microsoft.SharePoint.SPFieldType;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.SharePoint;
 using DALTEDOR.SharePointDataModel;
-using DALTEDOR.SharePointDataModel.Service;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements
 {

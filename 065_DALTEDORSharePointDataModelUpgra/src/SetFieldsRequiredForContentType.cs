@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.SharePoint;
-using DALTEDOR.Logging.Utilities;
-using DALTEDOR.SharePoint.Entities;
-using DALTEDOR.SharePoint.Interoperation.Contracts;
-using DALTEDOR.SharePoint.Interoperation.Queries;
 using DALTEDOR.SharePoint.Interoperation.Service;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DALTEDOR.SharePointDataModel.Service;
 using Microsoft.SharePoint;
 using DALTEDOR.Caml;
 using DALTEDOR.SharePointDataModel;

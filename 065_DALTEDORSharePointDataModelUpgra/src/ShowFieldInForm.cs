@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using Microsoft.SharePoint;
-using DALTEDOR.Logging.Utilities;
-using DALTEDOR.SharePoint.Entities;
-using DALTEDOR.SharePoint.Interoperation.Contracts;
-using DALTEDOR.SharePoint.Interoperation.Queries;
 using DALTEDOR.SharePoint.Interoperation.Service;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements

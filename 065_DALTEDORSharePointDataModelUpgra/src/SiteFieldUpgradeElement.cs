@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Taxonomy;
-using DALTEDOR.Logging.Utilities;
-using DALTEDOR.SharePoint.Entities;
-using DALTEDOR.SharePoint.Interoperation.Contracts;
-using DALTEDOR.SharePoint.Interoperation.Queries;
 using DALTEDOR.SharePoint.Interoperation.Service;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Microsoft.SharePoint;
-using DALTEDOR.SharePointDataModel.Service;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.SharePoint;
 using DALTEDOR.Repository.Entities;
-using DALTEDOR.Common;
 using DALTEDOR.Repository;
 using System.Diagnostics.Contracts;
 

@@ -1,6 +1,5 @@
 using Microsoft.SharePoint;
 using DALTEDOR.Repository.Entities;
-using DALTEDOR.Common;
 using DALTEDOR.Repository;
 using System.Diagnostics.Contracts;
 

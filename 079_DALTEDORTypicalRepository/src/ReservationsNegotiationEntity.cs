@@ -1,7 +1,6 @@
 using System;
 using Microsoft.SharePoint;
 using DALTEDOR.Repository.Entities;
-using DALTEDOR.Common;
 using DALTEDOR.Repository;
 using System.Diagnostics.Contracts;
 

@@ -5,9 +5,7 @@ using System.Diagnostics.Contracts;
 using Microsoft.SharePoint;
 using DALTEDOR.Caml;
 using Microsoft.SharePoint.WebPartPages;
-using DALTEDOR.Common;
 
-using Microsoft.Office.DocumentManagement.DocumentSets;
 using Microsoft.SharePoint.Administration;
 
 

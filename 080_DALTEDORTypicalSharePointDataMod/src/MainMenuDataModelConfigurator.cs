@@ -24,7 +24,7 @@ namespace DALTEDOR.Typical.SharePointDataModel
         }
         private void MainMenuConfigureUpgrade(DataModel dataModel)
         {
-            DataModelModule module = dataModel.Module("MainMenu");           
+            ModuleDefinition module = dataModel.Module("MainMenu");           
             const string docTemplatesPath = @"C:\Program Files\Common Files\microsoft shared\Web Server Extensions\15\TEMPLATE\FEATURES\DALTEDOR.Typical_DALTEDOR.Typcal.Menu\DocTemplates\";
              module.Upgrade(0, 1)
                 .Do(new CreateList

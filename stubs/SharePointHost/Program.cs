@@ -13,7 +13,7 @@ using SharePointStandIn;
 
 namespace SharePointHost
 {
-    internal static class Program
+    internal static partial class Program
     {
         private static readonly string FarmFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "farm");
 
@@ -21,6 +21,7 @@ namespace SharePointHost
             "commands:\n" +
             "  create-site <url> [title] [owner-login]   create a site collection (template STS#0)\n" +
             "  show <url>                                show the web at <url>: permissions, lists, subwebs\n" +
+            DataModelHelp +
             "  help | exit";
 
         private static int Main(string[] args)
@@ -60,7 +61,7 @@ namespace SharePointHost
                             Show(web, "");
                         break;
                     default:
-                        Console.WriteLine(Help);
+                        if (!RunDataModel(words)) Console.WriteLine(Help);
                         break;
                 }
                 FarmStore.Save(FarmFolder);

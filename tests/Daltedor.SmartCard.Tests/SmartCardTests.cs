@@ -22,7 +22,7 @@ public sealed class SmartCardTests
     private static string Pin => Card.GetProperty("Pin").GetString()!;
 
     private static ISecureElementService SecureElement()
-        => new PcscSecureElementService(new CardAccessLock(), NullLogger<PcscSecureElementService>.Instance);
+        => new PcscSecureElementService(new CardAccessLock(), Options.Create(new DaltedorOptions()), NullLogger<PcscSecureElementService>.Instance);
 
     [Fact]
     public void Readers_are_listed_and_the_card_is_found()

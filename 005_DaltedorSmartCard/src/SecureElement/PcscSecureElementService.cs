@@ -5,6 +5,8 @@
  * SecureElementException with the "card not present" code (1300); a card that can't be reached, 2220.
  */
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+using Daltedor.Configuration;
 using PCSC;
 
 namespace Daltedor.SmartCard.SecureElement;
@@ -12,11 +14,13 @@ namespace Daltedor.SmartCard.SecureElement;
 public sealed class PcscSecureElementService : ISecureElementService
 {
     private readonly ICardAccessLock _cardLock;
+    private readonly IOptions<DaltedorOptions> _options;
     private readonly ILogger<PcscSecureElementService> _logger;
 
-    public PcscSecureElementService(ICardAccessLock cardLock, ILogger<PcscSecureElementService> logger)
+    public PcscSecureElementService(ICardAccessLock cardLock, IOptions<DaltedorOptions> options, ILogger<PcscSecureElementService> logger)
     {
         _cardLock = cardLock;
+        _options = options;
         _logger = logger;
     }
 
@@ -28,6 +32,8 @@ public sealed class PcscSecureElementService : ISecureElementService
         try
         {
             context = ContextFactory.Instance.Establish(SCardScope.System);
+            // A call that names no reader takes the configured one, else the first reader with a card.
+            readerName = string.IsNullOrWhiteSpace(readerName) ? _options.Value.ReaderName : readerName;
             string name = string.IsNullOrWhiteSpace(readerName) ? FirstReaderWithCard(context) : readerName;
             reader = context.ConnectReader(name, SCardShareMode.Shared, SCardProtocol.Any);
             return new PcscSecureElementSession(context, reader, cardLock, _logger);

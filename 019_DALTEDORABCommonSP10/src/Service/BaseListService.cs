@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Web;
 using System;
-using DALTEDOR.AB.Common.SP10.Enums;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Utilities;

@@ -4,7 +4,6 @@ using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint.Administration;
 using System.Web;
-using DALTEDOR.AB.Common.SP10.ConfigurationSection;
 using DALTEDOR.AB.Common.Util;
 
 namespace DALTEDOR.AB.Common.SP10.Service

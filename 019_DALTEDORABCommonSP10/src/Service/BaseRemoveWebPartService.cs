@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Web.UI.WebControls.WebParts;
 using Microsoft.SharePoint.WebPartPages;
+using WebPart = System.Web.UI.WebControls.WebParts.WebPart;
 using Microsoft.SharePoint;
 using DALTEDOR.AB.Common.Util;
 

@@ -8,7 +8,6 @@ using Microsoft.SharePoint.Administration;
 using System.Web.UI.WebControls.WebParts;
 using System.Linq;
 using DALTEDOR.AB.Common.Util;
-using DALTEDOR.AB.Common.SP10.ConfigurationSection;
 using System.IO;
 using System.Security.Permissions;
 using ReportGenerating;

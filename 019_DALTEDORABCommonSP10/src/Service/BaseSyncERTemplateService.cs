@@ -4,7 +4,6 @@ using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Utilities;
 using System.Collections.Generic;
 using DALTEDOR.AB.Common.Util;
-using DALTEDOR.AB.Common.SP10.Enums;
 
 
 namespace DALTEDOR.AB.Common.SP10.Service

@@ -1,6 +1,5 @@
 using System.Web;
 using System;
-using DALTEDOR.AB.Common.SP10.Enums;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Utilities;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Web.UI.WebControls.WebParts;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.WebPartPages;
+using WebPart = System.Web.UI.WebControls.WebParts.WebPart;
 using DALTEDOR.AB.Common.Util;
 
 namespace DALTEDOR.AB.Common.SP10.Service

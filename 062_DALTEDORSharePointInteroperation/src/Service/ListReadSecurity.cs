@@ -5,6 +5,14 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
     {
         ReadAllItems = 1,
 
-        ReadItemsThatWereCreatedByTheUser
+        ReadItemsThatWereCreatedByTheUser,
+
+        All = ReadAllItems,
+
+        AllUsers = ReadAllItems,
+
+        AllUsersContent = ReadAllItems,
+
+        ReadItemsThatUserCreated = ReadItemsThatWereCreatedByTheUser
     }
 }

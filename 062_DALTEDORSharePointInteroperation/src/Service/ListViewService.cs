@@ -7,7 +7,6 @@ namespace DALTEDOR.SharePoint.Interoperation.Service {
 	using System.Reflection;
 	using System.Diagnostics.Contracts;
 	using Microsoft.SharePoint;
-	using Microsoft.SharePoint.Publishing.WebControls;
 	using Microsoft.SharePoint.Utilities;
 	using Microsoft.SharePoint.Workflow;
 	using Microsoft.SharePoint.WebControls;
@@ -17,7 +16,6 @@ namespace DALTEDOR.SharePoint.Interoperation.Service {
 
 	using DALTEDOR.Core;
 	using DALTEDOR.Caml;
-	using DALTEDOR.SharePoint.Interoperation.Dynamic;
 	using System.IO;
 	using System.Xml;
 	using System.Xml.Serialization;

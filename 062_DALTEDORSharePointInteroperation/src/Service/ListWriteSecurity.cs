@@ -7,6 +7,14 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
 
         CreateItemsAndEditItemsThatWereCreatedByTheUser,
 
-        None = 4
+        None = 4,
+
+        All = CreateAndEditAllItems,
+
+        AllUsers = CreateAndEditAllItems,
+
+        AuthorOfTheItemContent = CreateItemsAndEditItemsThatWereCreatedByTheUser,
+
+        ReadCreatorItemsOnly = CreateItemsAndEditItemsThatWereCreatedByTheUser
     }
 }

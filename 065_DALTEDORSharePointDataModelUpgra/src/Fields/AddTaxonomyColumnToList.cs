@@ -5,9 +5,8 @@
  * internal and display names, to CreateTaxonomy.
  */
 using Microsoft.SharePoint;
-using DALTEDOR.SharePoint.Interoperation.Extensions;
+using DALTEDOR.SharePoint.Interoperation;
 using DALTEDOR.SharePoint.Interoperation.Service;
-using DALTEDOR.SharePointDataModel.Converter;
 using System.Linq;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements.Fields

@@ -8,7 +8,6 @@ using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.WebPartPages;
 using DALTEDOR.SharePoint.Interoperation.Service;
-using DALTEDOR.SharePointDataModel.Converter;
 using System.Collections.Generic;
 
 namespace DALTEDOR.SharePointDataModel.UpgradeElements.Forms

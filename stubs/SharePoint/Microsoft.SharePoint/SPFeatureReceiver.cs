@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.SharePoint.SPFeatureReceiver, the base of feature event receivers.
 namespace Microsoft.SharePoint
 {
-    public abstract class SPFeatureReceiver
+    public abstract partial class SPFeatureReceiver
     {
     }
 }

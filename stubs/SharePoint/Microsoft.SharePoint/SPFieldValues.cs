@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Microsoft.SharePoint
 {
-    public class SPFieldLookupValue
+    public partial class SPFieldLookupValue
     {
         public SPFieldLookupValue(int lookupId, string lookupValue)
         {
@@ -17,15 +17,16 @@ namespace Microsoft.SharePoint
         public string LookupValue { get; }
     }
 
-    public class SPFieldUserValue : SPFieldLookupValue
+    public partial class SPFieldUserValue : SPFieldLookupValue
     {
         public SPFieldUserValue(SPWeb web, int lookupId, string lookupValue)
             : base(lookupId, lookupValue)
         {
+            this.web = web;
         }
     }
 
-    public class SPFieldUserValueCollection : List<SPFieldUserValue>
+    public partial class SPFieldUserValueCollection : List<SPFieldUserValue>
     {
     }
 }

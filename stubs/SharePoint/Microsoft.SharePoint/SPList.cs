@@ -9,11 +9,36 @@ namespace Microsoft.SharePoint
 {
     public enum SPListTemplateType
     {
+        InvalidType = -1,
         GenericList = 100,
-        DocumentLibrary = 101
+        DocumentLibrary = 101,
+        Survey = 102,
+        Links = 103,
+        Announcements = 104,
+        Contacts = 105,
+        Events = 106,
+        Tasks = 107,
+        DiscussionBoard = 108,
+        PictureLibrary = 109,
+        DataSources = 110,
+        WebTemplateCatalog = 111,
+        UserInformation = 112,
+        WebPartCatalog = 113,
+        ListTemplateCatalog = 114,
+        XMLForm = 115,
+        MasterPageCatalog = 116,
+        WebPageLibrary = 119,
+        DataConnectionLibrary = 130,
+        WorkflowHistory = 140,
+        GanttTasks = 150,
+        HelpLibrary = 151,
+        TasksWithTimelineAndHierarchy = 171,
+        SolutionCatalog = 121,
+        HomePageLibrary = 212,
+        MySiteDocumentLibrary = 700
     }
 
-    public class SPList : SPSecurableObject
+    public partial class SPList : SPSecurableObject
     {
         internal readonly ListData Data;
 
@@ -27,7 +52,7 @@ namespace Microsoft.SharePoint
 
         public Guid ID => Data.Id;
 
-        public string Title => Data.Title;
+        public string Title { get { return Data.Title; } set { Data.Title = value; } }
 
         public SPFolder RootFolder => new SPFolder(this, null);
 
@@ -54,7 +79,7 @@ namespace Microsoft.SharePoint
         internal override SPWeb SecurityWeb => ParentWeb;
     }
 
-    public class SPListCollection : IEnumerable
+    public partial class SPListCollection : IEnumerable
     {
         private readonly SPWeb web;
 

@@ -15,7 +15,7 @@ namespace Microsoft.SharePoint
         Folder = 1
     }
 
-    public class SPListItem : SPSecurableObject
+    public partial class SPListItem : SPItem
     {
         internal readonly ItemData Data;
         private readonly Dictionary<string, object> values;
@@ -33,10 +33,10 @@ namespace Microsoft.SharePoint
 
         public string Title => this["Title"] as string;
 
-        public object this[string fieldName]
+        public override object this[string fieldName]
         {
-            get { return values.TryGetValue(fieldName, out var value) ? value : null; }
-            set { values[fieldName] = value; }
+            get { return values.TryGetValue(fieldName, out var value) ? value : BuiltInValue(fieldName); }
+            set { values[fieldName] = StoredValue(value); }
         }
 
         public SPFolder Folder => Data.FileSystemObjectType == (int)SPFileSystemObjectType.Folder ? new SPFolder(ParentList, this) : null;
@@ -52,6 +52,7 @@ namespace Microsoft.SharePoint
                 list.Items.Add(Data);
             }
             Data.Values = new Dictionary<string, object>(values);
+            ParentList.LastItemModifiedDate = DateTime.UtcNow;
         }
 
         internal override SecurableData SecurableData => Data;
@@ -69,7 +70,7 @@ namespace Microsoft.SharePoint
         internal override SPWeb SecurityWeb => ParentList.ParentWeb;
     }
 
-    public class SPListItemCollection : IEnumerable
+    public partial class SPListItemCollection : IEnumerable
     {
         private readonly SPList list;
 
@@ -78,7 +79,7 @@ namespace Microsoft.SharePoint
             this.list = list;
         }
 
-        private List<ItemData> Data => list.Data.Items.Where(i => i.FileSystemObjectType != (int)SPFileSystemObjectType.Folder).ToList();
+        private List<ItemData> Data => queried ?? list.Data.Items.Where(i => i.FileSystemObjectType != (int)SPFileSystemObjectType.Folder).ToList();
 
         public int Count => Data.Count;
 

@@ -13,17 +13,18 @@ namespace Microsoft.SharePoint
         public abstract int ID { get; }
     }
 
-    public abstract class SPPrincipal : SPMember
+    public abstract partial class SPPrincipal : SPMember
     {
         public abstract string Name { get; }
     }
 
-    public class SPUser : SPPrincipal
+    public partial class SPUser : SPPrincipal
     {
         private readonly UserData data;
 
         internal SPUser(SPSite site, UserData data)
         {
+            this.site = site;
             this.data = data;
         }
 
@@ -31,15 +32,16 @@ namespace Microsoft.SharePoint
 
         public override string Name => data.Name;
 
-        public string LoginName => data.LoginName;
+        public override string LoginName => data.LoginName;
     }
 
-    public class SPGroup : SPPrincipal
+    public partial class SPGroup : SPPrincipal
     {
         private readonly GroupData data;
 
         internal SPGroup(SPSite site, GroupData data)
         {
+            this.site = site;
             this.data = data;
         }
 
@@ -48,7 +50,7 @@ namespace Microsoft.SharePoint
         public override string Name => data.Name;
     }
 
-    public class SPUserCollection : IEnumerable
+    public partial class SPUserCollection : IEnumerable
     {
         private readonly SPSite site;
         private readonly Func<UserData, bool> filter;
@@ -76,7 +78,7 @@ namespace Microsoft.SharePoint
         public IEnumerator GetEnumerator() => Data.Select(u => new SPUser(site, u)).ToList().GetEnumerator();
     }
 
-    public class SPGroupCollection : IEnumerable
+    public partial class SPGroupCollection : IEnumerable
     {
         private readonly SPSite site;
 
@@ -105,6 +107,6 @@ namespace Microsoft.SharePoint
             site.Data.Groups.Add(group);
         }
 
-        public IEnumerator GetEnumerator() => site.Data.Groups.Select(g => new SPGroup(site, g)).ToList().GetEnumerator();
+        public IEnumerator GetEnumerator() => site.Data.Groups.Where(filter).Select(g => new SPGroup(site, g)).ToList().GetEnumerator();
     }
 }

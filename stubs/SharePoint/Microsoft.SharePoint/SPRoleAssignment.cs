@@ -34,7 +34,7 @@ namespace Microsoft.SharePoint
         public IEnumerator GetEnumerator() => definitions.GetEnumerator();
     }
 
-    public class SPRoleAssignmentCollection : IEnumerable
+    public partial class SPRoleAssignmentCollection : IEnumerable
     {
         private readonly SPSecurableObject owner;
 

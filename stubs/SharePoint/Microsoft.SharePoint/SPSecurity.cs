@@ -2,7 +2,7 @@
 // the same with or without elevation.
 namespace Microsoft.SharePoint
 {
-    public static class SPSecurity
+    public static partial class SPSecurity
     {
         public delegate void CodeToRunElevated();
 

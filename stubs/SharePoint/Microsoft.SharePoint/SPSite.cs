@@ -6,7 +6,7 @@ using SharePointStandIn;
 
 namespace Microsoft.SharePoint
 {
-    public class SPSite : IDisposable
+    public partial class SPSite : IDisposable
     {
         internal readonly SiteData Data;
         private readonly string requestedUrl;

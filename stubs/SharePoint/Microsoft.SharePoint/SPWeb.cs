@@ -5,7 +5,7 @@ using SharePointStandIn;
 
 namespace Microsoft.SharePoint
 {
-    public class SPWeb : SPSecurableObject, IDisposable
+    public partial class SPWeb : SPSecurableObject, IDisposable
     {
         internal readonly WebData Data;
         internal readonly SPWeb Parent;

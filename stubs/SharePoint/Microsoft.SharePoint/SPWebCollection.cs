@@ -6,7 +6,7 @@ using SharePointStandIn;
 
 namespace Microsoft.SharePoint
 {
-    public class SPWebCollection : IEnumerable
+    public partial class SPWebCollection : IEnumerable
     {
         private readonly SPWeb web;
 
@@ -29,6 +29,6 @@ namespace Microsoft.SharePoint
 
         private SPWeb Open(WebData data) => new SPWeb(web.Site, data, web, Urls.Combine(web.RelativePath, data.Name));
 
-        public IEnumerator GetEnumerator() => web.Data.Webs.Select(Open).ToList().GetEnumerator();
+        public IEnumerator GetEnumerator() => AllOf().ToList().GetEnumerator();
     }
 }

@@ -34,7 +34,7 @@ namespace SharePointStandIn
     }
 
     [DataContract(Namespace = "")]
-    internal class FarmData
+    internal partial class FarmData
     {
         [DataMember] public List<SiteData> Sites = new List<SiteData>();
 
@@ -47,7 +47,7 @@ namespace SharePointStandIn
     }
 
     [DataContract(Namespace = "")]
-    internal class SiteData
+    internal partial class SiteData
     {
         [DataMember] public Guid Id;
         [DataMember] public string Url;
@@ -66,7 +66,7 @@ namespace SharePointStandIn
     }
 
     [DataContract(Namespace = "")]
-    internal class WebData : SecurableData
+    internal partial class WebData : SecurableData
     {
         [DataMember] public Guid Id;
         [DataMember] public string Name;
@@ -80,7 +80,7 @@ namespace SharePointStandIn
     }
 
     [DataContract(Namespace = "")]
-    internal class ListData : SecurableData
+    internal partial class ListData : SecurableData
     {
         [DataMember] public Guid Id;
         [DataMember] public string Title;
@@ -93,7 +93,7 @@ namespace SharePointStandIn
     }
 
     [DataContract(Namespace = "")]
-    internal class ItemData : SecurableData
+    internal partial class ItemData : SecurableData
     {
         [DataMember] public int Id;
         [DataMember] public Guid UniqueId;
@@ -122,7 +122,7 @@ namespace SharePointStandIn
     }
 
     [DataContract(Namespace = "")]
-    internal class UserData
+    internal partial class UserData
     {
         [DataMember] public int Id;
         [DataMember] public string LoginName;
@@ -132,7 +132,7 @@ namespace SharePointStandIn
     }
 
     [DataContract(Namespace = "")]
-    internal class GroupData
+    internal partial class GroupData
     {
         [DataMember] public int Id;
         [DataMember] public string Name;

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.SharePoint.Utilities (SPUtility); its members come with their callers.
 namespace Microsoft.SharePoint.Utilities
 {
-    public static class SPUtility
+    public static partial class SPUtility
     {
     }
 }

@@ -4,11 +4,11 @@ using System.Web.UI;
 
 namespace Microsoft.SharePoint.WebControls
 {
-    public abstract class BaseFieldControl : Control, INamingContainer
+    public abstract partial class BaseFieldControl : Control, INamingContainer
     {
     }
 
-    public class LayoutsPageBase : Page
+    public partial class LayoutsPageBase : Page
     {
     }
 }

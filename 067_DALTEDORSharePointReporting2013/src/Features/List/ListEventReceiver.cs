@@ -1,7 +1,5 @@
 using DALTEDOR.Typical.BL.EventReceiver.Service;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.BusinessData.MetadataModel;
-using Microsoft.SharePoint.BusinessData.Administration;
 using System.Runtime.InteropServices;
 using Microsoft.SharePoint.Administration;
 

@@ -6,7 +6,7 @@ using SharePointStandIn;
 
 namespace Microsoft.SharePoint.Administration
 {
-    public class SPWebApplication
+    public partial class SPWebApplication
     {
         private SPWebApplication(string url)
         {

@@ -1,0 +1,129 @@
+using System;
+using System.Linq;
+using System.Web.UI;
+using DALTEDOR.LookupColumn.WebControls;
+using DALTEDOR.SharePointDataModel.UpgradeElements;
+using Microsoft.SharePoint;
+using Microsoft.SharePoint.Administration;
+
+namespace DALTEDOR.SharePointDataModel.Tests
+{
+    public class DataModelTests
+    {
+        private readonly DataModelConfigurationService service = new DataModelConfigurationService();
+
+        private static SPWeb CreateWeb()
+        {
+            var url = "http://intranet.test/sites/dm" + Guid.NewGuid().ToString("N");
+            var site = SPWebApplication.Lookup(new Uri(url)).Sites.Add(url, "Портал", "", 1049, "STS#0", @"CONTOSO\owner", "Владелец", "owner@contoso.test");
+            SPContext.Current = new SPContext { Web = site.RootWeb };
+            return site.RootWeb;
+        }
+
+        // Release 1 makes the lists; release 2 adds a column, then a lookup to the list of module "Regions".
+        private static DataModel Model(int release)
+        {
+            var model = new DataModel("Test");
+            var contracts = model.Module("Contracts");
+            contracts.Upgrade(0, 1, "Списки")
+                .Do(new CreateList { InternalName = "Contragents", Title = "Контрагенты", ListTemplateType = SPListTemplateType.GenericList })
+                .Do(new CreateList { InternalName = "Contracts", Title = "Договоры", ListTemplateType = SPListTemplateType.GenericList })
+                .Do(new AddLookupColumnWithPicker { ListInternalName = "Contracts", InternalName = "Contragent", DisplayName = "Контрагент", LookupListInternalName = "Contragents", LookupListFieldName = "Title" })
+                .Undo(new RemoveList { InternalName = "Contragents" })
+                .Undo(new RemoveList { InternalName = "Contracts" });
+            if (release >= 2)
+                contracts.Upgrade(1, 2, "Сумма и регион")
+                    .Do(new AddNumberColumnToList { ListInternalName = "Contracts", InternalName = "Amount", DisplayName = "Сумма" })
+                    .Do(new AddLookupColumnToList { ListInternalName = "Contracts", InternalName = "Region", DisplayName = "Регион", LookupListInternalName = "Regions", LookupListFieldName = "Title" })
+                    .Undo(new RemoveListColumn { ListInternalName = "Contracts", InternalName = "Amount" })
+                    .Undo(new RemoveListColumn { ListInternalName = "Contracts", InternalName = "Region" });
+            model.Module("Regions").Upgrade(0, 1, "Регионы")
+                .Do(new CreateList { InternalName = "Regions", Title = "Регионы", ListTemplateType = SPListTemplateType.GenericList })
+                .Undo(new RemoveList { InternalName = "Regions" });
+            return model;
+        }
+
+        private static string[] Lists(SPWeb web) => web.Lists.Cast<SPList>().Select(l => l.RootFolder.Name).OrderBy(n => n).ToArray();
+
+        private static SPList Contracts(SPWeb web) => web.GetList(web.ServerRelativeUrl + "/Lists/Contracts");
+
+        [Fact]
+        public void Install_RunsTheWholeChainAndStoresTheVersionReached()
+        {
+            var web = CreateWeb();
+            service.Install(Model(2), "Regions", web);
+            service.Install(Model(2), "Contracts", web);
+
+            Assert.Equal(new[] { "Contracts", "Contragents", "Regions" }, Lists(web));
+            Assert.True(Contracts(web).Fields.ContainsField("Region"));
+            Assert.Equal("2", web.Properties["TestContracts"]);
+        }
+
+        [Fact]
+        public void Upgrade_TakesInstalledModulesToTheNextVersionAndLeavesOthersAlone()
+        {
+            var web = CreateWeb();
+            service.Install(Model(1), "Regions", web);
+            service.Install(Model(1), "Contracts", web);
+            var model = Model(2);
+            model.Module("Phones").Upgrade(0, 1).Do(new CreateList { InternalName = "Phones", Title = "Телефоны", ListTemplateType = SPListTemplateType.GenericList });
+
+            service.Upgrade(model, web);
+
+            Assert.Equal("2", web.Properties["TestContracts"]);
+            Assert.True(Contracts(web).Fields.ContainsField("Amount"));
+            Assert.DoesNotContain("Phones", Lists(web));
+        }
+
+        [Fact]
+        public void FailingStep_RollsBackTheStartedStepsAndKeepsTheVersion()
+        {
+            var web = CreateWeb();
+            service.Install(Model(1), "Contracts", web);
+
+            // Release 2 adds "Amount", then fails: its lookup list belongs to module "Regions", not installed.
+            var failure = Assert.ThrowsAny<Exception>(() => service.Upgrade(Model(2), web));
+
+            Assert.Equal("Сумма и регион", failure.Data["UpgradeDefinitionLabel"]);
+            Assert.False(Contracts(web).Fields.ContainsField("Amount"));
+            Assert.Equal("1", web.Properties["TestContracts"]);
+        }
+
+        [Fact]
+        public void Uninstall_RetractsTheVersionsNewestFirstDownToZero()
+        {
+            var web = CreateWeb();
+            service.Install(Model(2), "Regions", web);
+            service.Install(Model(2), "Contracts", web);
+
+            service.Uninstall(Model(2), "Contracts", web);
+
+            Assert.Equal(new[] { "Regions" }, Lists(web));
+            Assert.Equal("0", web.Properties["TestContracts"]);
+        }
+
+        [Fact]
+        public void LookupWithPicker_ValueSetThroughItsControlIsSavedAndRead()
+        {
+            var web = CreateWeb();
+            service.Install(Model(1), "Contracts", web);
+            var contragent = web.GetList(web.ServerRelativeUrl + "/Lists/Contragents").AddItem();
+            contragent["Title"] = "Acme";
+            contragent.Update();
+
+            var item = Contracts(web).AddItem();
+            var field = Contracts(web).Fields.GetFieldByInternalName("Contragent");
+            var control = field.FieldRenderingControl;
+            control.ListItem = item;
+            new Page().Controls.Add(control);
+            control.Value = contragent.ID.ToString();
+            item["Contragent"] = control.Value;
+            item.Update();
+
+            Assert.IsType<SPFieldDualListItem>(field);
+            var read = new SPFieldLookupValue((string)Contracts(web).GetItemById(item.ID)["Contragent"]);
+            Assert.Equal(contragent.ID, read.LookupId);
+            Assert.Equal("Acme", read.LookupValue);
+        }
+    }
+}
