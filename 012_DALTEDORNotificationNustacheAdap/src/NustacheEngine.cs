@@ -4,7 +4,7 @@ namespace DALTEDOR.Notification.NustacheAdapter
     {
         public string Parse(string templateText, object dataModel)
         {
-            return Nustache.Core.Render.StringToString(templateText, dataModel);
+            return new Stubble.Core.Builders.StubbleBuilder().Build().Render(templateText, dataModel);
         }
     }
 }

@@ -3,6 +3,7 @@ using Microsoft.Practices.Unity;
 using DALTEDOR.Logging;
 using DALTEDOR.Notification;
 using DALTEDOR.Notification.RazorAdapter;
+using DALTEDOR.Notification.TasksNotifier;
 using DALTEDOR.SharePoint.Unity;
 
 namespace DALTEDOR.Agreement.Initialization
@@ -36,9 +37,11 @@ namespace DALTEDOR.Agreement.Initialization
             container.RegisterInstance(AgreementDataModelName, new SharePointDataModel.AgreementDataModelConfigurator().GetDataModel());
             container.RegisterInstance(AgreementNotificationPolicyName, new PolicyConfigurator().GetNotificationPolicy());
             container.RegisterInstance("EmailNotifier.From", "noreply@mail.example");
-            container.RegisterInstance("EmailNotifier.IgnoreEmptyEmail", true);
+            container.RegisterInstance("EmailNotifier.IgnoreEmptyEmail", bool.TrueString);
             container.RegisterInstance("EmailNotifier.NotificationTemplatesLibraryInternalName", "AgreementTemplateLibrary");
-            container.RegisterInstance<ITemplateEngine>(new RazorEngine());
+            container.RegisterInstance(new TasksRepository("Задачи согласования"));
+            container.RegisterInstance("TaskNotifier.NotificationTemplatesLibraryInternalName", "AgreementTemplateLibrary");
+            container.RegisterInstance<ITemplateEngine>(new Notification.RazorAdapter.RazorEngine());
 
             var logger = new Logger { ApplicationName = AgreementDataModelName };
             container.RegisterInstance<ILog>(logger);

@@ -2,6 +2,8 @@ using DALTEDOR.SharePointDataModel;
 using DALTEDOR.SharePointDataModel.UpgradeElements;
 using Microsoft.SharePoint;
 using System;
+using System.IO;
+using Microsoft.SharePoint.Utilities;
 
 namespace DALTEDOR.Agreement.SharePointDataModel
 {
@@ -31,6 +33,12 @@ namespace DALTEDOR.Agreement.SharePointDataModel
         /// Список задач согласования
         /// </summary>
         private const string taskListName = "TaskAgreement";
+
+        /// <summary>
+        /// Папка шаблонов оповещений в каталоге компонента (15\TEMPLATE\FEATURES)
+        /// </summary>
+        private static readonly string templatesFolder = Path.Combine(SPUtility.GetVersionedGenericSetupPath("TEMPLATE", 15),
+            "FEATURES", "DALTEDOR.Agreement_DALTEDOR.Agreement", "AgreementTemplates");
 
         /// <summary>
         /// Возвращает описание модели в библиотеке DALTEDOR
@@ -341,31 +349,31 @@ namespace DALTEDOR.Agreement.SharePointDataModel
                 })
                 .Do(new AddFileToDocumentLibrary
                 {
-                    FileFullPath = @"C:\Program Files\Common Files\microsoft shared\Web Server Extensions\15\TEMPLATE\FEATURES\DALTEDOR.Agreement_DALTEDOR.Agreement\AgreementTemplates\NewAgreementTaskTemplate.cshtml",
+                    FileFullPath = Path.Combine(templatesFolder, "NewAgreementTaskTemplate.cshtml"),
                     FileName = @"NewAgreementTaskTemplate.cshtml",
                     LibInternalName = @"AgreementTemplateLibrary"
                 })
                 .Do(new AddFileToDocumentLibrary
                 {
-                    FileFullPath = @"C:\Program Files\Common Files\microsoft shared\Web Server Extensions\15\TEMPLATE\FEATURES\DALTEDOR.Agreement_DALTEDOR.Agreement\AgreementTemplates\UpdateAgreementTaskTemplate.cshtml",
+                    FileFullPath = Path.Combine(templatesFolder, "UpdateAgreementTaskTemplate.cshtml"),
                     FileName = @"UpdateAgreementTaskTemplate.cshtml",
                     LibInternalName = @"AgreementTemplateLibrary"
                 })
                 .Do(new AddFileToDocumentLibrary
                 {
-                    FileFullPath = @"C:\Program Files\Common Files\microsoft shared\Web Server Extensions\15\TEMPLATE\FEATURES\DALTEDOR.Agreement_DALTEDOR.Agreement\AgreementTemplates\CompleteAgreementTaskTemplate.cshtml",
+                    FileFullPath = Path.Combine(templatesFolder, "CompleteAgreementTaskTemplate.cshtml"),
                     FileName = @"CompleteAgreementTaskTemplate.cshtml",
                     LibInternalName = @"AgreementTemplateLibrary"
                 })
                 .Do(new AddFileToDocumentLibrary
                 {
-                    FileFullPath = @"C:\Program Files\Common Files\microsoft shared\Web Server Extensions\15\TEMPLATE\FEATURES\DALTEDOR.Agreement_DALTEDOR.Agreement\AgreementTemplates\ProcessCompleted.cshtml",
+                    FileFullPath = Path.Combine(templatesFolder, "ProcessCompleted.cshtml"),
                     FileName = @"ProcessCompleted.cshtml",
                     LibInternalName = @"AgreementTemplateLibrary"
                 })
                 .Do(new AddFileToDocumentLibrary
                 {
-                    FileFullPath = @"C:\Program Files\Common Files\microsoft shared\Web Server Extensions\15\TEMPLATE\FEATURES\DALTEDOR.Agreement_DALTEDOR.Agreement\AgreementTemplates\StageChanged.cshtml",
+                    FileFullPath = Path.Combine(templatesFolder, "StageChanged.cshtml"),
                     FileName = @"StageChanged.cshtml",
                     LibInternalName = @"AgreementTemplateLibrary"
                 })

@@ -52,7 +52,7 @@ namespace DALTEDOR.Notification
 			{
 				var userName = addressee.To == null ? "" : addressee.To.Name;
 				var warnMessage = string.Format("У пользователя {0} не задан адрес электронной почты", userName);
-				if (string.IsNullOrEmpty(IgnoreEmptyEmail) || IgnoreEmptyEmail == Boolean.FalseString)
+				if (string.IsNullOrEmpty(IgnoreEmptyEmail) || IgnoreEmptyEmail == Boolean.TrueString)
 				{
 					Log.Info(warnMessage);
 					return;
@@ -61,7 +61,7 @@ namespace DALTEDOR.Notification
 				Log.Error(warnMessage, exception);
 				throw exception;
 			}
-			Log.Info("Оповещение адресата", new[] { addressee.Email });
+			Log.Info("Оповещение адресата", new[] { addressee.Email }, "");
 			// формируем текст оповещения
 			var from = String.IsNullOrEmpty(From) ? context.Site.WebApplication.OutboundMailSenderAddress : From;
             var body = this.NotificationTextGenerator.Generate(NotificationTemplatesLibraryInternalName, notification, addressee.To, context);

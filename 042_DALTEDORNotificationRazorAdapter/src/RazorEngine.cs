@@ -8,12 +8,9 @@ namespace DALTEDOR.Notification.RazorAdapter
         {
             var conf = new global::RazorEngine.Configuration.TemplateServiceConfiguration();
             conf.Debug = false;
-            conf.CachingProvider = new DefaultCachingProvider();
 
-            var service = RazorEngineService.Create(conf);
-            service.AddTemplate("template.cshtml", templateText);
-            service.Compile("template.cshtml");
-            var str = service.RunCompile("template.cshtml", dataModel.GetType(), dataModel);
+            var service = new TemplateService(conf);
+            var str = service.Parse(templateText, dataModel, null, null);
 
             return str;
         }

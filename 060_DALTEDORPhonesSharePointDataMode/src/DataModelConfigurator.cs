@@ -8,6 +8,7 @@ using DALTEDOR.Caml;
 using Microsoft.SharePoint;
 using DALTEDOR.SharePointDataModel.UpgradeElements;
 using DALTEDOR.Core;
+using Constants = DALTEDOR.Core.Constants;
 
 namespace DALTEDOR.Phones.SharePointDataModel
 {

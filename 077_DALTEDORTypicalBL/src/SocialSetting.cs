@@ -9,7 +9,6 @@
 using System;
 using System.Linq;
 using Microsoft.SharePoint;
-using FluentRibbon.Builder;
 using FluentRibbon.Definitions;
 using DALTEDOR.SharePoint.Interoperation.Service;
 using System.Web.UI;
@@ -19,7 +18,6 @@ using FluentRibbon;
 using Microsoft.SharePoint.Utilities;
 using System.Web.UI.WebControls;
 using DALTEDOR.Logging;
-using FluentRibbon.Definitions.EventHandlers;
 using Microsoft.SharePoint.Workflow;
 
 namespace DALTEDOR.Typical.BL

@@ -33,10 +33,10 @@ namespace DALTEDOR.Typical.Repository
             // Car is a lookup field on the entity, so machineId is compared as a lookup value
             // rather than as text.
             Filter carFilter = new Filter(FilterType.Eq, "Car", machineId, FilterValueType.Lookup);
-            // min bounds EndDate with Le against beginEvent and max bounds EventDate with Gt
-            // against endEvent; both compare as DateTime values.
-            Filter min = new Filter(FilterType.Le, "EndDate", beginEvent, FilterValueType.DateTime);
-            Filter max = new Filter(FilterType.Gt, "EventDate", endEvent, FilterValueType.DateTime);
+            // A booking overlaps when it ends on or after beginEvent and starts before endEvent;
+            // both compare as DateTime values.
+            Filter min = new Filter(FilterType.Geq, "EndDate", beginEvent, FilterValueType.DateTime);
+            Filter max = new Filter(FilterType.Lt, "EventDate", endEvent, FilterValueType.DateTime);
             return ListItemAccessor.GetEntities(carFilter * min * max, web, false, 0);
         }
 

@@ -35,7 +35,7 @@ namespace DALTEDOR.Typical.Repository
             Query camlQry = new Query();
             // Template names are the list's internal name plus .xls, so listInternalName "Orders"
             // looks for "Orders.xls".
-            camlQry.Where = new Filter(FilterType.Eq, "Name", listInternalName + defaultPatternExtention, FilterValueType.Text);
+            camlQry.Where = new Filter(FilterType.Eq, "FileLeafRef", listInternalName + defaultPatternExtention, FilterValueType.Text);
 
             // Only the first match is used, so duplicate names resolve to whichever one the query
             // yields first.
@@ -59,7 +59,7 @@ namespace DALTEDOR.Typical.Repository
         {
             Contract.Requires(web != null);
             Query camlQry = new Query();
-            camlQry.Where = new Filter(FilterType.Eq, "Name", defaultPattern, FilterValueType.Text);
+            camlQry.Where = new Filter(FilterType.Eq, "FileLeafRef", defaultPattern, FilterValueType.Text);
             var result = ListItemAccessor.GetEntities(camlQry, web, 0).FirstOrDefault();
             return result;
         }

@@ -86,6 +86,6 @@ namespace DALTEDOR.Typical.SharePointDataModel
                 });
         }
 
-        private string FilePath = "C:\\Program Files\\Common Files\\microsoft shared\\Web Server Extensions\\15\\TEMPLATE\\FEATURES\\DALTEDOR.Typical_DALTEDOR.Typcal.Menu\\DocTemplates\\Транспортный отдел.html";
+        private string FilePath = Microsoft.SharePoint.Utilities.SPUtility.GetVersionedGenericSetupPath("TEMPLATE/FEATURES/DALTEDOR.Typical_DALTEDOR.Typcal.Menu/DocTemplates/Транспортный отдел.html", 15);
     }
 }

@@ -25,7 +25,7 @@ namespace DALTEDOR.Typical.SharePointDataModel
         private void MainMenuConfigureUpgrade(DataModel dataModel)
         {
             ModuleDefinition module = dataModel.Module("MainMenu");           
-            const string docTemplatesPath = @"C:\Program Files\Common Files\microsoft shared\Web Server Extensions\15\TEMPLATE\FEATURES\DALTEDOR.Typical_DALTEDOR.Typcal.Menu\DocTemplates\";
+            string docTemplatesPath = Microsoft.SharePoint.Utilities.SPUtility.GetVersionedGenericSetupPath("TEMPLATE/FEATURES/DALTEDOR.Typical_DALTEDOR.Typcal.Menu/DocTemplates/", 15);
              module.Upgrade(0, 1)
                 .Do(new CreateList
                 {

@@ -25,7 +25,9 @@ namespace SharePointHost
             "  uninstall-module <url> <module> [release] uninstall a module\n" +
             "  add-item <url> <list> [field=value ...]    add an item; a field with its own control takes its value through it\n" +
             "  show-list <url> <list>                    show a list's columns and items\n" +
-            "  activate-feature <url> <feature folder>   activate a web feature from TEMPLATE/FEATURES/<folder>/Feature.xml (runs its receiver)\n";
+            "  activate-feature <url> <feature folder>   activate a web feature from TEMPLATE/FEATURES/<folder>/Feature.xml (runs its receiver)\n" +
+            "  upload-file <url> <library> <file>        put a local file into a document library\n" +
+            "  open-page <url> <layouts page> [query] [output file]   open a _layouts page (TEMPLATE/LAYOUTS/<page>), save its response\n";
 
         private const int LatestRelease = 2;
 
@@ -63,6 +65,17 @@ namespace SharePointHost
                     return true;
                 case "activate-feature":
                     OnWeb(Arg(1), web => ActivateFeature(web, Arg(2)));
+                    return true;
+                case "upload-file":
+                    OnWeb(Arg(1), web =>
+                    {
+                        var library = web.Lists.Cast<SPList>().First(l => l.Title == Arg(2) || l.RootFolder.Name == Arg(2));
+                        var file = library.RootFolder.Files.Add(System.IO.Path.GetFileName(Arg(3)), System.IO.File.ReadAllBytes(Arg(3)), true);
+                        Console.WriteLine("uploaded " + file.Url);
+                    });
+                    return true;
+                case "open-page":
+                    OnWeb(Arg(1), web => LayoutsPages.Open(web, Arg(2), Arg(3, ""), Arg(4, "response.bin")));
                     return true;
                 case "show-list":
                     OnWeb(Arg(1), web => ShowList(web.Lists.Cast<SPList>().First(l => l.Title == Arg(2) || l.RootFolder.Name == Arg(2))));
@@ -157,16 +170,24 @@ namespace SharePointHost
         private static void ActivateFeature(SPWeb web, string folder)
         {
             var definition = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TEMPLATE", "FEATURES", folder, "Feature.xml")).Root;
-            var feature = web.Features.Add(new Guid((string)definition.Attribute("Id")));
+            var features = (string)definition.Attribute("Scope") == "Site" ? web.Site.Features : web.Features;
+            var feature = features.Add(new Guid((string)definition.Attribute("Id")));
             try
             {
-                var receiver = (SPFeatureReceiver)Activator.CreateInstance(Assembly.Load((string)definition.Attribute("ReceiverAssembly"))
-                    .GetType((string)definition.Attribute("ReceiverClass"), true));
-                receiver.FeatureActivated(new SPFeatureReceiverProperties(feature));
+                var featureFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TEMPLATE", "FEATURES", folder);
+                FeatureElements.ProvisionModules(web, featureFolder, definition);
+                if (definition.Attribute("ReceiverAssembly") != null)
+                {
+                    var receiverType = Assembly.Load((string)definition.Attribute("ReceiverAssembly")).GetType((string)definition.Attribute("ReceiverClass"), true);
+                    UnityContainers.Ensure(receiverType);
+                    var receiver = (SPFeatureReceiver)Activator.CreateInstance(receiverType);
+                    receiver.FeatureActivated(new SPFeatureReceiverProperties(feature));
+                }
+                FeatureElements.BindTemplateReceivers(web, featureFolder, definition);
             }
             catch
             {
-                web.Features.Remove(feature.DefinitionId);
+                features.Remove(feature.DefinitionId);
                 throw;
             }
             Console.WriteLine("activated feature '" + (string)definition.Attribute("Title") + "' (" + feature.DefinitionId + ")");
@@ -176,7 +197,7 @@ namespace SharePointHost
         private static void ShowList(SPList list)
         {
             var fields = list.Fields.Cast<SPField>().Where(f => !f.Hidden && !f.ReadOnlyField && f.InternalName != "Attachments" && f.InternalName != "FileLeafRef").ToList();
-            Console.WriteLine("list '" + list.Title + "' " + list.RootFolder.ServerRelativeUrl);
+            Console.WriteLine("list '" + list.Title + "' " + list.RootFolder.ServerRelativeUrl + " (id " + list.ID + ")");
             foreach (var field in fields)
                 Console.WriteLine("  column " + field.InternalName + " '" + field.Title + "' " + field.TypeAsString + " (" + field.GetType().Name + ")");
             foreach (SPListItem item in list.Items)

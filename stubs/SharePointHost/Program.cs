@@ -19,7 +19,7 @@ namespace SharePointHost
 
         private const string Help =
             "commands:\n" +
-            "  create-site <url> [title] [owner-login]   create a site collection (template STS#0)\n" +
+            "  create-site <url> [title] [owner-login] [owner-email]   create a site collection (template STS#0)\n" +
             "  show <url>                                show the web at <url>: permissions, lists, subwebs\n" +
             DataModelHelp +
             "  help | exit";
@@ -53,7 +53,7 @@ namespace SharePointHost
                 switch (words[0])
                 {
                     case "create-site":
-                        CreateSite(Arg(1), Arg(2, "Home"), Arg(3, Environment.UserName));
+                        CreateSite(Arg(1), Arg(2, "Home"), Arg(3, Environment.UserName), Arg(4, ""));
                         break;
                     case "show":
                         using (var site = new SPSite(Arg(1)))
@@ -61,7 +61,7 @@ namespace SharePointHost
                             Show(web, "");
                         break;
                     default:
-                        if (!RunDataModel(words)) Console.WriteLine(Help);
+                        if (!RunDataModel(words) && !RunDocumentStore(words) && !RunPages(words) && !RunRenderedPages(words) && !RunTypical(words) && !RunWeather(words) && !RunAgreement(words)) Console.WriteLine(Help + DocumentStoreHelp + PagesHelp + RenderedPagesHelp + TypicalHelp + WeatherHelp + AgreementHelp);
                         break;
                 }
                 FarmStore.Save(FarmFolder);
@@ -74,10 +74,10 @@ namespace SharePointHost
             }
         }
 
-        private static void CreateSite(string url, string title, string ownerLogin)
+        private static void CreateSite(string url, string title, string ownerLogin, string ownerEmail)
         {
             var webApplication = SPWebApplication.Lookup(new Uri(url));
-            using (var site = webApplication.Sites.Add(url, title, "", 1049, "STS#0", ownerLogin, ownerLogin, ""))
+            using (var site = webApplication.Sites.Add(url, title, "", 1049, "STS#0", ownerLogin, ownerLogin, ownerEmail))
             using (var web = site.RootWeb)
             {
                 Console.WriteLine("created site collection " + site.Url + " (" + site.ID + ")");

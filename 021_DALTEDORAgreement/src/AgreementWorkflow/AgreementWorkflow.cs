@@ -21,11 +21,9 @@ namespace DALTEDOR.Agreement.AgreementWorkflow
     using DALTEDOR.Notification;
     using DALTEDOR.Repository.Repository;
     using DALTEDOR.SharePoint.Interoperation;
-    using DALTEDOR.SharePoint.Interoperation.CAML;
     using DALTEDOR.Agreement.Repository;
     using DALTEDOR.Agreement.TaskTracking;
     using DALTEDOR.Agreement.Initialization;
-    using DALTEDOR.SharePoint.Interoperation.Fields;
 
     public sealed partial class AgreementWorkflow : UnitySequentialWorkflowActivity
     {
@@ -60,10 +58,10 @@ namespace DALTEDOR.Agreement.AgreementWorkflow
 
             while (currentStage.PrevStage != null)
             {
-                stageIDs.Add(currentStage.ID);
+                stageIDs.Add(currentStage.ID.Value);
                 currentStage = stageEntities[currentStage.PrevStage.LookupId];
             }
-            stageIDs.Add(currentStage.ID);
+            stageIDs.Add(currentStage.ID.Value);
             stageIDs.Reverse();
 
             StageIDs = stageIDs;

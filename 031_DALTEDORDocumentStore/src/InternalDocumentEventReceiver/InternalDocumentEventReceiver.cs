@@ -75,8 +75,12 @@ namespace DALTEDOR.DocumentStore.InternalDocumentEventReceiver
         public override void ItemDeleted(SPItemEventProperties properties)
         {
             PortalLog.LogString("DALTEDOR.Documents InternalDocumentEventReceiver.ItemDeleted()");
-            if (properties.ListItem.Folder != null)
-                DepartmentQuickLaunchService.SetRootFolder(properties.Web, properties.ListItem.Folder); 
+            SPFolder folder = properties.Web.GetFolder(properties.BeforeUrl);
+            if (folder.ParentFolder.Name == "InternalDocuments")
+            {
+                DepartmentQuickLaunchService.DeleteFolder(properties.Web, folder);
+                DepartmentQuickLaunchService.SetRootFolder(properties.Web, folder); 
+            }
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ using DALTEDOR.TiffViewer;
 namespace DALTEDOR.TiffViewer.TiffViewer
 {
     [ToolboxItemAttribute(false)]
-    public class TiffViewer : WebPart
+    public class TiffViewer : System.Web.UI.WebControls.WebParts.WebPart
     {
         [WebBrowsable(true)]
         [WebDisplayName("Имя второй веб-части")]

@@ -1,5 +1,5 @@
 // Stand-in for the members of Microsoft.SharePoint the data model (064) and the lookup field (036) call beyond
-// the service layer: SPSite.AllWebs (every web of the site collection) and the multi-choice value's text form.
+// the service layer: SPSite.AllWebs (every web of the site collection) and the value types it names.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,28 +39,9 @@ namespace Microsoft.SharePoint
         }
     }
 
-    /// <summary>A multi-choice value in the form list items store it: ";#a;#b;#".</summary>
+    /// <summary>A multi-choice field's value; the data model only names its type.</summary>
     public class SPFieldMultiChoiceValue
     {
-        private readonly List<string> choices = new List<string>();
-
-        public SPFieldMultiChoiceValue()
-        {
-        }
-
-        public SPFieldMultiChoiceValue(string value)
-        {
-            if (!string.IsNullOrEmpty(value))
-                choices.AddRange(value.Split(new[] { ";#" }, StringSplitOptions.RemoveEmptyEntries));
-        }
-
-        public int Count => choices.Count;
-
-        public string this[int index] => choices[index];
-
-        public void Add(string choice) => choices.Add(choice);
-
-        public override string ToString() => choices.Count == 0 ? string.Empty : ";#" + string.Join(";#", choices) + ";#";
     }
 }
 

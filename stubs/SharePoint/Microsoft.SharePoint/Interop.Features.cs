@@ -196,11 +196,11 @@ namespace Microsoft.SharePoint.Workflow
         public string Name { get; }
     }
 
-    /// <summary>Workflow templates installed in the farm: the stand-in has none, so a lookup by name finds nothing.</summary>
+    /// <summary>Workflow templates installed in the farm: those the features' element files declare (Workflow.cs).</summary>
     public class SPWorkflowTemplateCollection : IEnumerable
     {
-        public SPWorkflowTemplate GetTemplateByName(string name, CultureInfo culture) => null;
-        public IEnumerator GetEnumerator() => new SPWorkflowTemplate[0].GetEnumerator();
+        public SPWorkflowTemplate GetTemplateByName(string name, CultureInfo culture) => WorkflowElements.All().FirstOrDefault(t => t.Name == name);
+        public IEnumerator GetEnumerator() => WorkflowElements.All().GetEnumerator();
     }
 
     public class SPWorkflowAssociation

@@ -139,6 +139,7 @@ namespace Microsoft.SharePoint
             {
                 case "Text": return new SPFieldText(fields, data);
                 case "Note": return new SPFieldMultiLineText(fields, data);
+                case "Integer":
                 case "Number": return new SPFieldNumber(fields, data);
                 case "Currency": return new SPFieldCurrency(fields, data);
                 case "DateTime": return new SPFieldDateTime(fields, data);
@@ -234,7 +235,7 @@ namespace Microsoft.SharePoint
         public string PrimaryFieldId => Attr("FieldRef");
     }
 
-    public class SPFieldUser : SPFieldLookup
+    public partial class SPFieldUser : SPFieldLookup
     {
         internal SPFieldUser(SPFieldCollection fields, FieldData data) : base(fields, data) { }
         public SPFieldUser(SPFieldCollection fields, string fieldName) : base(fields, fieldName) { }
@@ -320,6 +321,7 @@ namespace Microsoft.SharePoint
                 {
                     var fromWebs = new List<FieldData>();
                     for (var w = web; w != null; w = w.Parent) fromWebs.AddRange(w.Data.Fields);
+                    fromWebs.AddRange(BuiltInSiteColumns.Where(b => fromWebs.All(f => f.InternalName != b.InternalName)));
                     all = fromWebs;
                 }
                 return links == null ? all : links.Select(id => all.FirstOrDefault(f => f.Id == id)).Where(f => f != null).ToList();
@@ -486,6 +488,7 @@ namespace Microsoft.SharePoint
             Base("FileRef", "URL Path", "Lookup", readOnly: true, hidden: true);
             Base("FSObjType", "Item Type", "Lookup", readOnly: true, hidden: true);
             Base("LinkTitle", "Title", "Computed", readOnly: true);
+            AddTemplateFields(list);
         }
 
         public System.Collections.IEnumerator GetEnumerator() => All.Select(d => SPField.Create(this, d)).ToList().GetEnumerator();

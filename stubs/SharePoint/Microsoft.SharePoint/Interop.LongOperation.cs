@@ -20,7 +20,7 @@ namespace Microsoft.SharePoint.Utilities
 
 namespace Microsoft.SharePoint
 {
-    public class SPLongOperation : IDisposable
+    public partial class SPLongOperation : IDisposable
     {
         private readonly Page page;
 

@@ -41,7 +41,7 @@ namespace Microsoft.SharePoint
         public static SPServiceContext GetContext(SPSite site) => new SPServiceContext(site);
     }
 
-    public static class SPBuiltInFieldId
+    public static partial class SPBuiltInFieldId
     {
         public static readonly Guid ID = new Guid("1d22ea11-1e32-424e-89ab-9fedbadb6ce1");
         public static readonly Guid Title = new Guid("fa564e0f-0c70-4ab9-b863-0177e6ddd247");

@@ -41,7 +41,8 @@ namespace Microsoft.SharePoint
         public string CalendarSettings { get { return Data.CalendarSettings; } set { Data.CalendarSettings = value; } }
         public SPViewScope Scope { get { return Enum.TryParse(Data.Scope, out SPViewScope s) ? s : SPViewScope.Default; } set { Data.Scope = value.ToString(); } }
         public SPViewFieldCollection ViewFields => new SPViewFieldCollection(this);
-        public string Url => Urls.Combine(ParentList.BaseType == SPBaseType.DocumentLibrary ? Urls.Combine(ParentList.Data.Url, "Forms") : ParentList.Data.Url, Data.Id.ToString("N") + ".aspx");
+        /// <summary>The view's page: AllItems.aspx for the view made with the list, else named after the view.</summary>
+        public string Url => Urls.Combine(ParentList.BaseType == SPBaseType.DocumentLibrary ? Urls.Combine(ParentList.Data.Url, "Forms") : ParentList.Data.Url, (ParentList.Data.Views.IndexOf(Data) == 0 ? "AllItems" : Data.Title.Replace(" ", "")) + ".aspx");
         public string ServerRelativeUrl => Urls.Combine(ParentList.ParentWeb.ServerRelativeUrl, Url);
         public string JSLink { get; set; }
 
@@ -88,7 +89,7 @@ namespace Microsoft.SharePoint
         {
             this.list = list;
             if (list.Data.Views.Count == 0)
-                list.Data.Views.Add(new ViewDefinitionData { Id = Guid.NewGuid(), Title = "All Items", DefaultView = true, RowLimit = 30, Paged = true,
+                list.Data.Views.Add(new ViewDefinitionData { Id = Guid.NewGuid(), Title = "Все элементы", DefaultView = true, RowLimit = 30, Paged = true,
                     ViewFields = { "Attachments", "LinkTitle" }, Type = (int)SPViewType.Html });
         }
 
@@ -227,6 +228,8 @@ namespace Microsoft.SharePoint
             root.ContentTypes.Add(new ContentTypeData { Id = "0x01", Name = "Item", Group = "List Content Types" });
             root.ContentTypes.Add(new ContentTypeData { Id = "0x0101", Name = "Document", Group = "Document Content Types" });
             root.ContentTypes.Add(new ContentTypeData { Id = "0x0120", Name = "Folder", Group = "Folder Content Types" });
+            root.ContentTypes.Add(new ContentTypeData { Id = "0x0108", Name = "Задача", Group = "List Content Types" });
+            root.ContentTypes.Add(new ContentTypeData { Id = "0x010801", Name = "Задача рабочего процесса", Group = "_Hidden" });
         }
 
         internal System.Collections.Generic.List<ContentTypeData> Records => list != null ? list.Data.ContentTypes : web.Data.ContentTypes;

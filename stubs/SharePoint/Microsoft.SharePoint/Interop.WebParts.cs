@@ -69,18 +69,16 @@ namespace Microsoft.SharePoint.WebPartPages
         public string ConsumerID { get; internal set; }
     }
 
-    public class SPLimitedWebPartCollection : IEnumerable
+    public class SPLimitedWebPartCollection : ReadOnlyCollectionBase
     {
         private readonly List<System.Web.UI.WebControls.WebParts.WebPart> parts;
 
-        internal SPLimitedWebPartCollection(List<System.Web.UI.WebControls.WebParts.WebPart> parts) { this.parts = parts; }
+        internal SPLimitedWebPartCollection(List<System.Web.UI.WebControls.WebParts.WebPart> parts) { this.parts = parts; InnerList.AddRange(parts); }
 
-        public int Count => parts.Count;
         public System.Web.UI.WebControls.WebParts.WebPart this[int index] => parts[index];
         public System.Web.UI.WebControls.WebParts.WebPart this[string storageKey] => parts.FirstOrDefault(p => p.ID == storageKey);
         public System.Web.UI.WebControls.WebParts.WebPart this[Guid storageKey] => this[StorageKey(storageKey)];
         internal static string StorageKey(Guid id) => "g_" + id.ToString().Replace('-', '_');
-        public IEnumerator GetEnumerator() => parts.ToList().GetEnumerator();
     }
 
     public partial class SPLimitedWebPartManager : IDisposable
@@ -123,7 +121,11 @@ namespace Microsoft.SharePoint.WebPartPages
             return part;
         }
 
-        private WebPartData Record(System.Web.UI.WebControls.WebParts.WebPart part) => page.WebParts.First(p => SPLimitedWebPartCollection.StorageKey(p.Id) == part.ID);
+        private readonly Dictionary<System.Web.UI.WebControls.WebParts.WebPart, WebPartData> records = new Dictionary<System.Web.UI.WebControls.WebParts.WebPart, WebPartData>();
+
+        /// <summary>The part's record by the part itself (its ID may be changed after it is added), else by its ID.</summary>
+        private WebPartData Record(System.Web.UI.WebControls.WebParts.WebPart part)
+            => records.TryGetValue(part, out var data) ? data : records[part] = page.WebParts.First(p => SPLimitedWebPartCollection.StorageKey(p.Id) == part.ID);
 
         private static void Write(WebPartData data, System.Web.UI.WebControls.WebParts.WebPart part)
         {
@@ -131,7 +133,9 @@ namespace Microsoft.SharePoint.WebPartPages
             data.Properties.Clear();
             foreach (var property in Persisted(part.GetType()))
             {
-                var value = property.GetValue(part);
+                object value;
+                try { value = property.GetValue(part); }
+                catch (TargetInvocationException e) when (e.InnerException is NotImplementedException) { continue; } // Mono leaves some (Direction) unwritten
                 if (value != null && property.Name != "ID") data.Properties[property.Name] = Convert.ToString(value, CultureInfo.InvariantCulture);
             }
             if (part is ContentEditorWebPart editor && editor.Content != null) data.Properties["Content"] = editor.Content.OuterXml;
@@ -144,6 +148,7 @@ namespace Microsoft.SharePoint.WebPartPages
             Write(data, webPart);
             page.WebParts.Add(data);
             parts.Add(webPart);
+            records[webPart] = data;
         }
 
         public void SaveChanges(System.Web.UI.WebControls.WebParts.WebPart webPart) => Write(Record(webPart), webPart);

@@ -67,7 +67,7 @@ namespace Microsoft.SharePoint
         internal SPList FindListByPath(string webRelativePath)
         {
             var data = Data.Lists.Where(l => Urls.IsUnder(webRelativePath, l.Url)).OrderByDescending(l => l.Url.Length).FirstOrDefault();
-            return data == null ? null : new SPList(this, data);
+            return data == null ? null : Lists.SPListFactory(data);
         }
 
         public SPList GetList(string strUrl)
@@ -517,7 +517,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPFolderCollection : IEnumerable
+    public partial class SPFolderCollection : IEnumerable
     {
         private readonly SPFolder folder;
 
@@ -543,7 +543,7 @@ namespace Microsoft.SharePoint
 
         public int Count => All.Count();
 
-        public SPFolder this[string urlOfFolder] => All.FirstOrDefault(f => string.Equals(f.Name, urlOfFolder, StringComparison.OrdinalIgnoreCase))
+        public SPFolder this[string urlOfFolder] => All.FirstOrDefault(f => string.Equals(f.Name, urlOfFolder.TrimEnd('/'), StringComparison.OrdinalIgnoreCase))
             ?? throw new ArgumentException("Folder " + urlOfFolder + " does not exist.");
 
         public SPFolder this[int index] => All.ElementAt(index);
@@ -564,7 +564,7 @@ namespace Microsoft.SharePoint
         public IEnumerator GetEnumerator() => All.GetEnumerator();
     }
 
-    public class SPFile
+    public partial class SPFile
     {
         private readonly SPWeb web;
         private readonly SPList list;
@@ -588,7 +588,7 @@ namespace Microsoft.SharePoint
                 var item = list.Data.Items.FirstOrDefault(i => i.FileSystemObjectType == (int)SPFileSystemObjectType.File && string.Equals(i.Path, rest, StringComparison.OrdinalIgnoreCase));
                 if (item != null || !rest.StartsWith("Forms/")) return new SPFile(web, list, item, path);
             }
-            return new SPFile(web, null, web.Data.Files.FirstOrDefault(f => string.Equals(f.Name, path, StringComparison.OrdinalIgnoreCase)), path);
+            return new SPFile(web, null, web.Data.Files.FirstOrDefault(f => string.Equals(f.Name, path, StringComparison.OrdinalIgnoreCase)) ?? ViewPage(web, list, path), path);
         }
 
         public string Url { get; }

@@ -16,10 +16,10 @@ namespace Microsoft.SharePoint
         /// <summary>The folder's item (null for the list's root folder).</summary>
         public SPListItem Item { get; }
 
-        public string Name => list == null ? webPath.Substring(webPath.LastIndexOf('/') + 1) : Item == null ? list.Data.Url.Substring(list.Data.Url.LastIndexOf('/') + 1) : Item.Data.Name;
+        public string Name => list == null || Missing ? webPath.Substring(webPath.LastIndexOf('/') + 1) : Item == null ? list.Data.Url.Substring(list.Data.Url.LastIndexOf('/') + 1) : Item.Data.Name;
 
         /// <summary>URL relative to the web.</summary>
-        public string Url => list == null ? webPath : Item == null ? list.Data.Url : Urls.Combine(list.Data.Url, Item.Data.Path);
+        public string Url => list == null || Missing ? webPath : Item == null ? list.Data.Url : Urls.Combine(list.Data.Url, Item.Data.Path);
 
         public string ServerRelativeUrl => Urls.Combine(ParentWeb.ServerRelativeUrl, Url);
     }

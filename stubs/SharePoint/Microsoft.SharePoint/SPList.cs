@@ -100,7 +100,7 @@ namespace Microsoft.SharePoint
 
         public Guid Add(string title, string description, SPListTemplateType templateType)
         {
-            var url = templateType == SPListTemplateType.DocumentLibrary ? title : "Lists/" + title;
+            var url = SPList.IsLibraryTemplate((int)templateType) ? title : "Lists/" + title;
             if (web.Data.Lists.Any(l => string.Equals(l.Title, title, StringComparison.OrdinalIgnoreCase) || string.Equals(l.Url, url, StringComparison.OrdinalIgnoreCase)))
                 throw new SPException("A list, survey, discussion board, or document library with the specified title already exists in this Web site.");
             var data = new ListData { Id = Guid.NewGuid(), Title = title, Description = description, Url = url, BaseTemplate = (int)templateType };

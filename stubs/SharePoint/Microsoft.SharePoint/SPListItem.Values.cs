@@ -14,6 +14,8 @@ namespace Microsoft.SharePoint
 
         private static object StoredValue(object value)
         {
+            if (value is SPPrincipal principal)
+                return principal.ID + ";#" + principal.Name;
             if (value is SPFieldLookupValue || value is SPFieldLookupValueCollection || value is SPFieldUserValueCollection || value is SPFieldUrlValue)
                 return value.ToString();
             return value;
@@ -26,8 +28,10 @@ namespace Microsoft.SharePoint
 
         public void Delete()
         {
+            FireItemEvent(SPEventReceiverType.ItemDeleting, Data.Id, Data.Values, new Dictionary<string, object>());
             ParentList.Data.Items.Remove(Data);
             ParentList.LastItemDeletedDate = DateTime.UtcNow;
+            FireItemEvent(SPEventReceiverType.ItemDeleted, Data.Id, Data.Values, new Dictionary<string, object>());
         }
     }
 

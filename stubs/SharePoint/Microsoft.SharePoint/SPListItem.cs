@@ -44,6 +44,9 @@ namespace Microsoft.SharePoint
         public void Update()
         {
             var list = ParentList.Data;
+            var adding = Data.Id == 0;
+            if (adding) ApplyDefaultValues();
+            FireItemEvent(adding ? SPEventReceiverType.ItemAdding : SPEventReceiverType.ItemUpdating, Data.Id, Data.Values, values);
             if (Data.Id == 0)
             {
                 Data.Id = list.NextItemId++;
@@ -53,6 +56,7 @@ namespace Microsoft.SharePoint
             }
             Data.Values = new Dictionary<string, object>(values);
             ParentList.LastItemModifiedDate = DateTime.UtcNow;
+            FireItemEvent(adding ? SPEventReceiverType.ItemAdded : SPEventReceiverType.ItemUpdated, Data.Id, Data.Values, values);
         }
 
         internal override SecurableData SecurableData => Data;

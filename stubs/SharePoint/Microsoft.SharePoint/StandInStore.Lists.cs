@@ -161,7 +161,7 @@ namespace SharePointStandIn
     }
 
     [DataContract(Namespace = "")]
-    internal class WorkflowAssociationData
+    internal partial class WorkflowAssociationData
     {
         [DataMember] public Guid Id;
         [DataMember] public string Name;

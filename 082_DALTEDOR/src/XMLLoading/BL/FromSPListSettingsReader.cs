@@ -78,6 +78,7 @@ namespace DALTEDOR.XMLLoading.BL
                      listSetting.Load_File_Before_Sync,
                      listSetting.DeleteFromList
                  );
+                settings[i].ID = listSetting.ID.Value;
 
                 foreach (XMLLoadingFields_SyncEntity fieldSetting in currentListSettings[listSetting])
                 {

@@ -29,6 +29,9 @@ namespace DALTEDOR.XMLLoading.BL
 
         public FieldInfoCollection FieldInfoCollection { get; private set; }
 
+        /// <summary>ID of the settings item (Lists_Sync), which the file uploading page posts back</summary>
+        public int ID { get; set; }
+
 
         public ListSyncSetting(String FilePath, String FileFormat, String Selector, String ListInternalName, String Author, String AccountSync, String List_Settings_Title, Boolean Load_File_From_Library = false, Boolean Load_File_Before_Sync = false, Boolean DeleteFromList = false)
         {

@@ -9,7 +9,6 @@ using DALTEDOR.Agreement.BL;
 using Microsoft.SharePoint.WorkflowActions;
 using DALTEDOR.Logging;
 using Microsoft.SharePoint.Workflow;
-using DALTEDOR.Agreement.TaskTracking.Web;
 using System.Web;
 using DALTEDOR.Notification;
 

@@ -20,6 +20,12 @@ namespace DALTEDOR.Core.Constants
         [Description("/_layouts/15/DALTEDOR.Javascript2013/DALTEDOR.Javascript.js")]
         DALTEDORJavaScript,
 
+        [Description("/_layouts/15/DALTEDOR.Javascript2013/DALTEDOR.Javascript.js")]
+        Global = DALTEDORJavaScript,
+
+        [Description("/_layouts/15/DALTEDOR.Phones/js/leaves.js")]
+        Leaves,
+
         [Description("/_layouts/15/DALTEDOR.Javascript2013/DALTEDOR.Javascript.min.js")]
         DaltedorLibJS,
 

@@ -5,6 +5,7 @@ namespace DALTEDOR.Navigation.Features.DALTEDOR.Navigation
     using System.Runtime.InteropServices;
     using SharePointDataModel;
     using global::DALTEDOR.Security;
+    using SecurityConditions = global::DALTEDOR.Security.SecurityConditions;
 
     /// <summary>
     /// This class handles events raised during feature activation.
@@ -45,7 +46,7 @@ namespace DALTEDOR.Navigation.Features.DALTEDOR.Navigation
                 .Permission(ALL_USERS, SPRoleType.Reader);
 
             ElevatedPrivilegesSecurityManager sm = new ElevatedPrivilegesSecurityManager();
-            sm.AssignPermissions(web, new SecurityContext() { Web = web, List = list }, policy);
+            sm.AssignPermissions(list, new SecurityContext() { Web = web, List = list }, policy);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Security;
 using DALTEDOR.SharePoint.Unity;
 using DALTEDOR.Security;
 using DALTEDOR.XMLLoading.BL;

@@ -29,7 +29,7 @@ namespace DALTEDOR.DocumentStore.Features.DALTEDOR.Documents.InternalDocuments
         /// Модель данных
         /// </summary>
         [Dependency("DALTEDOR.Documents")]
-        public SharePointDataModel.DataModel DataModel { get; set; }
+        public DataModel DataModel { get; set; }
 
         /// <summary>
         /// Сервис конфигурирвоания модели данных

@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using DALTEDOR.SharePoint.Interoperation.Service;
 using DALTEDOR.Logging;
 using DALTEDOR.Security;
-using DALTEDOR.XMLLoading.BL.XMLSynchronization;
 using DALTEDOR.XMLLoading.Initialization;
 using DALTEDOR.SharePoint.Unity;
 using Microsoft.SharePoint;

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="DALTEDOR.Phones.Layouts.DALTEDOR.Phones.UserPicture, DALTEDOR.Phones" %>

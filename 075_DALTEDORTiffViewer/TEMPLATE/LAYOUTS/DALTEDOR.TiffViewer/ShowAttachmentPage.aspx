@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="DALTEDOR.TiffViewer.Layouts.DALTEDOR.TiffViewer.ShowAttachmentPage, DALTEDOR.TiffViewer" %>

@@ -1,0 +1,64 @@
+// The example host's commands for the typical site (007, 076-080): a user likes or unlikes a list item as the likes
+// script does (LikesHelper, with the item's display-form URL), a web property is set as a site template's property bag sets it, and a library folder becomes the root of a department's quick launch
+// (DepartmentQuickLaunchService). Each prints the lists the job writes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DALTEDOR.Typical.BL;
+using Microsoft.SharePoint;
+
+namespace SharePointHost
+{
+    internal static partial class Program
+    {
+        private const string TypicalHelp =
+            "  like-item <url> <list> <id> <login>       the user likes the item (LikesHelper.LikeItem); shows likes and counters\n" +
+            "  dislike-item <url> <list> <id> <login>    the user takes the like back (LikesHelper.DislikeItem)\n" +
+            "  set-property <url> <name> <value>         set a web property, as a site template's property bag does (DALTEDOR.SiteType=DepartmentSite)\n" +
+            "  department-quicklaunch <url> <library> <folder>  the folder becomes the quick launch's root (DepartmentQuickLaunchService)\n";
+
+        private static bool RunTypical(List<string> words)
+        {
+            string Arg(int i, string fallback = null) => words.Count > i ? words[i] : fallback ?? throw new ArgumentException(Help + TypicalHelp);
+            switch (words[0])
+            {
+                case "like-item":
+                case "dislike-item":
+                    OnWeb(Arg(1), web =>
+                    {
+                        var list = FindList(web, Arg(2));
+                        var pageUrl = web.Site.MakeFullUrl(list.DefaultDisplayFormUrl) + "?ID=" + Arg(3);
+                        var user = web.EnsureUser(Arg(4));
+                        // The likes script calls the service at the site collection's URL ({SiteUrl}), so its context is the root web.
+                        SPContext.Current = new SPContext { Web = web.Site.RootWeb };
+                        var helper = new LikesHelper();
+                        Console.WriteLine(words[0] + ": " + (words[0] == "like-item"
+                            ? helper.LikeItem(pageUrl, user.ID, int.Parse(Arg(3)))
+                            : helper.DislikeItem(pageUrl, user.ID, int.Parse(Arg(3)))));
+                        Console.WriteLine("liked by the user: " + helper.ItemIsLiked(pageUrl, user.ID, int.Parse(Arg(3))) + ", likes: " + helper.NumberOfLikes(pageUrl, int.Parse(Arg(3))));
+                        ShowList(FindList(web.Site.RootWeb, "Понравившийся контент"));
+                        ShowList(FindList(web.Site.RootWeb, "Понравившийся контент: Агрегатор"));
+                    });
+                    return true;
+                case "set-property":
+                    OnWeb(Arg(1), web =>
+                    {
+                        web.Properties[Arg(2)] = Arg(3);
+                        web.Properties.Update();
+                        Console.WriteLine(Arg(2) + " = " + web.Properties[Arg(2)]);
+                    });
+                    return true;
+                case "department-quicklaunch":
+                    OnWeb(Arg(1), web =>
+                    {
+                        var folder = web.GetFolder(FindList(web, Arg(2)).RootFolder.Url + "/" + Arg(3).Trim('/'));
+                        new DepartmentQuickLaunchService().SetRootFolder(web, folder);
+                        ShowList(FindList(web, "QuickLaunch"));
+                    });
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+}

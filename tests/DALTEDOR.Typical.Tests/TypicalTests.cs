@@ -1,0 +1,206 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web;
+using DALTEDOR.Typical.BL;
+using DALTEDOR.Typical.BL.EventReceiver.Service;
+using DALTEDOR.Typical.BL.Service;
+using DALTEDOR.Typical.SharePointDataModel;
+using Microsoft.SharePoint;
+using Microsoft.SharePoint.Administration;
+using Microsoft.SharePoint.Publishing.WebControls;
+using Microsoft.SharePoint.WebPartPages;
+
+namespace DALTEDOR.Typical.Tests
+{
+    public class TypicalTests
+    {
+        private static SPSite CreateSite()
+        {
+            var url = "http://intranet.test/sites/t" + Guid.NewGuid().ToString("N");
+            return SPWebApplication.Lookup(new Uri(url)).Sites.Add(url, "Портал", "", 1049, "STS#0", @"CONTOSO\owner", "Владелец", "owner@contoso.test");
+        }
+
+        private static SPFeatureReceiverProperties Feature(SPWeb web, string id) => new SPFeatureReceiverProperties(web.Features.Add(new Guid(id)));
+
+        /// <summary>The site template's home page: a web part page.</summary>
+        private static void AddPage(SPWeb web) => web.Files.Add("default.aspx", System.Text.Encoding.UTF8.GetBytes("<%@ Page Inherits=\"Microsoft.SharePoint.WebPartPages.WebPartPage, Microsoft.SharePoint\" %>"), true);
+
+        /// <summary>A department web with its home page and the navigation feature's quick launch list.</summary>
+        private static SPWeb CreateDepartment(SPWeb root, string title)
+        {
+            var web = root.Webs.Add("dep" + root.Webs.Count, title, "", 1049, "STS#0", false, false);
+            web.Properties["DALTEDOR.SiteType"] = "DepartmentSite";
+            web.Properties.Update();
+            AddPage(web);
+            new Navigation.Features.DALTEDOR.Navigation.DALTEDOREventReceiver().FeatureActivated(Feature(web, "be6c7609-c997-4721-b97f-015a094277d9"));
+            return web;
+        }
+
+        private static SPListItem Add(SPList list, params (string Field, object Value)[] values)
+        {
+            var item = list.AddItem();
+            foreach (var value in values) item[value.Field] = value.Value;
+            item.Update();
+            return item;
+        }
+
+        [Fact]
+        public void DepartmentFeaturesInstallTheMainPageQuickLaunchSecurityAndTableOfContents()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                AddPage(root);
+                var department = CreateDepartment(root, "Транспортный отдел");
+
+                new Features.DALTEDOR.Typcal.DALTEDORTypcalEventReceiver().FeatureActivated(Feature(department, "aa15624a-be66-41a0-8bee-bdbf95f3dddf"));
+                new Features.DALTEDOR.Typcal.DepartmentSiteSecurity.DALTEDORTypcalEventReceiver().FeatureActivated(Feature(department, "772608ba-cdd4-40f5-97b9-de581dd266a5"));
+                var toc = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TEMPLATE", "FEATURES", "DALTEDOR.Typical_DALTEDOR.Typcal.Department.TableOfContents", "TableOfContents.webpart"));
+                site.GetCatalog(SPListTemplateType.WebPartCatalog).RootFolder.Files.Add("TableOfContents.webpart", toc, true);
+                new Features.DALTEDOR.Typcal.Department.TableOfContents.DALTEDORTypcalDepartmentEventReceiver().FeatureActivated(Feature(root, "55a9c7f9-a8b7-4e0e-8f4b-9e3560c39aa3"));
+
+                var quickLaunch = department.Lists["Панель быстрого доступа"];
+                Assert.Equal(new[] { "Главная", "Календарь подразделения" }, quickLaunch.Items.Cast<SPListItem>().Select(i => i.Title).OrderBy(t => t));
+                Assert.Contains(department.RoleAssignments.Cast<SPRoleAssignment>(), a => a.Member.Name == "Транспортный отдел - сотрудники"
+                    && a.RoleDefinitionBindings.Cast<SPRoleDefinition>().Any(d => d.Name == department.RoleDefinitions.GetByType(SPRoleType.Contributor).Name));
+                using (var manager = root.GetLimitedWebPartManager("default.aspx", System.Web.UI.WebControls.WebParts.PersonalizationScope.Shared))
+                {
+                    var part = Assert.Single(manager.WebParts.OfType<TableOfContentsWebPart>());
+                    Assert.Equal("Подразделения", part.Title);
+                    Assert.Equal(2, part.LevelsToShow);
+                }
+            }
+        }
+
+        [Fact]
+        public void LikesHelperKeepsOneLikePerUserAndCountsThem()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                new Features.DALTEDOR.Typical.Likes.DALTEDORTypicalEventReceiver().FeatureActivated(Feature(root, "60b254bb-39cd-4435-96ac-ea83c9561168"));
+                var news = root.Lists[root.Lists.Add("News", "", SPListTemplateType.GenericList)];
+                var item = Add(news, ("Title", "Новость"));
+                SPContext.Current = new SPContext { Web = root };
+                var page = site.MakeFullUrl(news.DefaultDisplayFormUrl) + "?ID=" + item.ID;
+                var first = root.EnsureUser(@"CONTOSO\first").ID;
+                var second = root.EnsureUser(@"CONTOSO\second").ID;
+                var helper = new LikesHelper();
+
+                helper.LikeItem(page, first, item.ID);
+                helper.LikeItem(page, first, item.ID);
+                helper.LikeItem(page, second, item.ID);
+                helper.DislikeItem(page, first, item.ID);
+
+                Assert.Equal("False", helper.ItemIsLiked(page, first, item.ID));
+                Assert.Equal("True", helper.ItemIsLiked(page, second, item.ID));
+                Assert.Equal("1", helper.NumberOfLikes(page, item.ID));
+                var count = Assert.Single(helper.CountLikes(page, new[] { item.ID }));
+                Assert.Equal(1, count.Count);
+                Assert.Equal(item.ID, count.ItemId);
+            }
+        }
+
+        [Fact]
+        public void CarBookingThatOverlapsAnotherIsRefusedAndTheCarBecomesTheLocation()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                // The lists and receivers of module ReservationsAuto (its calendar views and pages aside).
+                var cars = root.Lists[root.Lists.Add("MachinesList", "", SPListTemplateType.GenericList)];
+                var bookings = root.Lists[root.Lists.Add("Machines", "", SPListTemplateType.Events)];
+                bookings.Fields.AddLookup("Car", cars.ID, false);
+                foreach (var type in new[] { SPEventReceiverType.ItemAdding, SPEventReceiverType.ItemUpdating, SPEventReceiverType.ItemAdded, SPEventReceiverType.ItemUpdated })
+                    bookings.EventReceivers.Add(type, ReservationsDataModelConfigurator.ASSEMBLY_FULL_NAME, ReservationsDataModelConfigurator.CARS_ER_CLASS_FULL_NAME);
+                cars.Title = "Справочник автомобилей";
+                cars.Update();
+                bookings.Title = "Бронирование автотранспорта";
+                bookings.Update();
+                var car = Add(cars, ("Title", "Volvo"));
+                var lookup = new SPFieldLookupValue(car.ID, "Volvo");
+
+                var booked = Add(bookings, ("Title", "Поездка"), ("Car", lookup), ("EventDate", new DateTime(2026, 12, 1)), ("EndDate", new DateTime(2026, 12, 3)));
+                var refused = Assert.Throws<SPException>(() => Add(bookings, ("Title", "Ещё"), ("Car", lookup), ("EventDate", new DateTime(2026, 12, 2)), ("EndDate", new DateTime(2026, 12, 5))));
+                Add(bookings, ("Title", "Позже"), ("Car", lookup), ("EventDate", new DateTime(2026, 12, 4)), ("EndDate", new DateTime(2026, 12, 5)));
+
+                Assert.StartsWith("Выбранная машина недоступна в данное время", refused.Message);
+                Assert.Equal(2, bookings.Items.Count);
+                Assert.Equal("Volvo", bookings.GetItemById(booked.ID)["Location"]);
+            }
+        }
+
+        /// <summary>A request whose response body is kept.</summary>
+        private class Request : HttpWorkerRequest
+        {
+            public MemoryStream Body { get; } = new MemoryStream();
+            public override string GetUriPath() => "/_layouts/15/DALTEDOR.SharePointReporting2013/exportToExcel.aspx";
+            public override string GetQueryString() => "";
+            public override string GetRawUrl() => GetUriPath();
+            public override string GetHttpVerbName() => "GET";
+            public override string GetHttpVersion() => "HTTP/1.0";
+            public override string GetRemoteAddress() => "127.0.0.1";
+            public override int GetRemotePort() => 0;
+            public override string GetLocalAddress() => "127.0.0.1";
+            public override int GetLocalPort() => 80;
+            public override void SendStatus(int statusCode, string statusDescription) { }
+            public override void SendKnownResponseHeader(int index, string value) { }
+            public override void SendUnknownResponseHeader(string name, string value) { }
+            public override void SendResponseFromMemory(byte[] data, int length) => Body.Write(data, 0, length);
+            public override void SendResponseFromFile(string filename, long offset, long length) { }
+            public override void SendResponseFromFile(IntPtr handle, long offset, long length) { }
+            public override void FlushResponse(bool finalFlush) { }
+            public override void EndOfRequest() { }
+        }
+
+        [Fact]
+        public void ListReportIsMadeFromTheDefaultPatternAndRefusedWithoutOne()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                new FeatureERModuleService().Activate(Feature(root, "61154b35-dc39-4862-9cd7-9ef55643e6c2"), "SPReporting");
+                var orders = root.Lists[root.Lists.Add("Orders", "", SPListTemplateType.GenericList)];
+                Add(orders, ("Title", "Бумага"));
+                var context = new HttpContext(new HttpRequest("", "http://intranet.test/_layouts/15/exportToExcel.aspx", ""), new HttpResponse(new StringWriter()));
+
+                var error = Assert.Throws<ApplicationException>(() => new CreateListReportService().Create(context, root, orders.ID));
+                Assert.StartsWith("Не обнаружен универсальный шаблон", error.Message);
+
+                var template = new NPOI.HSSF.UserModel.HSSFWorkbook();
+                template.CreateSheet("Отчёт").CreateRow(0).CreateCell(0).SetCellValue("{Title}");
+                var bytes = new MemoryStream();
+                template.Write(bytes);
+                root.Lists["Шаблоны отчетов"].RootFolder.Files.Add("Default.xls", bytes.ToArray(), true);
+                var request = new Request();
+                context = new HttpContext(request);
+                new CreateListReportService().Create(context, root, orders.ID);
+                context.Response.Flush();
+
+                var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new MemoryStream(request.Body.ToArray())).GetSheetAt(0);
+                Assert.Equal("Бумага", sheet.GetRow(0).GetCell(0).StringCellValue);
+            }
+        }
+
+        [Fact]
+        public void DepartmentQuickLaunchTakesTheRootFolderAndItsSubfolders()
+        {
+            using (var site = CreateSite())
+            {
+                var department = CreateDepartment(site.RootWeb, "Бухгалтерия");
+                new Features.DALTEDOR.Typcal.DALTEDORTypcalEventReceiver().FeatureActivated(Feature(department, "aa15624a-be66-41a0-8bee-bdbf95f3dddf"));
+                new FeatureERModuleService().Activate(Feature(department, "d5a1c6a1-7d1e-4c55-9d4e-1b2a6a0c0002"), "InternalDocuments");
+                var library = department.Lists["Внутренние документы"];
+                var folder = library.RootFolder.SubFolders.Add("Приказы");
+                folder.SubFolders.Add("2026");
+
+                new DepartmentQuickLaunchService().SetRootFolder(department, department.GetFolder(folder.Url));
+
+                var titles = department.Lists["Панель быстрого доступа"].Items.Cast<SPListItem>().Select(i => i.Title).ToList();
+                Assert.Contains("Приказы", titles);
+                Assert.Contains("2026", titles);
+            }
+        }
+    }
+}
