@@ -58,6 +58,7 @@ namespace DALTEDOR.ApplicationTrip.Initialization
             // Регистрация параметров для EmailNotifier, инициализируемых через UnityContainer (поиск: GetParameter(), InitializeWithUnity)
             container.RegisterInstance("EmailNotifier.From", "noreply@notify.example");
             container.RegisterInstance("EmailNotifier.NotificationTemplatesLibraryInternalName", "ApplicationTripTemplateLibrary");
+            container.RegisterInstance<ITemplateEngine>(new Notification.RazorAdapter.RazorEngine());
 
             // Логирование
             var logger = new Logger() { ApplicationName = ApplicationTripDataModelName };

@@ -51,28 +51,28 @@ namespace DALTEDOR.ApplicationTrip.Initialization
             policy
                 .Rule<ApplicationTripApplication_TripsEntity>()
                 .When(e => e.Status == "Создана")
-                .SendTo("Ответственные за оформление командировок", true)
+                .SendTo("Ответственные за оформление командировок", isSPUserEmail: true)
                 .Notification(e => $"Заявка на командировку №{e.ID} ожидает рассмотрения: ", "NewTripTemplate.cshtml");
 
             policy
                 .Rule<ApplicationTripApplication_TripsEntity>()
                 .When(e => e.Status == "На рассмотрении")
                 .WhenPrevious(e => e.Status != "На рассмотрении")
-                .SendTo(e => e.Author, false)
+                .SendTo((ApplicationTripApplication_TripsEntity e) => e.Author, false)
                 .Notification(e => $"Ответственные за оформление командировок рассматривают вашу заявку на командировку №{e.ID}", "UpdateTripTemplate.cshtml");
 
             policy
                 .Rule<ApplicationTripApplication_TripsEntity>()
                 .When(e => e.Status == "Отклонена")
                 .WhenPrevious(e => e.Status != "Отклонена")
-                .SendTo(e => e.Author, false)
+                .SendTo((ApplicationTripApplication_TripsEntity e) => e.Author, false)
                 .Notification(e => $"Заявка на командировку №{e.ID} отклонена: ", "UpdateTripTemplate.cshtml");
 
             policy
                 .Rule<ApplicationTripApplication_TripsEntity>()
                 .When(e => e.Status == "Одобрена")
                 .WhenPrevious(e => e.Status != "Одобрена")
-                .SendTo(e => e.Author, false)
+                .SendTo((ApplicationTripApplication_TripsEntity e) => e.Author, false)
                 .Notification(e => $"Заявка на командировку №{e.ID} одобрена: ", "UpdateTripTemplate.cshtml");
 
             return policy;

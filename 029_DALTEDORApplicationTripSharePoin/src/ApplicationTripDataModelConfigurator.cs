@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using DALTEDOR.SharePointDataModel;
 using DALTEDOR.SharePointDataModel.UpgradeElements;
 using Microsoft.SharePoint;
+using Microsoft.SharePoint.Utilities;
 using DALTEDOR.Core;
 using DALTEDOR.Caml;
 using DALTEDOR.SharePoint.Interoperation.Service;
@@ -12,6 +14,12 @@ namespace DALTEDOR.ApplicationTrip.SharePointDataModel
 {
     public class ApplicationTripDataModelConfigurator
     {
+        /// <summary>
+        /// Папка шаблонов оповещений в каталоге компонента (15\TEMPLATE\FEATURES)
+        /// </summary>
+        private static readonly string templatesFolder = Path.Combine(SPUtility.GetVersionedGenericSetupPath("TEMPLATE", 15),
+            "FEATURES", "DALTEDOR.ApplicationTrip_ApplicationTrip", "TemplateFiles");
+
         public DataModel GetDataModel()
         {
             DataModel model = new DataModel("ApplicationTripDataModel");
@@ -115,7 +123,7 @@ namespace DALTEDOR.ApplicationTrip.SharePointDataModel
             {
                 DisplayName = "Требование бронирования гостиницы",
                 InternalName = "Hotel_Booking",
-                PropertyType = typeof(String)
+                PropertyType = typeof(Boolean)
             }).Column(new ColumnDefinition()
             {
                 DisplayName = "Предпочтительная гостиница",
@@ -125,7 +133,7 @@ namespace DALTEDOR.ApplicationTrip.SharePointDataModel
             {
                 DisplayName = "Требуется покупка билетов",
                 InternalName = "Buy_Ticket",
-                PropertyType = typeof(String)
+                PropertyType = typeof(Boolean)
             }).Column(new ColumnDefinition()
             {
                 DisplayName = "Вид транспорта",
@@ -210,19 +218,19 @@ namespace DALTEDOR.ApplicationTrip.SharePointDataModel
                 })
                 .Do(new AddFileToDocumentLibrary()
                 {
-                    FileFullPath = "C:\\Program Files\\Common Files\\microsoft shared\\Web Server Extensions\\15\\TEMPLATE\\FEATURES\\DALTEDOR.ApplicationTrip_ApplicationTrip\\TemplateFiles\\NewTripTemplate.cshtml",
+                    FileFullPath = Path.Combine(templatesFolder, "NewTripTemplate.cshtml"),
                     FileName = "NewTripTemplate.cshtml",
                     LibInternalName = "ApplicationTripTemplateLibrary"
                 })
                 .Do(new AddFileToDocumentLibrary()
                 {
-                    FileFullPath = "C:\\Program Files\\Common Files\\microsoft shared\\Web Server Extensions\\15\\TEMPLATE\\FEATURES\\DALTEDOR.ApplicationTrip_ApplicationTrip\\TemplateFiles\\UpdateTripTemplate.cshtml",
+                    FileFullPath = Path.Combine(templatesFolder, "UpdateTripTemplate.cshtml"),
                     FileName = "UpdateTripTemplate.cshtml",
                     LibInternalName = "ApplicationTripTemplateLibrary"
                 })
                 .Do(new AddFileToDocumentLibrary()
                 {
-                    FileFullPath = "C:\\Program Files\\Common Files\\microsoft shared\\Web Server Extensions\\15\\TEMPLATE\\FEATURES\\DALTEDOR.ApplicationTrip_ApplicationTrip\\TemplateFiles\\DeleteTripTemplate.cshtml",
+                    FileFullPath = Path.Combine(templatesFolder, "DeleteTripTemplate.cshtml"),
                     FileName = "DeleteTripTemplate.cshtml",
                     LibInternalName = "ApplicationTripTemplateLibrary"
                 });

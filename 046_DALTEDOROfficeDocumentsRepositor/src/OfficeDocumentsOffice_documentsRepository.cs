@@ -19,7 +19,7 @@ namespace DALTEDOR.OfficeDocuments.Repository
         {
             if (docIds.Length == 0)
             {
-                return null;
+                return new OfficeDocumentsOffice_documentsEntity[0];
             }
             else if (docIds.Length == 1)
             {

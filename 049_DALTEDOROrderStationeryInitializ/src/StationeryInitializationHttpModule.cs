@@ -83,7 +83,7 @@ namespace DALTEDOR.OrderStationery.Initialization
         {
             container.RegisterInstance<DataModel>(OrderStationeryDataModelName, new StationeryDataModelConfigurator().GetDataModel());
             container.RegisterInstance<SecurityPolicy>(OrderStationerySecurityPolicylName, new PoliciesConfigurator().GetSecurityPolicy());
-            container.RegisterInstance<ITemplateEngine>(new RazorEngine());
+            container.RegisterInstance<ITemplateEngine>(new Notification.RazorAdapter.RazorEngine());
             Logger log = new Logger { ApplicationName = OrderStationeryDataModelName };
             container.RegisterInstance<ILog>(log);
             

@@ -19,12 +19,12 @@ namespace DALTEDOR.OrderStationery.Repository
                 Caml.ComplexExpression expression = new Caml.ComplexExpression { Operator = Caml.Operator.Or };
                 foreach (int id in ordersIds)
                 {
-                    expression.Expressions.Add(new Caml.Filter(Caml.FilterType.Membership, "StationeryOrder", id, Caml.FilterValueType.Lookup));
+                    expression.Expressions.Add(new Caml.Filter(Caml.FilterType.Eq, "StationeryOrder", id, Caml.FilterValueType.Lookup));
                     query.Where = expression;
                 }
             }
             else
-                query.Where = new Caml.Filter(Caml.FilterType.Membership, "StationeryOrder", ordersIds[0], Caml.FilterValueType.Lookup);
+                query.Where = new Caml.Filter(Caml.FilterType.Eq, "StationeryOrder", ordersIds[0], Caml.FilterValueType.Lookup);
             
             StationeryOrdersElementsEntity[] entities = ListItemAccessor.GetEntities(query, web);
             return entities;

@@ -19,12 +19,12 @@ namespace DALTEDOR.OrderStationery.Repository
                 Caml.ComplexExpression expresion = new Caml.ComplexExpression { Operator = Caml.Operator.Or };
                 foreach (int id in ids)
                 {
-                    expresion.Expressions.Add(new Caml.Filter(Caml.FilterType.Membership, "ID", id, Caml.FilterValueType.Number));
+                    expresion.Expressions.Add(new Caml.Filter(Caml.FilterType.Eq, "ID", id, Caml.FilterValueType.Number));
                     query.Where = expresion;
                 }
             }
             else
-                query.Where = new Caml.Filter(Caml.FilterType.Membership, "ID", ids[0], Caml.FilterValueType.Number);
+                query.Where = new Caml.Filter(Caml.FilterType.Eq, "ID", ids[0], Caml.FilterValueType.Number);
             
             StationeryOrdersEntity[] entities = ListItemAccessor.GetEntities(query, web);
             return entities;

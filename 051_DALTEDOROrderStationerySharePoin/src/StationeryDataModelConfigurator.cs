@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
+using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint;
 using DALTEDOR.SharePointDataModel;
 using DALTEDOR.SharePointDataModel.UpgradeElements;
@@ -46,6 +48,12 @@ namespace DALTEDOR.OrderStationery.SharePointDataModel
         /// Внутреннее имя списка Библиотека шаблонов канцтоваров.
         /// </summary>
         public const string TEMPLATE_LIST_NAME = "StationeryTemplateLibrary";
+
+        /// <summary>
+        /// Папка шаблона бланка заказа в каталоге компонента (15\TEMPLATE\FEATURES)
+        /// </summary>
+        private static readonly string templatesFolder = Path.Combine(SPUtility.GetVersionedGenericSetupPath("TEMPLATE", 15),
+            "FEATURES", "DALTEDOR.OrderStationery_DALTEDOR.Typical.Stationery", "TemplateFiles");
 
         /// <summary>
         /// Возвращает актуальную модель данных.
@@ -186,6 +194,12 @@ namespace DALTEDOR.OrderStationery.SharePointDataModel
                         Title = "Библиотека шаблонов канцтоваров",
                         ListTemplateType = SPListTemplateType.DocumentLibrary,
                         EnableFolderCreation = false
+                    })
+                    .Do(new AddFileToDocumentLibrary
+                    {
+                        FileFullPath = Path.Combine(templatesFolder, "Order.xls"),
+                        FileName = "Order.xls",
+                        LibInternalName = TEMPLATE_LIST_NAME
                     });
 
 

@@ -29,19 +29,19 @@ namespace DALTEDOR.OrderToSupport.Initialization
 
 			policy.Rule<SupportSupport_RequestsEntity>()
 			  .When((e) => e.Status == "Создана")
-			  .SendTo("Служба поддержки - сотрудники", throwOnNotFound: true)
+			  .SendTo("Служба поддержки - сотрудники")
 			  .Notification((e) => $"Заявка в службу поддержки №{e.ID} ожидает рассмотрения: ", "NewOrderTemplate.cshtml");
 
 			policy.Rule<SupportSupport_RequestsEntity>()
 			  .When((e) => e.Status == "В работе")
 			  .WhenPrevious((e) => e.Status != "В работе")
-			  .SendTo((e) => e.Author, throwOnNotFound: false)
+			  .SendTo((SupportSupport_RequestsEntity e) => e.Author)
 			  .Notification((e) => $"Сотрудники службы поддержки рассматривают вашу заявку в службу поддержки №{e.ID}", "UpdateOrderTemplate.cshtml");
 
 			policy.Rule<SupportSupport_RequestsEntity>()
 			  .When((e) => e.Status == "Отклонена")
 			  .WhenPrevious((e) => e.Status != "Отклонена")
-			  .SendTo((e) => e.Author, throwOnNotFound: false)
+			  .SendTo((SupportSupport_RequestsEntity e) => e.Author)
 			  .Notification((e) => $"Заявка в службу поддержки №{e.ID} отклонена: ", "UpdateOrderTemplate.cshtml");
 
 
@@ -49,7 +49,7 @@ namespace DALTEDOR.OrderToSupport.Initialization
 			policy.Rule<SupportSupport_RequestsEntity>()
 			  .When((e) => e.Status == "Исполнена")
 			  .WhenPrevious((e) => e.Status != "Исполнена")
-			  .SendTo((e) => e.Author, throwOnNotFound: false)
+			  .SendTo((SupportSupport_RequestsEntity e) => e.Author)
 			  .Notification((e) => $"Заявка в службу поддержки №{e.ID} исполнена: ", "UpdateOrderTemplate.cshtml");
 
 			return policy;

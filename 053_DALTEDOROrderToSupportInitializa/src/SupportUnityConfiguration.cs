@@ -35,10 +35,10 @@ namespace DALTEDOR.OrderToSupport.Initialization
 			container.RegisterInstance(OrderToSupportNotificationPolicylName, new PoliciesConfigurator().GetNotificationPolicy());
             container.RegisterInstance($"{nameof(EmailNotifier)}.{nameof(EmailNotifier.From)}", string.Empty);
             container.RegisterInstance($"{nameof(EmailNotifier)}.{nameof(EmailNotifier.NotificationTemplatesLibraryInternalName)}", "SupportTemplateLibrary");
-            container.RegisterInstance($"{nameof(EmailNotifier)}.{nameof(EmailNotifier.IgnoreEmptyEmail)}", false);
+            container.RegisterInstance($"{nameof(EmailNotifier)}.{nameof(EmailNotifier.IgnoreEmptyEmail)}", bool.FalseString);
 
-            container.RegisterInstance<NotificationTextGenerator>($"{nameof(EmailNotifier)}.{nameof(EmailNotifier.NotificationTextGenerator)}", new NotificationTextGenerator());
-            container.RegisterInstance<DALTEDOR.Notification.ITemplateEngine>(new RazorEngine());
+            container.RegisterType<NotificationTextGenerator>(new ContainerControlledLifetimeManager());
+            container.RegisterInstance<DALTEDOR.Notification.ITemplateEngine>(new Notification.RazorAdapter.RazorEngine());
 
             Logger logger = new Logger { ApplicationName = OrderToSupportDataModelName };
             container.RegisterInstance<ILog>(logger);

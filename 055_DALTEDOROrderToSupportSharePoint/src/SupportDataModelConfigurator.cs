@@ -8,6 +8,8 @@ namespace DALTEDOR.OrderToSupport.SharePointDataModel
     using DALTEDOR.Caml;
     using DALTEDOR.Core;
     using System;
+    using System.IO;
+    using Microsoft.SharePoint.Utilities;
 
     public class SupportDataModelConfigurator
     {
@@ -16,6 +18,12 @@ namespace DALTEDOR.OrderToSupport.SharePointDataModel
         public const string LIST_INTERNAL_NAME_PRIORITY = "Support_Priority";
         public const string LIST_TITLE_REQUESTS = "Заявки на поддержку";
         public const string LIST_INTERNAL_NAME_REQUESTS = "Support_Requests"; 
+
+        /// <summary>
+        /// Папка шаблонов оповещений в каталоге компонента (15\TEMPLATE\FEATURES)
+        /// </summary>
+        private static readonly string templatesFolder = Path.Combine(SPUtility.GetVersionedGenericSetupPath("TEMPLATE", 15),
+            "FEATURES", "DALTEDOR.OrderToSupport_DALTEDOR.Typical.Support", "TemplateFiles");
         
         public DataModel GetDataModel()
         {
@@ -49,9 +57,9 @@ namespace DALTEDOR.OrderToSupport.SharePointDataModel
             dataModel.Module(MODULE_NAME_SUPPORT)
                 .Upgrade(0, 1, "")
                 .Do(new CreateList { InternalName = "SupportTemplateLibrary", IsOnQuickLaunch = false, ListTemplateType = SPListTemplateType.DocumentLibrary, Title = "SupportTemplateLibrary", Description = "Библиотека шаблонов модуля Заявки в службу поддержки" })
-                .Do(new AddFileToDocumentLibrary { FileFullPath = "C:\\Program Files\\Common Files\\microsoft shared\\Web Server Extensions\\15\\TEMPLATE\\FEATURES\\DALTEDOR.OrderToSupport_DALTEDOR.Typical.Support\\TemplateFiles\\NewOrderTemplate.cshtml", FileName = "NewOrderTemplate.cshtml", LibInternalName = "SupportTemplateLibrary" })
-                .Do(new AddFileToDocumentLibrary { FileFullPath = "C:\\Program Files\\Common Files\\microsoft shared\\Web Server Extensions\\15\\TEMPLATE\\FEATURES\\DALTEDOR.OrderToSupport_DALTEDOR.Typical.Support\\TemplateFiles\\UpdateOrderTemplate.cshtml", FileName = "UpdateOrderTemplate.cshtml", LibInternalName = "SupportTemplateLibrary" })
-                .Do(new AddFileToDocumentLibrary { FileFullPath = "C:\\Program Files\\Common Files\\microsoft shared\\Web Server Extensions\\15\\TEMPLATE\\FEATURES\\DALTEDOR.OrderToSupport_DALTEDOR.Typical.Support\\TemplateFiles\\DeleteOrderTemplate.cshtml", FileName = "DeleteOrderTemplate.cshtml", LibInternalName = "SupportTemplateLibrary" });
+                .Do(new AddFileToDocumentLibrary { FileFullPath = Path.Combine(templatesFolder, "NewOrderTemplate.cshtml"), FileName = "NewOrderTemplate.cshtml", LibInternalName = "SupportTemplateLibrary" })
+                .Do(new AddFileToDocumentLibrary { FileFullPath = Path.Combine(templatesFolder, "UpdateOrderTemplate.cshtml"), FileName = "UpdateOrderTemplate.cshtml", LibInternalName = "SupportTemplateLibrary" })
+                .Do(new AddFileToDocumentLibrary { FileFullPath = Path.Combine(templatesFolder, "DeleteOrderTemplate.cshtml"), FileName = "DeleteOrderTemplate.cshtml", LibInternalName = "SupportTemplateLibrary" });
 
             dataModel.Module(MODULE_NAME_SUPPORT)
                 .Upgrade(1, 2, "")
@@ -84,17 +92,17 @@ namespace DALTEDOR.OrderToSupport.SharePointDataModel
 
             dataModel.Module(MODULE_NAME_SUPPORT)
                 .Upgrade(4, 5, "")
-                .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = Constants.JavascriptFiles.js_jquery_min.GetDescription() })
-                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_DISPLAYFORM, ScriptPath = Constants.JavascriptFiles.js_jquery_min.GetDescription() })
-                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_EDITFORM, ScriptPath = Constants.JavascriptFiles.js_jquery_min.GetDescription() })
-                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_NEWFORM, ScriptPath = Constants.JavascriptFiles.js_jquery_min.GetDescription() })
+                .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = Constants.JavascriptFiles.JQuery.GetDescription() })
+                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_DISPLAYFORM, ScriptPath = Constants.JavascriptFiles.JQuery.GetDescription() })
+                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_EDITFORM, ScriptPath = Constants.JavascriptFiles.JQuery.GetDescription() })
+                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_NEWFORM, ScriptPath = Constants.JavascriptFiles.JQuery.GetDescription() })
                 .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_EDITFORM, ScriptPath = "/_layouts/15/DALTEDOR.OrderToSupport/js/support_edit.js" })
                 .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_NEWFORM, ScriptPath = "/_layouts/15/DALTEDOR.OrderToSupport/js/support_new.js" });
 
             dataModel.Module(MODULE_NAME_SUPPORT)
                 .Upgrade(5, 6, "")
                 .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = "/_layouts/15/DALTEDOR.OrderToSupport/js/requests.js" })
-                .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = Constants.JavascriptFiles.js_requests_min.GetDescription() })
+                .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = "/_layouts/15/DALTEDOR.OrderToSupport/js/requests.min.js" })
                 .Do(new AddContentEditorWebPartToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, Content = RibbonService.GetHideStandardListRibbonScript(LIST_TITLE_REQUESTS, "Ribbon.SupportRequestsListTab") });
         }
 

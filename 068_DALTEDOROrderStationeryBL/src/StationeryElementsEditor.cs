@@ -2,7 +2,6 @@ using Microsoft.SharePoint;
 using DALTEDOR.OrderStationery.Repository;
 using DALTEDOR.OrderStationery.SharePointDataModel;
 using DALTEDOR.Repository.Repository;
-using DALTEDOR.Repository.SharePoint.Entities;
 
 namespace DALTEDOR.OrderStationery.BL
 {

@@ -4,7 +4,6 @@ using DALTEDOR.OrderStationery.Repository;
 using DALTEDOR.OrderStationery.SharePointDataModel;
 using DALTEDOR.Phones.Repository;
 using DALTEDOR.Repository.Repository;
-using DALTEDOR.Repository.SharePoint.Entities;
 using DALTEDOR.SharePointDataModel;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System.Linq;
 using System.Data;
 using DALTEDOR.Logging;
 using DALTEDOR.Logging.SPLogger;
-using DALTEDOR.OrderStationery.SharePointDataModel.Implementation;
 
 namespace DALTEDOR.OrderStationery.BL
 {
@@ -101,7 +99,7 @@ namespace DALTEDOR.OrderStationery.BL
             var catalogRepository = stationeryDataModelRepositoryFactory.StationeryModule.CatalogRepository;
             var catalogElementsIds = elementsList.Where(orderEntity => orderEntity.CatalogElement != null).Select(orderEntity => orderEntity.CatalogElement.LookupId).ToArray();
             var catalogElementsEntities = catalogRepository.GetEntitiesByIds(web, catalogElementsIds);
-            var catalogElementIdToDescriptionDict = catalogElementsEntities.ToDictionary(catalog => catalog.ID, catalog => catalog.Description);
+            var catalogElementIdToDescriptionDict = catalogElementsEntities.ToDictionary(catalog => (int)catalog.ID, catalog => catalog.Description);
             return catalogElementIdToDescriptionDict;
         }
 

@@ -42,7 +42,7 @@ namespace Daltedor.TaskExecution.BL
                     DeleteRedirectedTaskChainItems(redirectedTaskItems, web);
 
                     List<int> ids = ints.ToList();
-                    ids.Add(task.ID);
+                    ids.Add(task.ID.Value);
                     string taskChainIds = ids.OrderBy(id => id).Select(id => id.ToString()).Aggregate((id,res)=>id+";"+res);
                     task.TaskChainIds = taskChainIds;
                 }                
@@ -72,7 +72,7 @@ namespace Daltedor.TaskExecution.BL
             var parentTasks = TaskRepository.GetTasksByIdCollection(web, taskIds);
             foreach (var pTask in parentTasks)
             {
-                pTask.Status = TaskStatus.Неактивно;
+                pTask.Status = TaskStatus.Redirected;
                 TaskRepository.Update(pTask, web);
             }
         }

@@ -6,6 +6,7 @@ using Microsoft.SharePoint;
 using Daltedor.TaskExecution.Core;
 using Daltedor.TaskExecution.Repository;
 using DALTEDOR.Core;
+using Extensions = Daltedor.TaskExecution.Core.Extensions;
 
 namespace Daltedor.TaskExecution.BL
 {

@@ -57,7 +57,7 @@ namespace Daltedor.TaskExecution.BL
 
 		private void RedirectTaskCollection(SPWeb web, TasksExecutionTaskExecutionListEntity[] tasks)
 		{
-			if (StatusChecker.TaskCollectionCanChangeStatus(web, tasks, TaskStatus.Неактивно))
+			if (StatusChecker.TaskCollectionCanChangeStatus(web, tasks, TaskStatus.Redirected))
 			{
 			    TasksExecutionRedirectedTaskListRepository redirectedTaskRepository =
 			        RepositoryFactory.TasksExecutionModule.RedirectedTaskListRepository;
@@ -73,17 +73,17 @@ namespace Daltedor.TaskExecution.BL
 
 		private void AcceptTaskCollection(SPWeb web, TasksExecutionTaskExecutionListEntity[] tasks)
 		{
-			if (StatusChecker.TaskCollectionCanChangeStatus(web, tasks, TaskStatus.ВРаботе))
-			    SetTasksStatus(web, tasks, TaskStatus.ВРаботе);
+			if (StatusChecker.TaskCollectionCanChangeStatus(web, tasks, TaskStatus.InWork))
+			    SetTasksStatus(web, tasks, TaskStatus.InWork);
 			else
 				throw new ApplicationException("Невозможно принять поручения в работу из-за их статуса");
 		}
 
 		private void CompleteTaskCollection(SPWeb web, TasksExecutionTaskExecutionListEntity[] tasks)
 		{
-			if (StatusChecker.TaskCollectionCanChangeStatus(web, tasks, TaskStatus.Исполнено))
+			if (StatusChecker.TaskCollectionCanChangeStatus(web, tasks, TaskStatus.Completed))
 			{
-                SetTasksStatus(web, tasks, TaskStatus.Исполнено);
+                SetTasksStatus(web, tasks, TaskStatus.Completed);
 			}
 			else
 				throw new ApplicationException("Невозможно исполнить поручения из-за их статуса");
@@ -91,8 +91,8 @@ namespace Daltedor.TaskExecution.BL
 
 		private void CancelTaskCollection(SPWeb web, TasksExecutionTaskExecutionListEntity[] tasks)
 		{
-			if (StatusChecker.TaskCollectionCanChangeStatus(web, tasks, TaskStatus.Отклонено))            
-                SetTasksStatus(web, tasks, TaskStatus.Отклонено);
+			if (StatusChecker.TaskCollectionCanChangeStatus(web, tasks, TaskStatus.Canceled))            
+                SetTasksStatus(web, tasks, TaskStatus.Canceled);
             
 			else
 				throw new ApplicationException("Невозможно отклонить поручения из-за их статуса");

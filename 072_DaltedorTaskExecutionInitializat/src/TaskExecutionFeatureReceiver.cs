@@ -1,7 +1,6 @@
 using System.Security.Permissions;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
-using Microsoft.SharePoint.Security;
 using Microsoft.SharePoint.Workflow;
 using Microsoft.SharePoint.WebPartPages;
 using Microsoft.SharePoint.WebControls;

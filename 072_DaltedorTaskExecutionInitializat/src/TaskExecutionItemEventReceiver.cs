@@ -1,6 +1,5 @@
 using Microsoft.Practices.Unity;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Security;
 using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint.Workflow;
 using Daltedor.TaskExecution.Repository;

@@ -35,7 +35,7 @@ namespace Daltedor.TaskExecution.Repository
         {
             var query = new Query();
             var complExpr =
-                new Filter(FilterType.Neq, Daltedor.TaskExecution.Core.Fields.Status.InternalName, TaskStatus.Cancelled.GetDescription(), FilterValueType.Text) *
+                new Filter(FilterType.Neq, Daltedor.TaskExecution.Core.Fields.Status.InternalName, TaskStatus.Canceled.GetDescription(), FilterValueType.Text) *
                 new Filter(FilterType.Neq, Daltedor.TaskExecution.Core.Fields.Status.InternalName, TaskStatus.Completed.GetDescription(), FilterValueType.Text);
             query.Where = complExpr;
             var items = ListItemAccessor.GetEntities(query, web, 0);

@@ -18,8 +18,8 @@ namespace Daltedor.TaskExecution.SharePointDataModel
     using DALTEDOR.SharePointDataModel.UpgradeElements;
 
     using Daltedor.TaskExecution.Core;
-    using Daltedor.TaskExecution.Core.Fields;
-    using Daltedor.TaskExecution.Core.Lists;
+    using static Daltedor.TaskExecution.Core.Fields;
+    using static Daltedor.TaskExecution.Core.Lists;
 
     #endregion
 
@@ -69,7 +69,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                 InternalName = Status.InternalName,
                                 DisplayName = Status.DisplayName,
                                 ChoiceList = EnumExtension.GetEnumValues<TaskStatus>().Select(e => e.GetDescription()).ToArray(),
-                                DefaultValue = TaskStatus.New.GetDescription(),
+                                DefaultValue = TaskStatus.Assigned.GetDescription(),
                                 ShowInEditForm = false,
                                 ShowInNewForm = false
                             }).Do(
@@ -117,11 +117,11 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                                ЕСЛИ({5}=""{2}"";3;
                                                ЕСЛИ({5}=""{3}"";4;
                                                ЕСЛИ({5}=""{4}"";5;0)))))",
-                                                                        TaskStatus.New.GetDescription(),
-                                                                        TaskStatus.InProgress.GetDescription(),
-                                                                        TaskStatus.Suspended.GetDescription(),
-                                                                        TaskStatus.WaitForConfirmation.GetDescription(),
-                                                                        TaskStatus.Finished.GetDescription(),
+                                                                        TaskStatus.Assigned.GetDescription(),
+                                                                        TaskStatus.InWork.GetDescription(),
+                                                                        TaskStatus.Redirected.GetDescription(),
+                                                                        TaskStatus.Canceled.GetDescription(),
+                                                                        TaskStatus.Completed.GetDescription(),
                                                                         Status.DisplayName),
                                                                     OutputType = SPFieldType.Text,
                                                                     ShowInDisplayForm = false,
@@ -153,11 +153,11 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                                ЕСЛИ({5}=""{2}"";3;
                                                ЕСЛИ({5}=""{3}"";4;
                                                ЕСЛИ({5}=""{4}"";5;0)))))",
-                                                                                TaskStatus.WaitForConfirmation.GetDescription(),
-                                                                                TaskStatus.Finished.GetDescription(),
-                                                                                TaskStatus.InProgress.GetDescription(),
-                                                                                TaskStatus.Suspended.GetDescription(),
-                                                                                TaskStatus.New.GetDescription(),
+                                                                                TaskStatus.Canceled.GetDescription(),
+                                                                                TaskStatus.Completed.GetDescription(),
+                                                                                TaskStatus.InWork.GetDescription(),
+                                                                                TaskStatus.Redirected.GetDescription(),
+                                                                                TaskStatus.Assigned.GetDescription(),
                                                                                 Status.DisplayName),
                                                                             ShowInDisplayForm = false,
                                                                             ShowInEditForm = false,
@@ -376,7 +376,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                     XsltListViewWebPartTitle = "Связанные поручения",
                     PageRelativeUrl = TaskExecutionList.Url + "/DispForm.aspx",
                     ParameterBindingName = TaskChainIds.InternalName,
-                    Location = ParameterBindingLocation.ClientCallbackParameters
+                    Location = ParameterBindingLocation.None
                 }).Do(
                     //соединить провайдер со списком в связанных поручениях
                     new AddMultipleFilterWebPartsConnection
@@ -386,7 +386,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                         FieldNames = new[] { TaskChainIds.InternalName },
                         FilterParameters = new[] { TaskChainIds.InternalName },
                         ListViewWebpartTitle = "Связанные поручения",
-                        ConsumerType = ConsumerConnectionPointIDs.ListViewWebPartHeaderFilter
+                        ConsumerType = ConsumerConnectionPointIDs.Filter
                     });
 
             #endregion
@@ -477,7 +477,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                                             new AddJavaScriptToForm
                                                             {
                                                                 ScriptPath =
-                                                                    JavascriptFiles.JstreeCoreCoreJs.GetDescription(),
+                                                                    "/_layouts/15/jQuery/jstree/jquery.jstree.js",
                                                                 PageType = PAGETYPE.PAGE_EDITFORM,
                                                                 ListInternalName = TaskExecutionList.InternalName,
                                                                 UseWebRelativeURL = true
@@ -611,7 +611,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                     InternalName = CanBeChangedTo.InternalName,
                     DisplayName = CanBeChangedTo.DisplayName,
                     ChoiceList = EnumExtension.GetEnumValues<TaskStatus>().Select(e => e.GetDescription()).ToArray(),
-                    DefaultValue = TaskStatus.New.GetDescription(),
+                    DefaultValue = TaskStatus.Assigned.GetDescription(),
                     IsMultiChoice = true,
                     Required = true
                 }).Do(
@@ -642,16 +642,16 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                 {
                                     {
                                         TaskStatusChangeRulesTitle.InternalName,
-                                        TaskStatus.New.GetDescription()
+                                        TaskStatus.Assigned.GetDescription()
                                     },
                                     {
                                         CanBeChangedTo.InternalName,
                                         string.Join(
                                             ",",
-                                            TaskStatus.Finished.GetDescription(),
-                                            TaskStatus.WaitForConfirmation.GetDescription(),
-                                            TaskStatus.Suspended.GetDescription(),
-                                            TaskStatus.InProgress.GetDescription())
+                                            TaskStatus.Completed.GetDescription(),
+                                            TaskStatus.Canceled.GetDescription(),
+                                            TaskStatus.Redirected.GetDescription(),
+                                            TaskStatus.InWork.GetDescription())
                                     }
                                 }
                     }).Do(
@@ -663,7 +663,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                         {
                                             {
                                                 TaskStatusChangeRulesTitle.InternalName,
-                                                TaskStatus.Finished.GetDescription()
+                                                TaskStatus.Completed.GetDescription()
                                             },
                                             { CanBeChangedTo.InternalName, string.Empty }
                                         }
@@ -676,7 +676,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                                 {
                                                     {
                                                         TaskStatusChangeRulesTitle.InternalName,
-                                                        TaskStatus.WaitForConfirmation.GetDescription()
+                                                        TaskStatus.Canceled.GetDescription()
                                                     },
                                                     { CanBeChangedTo.InternalName, string.Empty }
                                                 }
@@ -690,21 +690,21 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                                             {
                                                                 TaskStatusChangeRulesTitle
                                                                     .InternalName,
-                                                                TaskStatus.Suspended
+                                                                TaskStatus.Redirected
                                                                           .GetDescription()
                                                             },
                                                             {
                                                                 CanBeChangedTo.InternalName,
                                                                 string.Join(
                                                                     ",",
-                                                                    TaskStatus.Finished
+                                                                    TaskStatus.Completed
                                                                               .GetDescription(),
                                                                     TaskStatus
-                                                                        .WaitForConfirmation
+                                                                        .Canceled
                                                                         .GetDescription(),
-                                                                    TaskStatus.New
+                                                                    TaskStatus.Assigned
                                                                               .GetDescription(),
-                                                                    TaskStatus.InProgress
+                                                                    TaskStatus.InWork
                                                                               .GetDescription())
                                                             }
                                                         }
@@ -718,7 +718,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                                                     {
                                                                         TaskStatusChangeRulesTitle
                                                                             .InternalName,
-                                                                        TaskStatus.InProgress
+                                                                        TaskStatus.InWork
                                                                                   .GetDescription()
                                                                     },
                                                                     {
@@ -727,10 +727,10 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                                                         string.Join(
                                                                             ",",
                                                                             TaskStatus
-                                                                                .Finished
+                                                                                .Completed
                                                                                 .GetDescription(),
                                                                             TaskStatus
-                                                                                .WaitForConfirmation
+                                                                                .Canceled
                                                                                 .GetDescription(
                                                                                     ))
                                                                     }
@@ -767,7 +767,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
         {
             Query query = new Query();
 
-            query.Where = CreateEqualStatusFilter(TaskStatus.WaitForConfirmation) + CreateEqualStatusFilter(TaskStatus.Finished);
+            query.Where = CreateEqualStatusFilter(TaskStatus.Canceled) + CreateEqualStatusFilter(TaskStatus.Completed);
 
             return query;
         }
@@ -775,7 +775,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
         private IExpression FilterTasksByAssignedToPersonIExpression()
         {
             IExpression expression = //by Author
-                new Filter(FilterType.Eq, SPFields.Author.InternalName, null, FilterValueType.UserID) * CreateNotStatusFilter(TaskStatus.WaitForConfirmation) * CreateNotStatusFilter(TaskStatus.Finished) + //By assigned to person
+                new Filter(FilterType.Eq, SPFields.Author.InternalName, null, FilterValueType.UserID) * CreateNotStatusFilter(TaskStatus.Canceled) * CreateNotStatusFilter(TaskStatus.Completed) + //By assigned to person
                     new Filter(FilterType.Eq, AssignedTo.InternalName, null, FilterValueType.UserID) + //By groups of the assigned person
                         new MembershipFilter(MembershipFilterType.CurrentUserGroups, AssignedTo.InternalName);
 

@@ -1,7 +1,7 @@
 // The example host's part in activating a feature's element manifests (Elements.xml beside Feature.xml), as SharePoint
 // provisions them: a Module puts its files into the list or folder at its Url (for the web part gallery _catalogs/wp,
 // the file's item gets WebPartTypeName and WebPartAssembly from the .webpart's type, as SharePoint's gallery reads
-// them); Receivers bound by ListTemplateId are registered on the web's lists of that template. Modules are provisioned
+// them); Receivers bound by ListTemplateId are registered on the web's lists of that template, by ListUrl on that list. Modules are provisioned
 // before the feature's receiver runs; template receivers are bound after it, so that lists the receiver makes get them.
 using System;
 using System.IO;
@@ -46,8 +46,9 @@ namespace SharePointHost
         {
             foreach (var receivers in Elements(folder, feature, "Receivers"))
             {
-                var template = (int)receivers.Attribute("ListTemplateId");
-                foreach (var list in web.Lists.Cast<SPList>().Where(l => (int)l.BaseTemplate == template).ToList())
+                var template = (int?)receivers.Attribute("ListTemplateId");
+                var listUrl = (string)receivers.Attribute("ListUrl");
+                foreach (var list in web.Lists.Cast<SPList>().Where(l => listUrl != null ? l.RootFolder.Url == listUrl : (int)l.BaseTemplate == template).ToList())
                     foreach (var receiver in receivers.Elements(Sp + "Receiver"))
                     {
                         var type = (SPEventReceiverType)Enum.Parse(typeof(SPEventReceiverType), (string)receiver.Element(Sp + "Type"));

@@ -23,6 +23,7 @@ namespace SharePointHost
             var page = (Page)Activator.CreateInstance(Type.GetType(inherits, true));
             var request = new WorkerRequest(web.ServerRelativeUrl.TrimEnd('/') + "/_layouts/15/" + pagePath, query);
             HttpContext.Current = new HttpContext(request);
+            WithContext(page);
             var load = page.GetType().GetMethod("Page_Load", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             try
             {
@@ -41,6 +42,17 @@ namespace SharePointHost
             Console.Write(request.Headers);
             File.WriteAllBytes(outputFile, request.Body.ToArray());
             Console.WriteLine("response body: " + request.Body.Length + " bytes, saved to " + outputFile);
+        }
+
+        /// <summary>The page with the current request's context, request and response, as ASP.NET's ProcessRequest gives them.</summary>
+        internal static T WithContext<T>(T page) where T : Page
+        {
+            var context = HttpContext.Current;
+            foreach (var field in typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                if (field.FieldType == typeof(HttpContext)) field.SetValue(page, context);
+                else if (field.FieldType == typeof(HttpRequest)) field.SetValue(page, context.Request);
+                else if (field.FieldType == typeof(HttpResponse)) field.SetValue(page, context.Response);
+            return page;
         }
 
         private class WorkerRequest : HttpWorkerRequest

@@ -61,9 +61,10 @@ namespace SharePointHost
                             Show(web, "");
                         break;
                     default:
-                        if (!RunDataModel(words) && !RunDocumentStore(words) && !RunPages(words) && !RunRenderedPages(words) && !RunTypical(words) && !RunWeather(words) && !RunAgreement(words)) Console.WriteLine(Help + DocumentStoreHelp + PagesHelp + RenderedPagesHelp + TypicalHelp + WeatherHelp + AgreementHelp);
+                        if (!RunDataModel(words) && !RunDocumentStore(words) && !RunPages(words) && !RunRenderedPages(words) && !RunTypical(words) && !RunWeather(words) && !RunAgreement(words) && !RunStationery(words) && !RunTaskExecution(words)) Console.WriteLine(Help + DocumentStoreHelp + PagesHelp + RenderedPagesHelp + TypicalHelp + WeatherHelp + AgreementHelp + StationeryHelp + TaskExecutionHelp);
                         break;
                 }
+                WaitForAsyncWork();
                 FarmStore.Save(FarmFolder);
                 return true;
             }

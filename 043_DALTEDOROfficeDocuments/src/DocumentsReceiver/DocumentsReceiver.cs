@@ -23,7 +23,7 @@ namespace DALTEDOR.OfficeDocuments.DocumentsReceiver
 
         public override void ItemAdded(SPItemEventProperties properties)
         {
-            base.ItemUpdated(properties);
+            base.ItemAdded(properties);
             DocumentReceiverBL.MoveFileTo(properties);
             DocumentReceiverBL.ReverseLookupConnect(properties);         
         }

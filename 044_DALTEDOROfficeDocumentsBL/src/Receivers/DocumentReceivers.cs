@@ -117,7 +117,7 @@ namespace DALTEDOR.OfficeDocuments.BL.Receivers
                 entity.ConnectDocs.Select(i => i.LookupId).ToArray());
 
             foreach (var item in revereseEntities)
-                AddRevereseLookup(entity.ID, item, properties.Web);
+                AddRevereseLookup(entity.ID.Value, item, properties.Web);
         }
 
         /// <summary>
@@ -158,11 +158,16 @@ namespace DALTEDOR.OfficeDocuments.BL.Receivers
             OfficeDocumentsOffice_documentsEntity entity =
                 RepositoryFactory.OfficeDocumentsModule.Office_documentsRepository.GetEntity(properties.Web, properties);
 
+            if (entity.ConnectDocs == null)
+            {
+                entity.ConnectDocs = new SPFieldLookupValueCollection();
+            }
+
             OfficeDocumentsOffice_documentsEntity[] revereseEntities =
                 RepositoryFactory.OfficeDocumentsModule.Office_documentsRepository.GetAllDocumentsWithConnectedDocs(properties.Web, properties.ListItemId);
 
             var reverseForDelete =
-                revereseEntities.Where(i => !entity.ConnectDocs.Select(q => q.LookupId).Contains(i.ID));
+                revereseEntities.Where(i => !entity.ConnectDocs.Select(q => q.LookupId).Contains(i.ID.Value));
 
             foreach (var item in reverseForDelete)
                 DeleteRevereseLookup(properties.ListItemId, item, properties.Web);

@@ -484,10 +484,11 @@ namespace Microsoft.SharePoint
             Base("Author", "Created By", "User", readOnly: true);
             Base("Editor", "Modified By", "User", readOnly: true);
             Base("Attachments", "Attachments", "Attachments");
-            Base("FileLeafRef", "Name", "File");
+            Base("FileLeafRef", "Имя", "File");
             Base("FileRef", "URL Path", "Lookup", readOnly: true, hidden: true);
             Base("FSObjType", "Item Type", "Lookup", readOnly: true, hidden: true);
             Base("LinkTitle", "Title", "Computed", readOnly: true);
+            Base("DocIcon", "Тип", "Computed", readOnly: true);
             AddTemplateFields(list);
         }
 

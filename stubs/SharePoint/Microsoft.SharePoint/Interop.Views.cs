@@ -42,7 +42,7 @@ namespace Microsoft.SharePoint
         public SPViewScope Scope { get { return Enum.TryParse(Data.Scope, out SPViewScope s) ? s : SPViewScope.Default; } set { Data.Scope = value.ToString(); } }
         public SPViewFieldCollection ViewFields => new SPViewFieldCollection(this);
         /// <summary>The view's page: AllItems.aspx for the view made with the list, else named after the view.</summary>
-        public string Url => Urls.Combine(ParentList.BaseType == SPBaseType.DocumentLibrary ? Urls.Combine(ParentList.Data.Url, "Forms") : ParentList.Data.Url, (ParentList.Data.Views.IndexOf(Data) == 0 ? "AllItems" : Data.Title.Replace(" ", "")) + ".aspx");
+        public string Url => Urls.Combine(ParentList.BaseType == SPBaseType.DocumentLibrary ? Urls.Combine(ParentList.Data.Url, "Forms") : ParentList.Data.Url, (ParentList.Data.Views.IndexOf(Data) == 0 ? "AllItems" : (Data.PageName ?? Data.Title).Replace(" ", "")) + ".aspx");
         public string ServerRelativeUrl => Urls.Combine(ParentList.ParentWeb.ServerRelativeUrl, Url);
         public string JSLink { get; set; }
 
@@ -103,7 +103,7 @@ namespace Microsoft.SharePoint
 
         public SPView Add(string strViewName, StringCollection strCollViewFields, string strQuery, uint iRowLimit, bool bPaged, bool bMakeViewDefault, SPViewType type, bool bPersonalView)
         {
-            var data = new ViewDefinitionData { Id = Guid.NewGuid(), Title = strViewName, Query = strQuery ?? "", RowLimit = iRowLimit, Paged = bPaged, Type = (int)type };
+            var data = new ViewDefinitionData { Id = Guid.NewGuid(), Title = strViewName, PageName = strViewName, Query = strQuery ?? "", RowLimit = iRowLimit, Paged = bPaged, Type = (int)type };
             if (strCollViewFields != null) data.ViewFields.AddRange(strCollViewFields.Cast<string>());
             list.Data.Views.Add(data);
             var view = new SPView(list, data);
@@ -225,9 +225,9 @@ namespace Microsoft.SharePoint
         private static void EnsureBase(WebData root)
         {
             if (root.ContentTypes.Count > 0) return;
-            root.ContentTypes.Add(new ContentTypeData { Id = "0x01", Name = "Item", Group = "List Content Types" });
+            root.ContentTypes.Add(new ContentTypeData { Id = "0x01", Name = "Элемент", Group = "List Content Types" });
             root.ContentTypes.Add(new ContentTypeData { Id = "0x0101", Name = "Document", Group = "Document Content Types" });
-            root.ContentTypes.Add(new ContentTypeData { Id = "0x0120", Name = "Folder", Group = "Folder Content Types" });
+            root.ContentTypes.Add(new ContentTypeData { Id = "0x0120", Name = "Папка", Group = "Folder Content Types" });
             root.ContentTypes.Add(new ContentTypeData { Id = "0x0108", Name = "Задача", Group = "List Content Types" });
             root.ContentTypes.Add(new ContentTypeData { Id = "0x010801", Name = "Задача рабочего процесса", Group = "_Hidden" });
         }

@@ -79,7 +79,7 @@ namespace Microsoft.SharePoint
             return list;
         }
 
-        public SPFile GetFile(string strUrl) => SPFile.Open(this, ToWebRelative(strUrl));
+        public SPFile GetFile(string strUrl) => FileInWebOrSubweb(ToWebRelative(strUrl));
 
         public SPFolder GetFolder(string strUrl)
         {
@@ -130,7 +130,7 @@ namespace Microsoft.SharePoint
         public SPTimeZone TimeZone => new SPTimeZone();
     }
 
-    public class SPTimeZone
+    public partial class SPTimeZone
     {
         public DateTime UTCToLocalTime(DateTime date) => date.ToLocalTime();
         public DateTime LocalTimeToUTC(DateTime date) => date.ToUniversalTime();
@@ -588,6 +588,9 @@ namespace Microsoft.SharePoint
                 var item = list.Data.Items.FirstOrDefault(i => i.FileSystemObjectType == (int)SPFileSystemObjectType.File && string.Equals(i.Path, rest, StringComparison.OrdinalIgnoreCase));
                 if (item != null || !rest.StartsWith("Forms/")) return new SPFile(web, list, item, path);
             }
+            // a list's item is the file <ID>_.000 in its folder
+            var listItem = list?.Data.Items.FirstOrDefault(i => i.FileSystemObjectType == (int)SPFileSystemObjectType.File && string.Equals(i.Path, path.Substring(list.Data.Url.Length).Trim('/'), StringComparison.OrdinalIgnoreCase));
+            if (listItem != null) return new SPFile(web, list, listItem, path);
             return new SPFile(web, null, web.Data.Files.FirstOrDefault(f => string.Equals(f.Name, path, StringComparison.OrdinalIgnoreCase)) ?? ViewPage(web, list, path), path);
         }
 
@@ -626,6 +629,14 @@ namespace Microsoft.SharePoint
 
         public void MoveTo(string newUrl, bool bOverWrite)
         {
+            if (list != null && !SPList.IsLibraryTemplate(list.Data.BaseTemplate))
+            {
+                // a list item's file: the item moves into the folder
+                var newPath = web.ToWebRelative(newUrl).Substring(list.Data.Url.Length).Trim('/');
+                Existing.FolderPath = newPath.Contains("/") ? newPath.Substring(0, newPath.LastIndexOf('/')) : "";
+                Existing.Name = newPath.Substring(newPath.LastIndexOf('/') + 1);
+                return;
+            }
             var content = OpenBinary();
             var target = web.GetFile(newUrl);
             if (target.Exists && !bOverWrite) throw new SPException("A file with the name " + newUrl + " already exists.");

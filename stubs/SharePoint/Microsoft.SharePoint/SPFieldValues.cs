@@ -12,7 +12,7 @@ namespace Microsoft.SharePoint
             LookupValue = lookupValue;
         }
 
-        public int LookupId { get; }
+        public int LookupId { get; set; }
 
         public string LookupValue { get; }
     }

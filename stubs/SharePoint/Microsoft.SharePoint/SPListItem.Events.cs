@@ -28,7 +28,7 @@ namespace Microsoft.SharePoint
                 var receiverType = ReceiverType(record.Assembly, record.Class);
                 if (receiverType == null) continue;
                 var receiver = (SPItemEventReceiver)Activator.CreateInstance(receiverType);
-                var properties = new SPItemEventProperties(type, ParentList, itemId);
+                var properties = new SPItemEventProperties(type, ParentList, itemId) { CurrentUserId = ParentList.ParentWeb.CurrentUser.ID };
                 properties.BeforeUrl = SharePointStandIn.Urls.Combine(ParentList.Data.Url, Data.Path);
                 foreach (var value in before) properties.BeforeProperties[value.Key] = FormValue(value.Key, value.Value);
                 foreach (var value in after) properties.AfterProperties[value.Key] = FormValue(value.Key, value.Value);

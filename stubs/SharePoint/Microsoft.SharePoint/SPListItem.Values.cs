@@ -10,7 +10,7 @@ namespace Microsoft.SharePoint
     public partial class SPListItem
     {
         private object BuiltInValue(string fieldName) => Data.Id == 0 ? null : fieldName == "ID" ? (object)Data.Id
-            : fieldName == "FileRef" ? Urls.Combine(Web.ServerRelativeUrl, Url) : null;
+            : fieldName == "FileRef" ? Urls.Combine(Web.ServerRelativeUrl, Url) : ProjectedValue(fieldName);
 
         private static object StoredValue(object value)
         {

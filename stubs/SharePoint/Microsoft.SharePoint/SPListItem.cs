@@ -35,7 +35,7 @@ namespace Microsoft.SharePoint
 
         public override object this[string fieldName]
         {
-            get { return values.TryGetValue(fieldName, out var value) ? value : BuiltInValue(fieldName); }
+            get { return values.TryGetValue(fieldName, out var value) ? LookupText(fieldName, value) : BuiltInValue(fieldName); }
             set { values[fieldName] = StoredValue(value); }
         }
 
@@ -45,7 +45,8 @@ namespace Microsoft.SharePoint
         {
             var list = ParentList.Data;
             var adding = Data.Id == 0;
-            if (adding) ApplyDefaultValues();
+            if (adding) { ApplyDefaultValues(); ApplyCreationValues(); }
+            else StampEditor();
             FireItemEvent(adding ? SPEventReceiverType.ItemAdding : SPEventReceiverType.ItemUpdating, Data.Id, Data.Values, values);
             if (Data.Id == 0)
             {

@@ -8,7 +8,6 @@ using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Workflow;
 using Microsoft.Practices.Unity;
 using DALTEDOR.SharePoint.Unity;
-using DALTEDOR.SharePoint.Interoperation.Repository;
 
 using DALTEDOR.ApplicationTrip.BL;
 using DALTEDOR.ApplicationTrip.Initialization;

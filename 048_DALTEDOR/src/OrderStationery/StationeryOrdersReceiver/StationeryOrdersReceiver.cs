@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Security.Permissions;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Security;
 using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint.Workflow;
 using DALTEDOR.Logging;
@@ -41,37 +40,37 @@ namespace OrderStationery.StationeryOrdersReceiver
          
          switch (oldEntity.Status)
          {
-            case StationeryStatusType.Новая:
+            case StationeryStatusType.New:
             { 
-               if (newEntity.Status == StationeryStatusType.Отклонена &&  !properties.Web.IsCurrentUserMemberOfGroup(group.ID))
+               if (newEntity.Status == StationeryStatusType.CanceledByOwner &&  !properties.Web.IsCurrentUserMemberOfGroup(group.ID))
                   CancelUpdating(properties, "Вы не можете ставить статус Отклонена так, как не являетесь членом группы Типовой портал. Ответственные за канцтовары");
-               if (newEntity.Status == StationeryStatusType.Одобрена && !properties.Web.IsCurrentUserMemberOfGroup(group.ID))
+               if (newEntity.Status == StationeryStatusType.Approved && !properties.Web.IsCurrentUserMemberOfGroup(group.ID))
                   CancelUpdating(properties, "Вы не можете ставить статус Одобрена так, как не являетесь членом группы Типовой портал. Ответственные за канцтовары");
-               if (newEntity.Status == StationeryStatusType.Выполнена)
+               if (newEntity.Status == StationeryStatusType.Done)
                   CancelUpdating(properties, "Новая заявка сначала должна быть одобрена.");
                break;
             }
-            case StationeryStatusType.Отозвана:
+            case StationeryStatusType.CanceledByUser:
             {
-               if (newEntity.Status != StationeryStatusType.Отозвана)
+               if (newEntity.Status != StationeryStatusType.CanceledByUser)
                   CancelUpdating(properties, "Нельзя менять статус отзванной заявки");
                break;
             }
-            case StationeryStatusType.Отклонена:
+            case StationeryStatusType.CanceledByOwner:
             {
-               if (newEntity.Status != StationeryStatusType.Отклонена)
+               if (newEntity.Status != StationeryStatusType.CanceledByOwner)
                   CancelUpdating(properties, "Нельзя менять статус отклоненной заявки");
                break;
             }
-            case StationeryStatusType.Одобрена:
+            case StationeryStatusType.Approved:
             {
-               if (newEntity.Status != StationeryStatusType.Одобрена && newEntity.Status != StationeryStatusType.Выполнена)
+               if (newEntity.Status != StationeryStatusType.Approved && newEntity.Status != StationeryStatusType.Done)
                   CancelUpdating(properties, "Статус одобренной заявки может быть изменен только на Выполнена");
                break;
             }
-            case StationeryStatusType.Выполнена:
+            case StationeryStatusType.Done:
             {
-               if (newEntity.Status != StationeryStatusType.Выполнена)
+               if (newEntity.Status != StationeryStatusType.Done)
                   CancelUpdating(properties, "Нельзя менять статус выполненой заявки");
                break;
             }

@@ -37,7 +37,7 @@ namespace Microsoft.SharePoint.Administration
         }
     }
 
-    public class SPWebService
+    public partial class SPWebService
     {
         /// <summary>The stand-in has no IIS web.config to rewrite: the modifications stay in the web application's list.</summary>
         public void ApplyWebConfigModifications()

@@ -23,7 +23,7 @@ namespace Microsoft.SharePoint.Administration
 
     public enum SPJobLockType { None = 0, ContentDatabase = 1, Job = 2 }
 
-    public class SPJobDefinition
+    public partial class SPJobDefinition
     {
         public SPJobDefinition()
         {
@@ -49,12 +49,14 @@ namespace Microsoft.SharePoint.Administration
         {
             var jobs = WebApplication.JobDefinitions.Jobs;
             lock (jobs) if (!jobs.Contains(this)) jobs.Add(this);
+            Persist();
         }
 
         public virtual void Delete()
         {
             var jobs = WebApplication.JobDefinitions.Jobs;
             lock (jobs) jobs.Remove(this);
+            Unpersist();
         }
     }
 
@@ -74,7 +76,7 @@ namespace Microsoft.SharePoint.Administration
         {
             get
             {
-                lock (jobs) return new SPJobDefinitionCollection(jobs.TryGetValue(Url, out var list) ? list : jobs[Url] = new List<SPJobDefinition>());
+                lock (jobs) return new SPJobDefinitionCollection(jobs.TryGetValue(Url, out var list) ? list : jobs[Url] = SPJobDefinition.Persisted(this));
             }
         }
     }

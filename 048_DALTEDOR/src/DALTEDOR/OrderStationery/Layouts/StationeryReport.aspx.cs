@@ -46,7 +46,7 @@ namespace DALTEDOR.OrderStationery.Layouts
             var file = SPContext.Current.Web.GetFile(SPUtility.ConcatUrls(library.RootFolder.Url, blankTemplateFileName));
             byte[] fileContent = generator.GetOrderFile(file, ordersIds, SPContext.Current.Web);
 
-            StationeryElementsEditor.SetOrdersStatus(SPContext.Current.Web, ordersIds, SharePointDataModel.StationeryStatusType.Выполнена);
+            StationeryElementsEditor.SetOrdersStatus(SPContext.Current.Web, ordersIds, SharePointDataModel.StationeryStatusType.Done);
 
             ResponceWrite(fileContent, "Бланк заказа.xls");
         }
