@@ -175,8 +175,7 @@ namespace DALTEDOR.Typical.BL
 
         public void EnableSetting(SPWeb web, System.Guid listGuid)
         {
-            // ToString() gives the hyphenated form without braces.
-            EnableSetting(web, listGuid.ToString());
+            EnableSetting(web, listGuid.ToString("B"));
         }
 
         public void DisableSetting(SPWeb web, SPList list)
@@ -186,7 +185,7 @@ namespace DALTEDOR.Typical.BL
 
         public void DisableSetting(SPWeb web, System.Guid listGuid)
         {
-            DisableSetting(web, listGuid.ToString());
+            DisableSetting(web, listGuid.ToString("B"));
         }
             
         /// <summary>

@@ -24,8 +24,14 @@ namespace FluentRibbon
     {
         private readonly List<XElement> definitions = new List<XElement>();
 
+        /// <summary>The control placed in the group gets its id under the group's ("Ribbon.ListItem.Share.likebutton_..."), as
+        /// callers find it again by ".&lt;control id&gt;".</summary>
         public void AddControl(ControlDefinition control, string groupId, int sequence)
-            => definitions.Add(new XElement("CommandUIDefinition", new XAttribute("Location", groupId + ".Controls._children"), control.ToXml(sequence)));
+        {
+            var xml = control.ToXml(sequence);
+            xml.SetAttributeValue("Id", groupId + "." + control.Id);
+            definitions.Add(new XElement("CommandUIDefinition", new XAttribute("Location", groupId + ".Controls._children"), xml));
+        }
 
         public void ReplaceControl(ControlDefinition control, string groupId, int sequence)
             => definitions.Add(new XElement("CommandUIDefinition", new XAttribute("Location", control.Id), control.ToXml(sequence)));

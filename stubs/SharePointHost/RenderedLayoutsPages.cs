@@ -3,7 +3,8 @@
 // bin is the program's folder), which compiles each page from its markup (controls, Inherits code-behind), raises
 // its events (Page_Load) and renders it. The farm goes with the request: the application loads it, opens the web at
 // the URL as the page's context (SPContext) and saves it after the request. The status, the redirect address and
-// the page's text are printed; the HTML is saved to a file. Fields given make the request a posted form.
+// the page's text are printed; the HTML (or the file a page writes, e.g. an Excel report) is saved to a file. Fields
+// given make the request a posted form.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -29,13 +30,22 @@ namespace SharePointHost
             var layouts = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TEMPLATE", "LAYOUTS");
             if (!Directory.Exists(Path.Combine(layouts, "bin")))
                 Process.Start("ln", "-s ../.. \"" + Path.Combine(layouts, "bin") + "\"").WaitForExit();
+            // _layouts/15 is a virtual directory of the web application: it runs under the web application's web.config
+            // (its HTTP modules), which is beside the program.
+            if (!File.Exists(Path.Combine(layouts, "web.config")))
+                Process.Start("ln", "-s ../../web.config \"" + Path.Combine(layouts, "web.config") + "\"").WaitForExit();
             FarmStore.Save(FarmFolder);
             var runner = (LayoutsPageRunner)ApplicationHost.CreateApplicationHost(typeof(LayoutsPageRunner), "/_layouts/15", layouts);
             var result = runner.Run(FarmFolder, Arg(1), Arg(2), Arg(3, ""), words.Count > 5 ? Form(words.GetRange(5, words.Count - 5)) : null);
             FarmStore.Load(FarmFolder);
             Console.Write(result[0]);
-            File.WriteAllText(Arg(4, "response.html"), result[1]);
-            var text = Regex.Replace(Regex.Replace(result[1], "<script[\\s\\S]*?</script>|<[^>]+>", "\n"), "[ \\t\\r]*\\n\\s*", "\n").Trim();
+            File.WriteAllBytes(Arg(4, "response.html"), (byte[])result[1]);
+            if (!((string)result[2] ?? "text/").StartsWith("text/"))
+            {
+                Console.WriteLine("(" + ((byte[])result[1]).Length + " bytes of " + result[2] + " saved to " + Arg(4, "response.html") + ")");
+                return true;
+            }
+            var text = Regex.Replace(Regex.Replace(System.Text.Encoding.UTF8.GetString((byte[])result[1]), "<script[\\s\\S]*?</script>|<[^>]+>", "\n"), "[ \\t\\r]*\\n\\s*", "\n").Trim();
             Console.WriteLine(HttpUtility.HtmlDecode(text));
             Console.WriteLine("(HTML saved to " + Arg(4, "response.html") + ")");
             return true;
@@ -67,7 +77,7 @@ namespace SharePointHost
     {
         internal const string Boundary = "----form";
 
-        public string[] Run(string farmFolder, string webUrl, string pagePath, string query, byte[] form)
+        public object[] Run(string farmFolder, string webUrl, string pagePath, string query, byte[] form)
         {
             FarmStore.Load(farmFolder);
             using (var site = new SPSite(webUrl))
@@ -76,9 +86,12 @@ namespace SharePointHost
                 SPContext.Current = new SPContext { Web = web };
                 var body = new StringWriter();
                 var request = new Request(pagePath, query, body, form);
+                // the application's modules (web.config) make their Unity containers when it starts: as for receivers, the
+                // host registers the bare container under the name first (see UnityContainers)
+                UnityContainers.Ensure(DALTEDOR.OrderStationery.Initialization.StationeryUnityConfiguration.UnityContainerName);
                 HttpRuntime.ProcessRequest(request);
                 FarmStore.Save(farmFolder);
-                return new[] { request.Headers, body.ToString() };
+                return new object[] { request.Headers, request.Body.ToArray(), request.ContentType };
             }
         }
 
@@ -92,6 +105,8 @@ namespace SharePointHost
             }
 
             public string Headers { get; private set; } = "";
+            public MemoryStream Body { get; } = new MemoryStream();
+            public string ContentType { get; private set; }
 
             // The page's path is the whole path under the application (a page in a subfolder has no path info).
             public override string GetFilePath() => GetUriPath();
@@ -105,7 +120,11 @@ namespace SharePointHost
             public override void SendKnownResponseHeader(int index, string value)
             {
                 if (index == HeaderLocation) Headers += "Location: " + value + "\n";
+                if (index == HeaderContentType) ContentType = value;
             }
+
+            // The body as bytes (a page may write a file), not through the text writer.
+            public override void SendResponseFromMemory(byte[] data, int length) => Body.Write(data, 0, length);
         }
     }
 }

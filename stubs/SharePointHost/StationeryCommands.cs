@@ -40,7 +40,7 @@ namespace SharePointHost
                     {
                         web.SiteUsers.Add(Arg(2), Arg(3), Arg(2), "");
                         if (words.Count > 4) web.SiteGroups[Arg(4)].AddUser(web.EnsureUser(Arg(2)));
-                        Console.WriteLine("user " + Arg(2) + " <" + web.EnsureUser(Arg(2)).Email + ">" + (words.Count > 4 ? " in '" + Arg(4) + "'" : ""));
+                        Console.WriteLine("user " + Arg(2) + " (id " + web.EnsureUser(Arg(2)).ID + ") <" + web.EnsureUser(Arg(2)).Email + ">" + (words.Count > 4 ? " in '" + Arg(4) + "'" : ""));
                     });
                     return true;
                 case "post-control":

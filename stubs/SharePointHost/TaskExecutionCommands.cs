@@ -24,7 +24,8 @@ namespace SharePointHost
     internal static partial class Program
     {
         private const string TaskExecutionHelp =
-            "  add-group <url> <name> [login ...]         make a group of the site (owner: the site's owner) with these users\n" +
+            "  add-group <url> <name> [login ...]         make a group of the site (owner: the site's owner) or take the one there, add\n" +
+            "                                            these users; show its users and their ids (id;#name sets a user field)\n" +
             "  run-job <url> <job title>                 run the web application's timer job as the timer service does\n" +
             "  call-service <url> <.svc under ISAPI> <operation> <json>   serve the .svc at <url>/_vti_bin on 127.0.0.1, post the json\n" +
             "  serve-service <url> <.svc under ISAPI> <port>   serve the .svc until Enter is pressed\n";
@@ -37,9 +38,10 @@ namespace SharePointHost
                 case "add-group":
                     OnWeb(Arg(1), web =>
                     {
-                        web.SiteGroups.Add(Arg(2), web.Site.Owner, null, "");
+                        if (!web.SiteGroups.Cast<SPGroup>().Any(g => g.Name == Arg(2))) web.SiteGroups.Add(Arg(2), web.Site.Owner, null, "");
                         foreach (var login in words.Skip(3)) web.SiteGroups[Arg(2)].AddUser(web.EnsureUser(login));
-                        Console.WriteLine("group '" + Arg(2) + "': " + string.Join(", ", words.Skip(3)));
+                        Console.WriteLine("group '" + Arg(2) + "' (id " + web.SiteGroups[Arg(2)].ID + "): "
+                            + string.Join(", ", web.SiteGroups[Arg(2)].Users.Cast<SPUser>().Select(u => u.LoginName + " (id " + u.ID + ")")));
                     });
                     return true;
                 case "run-job":

@@ -1,5 +1,6 @@
 // The example host's commands for the typical site (007, 076-080): a user likes or unlikes a list item as the likes
-// script does (LikesHelper, with the item's display-form URL), a web property is set as a site template's property bag sets it, and a library folder becomes the root of a department's quick launch
+// script does (LikesHelper, with the item's display-form URL), likes or comments are switched on or off for a list
+// (LikesSetting, CommentsSetting), a web property is set as a site template's property bag sets it, and a library folder becomes the root of a department's quick launch
 // (DepartmentQuickLaunchService). Each prints the lists the job writes.
 using System;
 using System.Collections.Generic;
@@ -14,8 +15,11 @@ namespace SharePointHost
         private const string TypicalHelp =
             "  like-item <url> <list> <id> <login>       the user likes the item (LikesHelper.LikeItem); shows likes and counters\n" +
             "  dislike-item <url> <list> <id> <login>    the user takes the like back (LikesHelper.DislikeItem)\n" +
+            "  likes-setting <url> <list> on|off         switch likes on or off for the list (LikesSetting)\n" +
+            "  comments-setting <url> <list> on|off      switch comments on or off for the list (CommentsSetting)\n" +
             "  set-property <url> <name> <value>         set a web property, as a site template's property bag does (DALTEDOR.SiteType=DepartmentSite)\n" +
-            "  department-quicklaunch <url> <library> <folder>  the folder becomes the quick launch's root (DepartmentQuickLaunchService)\n";
+            "  department-quicklaunch <url> <library> <folder>  the folder becomes the quick launch's root (DepartmentQuickLaunchService)\n" +
+            "  show-item <url> <list> <id>               every column of the item, hidden ones too (a booking's Location set by its receiver)\n";
 
         private static bool RunTypical(List<string> words)
         {
@@ -38,6 +42,37 @@ namespace SharePointHost
                         Console.WriteLine("liked by the user: " + helper.ItemIsLiked(pageUrl, user.ID, int.Parse(Arg(3))) + ", likes: " + helper.NumberOfLikes(pageUrl, int.Parse(Arg(3))));
                         ShowList(FindList(web.Site.RootWeb, "Понравившийся контент"));
                         ShowList(FindList(web.Site.RootWeb, "Понравившийся контент: Агрегатор"));
+                    });
+                    return true;
+                case "likes-setting":
+                case "comments-setting":
+                    OnWeb(Arg(1), web =>
+                    {
+                        var list = FindList(web, Arg(2));
+                        SocialSetting setting = words[0] == "likes-setting" ? (SocialSetting)new LikesSetting() : new CommentsSetting();
+                        // As SharePoint's list settings pages pass it: List={...}.
+                        if (Arg(3) == "on") setting.EnableSetting(web, list.ID.ToString("B"));
+                        else setting.DisableSetting(web, list.ID.ToString("B"));
+                        using (var site = new SPSite(web.Url))
+                        using (var reopened = site.OpenWeb())
+                        {
+                            var shown = FindList(reopened, Arg(2));
+                            Console.WriteLine(setting.WEB_PROPERTY_NAME + " = " + reopened.Properties[setting.WEB_PROPERTY_NAME]
+                                + "; enabled for '" + shown.Title + "': " + setting.SettingIsEnabledForList(reopened, shown.ID));
+                            foreach (SPUserCustomAction action in shown.UserCustomActions)
+                                Console.WriteLine("  ribbon custom action " + action.Location + ": " + action.CommandUIExtension.Length + " chars of CommandUIExtension");
+                            foreach (SPEventReceiverDefinition receiver in shown.EventReceivers)
+                                Console.WriteLine("  receiver " + receiver.Type + " " + receiver.Class);
+                        }
+                    });
+                    return true;
+                case "show-item":
+                    OnWeb(Arg(1), web =>
+                    {
+                        var list = FindList(web, Arg(2));
+                        var item = list.GetItemById(int.Parse(Arg(3)));
+                        foreach (SPField field in list.Fields)
+                            if (!field.ReadOnlyField && item[field.InternalName] != null) Console.WriteLine("  " + field.InternalName + " = " + item[field.InternalName]);
                     });
                     return true;
                 case "set-property":

@@ -83,6 +83,16 @@ namespace DALTEDOR.OfficeDocuments.Tests
         }
 
         [Fact]
+        public void Folder_IsAddedToTheCardsThoughItHasNoNumber()
+        {
+            var web = OfficeDocumentsWeb();
+
+            var folder = web.Lists["Регистрационные карточки"].RootFolder.SubFolders.Add("Исходящие");
+
+            Assert.True(web.GetFolder(folder.Url).Exists);
+        }
+
+        [Fact]
         public void Card_IsFiledIntoItsFolderAndItsLinksAreKeptBothWays()
         {
             var web = OfficeDocumentsWeb("Входящие");

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Web;
 using System.Web.UI;
 using DALTEDOR.LookupColumn.WebControls;
 using DALTEDOR.SharePointDataModel.UpgradeElements;
@@ -124,6 +126,69 @@ namespace DALTEDOR.SharePointDataModel.Tests
             var read = new SPFieldLookupValue((string)Contracts(web).GetItemById(item.ID)["Contragent"]);
             Assert.Equal(contragent.ID, read.LookupId);
             Assert.Equal("Acme", read.LookupValue);
+        }
+
+        /// <summary>067's layouts page, its Page_Load raised as ASP.NET does.</summary>
+        private class ExportPage : SharePointReporting2013.exportToExcel
+        {
+            public void Load() => Page_Load(this, EventArgs.Empty);
+        }
+
+        /// <summary>A request for the page with the query; the response body is kept as bytes.</summary>
+        private class Request : HttpWorkerRequest
+        {
+            private readonly string query;
+            public Request(string query) { this.query = query; }
+            public MemoryStream Body { get; } = new MemoryStream();
+            public override string GetUriPath() => "/_layouts/15/DALTEDOR.SharePointReporting2013/exportToExcel.aspx";
+            public override string GetQueryString() => query;
+            public override string GetRawUrl() => GetUriPath() + "?" + query;
+            public override string GetHttpVerbName() => "GET";
+            public override string GetHttpVersion() => "HTTP/1.0";
+            public override string GetRemoteAddress() => "127.0.0.1";
+            public override int GetRemotePort() => 0;
+            public override string GetLocalAddress() => "127.0.0.1";
+            public override int GetLocalPort() => 80;
+            public override void SendStatus(int statusCode, string statusDescription) { }
+            public override void SendKnownResponseHeader(int index, string value) { }
+            public override void SendUnknownResponseHeader(string name, string value) { }
+            public override void SendResponseFromMemory(byte[] data, int length) => Body.Write(data, 0, length);
+            public override void SendResponseFromFile(string filename, long offset, long length) { }
+            public override void SendResponseFromFile(IntPtr handle, long offset, long length) { }
+            public override void FlushResponse(bool finalFlush) { }
+            public override void EndOfRequest() { }
+        }
+
+        [Fact]
+        public void Reporting_FeatureMakesThePatternsLibraryAndThePageExportsTheListWithItsPattern()
+        {
+            var web = CreateWeb();
+            new SharePointReporting2013.Features.List.ListEventReceiver().FeatureActivated(new SPFeatureReceiverProperties(web.Features.Add(new Guid("61154b35-dc39-4862-9cd7-9ef55643e6c2"))));
+            var orders = web.Lists[web.Lists.Add("Orders", "", SPListTemplateType.GenericList)];
+            var order = orders.AddItem();
+            order["Title"] = "Бумага";
+            order.Update();
+            var pattern = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            pattern.CreateSheet("Отчёт").CreateRow(0).CreateCell(0).SetCellValue("{Title}");
+            var bytes = new MemoryStream();
+            pattern.Write(bytes);
+            web.GetList(web.ServerRelativeUrl + "/ReportPatterns").RootFolder.Files.Add("Orders.xls", bytes.ToArray(), true);
+
+            var page = new ExportPage();
+            var request = new Request("List=" + orders.ID.ToString("B"));
+            HttpContext.Current = new HttpContext(request);
+            try
+            {
+                page.Load();
+                HttpContext.Current.Response.Flush();
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+
+            var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new MemoryStream(request.Body.ToArray())).GetSheetAt(0);
+            Assert.Equal("Бумага", sheet.GetRow(0).GetCell(0).StringCellValue);
         }
     }
 }

@@ -103,6 +103,29 @@ namespace DALTEDOR.Typical.Tests
         }
 
         [Fact]
+        public void LikesSettingSwitchesLikesOnAndOffForAList()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                var news = root.Lists[root.Lists.Add("News", "", SPListTemplateType.GenericList)];
+                var setting = new LikesSetting();
+
+                // The setting writes through a web reopened as the system account; a web object read before keeps its old property bag.
+                setting.EnableSetting(root, news.ID);
+                using (var web = site.OpenWeb(root.ID))
+                {
+                    Assert.True(setting.SettingIsEnabledForList(web, news.ID));
+                    Assert.Contains(web.Lists[news.ID].UserCustomActions.Cast<SPUserCustomAction>(), a => a.CommandUIExtension.Contains("likebutton_" + news.ID.ToString("N")));
+                }
+
+                setting.DisableSetting(root, news.ID);
+                using (var web = site.OpenWeb(root.ID))
+                    Assert.False(setting.SettingIsEnabledForList(web, news.ID));
+            }
+        }
+
+        [Fact]
         public void CarBookingThatOverlapsAnotherIsRefusedAndTheCarBecomesTheLocation()
         {
             using (var site = CreateSite())

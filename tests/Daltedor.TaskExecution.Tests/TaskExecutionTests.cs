@@ -133,6 +133,13 @@ namespace Daltedor.TaskExecution.Tests
             task.Update();
             Assert.Equal("В работе", web.Lists["Поручения"].GetItemById(task.ID)["Status"]);
             Assert.Contains(Mail(2), m => m.Contains("to: owner@contoso.test") && m.Contains("Изменился статус задачи «Проверить договор»"));
+
+            // a later edit that changes neither status nor assignee is not mailed again
+            task = web.Lists["Поручения"].GetItemById(task.ID);
+            task["Body"] = "Замечания отправлены";
+            task.Update();
+            Thread.Sleep(1000);
+            Assert.Equal(2, Mail(2).Length);
         }
 
         [Fact]

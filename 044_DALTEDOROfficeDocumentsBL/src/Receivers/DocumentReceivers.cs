@@ -41,10 +41,10 @@ namespace DALTEDOR.OfficeDocuments.BL.Receivers
         /// <param name="properties"></param>
         public void SetDocumentNumbers(SPItemEventProperties properties)
         {
-            if (String.IsNullOrEmpty(properties.AfterProperties["DocNumber"].ToString()))
+            if (String.IsNullOrEmpty(Convert.ToString(properties.AfterProperties["DocNumber"])))
             {
                 //Название шаблона, по которому будем вычислять номер
-                string contentTypeName = properties.AfterProperties["ContentType"].ToString();
+                string contentTypeName = Convert.ToString(properties.AfterProperties["ContentType"]);
 
                 OfficeDocumentsNumeration_templatesEntity[] templates =
                     RepositoryFactory.OfficeDocumentsModule.Numeration_templatesRepository.GetAllEntities(properties.Web, false);
@@ -84,11 +84,11 @@ namespace DALTEDOR.OfficeDocuments.BL.Receivers
 
         public void SetDocumentTitle(SPItemEventProperties properties)
         {
-            if (!String.IsNullOrEmpty(properties.AfterProperties["DocNumber"].ToString()))
+            if (!String.IsNullOrEmpty(Convert.ToString(properties.AfterProperties["DocNumber"])))
             {
                 DateTime date;
 
-                if (!String.IsNullOrEmpty(properties.AfterProperties["RegistrationData"].ToString()))
+                if (!String.IsNullOrEmpty(Convert.ToString(properties.AfterProperties["RegistrationData"])))
                     date = Convert.ToDateTime(properties.AfterProperties["RegistrationData"]);
                 else
                 {

@@ -40,6 +40,11 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             return web.Lists[listId];
         }
 
+        public virtual SPList Get(SPWeb web, string listId)
+        {
+            return Get(web, new Guid(listId));
+        }
+
         public virtual string GetInternalName(SPWeb web, SPList list)
         {
             CheckHelper.CheckNull(list, "list");

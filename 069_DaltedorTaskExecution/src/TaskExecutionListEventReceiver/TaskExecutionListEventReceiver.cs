@@ -198,11 +198,13 @@ namespace Daltedor.TaskExecution.TaskExecutionListEventReceiver
             if (ListItemPropertyBagService.GetFromItemEventEventProperties(properties, "AssignedToChanged") == bool.TrueString)
             {
                 NotificationService.NotifyAssignedToChanged(properties.Web, task);
+                ListItemPropertyBagService.AddToItemEventEventProperties(properties, "AssignedToChanged", bool.FalseString);
             }
 
             if (ListItemPropertyBagService.GetFromItemEventEventProperties(properties, "StatusChanged") == bool.TrueString)
             {
                 NotificationService.NotifyStatusChanged(properties.Web, task);
+                ListItemPropertyBagService.AddToItemEventEventProperties(properties, "StatusChanged", bool.FalseString);
             }
 
         }

@@ -1,4 +1,4 @@
-// Stand-in for how SharePoint reads lookup columns: a lookup set by its ID alone ("id;#") reads back with the text of
+// Stand-in for how SharePoint reads lookup columns: a lookup set by its ID alone ("id;#" or "id") reads back with the text of
 // the column ShowField of the item it points at; a dependent (projected) lookup keeps no value of its own, an item shows
 // the column ShowField of the item its primary lookup points at, as "id;#value".
 using System;
@@ -11,6 +11,7 @@ namespace Microsoft.SharePoint
         private object LookupText(string fieldName, object value)
         {
             var text = value as string;
+            if (int.TryParse(text, out var plainId)) text = plainId + ";#";
             if (text == null || !text.EndsWith(";#") || text.IndexOf(";#") != text.Length - 2) return value;
             var field = ParentList.Fields.TryGetFieldByStaticName(fieldName) as SPFieldLookup;
             if (field == null || field is SPFieldUser || string.IsNullOrEmpty(field.LookupList)) return value;

@@ -89,8 +89,11 @@ namespace Microsoft.SharePoint
         {
             this.list = list;
             if (list.Data.Views.Count == 0)
+            {
                 list.Data.Views.Add(new ViewDefinitionData { Id = Guid.NewGuid(), Title = "Все элементы", DefaultView = true, RowLimit = 30, Paged = true,
                     ViewFields = { "Attachments", "LinkTitle" }, Type = (int)SPViewType.Html });
+                list.Data.Views.AddRange(ViewDefinitionData.TemplateViews(list.Data.BaseTemplate));
+            }
         }
 
         public int Count => list.Data.Views.Count;

@@ -1,7 +1,7 @@
 // Stand-in for SharePoint's firing of item event receivers: SPListItem.Update and Delete run the list's registered
 // receivers (found by the registered assembly's name and class) on the calling thread, unless a receiver has turned
 // event firing off. The -ing events run before the store changes; a receiver that cancels makes the change throw an
-// SPException with its error message, as SharePoint does. The -ed events run after. The properties carry the values
+// SPException with its error message, as SharePoint does. The -ed events run after; a failing one is logged. The properties carry the values
 // as a list form posts them: a lookup as its ID, a date in ISO 8601.
 using System;
 using System.Collections.Generic;
@@ -37,9 +37,9 @@ namespace Microsoft.SharePoint
                     case SPEventReceiverType.ItemAdding: receiver.ItemAdding(properties); break;
                     case SPEventReceiverType.ItemUpdating: receiver.ItemUpdating(properties); break;
                     case SPEventReceiverType.ItemDeleting: receiver.ItemDeleting(properties); break;
-                    case SPEventReceiverType.ItemAdded: receiver.ItemAdded(properties); break;
-                    case SPEventReceiverType.ItemUpdated: receiver.ItemUpdated(properties); break;
-                    case SPEventReceiverType.ItemDeleted: receiver.ItemDeleted(properties); break;
+                    case SPEventReceiverType.ItemAdded: RunLogged(() => receiver.ItemAdded(properties), record.Class, type); break;
+                    case SPEventReceiverType.ItemUpdated: RunLogged(() => receiver.ItemUpdated(properties), record.Class, type); break;
+                    case SPEventReceiverType.ItemDeleted: RunLogged(() => receiver.ItemDeleted(properties), record.Class, type); break;
                 }
                 if (properties.Cancel)
                     throw new SPException(string.IsNullOrEmpty(properties.ErrorMessage) ? "An event receiver has canceled the request." : properties.ErrorMessage);
@@ -47,6 +47,20 @@ namespace Microsoft.SharePoint
                 if (type == SPEventReceiverType.ItemAdding || type == SPEventReceiverType.ItemUpdating)
                     foreach (var value in properties.AfterProperties)
                         if (!after.ContainsKey(value.Key) || !Equals(FormValue(value.Key, after[value.Key]), value.Value)) after[value.Key] = value.Value;
+            }
+        }
+
+        /// <summary>As SharePoint, an -ed receiver (asynchronous unless registered otherwise) runs after the change: its
+        /// failure is logged and the change stays.</summary>
+        private static void RunLogged(Action receiver, string className, SPEventReceiverType type)
+        {
+            try
+            {
+                receiver();
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("event receiver " + className + " failed in " + type + " (logged, the change stays): " + e.Message);
             }
         }
 

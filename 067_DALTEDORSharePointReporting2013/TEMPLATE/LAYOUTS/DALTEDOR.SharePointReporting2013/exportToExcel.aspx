@@ -1,2 +1,2 @@
-<%@ Page Language="C#" Inherits="DALTEDOR.SharePointReporting2013.exportToExcel, DALTEDOR.SharePointReporting2013" AutoEventWireup="true" %>
-<%-- Exports the list given by ?List={ListId} to Excel: Page_Load writes the report to the response. --%>
+<%@ Page Language="C#" Inherits="DALTEDOR.SharePointReporting2013.exportToExcel, DALTEDOR.SharePointReporting2013" AutoEventWireup="true" %><%-- Exports the list given by ?List={ListId} to Excel: Page_Load writes the report to the
+    response; nothing else is written (no text outside the tags), so the response is the file alone. --%>
