@@ -1,7 +1,8 @@
 // The example host's commands for the typical site (007, 076-080): a user likes or unlikes a list item as the likes
 // script does (LikesHelper, with the item's display-form URL), likes or comments are switched on or off for a list
 // (LikesSetting, CommentsSetting), a web property is set as a site template's property bag sets it, and a library folder becomes the root of a department's quick launch
-// (DepartmentQuickLaunchService). Each prints the lists the job writes.
+// (DepartmentQuickLaunchService). Each prints the lists the job writes. add-site-pages makes the wiki library a team site has
+// (Site Pages), where the main menu's FAQ page goes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +20,8 @@ namespace SharePointHost
             "  comments-setting <url> <list> on|off      switch comments on or off for the list (CommentsSetting)\n" +
             "  set-property <url> <name> <value>         set a web property, as a site template's property bag does (DALTEDOR.SiteType=DepartmentSite)\n" +
             "  department-quicklaunch <url> <library> <folder>  the folder becomes the quick launch's root (DepartmentQuickLaunchService)\n" +
-            "  show-item <url> <list> <id>               every column of the item, hidden ones too (a booking's Location set by its receiver)\n";
+            "  show-item <url> <list> <id>               every column of the item, hidden ones too (a booking's Location set by its receiver)\n" +
+            "  add-site-pages <url>                      make the wiki library Site Pages (SitePages) a team site (STS#0) has\n";
 
         private static bool RunTypical(List<string> words)
         {
@@ -73,6 +75,16 @@ namespace SharePointHost
                         var item = list.GetItemById(int.Parse(Arg(3)));
                         foreach (SPField field in list.Fields)
                             if (!field.ReadOnlyField && item[field.InternalName] != null) Console.WriteLine("  " + field.InternalName + " = " + item[field.InternalName]);
+                    });
+                    return true;
+                case "add-site-pages":
+                    OnWeb(Arg(1), web =>
+                    {
+                        // SharePoint's team site template makes it (feature WikiPageHomePage); the stand-in's STS#0 makes no lists.
+                        var library = web.Lists[web.Lists.Add("SitePages", "", SPListTemplateType.WebPageLibrary)];
+                        library.Title = "Страницы сайта";
+                        library.Update();
+                        Console.WriteLine("list '" + library.Title + "' " + library.RootFolder.ServerRelativeUrl);
                     });
                     return true;
                 case "set-property":

@@ -74,6 +74,24 @@ namespace DALTEDOR.Typical.Tests
         }
 
         [Fact]
+        public void MainMenuFeatureMakesTheWikiPagesWithTheirTextAndTheTemplateLibraries()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                // The wiki library Site Pages a team site has; the FAQ page goes there.
+                root.Lists.Add("SitePages", "", SPListTemplateType.WebPageLibrary);
+
+                new Features.DALTEDOR.Typcal.Menu.DALTEDORTypcalEventReceiver().FeatureActivated(Feature(root, "7ed36702-07cb-44d0-8d91-95070e5a5207"));
+
+                Assert.StartsWith("<h2>FAQ</h2>", (string)root.GetFile("SitePages/FAQ.aspx").Item["WikiField"]);
+                Assert.StartsWith("<h2>Реквизиты</h2>", (string)root.GetFile("AboutCompanyPages/Реквизиты.aspx").Item["WikiField"]);
+                Assert.Equal(15, root.Lists["Сотрудникам"].RootFolder.Files.Count);
+                Assert.Equal(6, root.Lists["Шаблоны документов для аттестации"].RootFolder.Files.Count);
+            }
+        }
+
+        [Fact]
         public void LikesHelperKeepsOneLikePerUserAndCountsThem()
         {
             using (var site = CreateSite())
@@ -122,6 +140,45 @@ namespace DALTEDOR.Typical.Tests
                 setting.DisableSetting(root, news.ID);
                 using (var web = site.OpenWeb(root.ID))
                     Assert.False(setting.SettingIsEnabledForList(web, news.ID));
+            }
+        }
+
+        [Fact]
+        public void CommentsSettingSwitchesCommentsOnAndOffForAList()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                new Features.DALTEDOR.Typical.Likes.DALTEDORTypicalEventReceiver().FeatureActivated(Feature(root, "60b254bb-39cd-4435-96ac-ea83c9561168"));
+                var news = root.Lists[root.Lists.Add("News", "", SPListTemplateType.GenericList)];
+                var item = Add(news, ("Title", "Новость"));
+                var setting = new CommentsSetting();
+                const string receiver = "DALTEDOR.Typical.EventReceivers.CommentsListEventReceiver";
+                XsltListViewWebPart CommentsPart(SPWeb web)
+                {
+                    using (var manager = web.GetFile(news.DefaultDisplayFormUrl).GetLimitedWebPartManager(System.Web.UI.WebControls.WebParts.PersonalizationScope.Shared))
+                        return manager.WebParts.OfType<XsltListViewWebPart>().SingleOrDefault(p => p.Title == "Комментарии");
+                }
+
+                setting.EnableSetting(root, news.ID.ToString("B"));
+                using (var web = site.OpenWeb(root.ID))
+                {
+                    var list = web.Lists[news.ID];
+                    Assert.True(setting.SettingIsEnabledForList(web, news.ID));
+                    Assert.Equal("{" + news.ID + "}" + item.ID, list.GetItemById(item.ID)[CommentsSetting.COMMENTS_ID_FIELD_NAME]);
+                    Assert.Contains(list.EventReceivers.Cast<SPEventReceiverDefinition>(), r => r.Class == receiver);
+                    Assert.Equal(CommentsSetting.COMMENTS_JS_LINK, CommentsPart(web).JSLink);
+                }
+
+                setting.DisableSetting(root, news.ID.ToString("B"));
+                using (var web = site.OpenWeb(root.ID))
+                {
+                    var list = web.Lists[news.ID];
+                    Assert.False(setting.SettingIsEnabledForList(web, news.ID));
+                    Assert.False(list.Fields.ContainsField(CommentsSetting.COMMENTS_ID_FIELD_NAME));
+                    Assert.DoesNotContain(list.EventReceivers.Cast<SPEventReceiverDefinition>(), r => r.Class == receiver);
+                    Assert.Null(CommentsPart(web));
+                }
             }
         }
 

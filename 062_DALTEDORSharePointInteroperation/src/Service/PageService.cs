@@ -26,12 +26,18 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
 
         public virtual SPFile CreateEmptyWikiPage(SPWeb web, string pageName, string libraryTitle)
         {
-            return AddPage(web, web.Lists[libraryTitle], pageName, SPTemplateFileType.WikiPage);
+            return AddPage(web, GetWikiLibrary(web, libraryTitle), pageName, SPTemplateFileType.WikiPage);
         }
 
         public virtual void DeleteWikiPage(SPWeb web, string pageName, string libraryTitle)
         {
-            DeleteIfExist(web, GetPageUrl(web.Lists[libraryTitle], pageName));
+            DeleteIfExist(web, GetPageUrl(GetWikiLibrary(web, libraryTitle), pageName));
+        }
+
+        /// <summary>The library with this title; with none, the web's own wiki library Site Pages (the main menu's FAQ page goes to SitePages).</summary>
+        private static SPList GetWikiLibrary(SPWeb web, string libraryTitle)
+        {
+            return libraryTitle == null ? web.GetList(SPUtility.ConcatUrls(web.ServerRelativeUrl, "SitePages")) : web.Lists[libraryTitle];
         }
 
         public virtual string GetTextFromWikiPage(SPFile file)

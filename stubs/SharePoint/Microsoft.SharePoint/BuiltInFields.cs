@@ -1,6 +1,6 @@
 // Stand-in for SharePoint's built-in columns the phone book's data model takes: the site columns of the root web
-// (Office, Gender, _Photo, Birthday, WorkAddress, Comments) and the fields the Contacts (105) and Events (106) list
-// templates give a new list. Each built-in has a fixed ID, as in SharePoint.
+// (Office, Gender, _Photo, Birthday, WorkAddress, Comments) and the fields the Contacts (105), Events (106) and wiki page
+// library (119: its pages' text, WikiField) templates give a new list. Each built-in has a fixed ID, as in SharePoint.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +38,8 @@ namespace Microsoft.SharePoint
                 BuiltIn("Description", "Описание", "Note"), BuiltIn("Category", "Категория", "Choice"), BuiltIn("fAllDayEvent", "Событие на весь день", "AllDayEvent")
             };
             var fields = list.Data.BaseTemplate == (int)SPListTemplateType.Contacts ? contacts
-                : list.Data.BaseTemplate == (int)SPListTemplateType.Events ? events : new FieldData[0];
+                : list.Data.BaseTemplate == (int)SPListTemplateType.Events ? events
+                : list.Data.BaseTemplate == (int)SPListTemplateType.WebPageLibrary ? new[] { BuiltIn("WikiField", "Вики-содержимое", "Note") } : new FieldData[0];
             list.Data.Fields.AddRange(fields);
         }
     }

@@ -106,16 +106,21 @@ namespace Microsoft.SharePoint
             Data.WebTemplate = strWebTemplate;
         }
 
-        /// <summary>Runs a batch of delete commands (Method elements with ID and owning list), the form ListClearService sends.</summary>
+        /// <summary>Runs a batch of delete commands (Method elements with ID and owning list), the form ListClearService sends,
+        /// and save commands setting an item's fields (SetVar urn:schemas-microsoft-com:office:office#Field), as CommentsSetting sends.</summary>
         public string ProcessBatchData(string strBatchData)
         {
+            const string fieldVar = "urn:schemas-microsoft-com:office:office#";
             var batch = System.Xml.Linq.XElement.Parse(strBatchData);
             foreach (var method in batch.Elements("Method"))
             {
                 var fields = method.Elements("SetVar").ToDictionary(e => (string)e.Attribute("Name"), e => e.Value);
-                if (!fields.TryGetValue("Cmd", out var cmd) || cmd != "Delete") continue;
+                if (!fields.TryGetValue("Cmd", out var cmd) || cmd != "Delete" && cmd != "Save") continue;
                 var list = Lists[new Guid(method.Element("SetList").Value)];
-                list.GetItemById(int.Parse(fields["ID"])).Delete();
+                var item = list.GetItemById(int.Parse(fields["ID"]));
+                if (cmd == "Delete") { item.Delete(); continue; }
+                foreach (var field in fields.Where(f => f.Key.StartsWith(fieldVar))) item[field.Key.Substring(fieldVar.Length)] = field.Value;
+                item.Update();
             }
             return "<Results />";
         }
