@@ -86,7 +86,7 @@ namespace DALTEDOR.Agreement.Tests
         {
             HttpContext.Current = null;
             var page = new T();
-            HttpContext.Current = new HttpContext(new Request(query));
+            HttpContext.Current = new HttpContext(new PageRequest("/_layouts/15/DALTEDOR/Agreement/page.aspx", query));
             // as ProcessRequest does before it raises Load
             typeof(System.Web.UI.Page).GetMethod("SetContext", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { HttpContext.Current });
             // the controls the page markup declares
@@ -95,32 +95,6 @@ namespace DALTEDOR.Agreement.Tests
             return page;
         }
 
-        /// <summary>A GET of a _layouts page, as the web server hands it to ASP.NET.</summary>
-        private class Request : System.Web.HttpWorkerRequest
-        {
-            private readonly string query;
-            public Request(string query) { this.query = query; }
-            public override string GetUriPath() => "/_layouts/15/DALTEDOR/Agreement/page.aspx";
-            public override string GetQueryString() => query;
-            public override string GetFilePath() => GetUriPath();
-            public override string GetAppPath() => "/";
-            public override string GetAppPathTranslated() => AppDomain.CurrentDomain.BaseDirectory;
-            public override string GetRawUrl() => GetUriPath() + "?" + query;
-            public override string GetHttpVerbName() => "GET";
-            public override string GetHttpVersion() => "HTTP/1.0";
-            public override string GetRemoteAddress() => "127.0.0.1";
-            public override int GetRemotePort() => 0;
-            public override string GetLocalAddress() => "127.0.0.1";
-            public override int GetLocalPort() => 80;
-            public override void SendStatus(int statusCode, string statusDescription) { }
-            public override void SendKnownResponseHeader(int index, string value) { }
-            public override void SendUnknownResponseHeader(string name, string value) { }
-            public override void SendResponseFromMemory(byte[] data, int length) { }
-            public override void SendResponseFromFile(string filename, long offset, long length) { }
-            public override void SendResponseFromFile(IntPtr handle, long offset, long length) { }
-            public override void FlushResponse(bool finalFlush) { }
-            public override void EndOfRequest() { }
-        }
 
         private static void Call(object page, string method)
         {

@@ -184,7 +184,7 @@ namespace DALTEDOR.Phones.Tests
                 ("_Photo", hasPhoto ? new SPFieldUrlValue { Url = web.Url + "/OfficePlans/owner.png", Description = "Фото" } : null));
 
             var page = new UserPicture();
-            var request = new Request();
+            var request = new PageRequest("/_layouts/15/DALTEDOR.Phones/UserPicture.aspx");
             HttpContext.Current = new HttpContext(request);
             try
             {
@@ -201,27 +201,5 @@ namespace DALTEDOR.Phones.Tests
             Assert.Equal(hasPhoto ? photo : placeholder, request.Body.ToArray());
         }
 
-        private class Request : HttpWorkerRequest
-        {
-            public MemoryStream Body { get; } = new MemoryStream();
-            public string Headers { get; private set; } = "";
-            public override string GetUriPath() => "/_layouts/15/DALTEDOR.Phones/UserPicture.aspx";
-            public override string GetQueryString() => "";
-            public override string GetRawUrl() => GetUriPath();
-            public override string GetHttpVerbName() => "GET";
-            public override string GetHttpVersion() => "HTTP/1.0";
-            public override string GetRemoteAddress() => "127.0.0.1";
-            public override int GetRemotePort() => 0;
-            public override string GetLocalAddress() => "127.0.0.1";
-            public override int GetLocalPort() => 80;
-            public override void SendStatus(int statusCode, string statusDescription) { }
-            public override void SendKnownResponseHeader(int index, string value) => Headers += GetKnownResponseHeaderName(index) + ": " + value + "\n";
-            public override void SendUnknownResponseHeader(string name, string value) => Headers += name + ": " + value + "\n";
-            public override void SendResponseFromMemory(byte[] data, int length) => Body.Write(data, 0, length);
-            public override void SendResponseFromFile(string filename, long offset, long length) { }
-            public override void SendResponseFromFile(IntPtr handle, long offset, long length) { }
-            public override void FlushResponse(bool finalFlush) { }
-            public override void EndOfRequest() { }
-        }
     }
 }

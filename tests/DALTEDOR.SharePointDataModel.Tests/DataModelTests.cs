@@ -134,30 +134,6 @@ namespace DALTEDOR.SharePointDataModel.Tests
             public void Load() => Page_Load(this, EventArgs.Empty);
         }
 
-        /// <summary>A request for the page with the query; the response body is kept as bytes.</summary>
-        private class Request : HttpWorkerRequest
-        {
-            private readonly string query;
-            public Request(string query) { this.query = query; }
-            public MemoryStream Body { get; } = new MemoryStream();
-            public override string GetUriPath() => "/_layouts/15/DALTEDOR.SharePointReporting2013/exportToExcel.aspx";
-            public override string GetQueryString() => query;
-            public override string GetRawUrl() => GetUriPath() + "?" + query;
-            public override string GetHttpVerbName() => "GET";
-            public override string GetHttpVersion() => "HTTP/1.0";
-            public override string GetRemoteAddress() => "127.0.0.1";
-            public override int GetRemotePort() => 0;
-            public override string GetLocalAddress() => "127.0.0.1";
-            public override int GetLocalPort() => 80;
-            public override void SendStatus(int statusCode, string statusDescription) { }
-            public override void SendKnownResponseHeader(int index, string value) { }
-            public override void SendUnknownResponseHeader(string name, string value) { }
-            public override void SendResponseFromMemory(byte[] data, int length) => Body.Write(data, 0, length);
-            public override void SendResponseFromFile(string filename, long offset, long length) { }
-            public override void SendResponseFromFile(IntPtr handle, long offset, long length) { }
-            public override void FlushResponse(bool finalFlush) { }
-            public override void EndOfRequest() { }
-        }
 
         [Fact]
         public void Reporting_FeatureMakesThePatternsLibraryAndThePageExportsTheListWithItsPattern()
@@ -175,7 +151,7 @@ namespace DALTEDOR.SharePointDataModel.Tests
             web.GetList(web.ServerRelativeUrl + "/ReportPatterns").RootFolder.Files.Add("Orders.xls", bytes.ToArray(), true);
 
             var page = new ExportPage();
-            var request = new Request("List=" + orders.ID.ToString("B"));
+            var request = new PageRequest("/_layouts/15/DALTEDOR.SharePointReporting2013/exportToExcel.aspx", "List=" + orders.ID.ToString("B"));
             HttpContext.Current = new HttpContext(request);
             try
             {

@@ -211,28 +211,6 @@ namespace DALTEDOR.Typical.Tests
             }
         }
 
-        /// <summary>A request whose response body is kept.</summary>
-        private class Request : HttpWorkerRequest
-        {
-            public MemoryStream Body { get; } = new MemoryStream();
-            public override string GetUriPath() => "/_layouts/15/DALTEDOR.SharePointReporting2013/exportToExcel.aspx";
-            public override string GetQueryString() => "";
-            public override string GetRawUrl() => GetUriPath();
-            public override string GetHttpVerbName() => "GET";
-            public override string GetHttpVersion() => "HTTP/1.0";
-            public override string GetRemoteAddress() => "127.0.0.1";
-            public override int GetRemotePort() => 0;
-            public override string GetLocalAddress() => "127.0.0.1";
-            public override int GetLocalPort() => 80;
-            public override void SendStatus(int statusCode, string statusDescription) { }
-            public override void SendKnownResponseHeader(int index, string value) { }
-            public override void SendUnknownResponseHeader(string name, string value) { }
-            public override void SendResponseFromMemory(byte[] data, int length) => Body.Write(data, 0, length);
-            public override void SendResponseFromFile(string filename, long offset, long length) { }
-            public override void SendResponseFromFile(IntPtr handle, long offset, long length) { }
-            public override void FlushResponse(bool finalFlush) { }
-            public override void EndOfRequest() { }
-        }
 
         [Fact]
         public void ListReportIsMadeFromTheDefaultPatternAndRefusedWithoutOne()
@@ -253,7 +231,7 @@ namespace DALTEDOR.Typical.Tests
                 var bytes = new MemoryStream();
                 template.Write(bytes);
                 root.Lists["Шаблоны отчетов"].RootFolder.Files.Add("Default.xls", bytes.ToArray(), true);
-                var request = new Request();
+                var request = new PageRequest("/_layouts/15/DALTEDOR.SharePointReporting2013/exportToExcel.aspx");
                 context = new HttpContext(request);
                 new CreateListReportService().Create(context, root, orders.ID);
                 context.Response.Flush();
