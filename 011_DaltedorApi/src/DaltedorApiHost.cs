@@ -875,7 +875,7 @@ public static class DaltedorApiHost
             .WithName("BuildSigningBytes")
             .ExcludeFromDescription();
 
-        v3.MapPost("/invoices/validate", async (HttpRequest http, IPosInvoiceService pos, ILoggerFactory lf) =>
+        v3.MapPost("/invoices/validate", async (HttpRequest http, IPosInvoiceService pos, ISecureElementService se, ILoggerFactory lf, string? reader) =>
         {
             PosInvoiceRequest request;
             try
@@ -888,13 +888,13 @@ public static class DaltedorApiHost
                 return Results.Json(new { message = "Bad Request", error = e.Message }, statusCode: StatusCodes.Status400BadRequest);
             }
 
-            List<ValidationError> errors = pos.Validate(request);
+            List<ValidationError> errors = pos.Validate(request, CardUid(se, reader));
             return errors.Count == 0 ? Results.Ok(new { valid = true }) : Validation(errors);
         })
             .WithName("ValidateInvoice")
             .ExcludeFromDescription();
 
-        v3.MapPost("/invoices/preview", async (HttpRequest http, IPosInvoiceService pos, ILoggerFactory lf) =>
+        v3.MapPost("/invoices/preview", async (HttpRequest http, IPosInvoiceService pos, ISecureElementService se, ILoggerFactory lf, string? reader) =>
         {
             PosInvoiceRequest request;
             try
@@ -907,15 +907,15 @@ public static class DaltedorApiHost
                 return Results.Json(new { message = "Bad Request", error = e.Message }, statusCode: StatusCodes.Status400BadRequest);
             }
 
-            return Results.Ok(pos.Preview(request));
+            return Results.Ok(pos.Preview(request, CardUid(se, reader)));
         })
             .WithName("PreviewInvoice")
             .ExcludeFromDescription();
 
-        v3.MapPost("/invoices/v2/validate", (InvoiceFiscalizationRequestStringV2 request, IPosInvoiceService pos) =>
+        v3.MapPost("/invoices/v2/validate", (InvoiceFiscalizationRequestStringV2 request, IPosInvoiceService pos, ISecureElementService se, string? reader) =>
         {
             PosInvoiceRequest typed = V2InvoiceRequestParser.Parse(request, out var v2Errors);
-            List<ValidationError> posErrors = pos.Validate(typed);
+            List<ValidationError> posErrors = pos.Validate(typed, CardUid(se, reader));
 
             if (v2Errors.Count == 0 && posErrors.Count == 0)
                 return Results.Ok(new { valid = true });
@@ -1511,6 +1511,20 @@ public static class DaltedorApiHost
             PropertyNameCaseInsensitive = true,
             Converters = { new JsonStringEnumConverter() },
         }).AsTask();
+
+    // The inserted card's UID, whose tax rates signing uses; null when no card answers.
+    private static string? CardUid(ISecureElementService se, string? reader)
+    {
+        try
+        {
+            using var session = se.OpenSession(reader);
+            return TaxCoreCertificate.Parse(session.ExportCertificate()).Uid;
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
 
     /// <summary>
     /// Legacy route for clients that still ask for the saved TaxCore configuration of the inserted card.

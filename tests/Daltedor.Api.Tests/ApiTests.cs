@@ -114,14 +114,21 @@ public sealed class ApiTests(ApiHost host) : IClassFixture<ApiHost>
     }
 
     [Fact]
-    public async Task Card_free_helpers_build_signing_bytes_validate_and_preview()
+    public async Task Helpers_build_signing_bytes_and_validate_and_preview_with_the_cards_tax_rates()
     {
+        await host.ReadyAsync();
         var bytes = await host.PostJsonAsync("api/v3/invoices/signing-bytes",
             """{"tin":"500012345","invoiceType":0,"transactionType":0,"totalAmount":23.00,"taxItems":[{"categoryOrderId":1,"amount":3.00}]}""");
         Assert.True(bytes.Body.GetProperty("length").GetInt32() > 0);
         Assert.True((await host.PostJsonAsync("api/v3/invoices/validate", ApiHost.Sale())).Body.GetProperty("valid").GetBoolean());
         Assert.Equal(400, (await host.PostJsonAsync("api/v3/invoices/validate", "{not json")).Status);
-        Assert.Equal(23.00m, (await host.PostJsonAsync("api/v3/invoices/preview", ApiHost.Sale())).Body.GetProperty("total").GetDecimal());
+        var preview = (await host.PostJsonAsync("api/v3/invoices/preview", ApiHost.Sale())).Body;
+        Assert.Equal(23.00m, preview.GetProperty("total").GetDecimal());
+        var signedTax = (await host.SignAsync(ApiHost.Sale())).GetProperty("taxItems").EnumerateArray().Select(t => (Str(t, "label"), decimal.Round(t.GetProperty("amount").GetDecimal(), 2)));
+        Assert.Equal(signedTax, preview.GetProperty("taxLines").EnumerateArray().Select(t => (Str(t, "label"), t.GetProperty("amount").GetDecimal())));
+        var unknownLabel = await host.PostJsonAsync("api/v3/invoices/validate", ApiHost.Sale(label: "Z"));
+        Assert.Equal(400, unknownLabel.Status);
+        Assert.Contains("2310", unknownLabel.Body.ToString());
         Assert.True((await host.PostJsonAsync("api/v3/invoices/v2/validate",
             """{"IT":"Normal","TT":"Sale","PaymentType":"Cash","Items":[{"name":"Tea","quantity":"1","unitPrice":"4.00","labels":["A"],"totalAmount":"4.00"}]}""")).Body.GetProperty("valid").GetBoolean());
     }
@@ -152,7 +159,7 @@ public sealed class ApiTests(ApiHost host) : IClassFixture<ApiHost>
         Assert.True((await host.GetAsync("api/v3/reports/daily?" + window)).Body.GetProperty("totalInvoices").GetInt32() >= 1);
         Assert.True((await host.GetAsync("api/v3/reports/payment-types?" + window)).Body.GetProperty("total").GetDecimal() >= 23m);
         Assert.True((await host.GetAsync("api/v3/reports/tax-amounts?" + window)).Body.GetProperty("total").GetDecimal() > 0m);
-        Assert.Contains((await host.GetAsync("api/v3/reports/list-of-items?" + window)).Body.GetProperty("items").EnumerateArray(), i => Str(i, "name") == "Sandwich");
+        Assert.Contains((await host.GetAsync("api/v3/reports/list-of-items?" + window)).Body.GetProperty("items").EnumerateArray(), i => Str(i, "name") == "Sandwich" && i.GetProperty("unitPrice").GetDecimal() == 13.00m);
         Assert.Equal(ApiHost.Uid, Str((await host.GetAsync($"api/v3/reports/detailed?{window}&uid={ApiHost.Uid}")).Body, "uid"));
         var xlsx = await ApiHost.BytesAsync(await host.Http.GetAsync("api/v3/reports/detailed/excel?" + window));
         Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(xlsx, 0, 2));

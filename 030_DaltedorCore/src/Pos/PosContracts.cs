@@ -26,8 +26,8 @@ public enum ValidationCode
 public interface IPosInvoiceService
 {
     IDisposable EnterSignGate();
-    List<ValidationError> Validate(PosInvoiceRequest request);
-    InvoicePreview Preview(PosInvoiceRequest request);
+    List<ValidationError> Validate(PosInvoiceRequest request, string? uid = null);
+    InvoicePreview Preview(PosInvoiceRequest request, string? uid = null);
     PosInvoiceResult CreateInvoice(PosInvoiceRequest request, char[] pin, TaxCoreCertificateInfo cert,
         string? verificationUrlPrefix, string? readerName = null, string? cultureName = null,
         string currency = "", string? originalRequestId = null);

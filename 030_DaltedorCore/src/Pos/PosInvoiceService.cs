@@ -117,19 +117,19 @@ public sealed class PosInvoiceService : IPosInvoiceService
     }
 
     /// <summary>
-    /// Uses the tax-rate group lookup that takes no card Uid, unlike CreateInvoice, which resolves
-    /// rates per card. A null group is passed to the validator as it is.
+    /// Resolves the rates of the card's Uid, as CreateInvoice does; without a Uid the lookup that
+    /// takes none is used. A null group is passed to the validator as it is.
     /// </summary>
-    public System.Collections.Generic.List<ValidationError> Validate(PosInvoiceRequest request)
+    public System.Collections.Generic.List<ValidationError> Validate(PosInvoiceRequest request, string? uid = null)
     {
         // Tax rates resolve from referentDocumentDT, else from the DALTEDOR time.
-        var taxRates = _taxRates.GetActiveTaxRateGroup(ResolveTaxRatesDate(request, _clock.DaltedorNow()));
+        var taxRates = ActiveTaxRates(request, uid);
         return InvoiceValidator.Validate(request, taxRates);
     }
 
-    public InvoicePreview Preview(PosInvoiceRequest request)
+    public InvoicePreview Preview(PosInvoiceRequest request, string? uid = null)
     {
-        var taxRates = _taxRates.GetActiveTaxRateGroup(ResolveTaxRatesDate(request, _clock.DaltedorNow()));
+        var taxRates = ActiveTaxRates(request, uid);
         // A null request or item list yields no lines, so every total comes out zero. A missing
         // quantity counts as 0.
         var lines = (request?.Items ?? new System.Collections.Generic.List<PosItem>()).Select(i => new InvoiceLineItem
@@ -160,6 +160,12 @@ public sealed class PosInvoiceService : IPosInvoiceService
                 Rate: t.Rate,
                 CategoryType: t.CategoryType,
                 Amount: decimal.Round(t.Amount, 2))).ToList());
+    }
+
+    private DaltedorTaxRateGroup? ActiveTaxRates(PosInvoiceRequest request, string? uid)
+    {
+        DateTime date = ResolveTaxRatesDate(request, _clock.DaltedorNow());
+        return uid is null ? _taxRates.GetActiveTaxRateGroup(date) : _taxRates.GetActiveTaxRateGroup(date, uid);
     }
 
     // referentDocumentDT, taken as local time, resolves the tax-rate set; without one the DALTEDOR time is used.

@@ -124,13 +124,14 @@ public sealed class ReportService : IReportService
         // quantity 2 and total 20.
         var rows = invoices
             .SelectMany(i => i.Items.Select(item =>
-                (item.Name, item.Gtin,
+                (item.Name, item.Gtin, item.UnitPrice,
                  Quantity: Signed(i, item.Quantity), Total: Signed(i, item.Total))))
             .GroupBy(x => new { x.Name, x.Gtin })
             .Select(g => new ItemDto
             {
                 Name = g.Key.Name,
                 Gtin = g.Key.Gtin,
+                UnitPrice = g.Last().UnitPrice,
                 Quantity = g.Sum(x => x.Quantity),
                 Total = g.Sum(x => x.Total),
             })
