@@ -92,17 +92,17 @@ namespace DALTEDOR.OrderToSupport.SharePointDataModel
 
             dataModel.Module(MODULE_NAME_SUPPORT)
                 .Upgrade(4, 5, "")
-                .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = Constants.JavascriptFiles.JQuery.GetDescription() })
-                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_DISPLAYFORM, ScriptPath = Constants.JavascriptFiles.JQuery.GetDescription() })
-                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_EDITFORM, ScriptPath = Constants.JavascriptFiles.JQuery.GetDescription() })
-                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_NEWFORM, ScriptPath = Constants.JavascriptFiles.JQuery.GetDescription() })
+                .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = Constants.JavascriptFiles.js_jquery_min.GetDescription() })
+                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_DISPLAYFORM, ScriptPath = Constants.JavascriptFiles.js_jquery_min.GetDescription() })
+                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_EDITFORM, ScriptPath = Constants.JavascriptFiles.js_jquery_min.GetDescription() })
+                .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_NEWFORM, ScriptPath = Constants.JavascriptFiles.js_jquery_min.GetDescription() })
                 .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_EDITFORM, ScriptPath = "/_layouts/15/DALTEDOR.OrderToSupport/js/support_edit.js" })
                 .Do(new AddJavaScriptToForm { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, PageType = PAGETYPE.PAGE_NEWFORM, ScriptPath = "/_layouts/15/DALTEDOR.OrderToSupport/js/support_new.js" });
 
             dataModel.Module(MODULE_NAME_SUPPORT)
                 .Upgrade(5, 6, "")
                 .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = "/_layouts/15/DALTEDOR.OrderToSupport/js/requests.js" })
-                .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = "/_layouts/15/DALTEDOR.OrderToSupport/js/requests.min.js" })
+                .Do(new AddJavaScriptToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, ScriptPath = Constants.JavascriptFiles.js_requests_min.GetDescription() })
                 .Do(new AddContentEditorWebPartToAllListViews { ListInternalName = LIST_INTERNAL_NAME_REQUESTS, Content = RibbonService.GetHideStandardListRibbonScript(LIST_TITLE_REQUESTS, "Ribbon.SupportRequestsListTab") });
         }
 

@@ -477,7 +477,7 @@ namespace Daltedor.TaskExecution.SharePointDataModel
                                                             new AddJavaScriptToForm
                                                             {
                                                                 ScriptPath =
-                                                                    "/_layouts/15/jQuery/jstree/jquery.jstree.js",
+                                                                    JavascriptFiles.JstreeCoreCoreJs.GetDescription(),
                                                                 PageType = PAGETYPE.PAGE_EDITFORM,
                                                                 ListInternalName = TaskExecutionList.InternalName,
                                                                 UseWebRelativeURL = true

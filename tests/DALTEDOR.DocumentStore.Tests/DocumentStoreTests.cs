@@ -85,6 +85,15 @@ namespace DALTEDOR.DocumentStore.Tests
             web.GetFolder("InternalDocuments/Приказы").Item.Delete();
 
             Assert.Equal(new[] { "0 Внутренние документы", "0 Положения" }, QuickLaunch(web));
+
+            // Only a deleted folder changes the folder links: a file leaves the manual link, a sub-folder takes its own link.
+            web.GetFolder("InternalDocuments/Положения").SubFolders.Add("2025");
+            new NavigationRepositoryFactory().QuickLaunchModule.QuickLaunchRepository.Add(new QuickLaunchQuickLaunchEntity
+                { Title = "Справочник", LinkURL = new SPFieldUrlValue("/Dept/Справочник.aspx"), Indent = 1, OrderNumber = 10 }, web);
+            library.RootFolder.Files.Add("readme.txt", Encoding.UTF8.GetBytes("Прочтите"), true).Item.Delete();
+            Assert.Equal(new[] { "0 Внутренние документы", "0 Положения", "1 2025", "1 Справочник" }, QuickLaunch(web));
+            web.GetFolder("InternalDocuments/Положения/2025").Item.Delete();
+            Assert.Equal(new[] { "0 Внутренние документы", "0 Положения", "1 Справочник" }, QuickLaunch(web));
         }
     }
 }

@@ -62,6 +62,10 @@ namespace DALTEDOR.Typical.Tests
 
                 var quickLaunch = department.Lists["Панель быстрого доступа"];
                 Assert.Equal(new[] { "Главная", "Календарь подразделения" }, quickLaunch.Items.Cast<SPListItem>().Select(i => i.Title).OrderBy(t => t));
+                var links = quickLaunch.Items.Cast<SPListItem>().ToDictionary(i => i.Title);
+                Assert.False(links["Главная"].HasUniqueRoleAssignments);
+                Assert.Contains(links["Календарь подразделения"].RoleAssignments.Cast<SPRoleAssignment>(), a => a.Member.Name == "Транспортный отдел - сотрудники"
+                    && a.RoleDefinitionBindings.Cast<SPRoleDefinition>().Any(d => d.Name == department.RoleDefinitions.GetByType(SPRoleType.Reader).Name));
                 Assert.Contains(department.RoleAssignments.Cast<SPRoleAssignment>(), a => a.Member.Name == "Транспортный отдел - сотрудники"
                     && a.RoleDefinitionBindings.Cast<SPRoleDefinition>().Any(d => d.Name == department.RoleDefinitions.GetByType(SPRoleType.Contributor).Name));
                 using (var manager = root.GetLimitedWebPartManager("default.aspx", System.Web.UI.WebControls.WebParts.PersonalizationScope.Shared))
@@ -92,7 +96,7 @@ namespace DALTEDOR.Typical.Tests
         }
 
         [Fact]
-        public void LikesHelperKeepsOneLikePerUserAndCountsThem()
+        public void LikesServiceKeepsOneLikePerUserAndCountsThem()
         {
             using (var site = CreateSite())
             {
@@ -104,7 +108,7 @@ namespace DALTEDOR.Typical.Tests
                 var page = site.MakeFullUrl(news.DefaultDisplayFormUrl) + "?ID=" + item.ID;
                 var first = root.EnsureUser(@"CONTOSO\first").ID;
                 var second = root.EnsureUser(@"CONTOSO\second").ID;
-                var helper = new LikesHelper();
+                var helper = new LikesService();
 
                 helper.LikeItem(page, first, item.ID);
                 helper.LikeItem(page, first, item.ID);
@@ -168,6 +172,14 @@ namespace DALTEDOR.Typical.Tests
                     Assert.Equal("{" + news.ID + "}" + item.ID, list.GetItemById(item.ID)[CommentsSetting.COMMENTS_ID_FIELD_NAME]);
                     Assert.Contains(list.EventReceivers.Cast<SPEventReceiverDefinition>(), r => r.Class == receiver);
                     Assert.Equal(CommentsSetting.COMMENTS_JS_LINK, CommentsPart(web).JSLink);
+
+                    // A new item gets its id as the existing ones did; a comment the comment form posts for it carries the same id.
+                    var added = Add(list, ("Title", "Вторая новость"));
+                    string commentsId = "{" + news.ID + "}" + added.ID;
+                    Assert.Equal(commentsId, list.GetItemById(added.ID)[CommentsSetting.COMMENTS_ID_FIELD_NAME]);
+                    var comments = web.Lists["Комментарии"];
+                    var comment = Add(comments, ("Web", web.Url), ("List", news.ID.ToString("B").ToUpperInvariant()), ("Item", added.ID), ("Comment", "Согласен"));
+                    Assert.Equal(commentsId, comments.GetItemById(comment.ID)[CommentsSetting.COMMENTS_ID_FIELD_NAME]);
                 }
 
                 setting.DisableSetting(root, news.ID.ToString("B"));

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.SharePoint;
 using DALTEDOR.DocumentStore.BL;
 using Microsoft.Office.Server.Diagnostics;
@@ -64,6 +65,8 @@ namespace DALTEDOR.DocumentStore.InternalDocumentEventReceiver
         public override void ItemDeleting(SPItemEventProperties properties)
         {
             PortalLog.LogString("DALTEDOR.Documents InternalDocumentEventReceiver.ItemDeleting()");
+            if (properties.ListItem.Folder != null)
+                DepartmentQuickLaunchService.DeleteFolder(properties.Web, properties.ListItem.Folder);
             if ((bool)properties.ListItem["IsPublic"])
                 DocumentStoreService.DeleteInternalDocument(properties.ListItem.File, new SPSite(properties.Site.ID, SPUserToken.SystemAccount));
         }
@@ -75,12 +78,11 @@ namespace DALTEDOR.DocumentStore.InternalDocumentEventReceiver
         public override void ItemDeleted(SPItemEventProperties properties)
         {
             PortalLog.LogString("DALTEDOR.Documents InternalDocumentEventReceiver.ItemDeleted()");
+            // ItemDeleted gets no ListItem: a deleted folder's own link went in ItemDeleting, and once the shown
+            // folder is gone the department's folder links are built anew.
             SPFolder folder = properties.Web.GetFolder(properties.BeforeUrl);
-            if (folder.ParentFolder.Name == "InternalDocuments")
-            {
-                DepartmentQuickLaunchService.DeleteFolder(properties.Web, folder);
+            if (!properties.List.RootFolder.SubFolders.Cast<SPFolder>().Any(f => f.Name == DepartmentQuickLaunchService.GetRootFolderName(properties.Web)))
                 DepartmentQuickLaunchService.SetRootFolder(properties.Web, folder); 
-            }
         }
 
         /// <summary>

@@ -34,12 +34,12 @@ namespace DALTEDOR.Typical.Features.DALTEDOR.Typcal.DepartmentSiteSecurity
             {
                 this.ElevatedPrivilegesSecurityManager.AssignPermissions(list, new SecurityContext() { Web = web, List = list }, this.SecurityPolicy);
 
-                if (list.Title == "QuickLaunch")
+                if (list.RootFolder.Name == "QuickLaunch")
                 {
                     foreach (SPListItem item in list.Items)
                     {
                         if (item.Title != "Главная")
-                            this.ElevatedPrivilegesSecurityManager.AssignPermissions(list, new SecurityContext() { Web = web, List = list, ListItem = item }, this.SecurityPolicy);
+                            this.ElevatedPrivilegesSecurityManager.AssignPermissions(item, new SecurityContext() { Web = web, List = list, ListItem = item }, this.SecurityPolicy);
                     }
                 }
             }

@@ -14,6 +14,15 @@ namespace DALTEDOR.Core.Constants
         [Description("/_layouts/15/jQuery/jquery-1.10.2.min.js")]
         Jquery = JQuery,
 
+        [Description("/_layouts/15/jQuery/jquery-1.10.2.min.js")]
+        js_jquery_min = JQuery,
+
+        [Description("/_layouts/15/DALTEDOR.OrderToSupport/js/requests.min.js")]
+        js_requests_min,
+
+        [Description("/_layouts/15/jQuery/jstree/jquery.jstree.js")]
+        JstreeCoreCoreJs,
+
         [Description("/_layouts/15/jQuery/jquery.blockUI.js")]
         JqueryBlockUi,
 
