@@ -125,8 +125,10 @@ namespace DALTEDOR.XMLLoading.Tests
             Assert.Equal(new[] { "Иванов|101|IT", "Петров|202|IT" }, Rows(web));
         }
 
-        [Fact]
-        public void WebAddress_IsReadOverHttp()
+        [Theory]
+        [InlineData("xml", "person", Xml)]
+        [InlineData("csv", null, "\uFEFFTitle;Phone;Department\r\nИванов;101;IT\r\nПетров;202;IT\r\n")]
+        public void WebAddress_IsReadOverHttp(string format, string selector, string content)
         {
             var web = CreateWeb();
             var listener = new HttpListener();
@@ -136,11 +138,11 @@ namespace DALTEDOR.XMLLoading.Tests
             var serve = Task.Run(() =>
             {
                 var context = listener.GetContext();
-                var body = Encoding.UTF8.GetBytes(Xml);
+                var body = Encoding.UTF8.GetBytes(content);
                 context.Response.OutputStream.Write(body, 0, body.Length);
                 context.Response.Close();
             });
-            AddSetting(web, prefix + "staff.xml", "xml", "person");
+            AddSetting(web, prefix + "staff." + format, format, selector);
 
             Synchronize(web, new WebReader(Setting(web)));
             serve.Wait();

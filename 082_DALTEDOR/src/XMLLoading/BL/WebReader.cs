@@ -31,7 +31,10 @@ namespace DALTEDOR.XMLLoading.BL
                         case "xml":
                             return new XMLLoader().LoadDataFromFile(input, setting.FieldInfoCollection, setting.Selector);
                         case "csv":
-                            return new CSVLoader().LoadDataFromFile(input, setting.FieldInfoCollection, null);
+                            MemoryStream copy = new MemoryStream();
+                            input.CopyTo(copy);
+                            copy.Position = 0;
+                            return new CSVLoader().LoadDataFromFile(copy, setting.FieldInfoCollection, null);
                         case "json":
                             return new JSONLoader().LoadDataFromFile(input, setting.FieldInfoCollection, setting.Selector);
                         default:
