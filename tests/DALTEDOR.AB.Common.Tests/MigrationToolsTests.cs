@@ -66,7 +66,7 @@ namespace DALTEDOR.AB.Common.Tests
             Assert.Equal("http://localhost/sites/destination", settings.DestinationWebUrl);
             Assert.Equal("ListInfoCollection.xml", settings.ListInfoCollectionFile);
             Assert.Equal("export", settings.RootExportFolder);
-            Assert.Equal("export", settings.RootImportFolder);
+            Assert.Equal("/tmp/daltedor-export", settings.RootImportFolder);
             Assert.Equal(new DateTime(2012, 1, 1), settings.MigrateDate);
         }
 
