@@ -61,7 +61,7 @@ namespace SharePointHost
                             Show(web, "");
                         break;
                     default:
-                        if (!RunDataModel(words) && !RunDocumentStore(words) && !RunPages(words) && !RunRenderedPages(words) && !RunTypical(words) && !RunWeather(words) && !RunAgreement(words) && !RunStationery(words) && !RunTaskExecution(words) && !RunTrip(words)) Console.WriteLine(Help + DocumentStoreHelp + PagesHelp + RenderedPagesHelp + TypicalHelp + WeatherHelp + AgreementHelp + StationeryHelp + TaskExecutionHelp + TripHelp);
+                        if (!RunDataModel(words) && !RunDocumentStore(words) && !RunPages(words) && !RunRenderedPages(words) && !RunTypical(words) && !RunWeather(words) && !RunAgreement(words) && !RunStationery(words) && !RunTaskExecution(words) && !RunTrip(words) && !RunMigration(words)) Console.WriteLine(Help + DocumentStoreHelp + PagesHelp + RenderedPagesHelp + TypicalHelp + WeatherHelp + AgreementHelp + StationeryHelp + TaskExecutionHelp + TripHelp + MigrationHelp);
                         break;
                 }
                 WaitForAsyncWork();
