@@ -56,8 +56,9 @@ public sealed class LicenseService
         var stored = _store.Load();
         lock (_gate)
         {
-            _stored = stored;
             _token = Accept(stored.Token);
+            // A contact time counts only beside a token that verifies.
+            _stored = _token is null ? stored with { LastContactUtc = null } : stored;
         }
         StateChanged?.Invoke(State);
         return Task.CompletedTask;

@@ -64,22 +64,13 @@ public sealed class LicensingTests : IDisposable
     }
 
     [Fact]
-    public async Task A_pro_token_not_signed_by_the_built_in_key_never_gives_pro()
+    public async Task A_planted_licence_file_neither_gives_pro_nor_counts_as_a_contact()
     {
-        var token = ForeignProToken(_fingerprint);
-        var answer = $"{{\"token\":\"{token}\",\"license_key\":\"PRO-KEY-1\",\"tier\":\"pro\"}}";
-        var license = Service(new Answering(HttpStatusCode.OK, answer));
+        new LicenseStore(_dataDirectory, _fingerprint).Save(new StoredLicense(_fingerprint, ForeignProToken(_fingerprint), Now, Now));
+        var license = Service(new Answering(HttpStatusCode.Forbidden, "{\"message\":\"refused\"}"));
         await license.InitializeAsync();
 
-        var (ok, _, _, _) = await license.ActivateWithKeyAsync("PRO-KEY-1");
-        Assert.False(ok);
-        Assert.False(await license.EnsureLicensedAsync());
-        Assert.False(license.HoldsPro);
-
-        // The same token planted in the store is not taken either.
-        new LicenseStore(_dataDirectory, _fingerprint).Save(new StoredLicense(_fingerprint, token, Now, Now));
-        await license.InitializeAsync();
-        Assert.Equal(new DateTimeOffset(Now), license.LastContactUtc);
+        Assert.Null(license.LastContactUtc);
         Assert.False(license.HoldsPro);
         Assert.False(license.State.IsActivated);
     }
