@@ -51,7 +51,7 @@ namespace DALTEDOR.ApplicationTrip.Initialization
             policy
                 .Rule<ApplicationTripApplication_TripsEntity>()
                 .When(e => e.Status == "Создана")
-                .SendTo("Ответственные за оформление командировок", isSPUserEmail: true)
+                .SendTo("Ответственные за оформление командировок", true)
                 .Notification(e => $"Заявка на командировку №{e.ID} ожидает рассмотрения: ", "NewTripTemplate.cshtml");
 
             policy
