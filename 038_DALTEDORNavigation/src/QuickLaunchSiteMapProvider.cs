@@ -52,7 +52,7 @@ namespace DALTEDOR.Navigation
                         // only the 0 links are top-level.
                         double lowestIndent = this.AllEntities.Min(qlne => qlne.Indent);
 
-                        var nodesWithId = new Dictionary<int?, SiteMapNode>();
+                        var nodesWithId = new Dictionary<int, SiteMapNode>();
 
                         for (int i = 0; i < this.AllEntities.Length; i++)
                         {

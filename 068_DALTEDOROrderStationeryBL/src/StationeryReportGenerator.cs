@@ -99,7 +99,7 @@ namespace DALTEDOR.OrderStationery.BL
             var catalogRepository = stationeryDataModelRepositoryFactory.StationeryModule.CatalogRepository;
             var catalogElementsIds = elementsList.Where(orderEntity => orderEntity.CatalogElement != null).Select(orderEntity => orderEntity.CatalogElement.LookupId).ToArray();
             var catalogElementsEntities = catalogRepository.GetEntitiesByIds(web, catalogElementsIds);
-            var catalogElementIdToDescriptionDict = catalogElementsEntities.ToDictionary(catalog => (int)catalog.ID, catalog => catalog.Description);
+            var catalogElementIdToDescriptionDict = catalogElementsEntities.ToDictionary(catalog => catalog.ID, catalog => catalog.Description);
             return catalogElementIdToDescriptionDict;
         }
 

@@ -42,7 +42,7 @@ namespace Daltedor.TaskExecution.BL
                     DeleteRedirectedTaskChainItems(redirectedTaskItems, web);
 
                     List<int> ids = ints.ToList();
-                    ids.Add(task.ID.Value);
+                    ids.Add(task.ID);
                     string taskChainIds = ids.OrderBy(id => id).Select(id => id.ToString()).Aggregate((id,res)=>id+";"+res);
                     task.TaskChainIds = taskChainIds;
                 }                

@@ -42,7 +42,7 @@ namespace SyncWeatherJob
             info.TomorrowMinDegrees = Degrees(tomorrow.Temp.Min);
             info.TomorrowMaxDegrees = Degrees(tomorrow.Temp.Max);
 
-            if (info.ID == null)
+            if (info.ID == 0)
                 repository.Add(info, web);
             else
                 repository.Update(info, web);

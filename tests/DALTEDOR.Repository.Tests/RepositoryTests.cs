@@ -84,10 +84,10 @@ namespace DALTEDOR.Repository.Tests
                 };
                 repository.Add(entity, web);
 
-                Assert.Equal("Одобрена", web.Lists["Заявки"].GetItemById(entity.ID.Value)["Status"]);
+                Assert.Equal("Одобрена", web.Lists["Заявки"].GetItemById(entity.ID)["Status"]);
                 using (var other = new SPSite(site.Url))
                 {
-                    var read = CreateRepository().GetEntityById(other.OpenWeb(), entity.ID.Value);
+                    var read = CreateRepository().GetEntityById(other.OpenWeb(), entity.ID);
                     Assert.Equal("Отпуск", read.Title);
                     Assert.Equal(3, read.Department.LookupId);
                     Assert.Equal("Бухгалтерия", read.Department.LookupValue);
@@ -122,7 +122,7 @@ namespace DALTEDOR.Repository.Tests
                 var entity = new RequestEntity { Title = "Командировка", Department = new SPFieldLookupValue(3, "Бухгалтерия"), Status = RequestStatus.New, Days = 2 };
                 repository.Add(entity, web);
 
-                var updating = new SPItemEventProperties(SPEventReceiverType.ItemUpdating, list, entity.ID.Value);
+                var updating = new SPItemEventProperties(SPEventReceiverType.ItemUpdating, list, entity.ID);
                 updating.AfterProperties["Status"] = "Одобрена";
                 updating.AfterProperties["Department"] = "5;#Склад";
                 updating.AfterProperties["DueDate"] = "2026-12-30T00:00:00Z";
@@ -140,7 +140,7 @@ namespace DALTEDOR.Repository.Tests
                 var adding = new SPItemEventProperties(SPEventReceiverType.ItemAdding, list, 0);
                 adding.AfterProperties["Title"] = "Новая";
                 var added = repository.Create(web, adding);
-                Assert.Null(added.ID);
+                Assert.Equal(0, added.ID);
                 Assert.Null(added.ListItem);
                 Assert.Equal("Новая", added.Title);
             }

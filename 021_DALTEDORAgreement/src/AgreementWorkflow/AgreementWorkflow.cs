@@ -58,10 +58,10 @@ namespace DALTEDOR.Agreement.AgreementWorkflow
 
             while (currentStage.PrevStage != null)
             {
-                stageIDs.Add(currentStage.ID.Value);
+                stageIDs.Add(currentStage.ID);
                 currentStage = stageEntities[currentStage.PrevStage.LookupId];
             }
-            stageIDs.Add(currentStage.ID.Value);
+            stageIDs.Add(currentStage.ID);
             stageIDs.Reverse();
 
             StageIDs = stageIDs;

@@ -88,7 +88,7 @@ namespace DALTEDOR.OfficeDocuments.BL.Receivers
             {
                 DateTime date;
 
-                if (!String.IsNullOrEmpty(Convert.ToString(properties.AfterProperties["RegistrationData"])))
+                if (!String.IsNullOrEmpty(properties.AfterProperties["RegistrationData"].ToString()))
                     date = Convert.ToDateTime(properties.AfterProperties["RegistrationData"]);
                 else
                 {
@@ -117,7 +117,7 @@ namespace DALTEDOR.OfficeDocuments.BL.Receivers
                 entity.ConnectDocs.Select(i => i.LookupId).ToArray());
 
             foreach (var item in revereseEntities)
-                AddRevereseLookup(entity.ID.Value, item, properties.Web);
+                AddRevereseLookup(entity.ID, item, properties.Web);
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace DALTEDOR.OfficeDocuments.BL.Receivers
                 RepositoryFactory.OfficeDocumentsModule.Office_documentsRepository.GetAllDocumentsWithConnectedDocs(properties.Web, properties.ListItemId);
 
             var reverseForDelete =
-                revereseEntities.Where(i => !entity.ConnectDocs.Select(q => q.LookupId).Contains(i.ID.Value));
+                revereseEntities.Where(i => !entity.ConnectDocs.Select(q => q.LookupId).Contains(i.ID));
 
             foreach (var item in reverseForDelete)
                 DeleteRevereseLookup(properties.ListItemId, item, properties.Web);

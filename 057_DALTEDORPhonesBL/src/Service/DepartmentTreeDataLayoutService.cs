@@ -39,7 +39,7 @@ namespace DALTEDOR.Phones.BL.Service
             if (isRoot)
                 rel = "root";
             
-            string departmentURL = ListItemServiceInst.GetDisplayFormUrl(web, department.ListItem.ParentList, department.ID.Value);
+            string departmentURL = ListItemServiceInst.GetDisplayFormUrl(web, department.ListItem.ParentList, department.ID);
 
             itemListTreeData.Append(string.Format("<li id='{0}' rel='{1}' >", department.ListItem.UniqueId.ToString(), rel));
             itemListTreeData.Append(string.Format("<a data-url='{1}'>{0}</a>", WebUtility.HtmlEncode(department.Title), WebUtility.HtmlEncode(departmentURL)));

@@ -10,9 +10,9 @@ namespace DALTEDOR.Repository.Entities
     public class BaseEntity
     {
         /// <summary>
-        /// Идентификатор элемента (null - элемент ещё не добавлен)
+        /// Идентификатор элемента (0 - элемент ещё не добавлен)
         /// </summary>
-        public int? ID { get; set; }
+        public int ID { get; set; }
 
         /// <summary>
         /// Элемент списка, из которого прочитана сущность

@@ -92,7 +92,7 @@ namespace DALTEDOR.Repository.Repository
         /// <param name="updateVersion">false - без новой версии и без смены автора изменений (SystemUpdate)</param>
         public void Update(T entity, SPWeb web, bool updateVersion)
         {
-            var item = GetList(web).GetItemById(entity.ID.Value);
+            var item = GetList(web).GetItemById(entity.ID);
             ListItemFieldMapper.MapToListItem(entity, item);
             if (updateVersion)
                 item.Update();
@@ -103,7 +103,7 @@ namespace DALTEDOR.Repository.Repository
 
         public void Delete(T entity, SPWeb web)
         {
-            GetList(web).GetItemById(entity.ID.Value).Delete();
+            GetList(web).GetItemById(entity.ID).Delete();
         }
 
         public void DeleteRange(IEnumerable<T> entities, SPWeb web)

@@ -78,7 +78,7 @@ namespace DALTEDOR.XMLLoading.BL
                      listSetting.Load_File_Before_Sync,
                      listSetting.DeleteFromList
                  );
-                settings[i].ID = listSetting.ID.Value;
+                settings[i].ID = listSetting.ID;
 
                 foreach (XMLLoadingFields_SyncEntity fieldSetting in currentListSettings[listSetting])
                 {
