@@ -3,7 +3,6 @@ using Microsoft.Practices.Unity;
 using DALTEDOR.Logging;
 using DALTEDOR.Notification;
 using DALTEDOR.Notification.RazorAdapter;
-using DALTEDOR.Notification.TasksNotifier;
 using DALTEDOR.SharePoint.Unity;
 
 namespace DALTEDOR.Agreement.Initialization
@@ -39,8 +38,6 @@ namespace DALTEDOR.Agreement.Initialization
             container.RegisterInstance("EmailNotifier.From", "noreply@mail.example");
             container.RegisterInstance("EmailNotifier.IgnoreEmptyEmail", bool.TrueString);
             container.RegisterInstance("EmailNotifier.NotificationTemplatesLibraryInternalName", "AgreementTemplateLibrary");
-            container.RegisterInstance(new TasksRepository("Задачи согласования"));
-            container.RegisterInstance("TaskNotifier.NotificationTemplatesLibraryInternalName", "AgreementTemplateLibrary");
             container.RegisterInstance<ITemplateEngine>(new Notification.RazorAdapter.RazorEngine());
 
             var logger = new Logger { ApplicationName = AgreementDataModelName };

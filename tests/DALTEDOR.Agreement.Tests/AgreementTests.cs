@@ -217,28 +217,6 @@ namespace DALTEDOR.Agreement.Tests
         }
     
         [Fact]
-        public void TaskNotifier_CreatesATaskForTheAddressee()
-        {
-            var web = InstalledSite();
-            var approver = web.EnsureUser(@"CONTOSO\owner");
-            var container = Container();
-            var policy = new NotificationPolicy();
-            policy.Rule<AgreementStagesAgreementEntity>().SendTo(context => context.CustomObjects["Initiator"] as SPUser)
-                .Notification(e => "Согласуйте стадию " + e.Title, "ProcessCompleted.cshtml");
-            var context = new NotificationContext { Web = web, Site = web.Site };
-            context.CurrentEntity = new AgreementModule().StagesAgreementRepository.GetEntityById(web, AddProcess(web, approver)[1].ID);
-            context.CustomObjects.Add("Initiator", approver);
-            context.CustomObjects.Add("WorkflowUrl", web.Url);
-
-            container.Resolve<DALTEDOR.Notification.TaskNotifier>().Notify(policy, context);
-
-            var task = web.Lists["Задачи согласования"].Items.Cast<SPListItem>().Single();
-            Assert.Equal("Согласуйте стадию Директор", task["Title"]);
-            Assert.Equal(approver.ID, new SPFieldUserValue(web, task["AssignedTo"].ToString()).LookupId);
-            Assert.Contains("<a href=\"" + web.Url + "\">", (string)task["Body"]);
-        }
-
-        [Fact]
         public void EmailNotifier_SkipsAnAddresseeWithoutEmailUnlessTheSettingSaysFalse()
         {
             var web = InstalledSite();

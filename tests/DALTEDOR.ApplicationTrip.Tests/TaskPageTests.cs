@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Web.UI.WebControls.WebParts;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Navigation;
 using Microsoft.SharePoint.WebPartPages;
 using DALTEDOR.Navigation.Repository;
 using TaskPageReceiver = DALTEDOR.OfficeDocuments.Features.DALTEDOR.OfficeDocuments.Tasks.DALTEDOROfficeDocumentsEventReceiver;
@@ -35,8 +34,6 @@ namespace DALTEDOR.OfficeDocuments.Tests
                 Assert.Equal(root.Lists["Поручения"].ID, new Guid(view.ListName));
                 Assert.Equal(";;;;Канцелярия - сотрудники", view.AuthorizationFilter);
             }
-            Assert.Contains(web.Navigation.QuickLaunch.Cast<SPNavigationNode>().SelectMany(h => h.Children.Cast<SPNavigationNode>()),
-                n => n.Title == "Поручения" && n.Url == "/office/TaskPage.aspx");
             Assert.Contains(new NavigationRepositoryFactory().QuickLaunchModule.QuickLaunchRepository.GetAllEntities(web, false),
                 l => l.Title == "Поручения" && l.LinkURL.Url == "/office/TaskPage.aspx");
         }

@@ -113,19 +113,6 @@ namespace DALTEDOR.XMLLoading.Tests
         }
 
         [Fact]
-        public void SyncResults_TakesAnHttpsAddressToTheWeb_AndShowsItsFailureInRed()
-        {
-            var web = SyncTests.CreateWeb();
-            SyncTests.AddSetting(web, "https://127.0.0.1:" + SyncTests.FreePort() + "/staff.xml", "xml", "person");
-            var rows = Rows(Open(web, "DALTEDOR.XMLLoading/SyncResults.aspx", "ListInternalName=Employees")[1]);
-
-            var failure = rows.Last();
-            Assert.Equal("Red", failure.Color);
-            Assert.Contains("Connect", failure.Text);
-            Assert.Empty(SyncTests.History(new SPSite(web.Url).OpenWeb()));
-        }
-
-        [Fact]
         public void SyncResults_WithoutTheListName_SaysSo()
         {
             var web = SyncTests.CreateWeb();

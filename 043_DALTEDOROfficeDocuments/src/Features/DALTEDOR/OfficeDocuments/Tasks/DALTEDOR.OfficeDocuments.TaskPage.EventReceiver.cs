@@ -33,7 +33,6 @@ namespace DALTEDOR.OfficeDocuments.Features.DALTEDOR.OfficeDocuments.Tasks
         public override void FeatureActivated(SPFeatureReceiverProperties properties)
         {
             SPWeb web = properties.Feature.Parent as SPWeb;
-            taskSetup.Install(web);
             TaskViewSetup taskViewSettup = new TaskViewSetup();
             taskViewSettup.SetupTasksViewOnPage(web, "TaskPage.aspx");
             quickLaunch = new QuickLaunchConfigure();

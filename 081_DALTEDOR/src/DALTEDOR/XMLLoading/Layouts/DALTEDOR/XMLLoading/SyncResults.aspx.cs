@@ -59,7 +59,7 @@ namespace DALTEDOR.XMLLoading.Layouts.DALTEDOR.XMLLoading
                         logger.OnLogErrorMessage += OnLogErrorMessage;
                         if (setting.Load_File_From_Library)
                             dataReader = new SPLibraryFileReader (Web, setting);
-                        else if (setting.FilePath.StartsWith("http://") || setting.FilePath.StartsWith("https://"))
+                        else if (setting.FilePath.StartsWith("http://"))
                             dataReader = new WebReader (setting);
                         else
                             dataReader = new FileReader (setting);
