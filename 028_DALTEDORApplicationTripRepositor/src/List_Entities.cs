@@ -30,9 +30,9 @@ namespace DALTEDOR.ApplicationTrip.Repository
 		public SPFieldLookupValueCollection Trip_Employees {get; set;}
 		public System.DateTime Start_Date {get; set;}
 		public System.DateTime End_Date {get; set;}
-		public bool Hotel_Booking {get; set;}
+		public string Hotel_Booking {get; set;}
 		public string Hotel_Name {get; set;}
-		public bool Buy_Ticket {get; set;}
+		public string Buy_Ticket {get; set;}
 		public SPFieldLookupValueCollection Transport_Type {get; set;}
 		public string Departure_Station {get; set;}
 		public System.DateTime Departure_Date {get; set;}

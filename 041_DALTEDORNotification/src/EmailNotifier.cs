@@ -61,7 +61,7 @@ namespace DALTEDOR.Notification
 				Log.Error(warnMessage, exception);
 				throw exception;
 			}
-			Log.Info("Оповещение адресата", new[] { addressee.Email }, "");
+			Log.Info("Оповещение адресата", new[] { addressee.Email });
 			// формируем текст оповещения
 			var from = String.IsNullOrEmpty(From) ? context.Site.WebApplication.OutboundMailSenderAddress : From;
             var body = this.NotificationTextGenerator.Generate(NotificationTemplatesLibraryInternalName, notification, addressee.To, context);

@@ -37,7 +37,7 @@ namespace DALTEDOR.OrderToSupport.Initialization
             container.RegisterInstance($"{nameof(EmailNotifier)}.{nameof(EmailNotifier.NotificationTemplatesLibraryInternalName)}", "SupportTemplateLibrary");
             container.RegisterInstance($"{nameof(EmailNotifier)}.{nameof(EmailNotifier.IgnoreEmptyEmail)}", bool.FalseString);
 
-            container.RegisterType<NotificationTextGenerator>(new ContainerControlledLifetimeManager());
+            container.RegisterInstance<NotificationTextGenerator>($"{nameof(EmailNotifier)}.{nameof(EmailNotifier.NotificationTextGenerator)}", new NotificationTextGenerator());
             container.RegisterInstance<DALTEDOR.Notification.ITemplateEngine>(new Notification.RazorAdapter.RazorEngine());
 
             Logger logger = new Logger { ApplicationName = OrderToSupportDataModelName };

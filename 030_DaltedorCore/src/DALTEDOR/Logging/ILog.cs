@@ -15,7 +15,7 @@ namespace DALTEDOR.Logging
 
         void Info(string message, string category);
 
-        void Info(string message, object[] args, string category);
+        void Info(string message, object[] args, string category = "");
 
         void InfoFormat(string format, string category, params object[] args);
 

@@ -39,7 +39,7 @@ namespace DALTEDOR.Logging
             OnLogInfoMessage?.Invoke(message, category);
         }
 
-        public void Info(string message, object[] args, string category)
+        public void Info(string message, object[] args, string category = "")
         {
             Info(Append(message, args), category);
         }

@@ -29,7 +29,7 @@ namespace DALTEDOR.Agreement.Layouts.DALTEDOR.Agreement
         {
             ListID = GetListID();
             ListService listService = new ListService();
-            SPList list = listService.Get(Web, new Guid(ListID));
+            SPList list = listService.Get(Web, ListID);
 
             if (AgreementIsEnabledForList(list))
             {
@@ -68,7 +68,7 @@ namespace DALTEDOR.Agreement.Layouts.DALTEDOR.Agreement
         protected void btnChangeEnabling_Click(object sender, EventArgs e)
         {
             ListService listService = new ListService();
-            SPList list = listService.Get(Web, new Guid(ListID));
+            SPList list = listService.Get(Web, ListID);
             string url = Web.Url;
             url = url + "/_layouts/15/listedit.aspx?List=" + ListID;
             if (AgreementIsEnabledForList(list))
