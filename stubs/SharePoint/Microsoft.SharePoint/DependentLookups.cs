@@ -1,5 +1,5 @@
 // Stand-in for how SharePoint reads lookup columns: a lookup set by its ID alone ("id;#" or "id") reads back with the text of
-// the column ShowField of the item it points at; a dependent (projected) lookup keeps no value of its own, an item shows
+// the column ShowField of the item it points at, in the lookup's web; a dependent (projected) lookup keeps no value of its own, an item shows
 // the column ShowField of the item its primary lookup points at, as "id;#value".
 using System;
 using System.Linq;
@@ -16,7 +16,9 @@ namespace Microsoft.SharePoint
             var field = ParentList.Fields.TryGetFieldByStaticName(fieldName) as SPFieldLookup;
             if (field == null || field is SPFieldUser || string.IsNullOrEmpty(field.LookupList)) return value;
             var id = new SPFieldLookupValue(text).LookupId;
-            var target = ParentList.ParentWeb.Lists[new Guid(field.LookupList)];
+            // A lookup to another web's list (LookupWebId) reads that web's list.
+            var web = field.LookupWebId == Guid.Empty || field.LookupWebId == ParentList.ParentWeb.ID ? ParentList.ParentWeb : ParentList.ParentWeb.Site.OpenWeb(field.LookupWebId);
+            var target = web.Lists[new Guid(field.LookupList)];
             return target.Items.Cast<SPListItem>().Any(i => i.ID == id) ? id + ";#" + target.GetItemById(id)[field.LookupField] : value;
         }
 
