@@ -49,6 +49,8 @@ namespace DALTEDOR.ApplicationTrip.Tests
             item["Trip_City"] = "Москва";
             item["Hotel_Booking"] = true;
             item.Update();
+            // The new request's mail goes out asynchronously (SendTo(group, true)): wait for the group's two (olga, the owner).
+            for (var i = 0; i < 200 && Mail().Count(m => m.Contains("ожидает рассмотрения")) < 2; i++) System.Threading.Thread.Sleep(50);
             return item.ID;
         }
 
