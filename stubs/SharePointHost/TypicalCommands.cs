@@ -35,7 +35,8 @@ namespace SharePointHost
                         var list = FindList(web, Arg(2));
                         var pageUrl = web.Site.MakeFullUrl(list.DefaultDisplayFormUrl) + "?ID=" + Arg(3);
                         var user = web.EnsureUser(Arg(4));
-                        // The likes script calls the service at the site collection's URL ({SiteUrl}), so its context is the root web.
+                        // The likes scripts call the service at the site collection's root web (siteAbsoluteUrl), whatever web the list is on
+                        // (the ribbon's {SiteUrl} is the current web), so its context is the root web.
                         SPContext.Current = new SPContext { Web = web.Site.RootWeb };
                         var helper = new LikesHelper();
                         Console.WriteLine(words[0] + ": " + (words[0] == "like-item"

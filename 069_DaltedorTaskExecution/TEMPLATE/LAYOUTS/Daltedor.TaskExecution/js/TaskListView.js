@@ -11,6 +11,7 @@ ExecuteOrDelayUntilBodyLoaded(function () {
         xhr.open(method, url, true);
         xhr.setRequestHeader('Accept', 'application/json;odata=verbose');
         xhr.setRequestHeader('Content-Type', 'application/json; charset=utf-8');
+        xhr.setRequestHeader('X-RequestDigest', document.getElementById('__REQUESTDIGEST').value);
         xhr.onreadystatechange = function () {
             if (xhr.readyState == 4) done(xhr.status == 200 ? JSON.parse(xhr.responseText) : null);
         };

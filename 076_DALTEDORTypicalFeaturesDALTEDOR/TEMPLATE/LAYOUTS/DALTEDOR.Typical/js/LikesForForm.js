@@ -5,11 +5,13 @@
     var pageUrl = location.protocol + '//' + location.host + decodeURIComponent(location.pathname);
     var itemId = +GetUrlKeyValue('ID'), liked = null;
 
-    function call(siteUrl, operation, data, done) {
+    // списки отметок есть только на корневом сайте семейства, и сервис вызывается на нем, на каком бы сайте ни был список
+    function call(operation, data, done) {
         data.pageUrl = pageUrl;
         var xhr = new XMLHttpRequest();
-        xhr.open('POST', siteUrl.replace(/\/$/, '') + '/_vti_bin/DALTEDOR.Typical/LikesService.svc/' + operation, true);
+        xhr.open('POST', _spPageContextInfo.siteAbsoluteUrl.replace(/\/$/, '') + '/_vti_bin/DALTEDOR.Typical/LikesService.svc/' + operation, true);
         xhr.setRequestHeader('Content-Type', 'application/json; charset=utf-8');
+        xhr.setRequestHeader('X-RequestDigest', document.getElementById('__REQUESTDIGEST').value);
         xhr.onreadystatechange = function () {
             if (xhr.readyState == 4 && xhr.status == 200) done(JSON.parse(xhr.responseText));
         };
@@ -17,11 +19,11 @@
     }
 
     function refresh() {
-        call(_spPageContextInfo.webAbsoluteUrl, 'ItemIsLiked', { userID: _spPageContextInfo.userId, itemID: itemId }, function (answer) {
+        call('ItemIsLiked', { userID: _spPageContextInfo.userId, itemID: itemId }, function (answer) {
             liked = answer == 'True';
             RefreshCommandUI();
         });
-        call(_spPageContextInfo.webAbsoluteUrl, 'NumberOfLikes', { itemID: itemId }, function (number) {
+        call('NumberOfLikes', { itemID: itemId }, function (number) {
             var count = document.getElementById('likescount'), form = document.querySelector('table.ms-formtable');
             if (!count && form) {
                 count = document.createElement('div');
@@ -33,10 +35,10 @@
     }
 
     window.likeListItem = function (siteUrl, listId, id) {
-        call(siteUrl, 'LikeItem', { userID: _spPageContextInfo.userId, itemID: +id || itemId }, refresh);
+        call('LikeItem', { userID: _spPageContextInfo.userId, itemID: +id || itemId }, refresh);
     };
     window.dislikeListItem = function (siteUrl, listId, id) {
-        call(siteUrl, 'DislikeItem', { userID: _spPageContextInfo.userId, itemID: +id || itemId }, refresh);
+        call('DislikeItem', { userID: _spPageContextInfo.userId, itemID: +id || itemId }, refresh);
     };
     window.enableLikes = function () { return liked === false; };
     window.enableDislikes = function () { return liked === true; };
