@@ -5,6 +5,9 @@ using NPOI.HSSF.UserModel;
 using ReportGenerating;
 using Xunit;
 
+// Under Mono the test host now and then crashes (SIGSEGV in the JIT) when these classes run in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DALTEDOR.Core.Tests
 {
     public class ReportGeneratorTests
