@@ -82,14 +82,17 @@ namespace Microsoft.SharePoint.Utilities
             return user == null ? null : new SPPrincipalInfo(user);
         }
 
-        /// <summary>Writes the mail (headers and body) as an .eml file to the mail drop folder.</summary>
+        /// <summary>Writes the mail (headers and body) as an .eml file to the mail drop folder. The file is written in
+        /// the folder's ".part" subfolder and then moved in whole, so a reader of the folder never sees half a mail.</summary>
         public static bool SendEmail(SPWeb web, StringDictionary messageHeaders, string messageBody)
         {
-            Directory.CreateDirectory(MailDrop.Folder);
+            var part = Directory.CreateDirectory(Path.Combine(MailDrop.Folder, ".part")).FullName;
             var text = new StringBuilder();
             foreach (string key in messageHeaders.Keys) text.Append(key).Append(": ").Append(messageHeaders[key]).Append("\r\n");
             text.Append("x-sharepoint-web: ").Append(web.Url).Append("\r\n\r\n").Append(messageBody);
-            File.WriteAllText(Path.Combine(MailDrop.Folder, DateTime.UtcNow.ToString("yyyyMMddHHmmssfff") + "-" + Guid.NewGuid().ToString("N") + ".eml"), text.ToString(), Encoding.UTF8);
+            var name = DateTime.UtcNow.ToString("yyyyMMddHHmmssfff") + "-" + Guid.NewGuid().ToString("N") + ".eml";
+            File.WriteAllText(Path.Combine(part, name), text.ToString(), Encoding.UTF8);
+            File.Move(Path.Combine(part, name), Path.Combine(MailDrop.Folder, name));
             return true;
         }
 
