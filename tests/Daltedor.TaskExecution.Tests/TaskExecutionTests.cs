@@ -71,12 +71,17 @@ namespace Daltedor.TaskExecution.Tests
             return item;
         }
 
-        /// <summary>The mail dropped so far (sent asynchronously: waits for the expected count).</summary>
-        private static string[] Mail(int expected)
+        /// <summary>The mail dropped so far from the web's site (sent asynchronously: waits for the expected count; mail
+        /// that an earlier test sent late may land in this test's folder too).</summary>
+        private static string[] Mail(SPWeb web, int expected)
         {
-            for (var i = 0; i < 100 && (!Directory.Exists(MailDrop.Folder) || Directory.GetFiles(MailDrop.Folder).Length < expected); i++)
+            for (var i = 0; ; i++)
+            {
+                var mail = Directory.Exists(MailDrop.Folder) ? Directory.GetFiles(MailDrop.Folder).OrderBy(f => f).Select(File.ReadAllText)
+                    .Where(m => m.Contains("x-sharepoint-web: " + web.Site.Url)).ToArray() : new string[0];
+                if (mail.Length >= expected || i == 100) return mail;
                 Thread.Sleep(100);
-            return Directory.Exists(MailDrop.Folder) ? Directory.GetFiles(MailDrop.Folder).OrderBy(f => f).Select(File.ReadAllText).ToArray() : new string[0];
+            }
         }
 
         [Fact]
@@ -110,7 +115,7 @@ namespace Daltedor.TaskExecution.Tests
                 items.Select(i => new SPFieldUserValueCollection(web, i["AssignedTo"].ToString()).Single().LookupId));
             Assert.Equal(new[] { items[0].ID + ";", items[1].ID + ";" }, items.Select(i => (string)i["TaskChainIds"]));
             // the first task's assignees change from both to one as it is split: its assignee is also mailed for that
-            var mail = Mail(3);
+            var mail = Mail(web, 3);
             Assert.Contains(mail, m => m.Contains("to: ivanov@contoso.test") && m.Contains("Вам назначена задача «Отчёт за квартал»") && m.Contains("DispForm.aspx?ID=" + items[0].ID));
             Assert.Contains(mail, m => m.Contains("to: petrov@contoso.test") && m.Contains("Вам назначена задача «Отчёт за квартал»") && m.Contains("DispForm.aspx?ID=" + items[1].ID));
         }
@@ -132,14 +137,14 @@ namespace Daltedor.TaskExecution.Tests
             task["Status"] = "В работе";
             task.Update();
             Assert.Equal("В работе", web.Lists["Поручения"].GetItemById(task.ID)["Status"]);
-            Assert.Contains(Mail(2), m => m.Contains("to: owner@contoso.test") && m.Contains("Изменился статус задачи «Проверить договор»"));
+            Assert.Contains(Mail(web, 2), m => m.Contains("to: owner@contoso.test") && m.Contains("Изменился статус задачи «Проверить договор»"));
 
             // a later edit that changes neither status nor assignee is not mailed again
             task = web.Lists["Поручения"].GetItemById(task.ID);
             task["Body"] = "Замечания отправлены";
             task.Update();
             Thread.Sleep(1000);
-            Assert.Equal(2, Mail(2).Length);
+            Assert.Equal(2, Mail(web, 2).Length);
         }
 
         [Fact]
@@ -150,14 +155,14 @@ namespace Daltedor.TaskExecution.Tests
             var overdueTask = AddTask(web, "Просроченная", DateTime.Today.AddDays(-2), User(web, "ivanov"));
             var dueSoonTask = AddTask(web, "Скоро срок", DateTime.Today.AddDays(3), User(web, "petrov"));
             AddTask(web, "Не скоро", DateTime.Today.AddDays(30), User(web, "sidorov"));
-            Mail(3);
+            Mail(web, 3);
             Directory.Delete(MailDrop.Folder, true);
 
             var job = web.Site.WebApplication.JobDefinitions.Cast<SPJobDefinition>().Single(j => j.Title == TaskStateCheckingJob.JobTitle);
             Assert.Equal(web.Url, job.Properties["WebUrl"]);
             job.Execute(Guid.NewGuid());
 
-            var mail = Mail(2);
+            var mail = Mail(web, 2);
             Assert.Equal(2, mail.Length);
             var overdue = mail.Single(m => m.Contains("to: ivanov@contoso.test"));
             Assert.Contains("subject: Исполнение поручений. Имеются просроченные задачи", overdue);
