@@ -196,8 +196,8 @@ public static class LogExporter
         foreach (var file in Directory.EnumerateFiles(logsDir, "*", SearchOption.AllDirectories))
         {
             // Relative names keep the folder layout, so a file at logs\sub\app.log becomes the
-            // entry "sub\app.log".
-            var relative = Path.GetRelativePath(logsDir, file);
+            // entry "sub/app.log".
+            var relative = Path.GetRelativePath(logsDir, file).Replace(Path.DirectorySeparatorChar, '/');
             using var entry = archive.CreateEntry(relative, CompressionLevel.Optimal).Open();
             // FileShare.ReadWrite allows reading log files that another writer still holds open.
             using var src = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
