@@ -160,14 +160,14 @@ public partial class MainViewModel : ObservableObject
         ReportRange = $"{from:ddd dd MMM yyyy}  →  {to.AddDays(-1):ddd dd MMM yyyy}";
         if (to <= from)
         {
-            ReportState = "Error"; ReportError = "The end date is before the start date. Pick a later end date.";
+            ReportBusy = false; ReportState = "Error"; ReportError = "The end date is before the start date. Pick a later end date.";
             return;
         }
         // The limit counts days of the half-open span, so "This year" on 31 December (365 or 366
         // days) passes, while a custom span over 400 days is refused before any request.
         if ((to - from).TotalDays > 400)
         {
-            ReportState = "Error";
+            ReportBusy = false; ReportState = "Error";
             ReportError = "Pick a range of a year or less. For longer periods, export each year to Excel.";
             return;
         }
