@@ -489,8 +489,12 @@ public partial class MainViewModel : ObservableObject
         JournalStatus = "Signing copy…";
         // Only the message is used here. The success flag and copy number are not needed for the
         // status line.
-        var (_, message, _) = await IssueCopyAsync(SelectedHistoryNumber);
-        JournalStatus = message;
+        try
+        {
+            var (_, message, _) = await IssueCopyAsync(SelectedHistoryNumber);
+            JournalStatus = message;
+        }
+        catch (Exception ex) { JournalStatus = "Copy error: " + ex.Message; }
     }
 
     /// <summary>Issues one non-fiscal copy of an invoice and records it against the original.</summary>
