@@ -45,18 +45,21 @@ public sealed class CertStoreKeyProvider : ISmartCardKeyProvider
 
         // Both bounds are checked against local time, so a certificate that is not yet valid is
         // skipped just like an expired one.
-        var candidates = store.Certificates
+        X509Certificate2Collection all = store.Certificates;
+        var candidates = all
             .Where(static c => c.HasPrivateKey)
             .Where(static c => c.NotAfter > DateTime.Now && c.NotBefore <= DateTime.Now)
             .ToList();
         if (candidates.Count == 0)
         {
+            DisposeAllExcept(all, null);
             throw new SmartCardException(
                 SmartCardErrorKind.NoCertificate,
                 "No valid client certificate with a private key in CurrentUser\\My.");
         }
 
         X509Certificate2 certificate = SelectCertificate(candidates);
+        DisposeAllExcept(all, certificate);
         _logger.LogDebug("Using certificate {Thumbprint} ({Subject}) from the Windows store",
             certificate.Thumbprint, certificate.Subject);
         return new CertStoreSession(certificate, pin);
@@ -93,6 +96,17 @@ public sealed class CertStoreKeyProvider : ISmartCardKeyProvider
         }
 
         return candidates[0];
+    }
+
+    private static void DisposeAllExcept(X509Certificate2Collection certificates, X509Certificate2? keep)
+    {
+        foreach (X509Certificate2 c in certificates)
+        {
+            if (!ReferenceEquals(c, keep))
+            {
+                c.Dispose();
+            }
+        }
     }
 
     private static bool HasTaxCoreExtension(X509Certificate2 certificate)
