@@ -121,7 +121,7 @@ public static class CertificateIssuer
                     hashName = HashAlgorithmName.SHA512; isRsaPss = false; break;
                 // sha1WithRSAEncryption
                 case "1.2.840.113549.1.1.5":
-                    hashName = HashAlgorithmName.SHA1; isRsaPss = false; break;
+                    return false;
                 default:
                     return false;
             }
