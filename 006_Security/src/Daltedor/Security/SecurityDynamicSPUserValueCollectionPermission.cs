@@ -20,6 +20,10 @@ namespace DALTEDOR.Security
         public SecurityPermission GetPermission(SecurityContext context)
         {
             var userValues = this.GetUserValuesList(context);
+            if (userValues.Count == 0)
+            {
+                return null;
+            }
             return new SecurityPermission
             {
                 PrincipalName = userValues.First().LookupValue, SPRoleType = SPRoleType, SPRoleDefinition = SPRoleDefinition
