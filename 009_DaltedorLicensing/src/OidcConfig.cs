@@ -212,8 +212,8 @@ public sealed class DefyAccountSignIn
             var issuer = _config.Issuer.TrimEnd('/');
             try
             {
-                // Any failure here (network, non-success status, unparsable JSON) goes to the
-                // fallback, which is cached as well, so discovery is not retried on this instance.
+                // Any failure here (network, non-success status, unparsable JSON) uses the
+                // fallback for this attempt only, so a later sign-in retries discovery.
                 var json = await http.GetStringAsync($"{issuer}/.well-known/openid-configuration", ct);
                 using var doc = JsonDocument.Parse(json);
                 var authZ = doc.RootElement.TryGetProperty("authorization_endpoint", out var a) ? a.GetString() : null;
@@ -223,12 +223,17 @@ public sealed class DefyAccountSignIn
                 if (!string.IsNullOrEmpty(authZ) && !string.IsNullOrEmpty(tok))
                     return _endpoints = new Endpoints(authZ, tok);
             }
+            catch (OperationCanceledException) when (ct.IsCancellationRequested)
+            {
+                throw;
+            }
             catch
             {
-                // fall through to conventional paths below
+                // Use the conventional paths for this attempt without caching them.
+                return new Endpoints($"{issuer}/oauth/authorize", $"{issuer}/oauth/token");
             }
 
-            // Discovery unavailable or incomplete — fall back to the conventional paths.
+            // Discovery incomplete — fall back to the conventional paths.
             return _endpoints = new Endpoints($"{issuer}/oauth/authorize", $"{issuer}/oauth/token");
         }
         finally
@@ -253,95 +258,119 @@ public sealed class DefyAccountSignIn
     /// Accepts connections until one carries a query string (the OAuth callback, ?code= / ?error=).
     ///
     /// Loops rather than handling just the first connection: browser probes and prefetches can
-    /// connect to the loopback port without sending the callback. Every stray connection is
-    /// answered with 404 and closed, and we keep listening until the real callback arrives.
+    /// connect to the loopback port without sending the callback. Every stray request is
+    /// answered with 404 and closed, a connection that sends nothing is left waiting while the
+    /// others are read, and we keep listening until the real callback arrives.
     /// </summary>
     private static async Task<(string? code, string? state, string? error, string? iss)> WaitForCallbackAsync(
         TcpListener listener, CancellationToken ct)
     {
-        while (true)
+        // Every accepted connection is read at once, so a silent one can't hold up the callback
+        // that arrives on another, and none is dropped before it has sent its request.
+        var reads = new Dictionary<Task<int>, (TcpClient client, byte[] buffer)>();
+        var accept = listener.AcceptTcpClientAsync(ct).AsTask();
+        try
         {
-            using var client = await listener.AcceptTcpClientAsync(ct);
-            using var stream = client.GetStream();
-
-            // Only the request line is needed, so a single read into a fixed buffer is parsed and
-            // the rest of the request is ignored.
-            var buffer = new byte[8192];
-            var read = await stream.ReadAsync(buffer, ct);
-            var requestText = Encoding.ASCII.GetString(buffer, 0, read);
-
-            // First request line: "GET /callback?code=...&state=... HTTP/1.1"
-            var requestLine = requestText.Split('\r', '\n')[0];
-            // Example: 'GET /callback?code=abc&state=xyz HTTP/1.1' splits into three parts, with
-            // the target in parts[1].
-            var parts = requestLine.Split(' ');
-
-            string? code = null, state = null, error = null, iss = null;
-            var hasQuery = false;
-            if (parts.Length >= 2)
+            while (true)
             {
-                var pathAndQuery = parts[1];
-                // The path itself is not checked: any target containing '?' counts as the
-                // callback.
-                var q = pathAndQuery.IndexOf('?');
-                if (q >= 0)
+                var done = await Task.WhenAny(reads.Keys.Append<Task>(accept));
+                if (done == accept)
                 {
-                    hasQuery = true;
-                    foreach (var pair in pathAndQuery[(q + 1)..].Split('&'))
+                    var accepted = await accept;
+                    // Only the request line is needed, so a single read into a fixed buffer is parsed
+                    // and the rest of the request is ignored.
+                    var buf = new byte[8192];
+                    reads.Add(accepted.GetStream().ReadAsync(buf, ct).AsTask(), (accepted, buf));
+                    accept = listener.AcceptTcpClientAsync(ct).AsTask();
+                    continue;
+                }
+                var readTask = (Task<int>)done;
+                var (readClient, buffer) = reads[readTask];
+                reads.Remove(readTask);
+                using var client = readClient;
+                using var stream = client.GetStream();
+                // A connection reset before it sent anything is a stray one too.
+                if (readTask.IsFaulted) continue;
+                var read = await readTask;
+                var requestText = Encoding.ASCII.GetString(buffer, 0, read);
+
+                // First request line: "GET /callback?code=...&state=... HTTP/1.1"
+                var requestLine = requestText.Split('\r', '\n')[0];
+                // Example: 'GET /callback?code=abc&state=xyz HTTP/1.1' splits into three parts, with
+                // the target in parts[1].
+                var parts = requestLine.Split(' ');
+
+                string? code = null, state = null, error = null, iss = null;
+                var hasQuery = false;
+                if (parts.Length >= 2)
+                {
+                    var pathAndQuery = parts[1];
+                    // The path itself is not checked: any target containing '?' counts as the
+                    // callback.
+                    var q = pathAndQuery.IndexOf('?');
+                    if (q >= 0)
                     {
-                        var eq = pair.IndexOf('=');
-                        // Pairs without '=' are skipped and unknown keys are ignored. A repeated
-                        // key keeps its last value.
-                        if (eq < 0) continue;
-                        var k = pair[..eq];
-                        // Values are unescaped but keys are not. '+' is left as is rather than
-                        // turned into a space.
-                        var v = Uri.UnescapeDataString(pair[(eq + 1)..]);
-                        switch (k)
+                        hasQuery = true;
+                        foreach (var pair in pathAndQuery[(q + 1)..].Split('&'))
                         {
-                            case "code":  code  = v; break;
-                            case "state": state = v; break;
-                            case "error": error = v; break;
-                            case "iss":   iss   = v; break; // RFC 9207 issuer identification
+                            var eq = pair.IndexOf('=');
+                            // Pairs without '=' are skipped and unknown keys are ignored. A repeated
+                            // key keeps its last value.
+                            if (eq < 0) continue;
+                            var k = pair[..eq];
+                            // Values are unescaped but keys are not. '+' is left as is rather than
+                            // turned into a space.
+                            var v = Uri.UnescapeDataString(pair[(eq + 1)..]);
+                            switch (k)
+                            {
+                                case "code":  code  = v; break;
+                                case "state": state = v; break;
+                                case "error": error = v; break;
+                                case "iss":   iss   = v; break; // RFC 9207 issuer identification
+                            }
                         }
                     }
                 }
-            }
 
-            // Only chooses which page the browser shows. SignInAsync runs its own checks on the
-            // returned values.
-            var ok = error is null && code is not null;
-            var body = hasQuery
-                ? BuildResponsePage(ok)
-                : "Not Found";
-            // Stray requests without a query get 404, so only the real callback shows a result
-            // page.
-            var statusLine = hasQuery ? "200 OK" : "404 Not Found";
-            // Content-Length counts UTF-8 bytes rather than characters, because the body is sent
-            // encoded as UTF-8.
-            var response =
-                $"HTTP/1.1 {statusLine}\r\nContent-Type: text/html; charset=utf-8\r\n" +
-                $"Content-Length: {Encoding.UTF8.GetByteCount(body)}\r\nConnection: close\r\n\r\n" +
-                body;
-            try
-            {
-                // Write failures are swallowed so that a closed tab doesn't lose a callback that
-                // was already parsed.
-                await stream.WriteAsync(Encoding.UTF8.GetBytes(response), ct);
-                await stream.FlushAsync(ct);
-            }
-            catch
-            {
-                // Caller hung up — nothing to do.
-            }
+                // Only chooses which page the browser shows. SignInAsync runs its own checks on the
+                // returned values.
+                var ok = error is null && code is not null;
+                var body = hasQuery
+                    ? BuildResponsePage(ok)
+                    : "Not Found";
+                // Stray requests without a query get 404, so only the real callback shows a result
+                // page.
+                var statusLine = hasQuery ? "200 OK" : "404 Not Found";
+                // Content-Length counts UTF-8 bytes rather than characters, because the body is sent
+                // encoded as UTF-8.
+                var response =
+                    $"HTTP/1.1 {statusLine}\r\nContent-Type: text/html; charset=utf-8\r\n" +
+                    $"Content-Length: {Encoding.UTF8.GetByteCount(body)}\r\nConnection: close\r\n\r\n" +
+                    body;
+                try
+                {
+                    // Write failures are swallowed so that a closed tab doesn't lose a callback that
+                    // was already parsed.
+                    await stream.WriteAsync(Encoding.UTF8.GetBytes(response), ct);
+                    await stream.FlushAsync(ct);
+                }
+                catch
+                {
+                    // Caller hung up — nothing to do.
+                }
 
-            // A bare probe / stray request carries no query, so keep waiting for the real callback.
-            // Answered above + closed when `using` disposes the stream.
-            if (!hasQuery) continue;
+                // A bare probe / stray request carries no query, so keep waiting for the real callback.
+                // Answered above + closed when `using` disposes the stream.
+                if (!hasQuery) continue;
 
-            // Returns the first request with a query, even one carrying neither code nor error.
-            // SignInAsync then rejects it because code is null.
-            return (code, state, error, iss);
+                // Returns the first request with a query, even one carrying neither code nor error.
+                // SignInAsync then rejects it because code is null.
+                return (code, state, error, iss);
+            }
+        }
+        finally
+        {
+            foreach (var (waiting, _) in reads.Values) waiting.Dispose();
         }
     }
 
