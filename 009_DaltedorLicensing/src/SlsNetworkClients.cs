@@ -174,7 +174,7 @@ public sealed class SlsClient
             // non-numeric amounts become 0.
             return arr.EnumerateArray().Select(e => new SlsTurnover(
                 Tin: Get(e, "tin") ?? string.Empty,
-                Year: e.TryGetProperty("year", out var y) && y.TryGetInt32(out var yi) ? yi : 0,
+                Year: e.TryGetProperty("year", out var y) && y.ValueKind == JsonValueKind.Number && y.TryGetInt32(out var yi) ? yi : 0,
                 DeviceSales: Dec(e, "device_sales"),
                 DeviceRefunds: Dec(e, "device_refunds"),
                 TotalNet: Dec(e, "total_net")))
@@ -227,8 +227,8 @@ public sealed class SlsClient
             // and no count give SeatsInUse 3; a missing seat_limit becomes 0.
             return new SlsActivations(
                 Ok: true,
-                SeatLimit: root.TryGetProperty("seat_limit", out var sl) && sl.TryGetInt32(out var s) ? s : 0,
-                SeatsInUse: root.TryGetProperty("seats_in_use", out var siu) && siu.TryGetInt32(out var n) ? n : seats.Length,
+                SeatLimit: root.TryGetProperty("seat_limit", out var sl) && sl.ValueKind == JsonValueKind.Number && sl.TryGetInt32(out var s) ? s : 0,
+                SeatsInUse: root.TryGetProperty("seats_in_use", out var siu) && siu.ValueKind == JsonValueKind.Number && siu.TryGetInt32(out var n) ? n : seats.Length,
                 Seats: seats,
                 Error: null);
         }
