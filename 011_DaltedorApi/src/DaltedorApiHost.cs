@@ -113,7 +113,8 @@ public static class DaltedorApiHost
 
         // Browser clients on other local origins call the service directly.
         builder.Services.AddCors(o => o.AddDefaultPolicy(p =>
-            p.AllowAnyOrigin().AllowAnyHeader().WithMethods("GET", "POST", "OPTIONS")));
+            p.SetIsOriginAllowed(origin => Uri.TryCreate(origin, UriKind.Absolute, out Uri? u) && u.IsLoopback)
+             .AllowAnyHeader().WithMethods("GET", "POST", "OPTIONS")));
 
         EsdcListener.Binding listen = EsdcListener.Resolve(
             builder.Configuration.GetSection("Daltedor").Get<Daltedor.Configuration.DaltedorOptions>()?.Listen
