@@ -91,7 +91,7 @@ public sealed class DiagnosticsUploadService(
             {
                 await TickAsync(stoppingToken).ConfigureAwait(false);
             }
-            catch (Exception ex) when (ex is not OperationCanceledException)
+            catch (Exception ex) when (ex is not OperationCanceledException || !stoppingToken.IsCancellationRequested)
             {
                 logger.LogDebug(ex, "Diagnostics upload skipped.");
             }
@@ -165,6 +165,7 @@ public sealed class DiagnosticsUploadService(
         }
 
         await _lock.WaitAsync(ct).ConfigureAwait(false);
+        var chunks = 0;
         try
         {
             // Only yesterday's and today's local-date files are candidates; missing ones are
@@ -176,7 +177,6 @@ public sealed class DiagnosticsUploadService(
                 return new SendResult(false, 0, "No log files found.");
             }
 
-            var chunks = 0;
             foreach (var file in files)
             {
                 var text = DiagnosticsLogFilter.Redact(ReadShared(file, 0, long.MaxValue).Text);
@@ -200,9 +200,9 @@ public sealed class DiagnosticsUploadService(
 
             return new SendResult(true, chunks, null);
         }
-        catch (Exception ex) when (ex is not OperationCanceledException)
+        catch (Exception ex) when (ex is not OperationCanceledException || !ct.IsCancellationRequested)
         {
-            return new SendResult(false, 0, ex.Message);
+            return new SendResult(false, chunks, ex.Message);
         }
         finally
         {
