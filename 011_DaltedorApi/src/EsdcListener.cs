@@ -58,7 +58,7 @@ public static class EsdcListener
         // PortChanged is true when the configured port was busy, for example 5000 configured and
         // 5001 returned.
         return new Binding(
-            Url: $"http://{addr}:{port}",
+            Url: address.AddressFamily == AddressFamily.InterNetworkV6 && !addr.StartsWith('[') ? $"http://[{addr}]:{port}" : $"http://{addr}:{port}",
             Host: addr,
             Port: port,
             NetworkAccess: listen.AllowNetworkAccess,
