@@ -161,7 +161,12 @@ public sealed class NativeHelperHealthService : BackgroundService
             // The ten-second limit is linked to the caller's token, so both a shutdown and a hung
             // helper end the wait.
             timeout.CancelAfter(TimeSpan.FromSeconds(10));
-            await process.WaitForExitAsync(timeout.Token).ConfigureAwait(false);
+            try { await process.WaitForExitAsync(timeout.Token).ConfigureAwait(false); }
+            catch (OperationCanceledException)
+            {
+                try { process.Kill(entireProcessTree: true); } catch (Exception) { }
+                throw;
+            }
             // Any exit code other than 1 counts as blocked.
             return process.ExitCode == 1 ? NativeHelperState.Ok : NativeHelperState.Blocked;
         }
