@@ -166,11 +166,32 @@ namespace RenteVik.Dcm.Juniper.Connection
         void WriteXMessage(XElement node)
         {
             XmlWriterSettings xSettings = new XmlWriterSettings() { OmitXmlDeclaration = true };
-            using (var writer = XmlWriter.Create(_writer, xSettings))
+            var buffer = new StringWriter();
+            using (var writer = XmlWriter.Create(buffer, xSettings))
             {
                 node.WriteTo(writer);
             }
+            _writer.Write(EscapeNonAscii(buffer.ToString()));
             _writer.Flush();
+        }
+
+        private static string EscapeNonAscii(string xml)
+        {
+            var sb = new StringBuilder(xml.Length);
+            for (int i = 0; i < xml.Length; i++)
+            {
+                char c = xml[i];
+                if (c < 128)
+                    sb.Append(c);
+                else if (char.IsSurrogatePair(xml, i))
+                {
+                    sb.Append("&#").Append(char.ConvertToUtf32(xml, i)).Append(';');
+                    i++;
+                }
+                else
+                    sb.Append("&#").Append((int)c).Append(';');
+            }
+            return sb.ToString();
         }
 
         XElement ReadXMessage()
