@@ -2,7 +2,7 @@
 # Builds the Juniper cmdlets (015) and this stand-in switch, starts the stand-in on 127.0.0.1 (port from
 # switch.json, 3221, or $JUNOS_PORT) and opens pwsh with the Juniper module imported; the stand-in stops with pwsh.
 # Arguments, if any, are run as a pwsh command instead of an interactive shell. pwsh runs in
-# stubs/JunosSwitch/bin, where 016 appends each RPC (login included) to log1.xml; the stand-in logs to switch.log there.
+# stubs/JunosSwitch/bin; the stand-in logs to switch.log there.
 set -euo pipefail
 root="$(cd "$(dirname "$0")/../.." && pwd)"
 cd "$root"

@@ -53,9 +53,7 @@ namespace RenteVik.Dcm.Juniper.Protocol
 
         void Log(XElement element)
         {
-            using (var fileout = File.Open("log1.xml", FileMode.Append, FileAccess.Write))
-            using (var xmlwriter = new XmlTextWriter(fileout, System.Text.Encoding.Unicode))
-                element.WriteTo(xmlwriter);
+            if (element != null) System.Diagnostics.Debug.WriteLine(element.ToString());
 
         }
 
@@ -146,7 +144,6 @@ namespace RenteVik.Dcm.Juniper.Protocol
             JRpcMethodAttribute attr = JRpcMethodAttribute.GetAttribute(method);
             string responseTag = (attr != null && attr.ResponseName != null )? attr.ResponseName : null;
 
-            if(response.RpcReply.Elements().Count() > 1) throw new ApplicationException("Expected single result element.");
             //connect with xml serializer
             XElement responseContent;
             if (responseTag != null)
@@ -155,7 +152,9 @@ namespace RenteVik.Dcm.Juniper.Protocol
             }
             else
             {
-                responseContent = response.RpcReply.Elements().FirstOrDefault();
+                var results = response.RpcReply.Elements().Where(e => e.Name.LocalName != "warning");
+                if(method.ReturnType != typeof(void) && method.ReturnType != typeof(JRpcResponse) && results.Count() > 1) throw new ApplicationException("Expected single result element.");
+                responseContent = results.FirstOrDefault();
             }
             return responseContent;
         }
