@@ -22,8 +22,11 @@ namespace RenteVik.Dcm.Juniper
         /// <param name="target">It is the target element that this element will moved into.</param>
         public static void MoveContentsTo(this XElement element, XElement target)
         {
-            foreach (var child in element.Nodes())
+            foreach (var child in element.Nodes().ToList())
+            {
+                child.Remove();
                 target.Add(child);
+            }
             foreach (var attr in element.Attributes().ToList())
             {
                 if (!attr.IsNamespaceDeclaration)
