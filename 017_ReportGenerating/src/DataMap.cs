@@ -77,7 +77,7 @@ namespace ReportGenerating
             var sb = new StringBuilder();
             foreach (var word in splittedByWords)
             {
-                if (sb.Length + word.Length + 1 > maxSplitLength)
+                if (sb.Length > 0 && sb.Length + word.Length + 1 > maxSplitLength)
                 {
                     result.Add(sb.ToString());
                     sb = new StringBuilder(word + " ");
