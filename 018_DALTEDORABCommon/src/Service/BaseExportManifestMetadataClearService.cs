@@ -26,7 +26,7 @@ namespace DALTEDOR.AB.Common.Service
 			CheckHelper.CheckNull(rootImportFolder, "rootImportFolder");
 
 			var folderNameList = Directory.GetDirectories(rootImportFolder);
-			Process(rootImportFolder, folderNameList);
+			Process(rootImportFolder, folderNameList.Select(f => Path.GetFileName(f)).ToArray());
 		}
 
 
@@ -77,13 +77,13 @@ namespace DALTEDOR.AB.Common.Service
 						select e
 					).Single();
 				
-				if (schemaVersionElement.Attribute("Version").ToString() != "14.0.0.0")
+				if ((string)schemaVersionElement.Attribute("Version") != "14.0.0.0")
 					schemaVersionElement.SetAttributeValue("Version", "14.0.0.0");
 
-				if (schemaVersionElement.Attribute("Build").ToString() != "14.0.4762.1000")
+				if ((string)schemaVersionElement.Attribute("Build") != "14.0.4762.1000")
 					schemaVersionElement.SetAttributeValue("Build", "14.0.4762.1000");
 
-				if (schemaVersionElement.Attribute("DatabaseVersion").ToString() != "1430072")
+				if ((string)schemaVersionElement.Attribute("DatabaseVersion") != "1430072")
 					schemaVersionElement.SetAttributeValue("DatabaseVersion", "1430072");
 
 				systemDataDoc.Save(systemDataPath);
