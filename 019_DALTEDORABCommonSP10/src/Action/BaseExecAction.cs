@@ -23,9 +23,15 @@ namespace DALTEDOR.AB.Common.SP10.Action
             try
             {
                 CheckParamList(page);
-                var spLongOp = StartLongOp(page);
-                var longOpResult = ExecuteActionLongOp(page, actionCode, userComment);
-                EndLongOp(spLongOp, longOpResult, actionCode);
+                using (var spLongOp = StartLongOp(page))
+                {
+                    var longOpResult = ExecuteActionLongOp(page, actionCode, userComment);
+                    EndLongOp(spLongOp, longOpResult, actionCode);
+                }
+            }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
             }
             catch (Exception e)
             {
@@ -53,7 +59,7 @@ namespace DALTEDOR.AB.Common.SP10.Action
             var sRiseMessage = CreateMsgSuccessStd(actionCode);
             if (SPContext.Current.IsPopUI)
             {
-                longOp.EndScript(string.Format("window.frameElement.commitPopup('{0}');", sRiseMessage));
+                longOp.EndScript(string.Format("window.frameElement.commitPopup('{0}');", SPHttpUtility.EcmaScriptStringLiteralEncode(sRiseMessage)));
             }
             else
             {
