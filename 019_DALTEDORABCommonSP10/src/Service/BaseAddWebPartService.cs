@@ -40,6 +40,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
 				var newWebPart = new ContentEditorWebPart { Content = xElement };
 				newWebPart.ChromeType = chromeType;
 				webPartManager.AddWebPart(newWebPart, string.Empty, 0);
+				webPartManager.Web.Dispose();
 			}
 		}
 	}
