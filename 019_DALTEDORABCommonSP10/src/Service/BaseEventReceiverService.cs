@@ -22,7 +22,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
             }
             else
             {
-                if (properties.ListItem[fieldName] != null)
+                if (properties.ListItem != null && properties.ListItem[fieldName] != null)
                 {
                     value = properties.ListItem[fieldName].ToString();
                 }
