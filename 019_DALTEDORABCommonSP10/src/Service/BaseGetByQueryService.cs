@@ -67,13 +67,9 @@ namespace DALTEDOR.AB.Common.SP10.Service
             CheckHelper.CheckNull(fieldType, "fieldType");
             CheckHelper.CheckNull(matchValue, "matchValue");
 
-            using (SPSite site = new SPSite(webUrl))
-            {
-                using (SPWeb web = site.OpenWeb())
-                {
-                    return GetItemListByQuery(web, relativeUrl, fieldName, fieldType, matchValue);
-                }
-            }
+            SPSite site = new SPSite(webUrl);
+            SPWeb web = site.OpenWeb();
+            return GetItemListByQuery(web, relativeUrl, fieldName, fieldType, matchValue);
         }
 
         public virtual List<SPListItem> GetItemListByQuery(SPWeb web, string relativeUrl, string fieldName, string fieldType, string matchValue)
