@@ -44,7 +44,8 @@ namespace DALTEDOR.AB.Common.SP10.Service
             SPUser user = UserService.Get(properties, userFieldName);
 
             // Process request
-            AddRights(properties, user, securityRole);
+            if (user != null)
+                AddRights(properties, user, securityRole);
         }
 
         #endregion
