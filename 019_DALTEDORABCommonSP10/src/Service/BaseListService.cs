@@ -85,6 +85,8 @@ namespace  DALTEDOR.AB.Common.SP10.Service
             CheckHelper.CheckNull(name, "name");
             CheckHelper.CheckNull(displayName, "displayName");
             string listRelativeUrl = "Lists/" + name;
+            if (!IsExist(web, listRelativeUrl) && IsExist(web, name))
+                listRelativeUrl = name;
             if (IsExist(web, listRelativeUrl))
             {
                 SPList List = GetByRelativeUrl(web, listRelativeUrl);
@@ -99,10 +101,13 @@ namespace  DALTEDOR.AB.Common.SP10.Service
             CheckHelper.CheckNull(listTemplateType, "listTemplateType");
             CheckHelper.CheckNull(isOnQuickLaunch, "isOnQuickLaunch");
             string listRelativeUrl = "Lists/" + name;
+            if (!IsExist(web, listRelativeUrl) && IsExist(web, name))
+                listRelativeUrl = name;
             if (!IsExist(web, listRelativeUrl))
             {
-                web.Lists.Add(name, string.Empty, listTemplateType);
+                Guid listId = web.Lists.Add(name, string.Empty, listTemplateType);
                 web.Update();                
+                listRelativeUrl = web.Lists[listId].RootFolder.Url;
             }
             SPList List = GetByRelativeUrl(web, listRelativeUrl);
             if (List != null)
