@@ -62,7 +62,10 @@ namespace DALTEDOR.AB.Common.SP10.Service
             headers.Add("from", fromEmail);
             headers.Add("subject", subject);
             headers.Add("content-type", "text/html");
-            SPUtility.SendEmail(web, headers, body);
+            if (!SPUtility.SendEmail(web, headers, body))
+            {
+                throw new InvalidOperationException("The e-mail could not be sent.");
+            }
         }
     }
 }
