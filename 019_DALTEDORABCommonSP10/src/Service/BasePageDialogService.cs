@@ -23,7 +23,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
             CheckHelper.CheckNull(argument, "argument");
             string script =
                 String.Format(
-                "window.frameElement.commitPopup('{0}');", argument);
+                "window.frameElement.commitPopup('{0}');", SPHttpUtility.EcmaScriptStringLiteralEncode(argument));
             if (isScriptTagInsert)
             {
                 return

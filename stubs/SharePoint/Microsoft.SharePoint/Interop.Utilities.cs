@@ -126,6 +126,7 @@ namespace Microsoft.SharePoint.Utilities
         public static string HtmlEncode(string stringToEncode) => System.Web.HttpUtility.HtmlEncode(stringToEncode);
         public static string HtmlDecode(string stringToDecode) => System.Web.HttpUtility.HtmlDecode(stringToDecode);
         public static string UrlKeyValueEncode(string keyOrValueToEncode) => System.Web.HttpUtility.UrlEncode(keyOrValueToEncode);
+        public static string EcmaScriptStringLiteralEncode(string scriptLiteralToEncode) => System.Web.HttpUtility.JavaScriptStringEncode(scriptLiteralToEncode);
     }
 
     public static class SPEncode
