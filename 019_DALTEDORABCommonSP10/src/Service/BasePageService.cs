@@ -25,6 +25,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
             StringDictionary result = new StringDictionary();
             foreach (String key in queryString.AllKeys)
             {
+                if (key == null) continue;
                 result.Add(key, queryString[key]);
             }
             return result;
