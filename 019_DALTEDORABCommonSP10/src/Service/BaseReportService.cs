@@ -63,7 +63,8 @@ namespace DALTEDOR.AB.Common.SP10.Service
             SPList list = ListService.GetByRelativeUrl(web, relativeLibraryUrl);
             SPFile file = list.Items.Cast<SPListItem>().FirstOrDefault(i => i.File.Name.Contains(templateFileName)).File;
 
-            Stream reportStream = file.OpenBinaryStream();
+            using (Stream reportStream = file.OpenBinaryStream())
+            {
             MemoryStream resultStream = new MemoryStream();
             DataTable[] dataList = GetData(web, reportType);
             new ReportGenerator()
@@ -74,6 +75,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
             }.GenerateReport(reportStream, resultStream, dataList);
             byte[] buffer = resultStream.ToArray();
             return buffer;
+            }
         }     
         protected virtual void ResponceWrite(LayoutsPageBase page,byte[] buffer, string name)
         {
