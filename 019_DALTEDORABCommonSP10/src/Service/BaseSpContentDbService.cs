@@ -20,12 +20,16 @@ namespace DALTEDOR.AB.Common.SP10.Service
         {
             CheckHelper.CheckNull(database, "database");
 
-            SqlConnection connection = new SqlConnection(database.DatabaseConnectionString);
-            connection.Open();
-            SqlCommand command = connection.CreateCommand();
-            command.CommandText = CreateScript(par);
-            AddParameters(command, par);
-            command.ExecuteNonQuery();
+            using (SqlConnection connection = new SqlConnection(database.DatabaseConnectionString))
+            {
+                connection.Open();
+                using (SqlCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = CreateScript(par);
+                    AddParameters(command, par);
+                    command.ExecuteNonQuery();
+                }
+            }
         }
 
         protected virtual string CreateScript(params string[] par)
