@@ -236,7 +236,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
                         string key = "{ITEM:" + column.InternalName.ToUpper() + "}";
                         string value = GetFieldValue(listItem, column);
 
-                        SubstitutionDictionary.Add(key, value);
+                        SubstitutionDictionary.Add(key, SPHttpUtility.HtmlEncode(value));
                     }
                 }
                 catch
