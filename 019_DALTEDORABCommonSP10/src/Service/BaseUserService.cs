@@ -78,7 +78,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
             }
             else
             {
-                if (properties.ListItem[fieldName] != null)
+                if (properties.ListItem != null && properties.ListItem[fieldName] != null)
                 {
                     userId = properties.ListItem[fieldName].ToString();
                 }
@@ -264,7 +264,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
             }
             else
             {
-                if (properties.ListItem[fieldName] != null)
+                if (properties.ListItem != null && properties.ListItem[fieldName] != null)
                 {
                     collection = new SPFieldUserValueCollection(properties.Web, properties.ListItem[fieldName].ToString());
                 }
