@@ -49,8 +49,17 @@ namespace DALTEDOR.AB.Common.SP10.Service
 			CheckHelper.CheckNull(page, "page");
 			CheckHelper.CheckNull(webPartFileName, "webPartFileName");
 
-			var webPartManager = page.GetLimitedWebPartManager(PersonalizationScope.Shared);
-			Process(webPartManager, webPartFileName);
+			using (var webPartManager = page.GetLimitedWebPartManager(PersonalizationScope.Shared))
+			{
+				try
+				{
+					Process(webPartManager, webPartFileName);
+				}
+				finally
+				{
+					webPartManager.Web.Dispose();
+				}
+			}
 		}
 
 		public virtual void Process(SPLimitedWebPartManager webPartManager, string webPartFileName)
