@@ -42,11 +42,19 @@ namespace DALTEDOR.AB.Common.SP10.Service
             CheckHelper.CheckNull(customPageId, "customPageId");
 
             SPFile file = web.GetFile(customPageId.PageUrl);
-            SPLimitedWebPartManager webPartManager = file.GetLimitedWebPartManager(PersonalizationScope.Shared);
+            using (SPLimitedWebPartManager webPartManager = file.GetLimitedWebPartManager(PersonalizationScope.Shared))
+            {
+                try
+                {
+                    this.Process(customPageId, webPartManager);
 
-            this.Process(customPageId, webPartManager);
-
-            file.Update();
+                    file.Update();
+                }
+                finally
+                {
+                    webPartManager.Web.Dispose();
+                }
+            }
         }
 
         /// <summary>
