@@ -41,7 +41,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
             CheckHelper.CheckNull(name, "name");
             CheckHelper.CheckNull(value, "value");
 
-            if (string.IsNullOrEmpty(web.Properties[name]))
+            if (!web.Properties.ContainsKey(name))
             {
                 web.Properties.Add(name, value);
             }
