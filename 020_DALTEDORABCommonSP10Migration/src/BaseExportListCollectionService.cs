@@ -125,9 +125,11 @@ namespace DALTEDOR.AB.Common.SP10.Migration
             string logName = FileNameHelper.CreateLogName("ExportLog {0}.txt");
             settings.LogFilePath = Path.Combine(folderPath, logName);
 
-            Microsoft.SharePoint.Deployment.SPExport spExport = new Microsoft.SharePoint.Deployment.SPExport(settings);
-            Console.WriteLine("Please wait ...");
-            spExport.Run();
+            using (Microsoft.SharePoint.Deployment.SPExport spExport = new Microsoft.SharePoint.Deployment.SPExport(settings))
+            {
+                Console.WriteLine("Please wait ...");
+                spExport.Run();
+            }
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Microsoft.SharePoint.Deployment
         }
     }
 
-    public class SPExport
+    public class SPExport : IDisposable
     {
         private readonly List<XElement> objects = new List<XElement>();
         private int fileCount;
@@ -96,6 +96,10 @@ namespace Microsoft.SharePoint.Deployment
         }
 
         public SPExportSettings Settings { get; }
+
+        public void Dispose()
+        {
+        }
 
         public void Run()
         {
