@@ -20,7 +20,7 @@ namespace DALTEDOR.AB.Common.SP10.Migration
             Guid rootWebId = new Guid();
             using (SPSite spSite = new SPSite(sourceWebUrl))
             {
-                using (SPWeb spWeb = spSite.RootWeb)
+                using (SPWeb spWeb = spSite.OpenWeb())
                 {
                     rootWebId = spWeb.ID;
                 }
@@ -108,9 +108,11 @@ namespace DALTEDOR.AB.Common.SP10.Migration
         {
             CheckHelper.CheckNull(settings, "settings");
 
-            Microsoft.SharePoint.Deployment.SPExport spExport = new Microsoft.SharePoint.Deployment.SPExport(settings);
-            Console.WriteLine("Please wait ...");
-            spExport.Run();
+            using (Microsoft.SharePoint.Deployment.SPExport spExport = new Microsoft.SharePoint.Deployment.SPExport(settings))
+            {
+                Console.WriteLine("Please wait ...");
+                spExport.Run();
+            }
         }
     }
 }
