@@ -88,9 +88,11 @@ namespace DALTEDOR.AB.Common.SP10.Migration
 
             settings.LogFilePath = Path.Combine(folderPath, LOG_FILE_NAME);
 
-            Microsoft.SharePoint.Deployment.SPExport spExport = new Microsoft.SharePoint.Deployment.SPExport(settings);
-            Console.WriteLine("Please wait ...");
-            spExport.Run();
+            using (Microsoft.SharePoint.Deployment.SPExport spExport = new Microsoft.SharePoint.Deployment.SPExport(settings))
+            {
+                Console.WriteLine("Please wait ...");
+                spExport.Run();
+            }
         }
     }
 }
