@@ -77,9 +77,9 @@ namespace DALTEDOR.AB.Common.SP10.Migration
                 Microsoft.SharePoint.Deployment.SPImport spImport = new SPImport(importSettings);
                 spImport.Run();
             }
-            catch
+            catch (Exception ex)
             {
-                throw new ApplicationException(string.Format("Ошибка выполнения \"import.Run\" с параметрами {0}", importSettings.ToString()));
+                throw new ApplicationException(string.Format("Ошибка выполнения \"import.Run\" с параметрами {0}", importSettings.ToString()), ex);
             }
         }
     }
