@@ -46,7 +46,7 @@ namespace DALTEDOR.AB.Common.SP10.Migration.Service.Impl
                     listInfos.Add(listInfo);
                 }
                 else
-                    log.Warn(string.Format("Export skiped.", list.Title));
+                    log.Warn(string.Format("List \"{0}\" export skiped.", list.Title));
             }
             return listInfos;
         }
