@@ -79,7 +79,7 @@ namespace DALTEDOR.AB.Common.SP10.Migration.Service.Impl
             PropertyInfo[] props = t.GetProperties();
             foreach (PropertyInfo prop in props)
             {
-                xAttrViewCollection.Add(new XAttribute(prop.Name, prop.GetValue(listInfo, null).ToString()));
+                xAttrViewCollection.Add(new XAttribute(prop.Name, (prop.GetValue(listInfo, null) ?? String.Empty).ToString()));
             }
 
             XElement listInfoElement = new XElement(ELEMENT_MAME, xAttrViewCollection.ToArray(), listInfo.title);
