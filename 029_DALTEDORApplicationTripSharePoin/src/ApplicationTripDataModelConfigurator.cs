@@ -123,7 +123,7 @@ namespace DALTEDOR.ApplicationTrip.SharePointDataModel
             {
                 DisplayName = "Требование бронирования гостиницы",
                 InternalName = "Hotel_Booking",
-                PropertyType = typeof(String)
+                PropertyType = typeof(Boolean)
             }).Column(new ColumnDefinition()
             {
                 DisplayName = "Предпочтительная гостиница",
@@ -133,7 +133,7 @@ namespace DALTEDOR.ApplicationTrip.SharePointDataModel
             {
                 DisplayName = "Требуется покупка билетов",
                 InternalName = "Buy_Ticket",
-                PropertyType = typeof(String)
+                PropertyType = typeof(Boolean)
             }).Column(new ColumnDefinition()
             {
                 DisplayName = "Вид транспорта",
