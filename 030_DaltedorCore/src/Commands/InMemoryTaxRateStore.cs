@@ -24,9 +24,9 @@ public sealed class InMemoryTaxRateStore : ITaxRateStore
     {
         ArgumentNullException.ThrowIfNull(groups);
 
-        // Incoming timestamps are local time; store them as UTC.
+        // Incoming timestamps not marked as UTC are local time; store them as UTC.
         foreach (var g in groups)
-            g.ValidFrom = DateTime.SpecifyKind(g.ValidFrom, DateTimeKind.Local).ToUniversalTime();
+            g.ValidFrom = g.ValidFrom.ToUniversalTime();
 
         lock (_groups)
             _groups[uid] = groups.ToList();
