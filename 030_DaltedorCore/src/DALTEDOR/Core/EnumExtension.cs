@@ -57,7 +57,7 @@ namespace DALTEDOR.Core
 
 		public static T ParseEnumByDescription<T>(this string description) where T : struct
 		{
-			return GetEnumValues<T>().Single(e => GetDescription(e).Equals(description, StringComparison.CurrentCultureIgnoreCase));
+			return GetEnumValues<T>().Single(e => string.Equals(GetDescription(e), description, StringComparison.CurrentCultureIgnoreCase));
 		}
 
 		public static string[] GetEnumNames<T>() where T : struct
