@@ -222,7 +222,7 @@ namespace DALTEDOR.Core
 		public static T TakeAway<T>(this List<T> list, int index)
 		{
 			var item = list[index];
-			list.Remove(item);
+			list.RemoveAt(index);
 			return item;
 		}
 
