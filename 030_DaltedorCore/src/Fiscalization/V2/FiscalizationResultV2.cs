@@ -19,7 +19,7 @@ public sealed class FiscalizationResultV2
         get => _invoiceCounterExtension;
         set
         {
-            if (value == null || value.Length != 2)
+            if (value == null || (value.Length != 0 && value.Length != 2))
                 throw new ArgumentOutOfRangeException(nameof(InvoiceCounterExtension), $"{nameof(InvoiceCounterExtension)} has to be two characters long.");
             _invoiceCounterExtension = value;
         }
