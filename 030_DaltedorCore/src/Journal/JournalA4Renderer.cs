@@ -191,11 +191,11 @@ public static class JournalA4Renderer
                 var label = (it.Labels?.Count ?? 0) > 0
                     ? $"{it.Name} ({string.Concat(it.Labels!)})"
                     : it.Name;
-                // The name is cut to fit 12 points short of the Price column's right edge, here
-                // 343 − 42 − 12 = 289 points.
-                canvas.DrawText(Fit(label, cPrice - cName - 12, fValue), cName, yCur, fValue, ink);
-                RightText(canvas, it.UnitPrice is not null ? it.UnitPrice.Value.ToString("N2", inv) : "", cPrice, yCur,
-                    fValue, ink);
+                // The name is cut to fit 12 points short of where the right-aligned price text
+                // starts, so at most 343 − 42 − 12 = 289 points.
+                var price = it.UnitPrice is not null ? it.UnitPrice.Value.ToString("N2", inv) : "";
+                canvas.DrawText(Fit(label, cPrice - fValue.MeasureText(price) - cName - 12, fValue), cName, yCur, fValue, ink);
+                RightText(canvas, price, cPrice, yCur, fValue, ink);
                 RightText(canvas, Qty(it.Quantity), cQty, yCur, fValue, ink);
                 RightText(canvas, it.TotalAmount.ToString("N2", inv), cTotal, yCur, fValue, ink);
                 yCur += 16f;
