@@ -284,9 +284,9 @@ public static class JournalGenerator
         var current = string.Empty;
         foreach (var word in words)
         {
-            // current carries a trailing space, so the +1 accounts for the space that joins the
+            // current carries a trailing space, which already accounts for the space that joins the
             // next word.
-            if (current.Length + word.Length + 1 > Width)
+            if (current.Length + word.Length > Width)
             {
                 lines.Add(Center(current.Trim()));
                 current = word + " ";
