@@ -82,7 +82,7 @@ public sealed class JournalModel
     public string Currency { get; set; } = string.Empty;
 
     [JsonIgnore]
-    public CultureInfo Culture { get; set; } = CultureInfo.CurrentUICulture;
+    public CultureInfo Culture { get; set; } = CultureInfo.CurrentCulture;
 }
 
 public sealed class JournalItem
