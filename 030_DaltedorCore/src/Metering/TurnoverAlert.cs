@@ -97,7 +97,7 @@ public sealed class TurnoverMeter : ITurnoverMeter
 
     public decimal GetYearTurnover(string tin, int? year = null)
     {
-        // A missing row counts as zero. A null year means the current year, which Key fills in.
+        // A missing row counts as zero. A null year means the current year, which Get fills in.
         return Get(tin, year)?.Effective ?? decimal.Zero;
     }
 
@@ -275,7 +275,7 @@ public sealed class TurnoverMeter : ITurnoverMeter
     {
         return Get(tin) ?? new TurnoverEntry
         {
-            Id = Key(tin),
+            Id = Key(tin, UtcNow.Year),
             Tin = tin,
             Year = UtcNow.Year,
             FirstSeenUtc = NowMs(),
@@ -284,7 +284,7 @@ public sealed class TurnoverMeter : ITurnoverMeter
 
     private TurnoverEntry? Get(string tin, int? year = null)
     {
-        var entry = Entries.FindById(Key(tin, year));
+        var entry = Entries.FindById(Key(tin, year ?? UtcNow.Year));
         return entry is null ? null : Normalize(entry);
     }
 
@@ -334,9 +334,8 @@ public sealed class TurnoverMeter : ITurnoverMeter
         };
     }
 
-    private static string Key(string tin, int? year = null)
+    private static string Key(string tin, int year)
     {
-        // A null year is taken from the system clock, not from the injected clock.
-        return $"{tin}:{year ?? DateTime.UtcNow.Year}";
+        return $"{tin}:{year}";
     }
 }
