@@ -102,7 +102,8 @@ public static class InvoiceRequestParserV3
         if (string.IsNullOrEmpty(invoiceType))
             errors.Add(new ValidationError("invoiceType",
                 ValidationCode.FieldValueInvalid));
-        else if (Enum.TryParse<DaltedorInvoiceType>(invoiceType, true, out var it))
+        else if (Enum.TryParse<DaltedorInvoiceType>(invoiceType, true, out var it)
+                 && Enum.IsDefined(it))
             inv.InvoiceType = it;
         else errors.Add(new ValidationError(
             "invoiceType", ValidationCode.FieldValueInvalid));
@@ -111,7 +112,8 @@ public static class InvoiceRequestParserV3
         if (string.IsNullOrEmpty(txType))
             errors.Add(new ValidationError("transactionType",
                 ValidationCode.FieldValueInvalid));
-        else if (Enum.TryParse<DaltedorTransactionType>(txType, true, out var tt))
+        else if (Enum.TryParse<DaltedorTransactionType>(txType, true, out var tt)
+                 && Enum.IsDefined(tt))
             inv.TransactionType = tt;
         else errors.Add(new ValidationError(
             "transactionType", ValidationCode.FieldValueInvalid));
@@ -152,7 +154,7 @@ public static class InvoiceRequestParserV3
 
                 DaltedorPaymentType? ptype = null;
                 if (Enum.TryParse<DaltedorPaymentType>(Str(payments[i].PaymentType),
-                        true, out var pt)) ptype = pt;
+                        true, out var pt) && Enum.IsDefined(pt)) ptype = pt;
                 else errors.Add(new ValidationError(
                     $"payment[{i}].paymentType",
                     ValidationCode.FieldValueInvalid));
@@ -413,7 +415,9 @@ public static class InvoiceRequestParserV3
     {
         if (value is List<T> l) return l;
         return value is JsonElement { ValueKind: JsonValueKind.Array } e
-            ? e.Deserialize<List<T>>(Web) ?? new List<T>()
+            ? e.EnumerateArray()
+                .Select(x => x.ValueKind == JsonValueKind.Object ? x.Deserialize<T>(Web)! : default!)
+                .ToList()
             : new List<T>();
     }
 
