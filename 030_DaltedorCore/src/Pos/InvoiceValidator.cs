@@ -109,7 +109,7 @@ public static partial class InvoiceValidator
         // Refunds and copies must name the document they refer to. For other invoices the number
         // is optional, but when present it must match IsReferenceNumberValid.
         var referentRequired = r.TransactionType == DaltedorTransactionType.Refund || r.InvoiceType == DaltedorInvoiceType.Copy;
-        if (referentRequired && string.IsNullOrEmpty(r.ReferentDocumentNumber))
+        if (referentRequired && string.IsNullOrWhiteSpace(r.ReferentDocumentNumber))
         {
             e.Add(new ValidationError("referentDocumentNumber", ValidationCode.FieldRequired));
         }
