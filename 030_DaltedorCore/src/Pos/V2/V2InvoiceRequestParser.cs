@@ -110,7 +110,7 @@ public static class V2InvoiceRequestParser
     {
         var raw = Str(r.InvoiceType);
         // Names match without regard to case. Enum.TryParse also accepts numeric text such as 0.
-        if (!string.IsNullOrEmpty(raw) && Enum.TryParse<DaltedorInvoiceType>(raw, ignoreCase: true, out var it))
+        if (!string.IsNullOrEmpty(raw) && Enum.TryParse<DaltedorInvoiceType>(raw, ignoreCase: true, out var it) && Enum.IsDefined(it))
         {
             return it;
         }
@@ -124,7 +124,7 @@ public static class V2InvoiceRequestParser
     )
     {
         var raw = Str(r.TransactionType);
-        if (!string.IsNullOrEmpty(raw) && Enum.TryParse<DaltedorTransactionType>(raw, ignoreCase: true, out var tt))
+        if (!string.IsNullOrEmpty(raw) && Enum.TryParse<DaltedorTransactionType>(raw, ignoreCase: true, out var tt) && Enum.IsDefined(tt))
         {
             return tt;
         }
@@ -138,7 +138,7 @@ public static class V2InvoiceRequestParser
     )
     {
         var raw = Str(r.PaymentType);
-        if (!string.IsNullOrEmpty(raw) && Enum.TryParse<DaltedorPaymentType>(raw, ignoreCase: true, out var pt))
+        if (!string.IsNullOrEmpty(raw) && Enum.TryParse<DaltedorPaymentType>(raw, ignoreCase: true, out var pt) && Enum.IsDefined(pt))
         {
             return pt;
         }
