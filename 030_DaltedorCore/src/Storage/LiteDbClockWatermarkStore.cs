@@ -42,18 +42,24 @@ public sealed class LiteDbClockWatermarkStore : IClockWatermarkStore
 
     public void Advance(DateTime utc)
     {
-        // Check-then-write: only move the stored watermark forward.
+        // Conditional write: only move the stored watermark forward.
         long ticks = utc.ToUniversalTime().Ticks;
-        var existing = Store.FindById(DocId);
+        if (Store.FindById(DocId) is null)
+        {
+            try
+            {
+                Store.Insert(new Entry { Id = DocId, UtcTicks = ticks });
+                return;
+            }
+            catch (LiteException ex) when (ex.ErrorCode == LiteException.INDEX_DUPLICATE_KEY)
+            {
+                // Another writer created the document first; fall through to the conditional update.
+            }
+        }
         // The input goes through ToUniversalTime, so a Local or Unspecified value is treated as
         // local time first. Example: with stored ticks of 1000, an incoming 900 or 1000 returns
         // without writing, while 1100 replaces the stored value.
-        if (existing is not null && existing.UtcTicks >= ticks)
-        {
-            return;
-        }
-
-        Store.Upsert(new Entry { Id = DocId, UtcTicks = ticks });
+        Store.UpdateMany(x => new Entry { Id = x.Id, UtcTicks = ticks }, x => x.Id == DocId && x.UtcTicks < ticks);
     }
 
     private sealed class Entry
