@@ -90,7 +90,7 @@ public sealed class NtpDaltedorClock : IDaltedorClock
                     _baselineTicks = Environment.TickCount64;
                     _synchronized = true;
                     _seeded = true;
-                    _lastTimeSync = result.Now.DateTime;
+                    _lastTimeSync = serverUtc;
                     _lastPersistedWatermark = serverUtc;
                 }
 
@@ -242,6 +242,7 @@ public sealed class NtpDaltedorClock : IDaltedorClock
 
     public void RefreshSystemTimeZone()
     {
+        TimeZoneInfo.ClearCachedData();
         var system = TimeZoneInfo.Local;
         TimeZoneInfo previous;
         lock (_gate)
