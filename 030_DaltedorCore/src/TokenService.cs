@@ -2,7 +2,7 @@
  * Hands out an access token for a smart card UID, reusing one in-memory token while it stays valid
  * for the same card and otherwise getting a new one, either from an external helper or by opening
  * a card session and exchanging it through the token client. AcquireTokenAsync checks the PIN
- * format and tries the cache without locking, then checks the cache again under a semaphore before
+ * format and tries the cache without the semaphore, then checks the cache again under it before
  * calling AcquireCoreAsync, which also holds the card access lock. Token and UID are cached as a
  * pair and written only after a successful acquisition. Validity is judged against the DALTEDOR clock
  * with a configured expiry skew.
@@ -38,6 +38,7 @@ public sealed class TokenService : ITokenService, ITaxCoreTokenProvider, IDispos
     /// that call.
     /// </summary>
     private readonly SemaphoreSlim _gate = new(1, 1);
+    private readonly object _cacheSync = new();
 
     /// <summary>
     /// Written together with _cachedUid on success and cleared together in ClearCachedToken; a
@@ -73,7 +74,7 @@ public sealed class TokenService : ITokenService, ITaxCoreTokenProvider, IDispos
     /// The cached token value when one is cached and valid, otherwise <see langword="null"/>.
     /// Surfaces the cache read-only rather than re-acquiring.
     /// </summary>
-    public string? CurrentToken => IsValid(_cached) ? _cached!.Token : null;
+    public string? CurrentToken => _cached is { } cached && IsValid(cached) ? cached.Token : null;
 
     /// <inheritdoc/>
     string? ITaxCoreTokenProvider.GetCurrentToken() => CurrentToken;
@@ -97,20 +98,20 @@ public sealed class TokenService : ITokenService, ITaxCoreTokenProvider, IDispos
                 + $"{(_options.Pin.NumericOnly ? ", numeric" : string.Empty)}).");
         }
 
-        // Lock-free fast path; the UID comparison ignores case, so "ab12" and "AB12" count as the
+        // Fast path without the gate; the UID comparison ignores case, so "ab12" and "AB12" count as the
         // same card.
-        if (IsValid(_cached) && IsSameCard(uid))
+        if (CachedFor(uid) is { } hit)
         {
-            return TokenResult.Cached(_cached!);
+            return TokenResult.Cached(hit);
         }
 
         await _gate.WaitAsync(cancellationToken).ConfigureAwait(false);
         try
         {
             // Re-check after acquiring the gate: a concurrent call may have refreshed it.
-            if (IsValid(_cached) && IsSameCard(uid))
+            if (CachedFor(uid) is { } refreshed)
             {
-                return TokenResult.Cached(_cached!);
+                return TokenResult.Cached(refreshed);
             }
 
             // Only one token and UID pair is held, so a token cached for another UID is replaced
@@ -124,6 +125,14 @@ public sealed class TokenService : ITokenService, ITaxCoreTokenProvider, IDispos
     }
 
     private bool IsSameCard(string uid) => string.Equals(_cachedUid, uid, StringComparison.OrdinalIgnoreCase);
+
+    private AccessToken? CachedFor(string uid)
+    {
+        lock (_cacheSync)
+        {
+            return IsValid(_cached) && IsSameCard(uid) ? _cached : null;
+        }
+    }
 
     private async Task<TokenResult> AcquireCoreAsync(
         char[] pin,
@@ -144,8 +153,11 @@ public sealed class TokenService : ITokenService, ITaxCoreTokenProvider, IDispos
                 var externalAccess = await _externalTokenAcquirer
                     .AcquireAsync(host, new string(pin), cancellationToken)
                     .ConfigureAwait(false);
-                _cached = externalAccess;
-                _cachedUid = uid;
+                lock (_cacheSync)
+                {
+                    _cached = externalAccess;
+                    _cachedUid = uid;
+                }
                 _logger.LogInformation("Token cached (helper) for {Uid}; expires {ExpiresAt:u}", uid, externalAccess.ExpiresAt);
                 return TokenResult.Fresh(externalAccess, diagnostics: null);
             }
@@ -189,8 +201,11 @@ public sealed class TokenService : ITokenService, ITaxCoreTokenProvider, IDispos
                 throw new DaltedorException(code, ex.Message, ex, ex.Diagnostics);
             }
 
-            _cached = tokenAccess.Token;
-            _cachedUid = uid;
+            lock (_cacheSync)
+            {
+                _cached = tokenAccess.Token;
+                _cachedUid = uid;
+            }
             _logger.LogInformation("Token cached for {Uid}; expires {ExpiresAt:u}", uid, tokenAccess.Token.ExpiresAt);
             return TokenResult.Fresh(tokenAccess.Token, tokenAccess.Diagnostics);
         }
@@ -201,8 +216,11 @@ public sealed class TokenService : ITokenService, ITaxCoreTokenProvider, IDispos
     /// </summary>
     public void ClearCachedToken()
     {
-        _cached = null;
-        _cachedUid = null;
+        lock (_cacheSync)
+        {
+            _cached = null;
+            _cachedUid = null;
+        }
     }
 
     /// <summary>
