@@ -68,7 +68,8 @@ namespace DALTEDOR.DocumentStore.InternalDocumentEventReceiver
             if (properties.ListItem.Folder != null)
                 DepartmentQuickLaunchService.DeleteFolder(properties.Web, properties.ListItem.Folder);
             if ((bool)properties.ListItem["IsPublic"])
-                DocumentStoreService.DeleteInternalDocument(properties.ListItem.File, new SPSite(properties.Site.ID, SPUserToken.SystemAccount));
+                using (SPSite site = new SPSite(properties.Site.ID, SPUserToken.SystemAccount))
+                    DocumentStoreService.DeleteInternalDocument(properties.ListItem.File, site);
         }
 
         /// <summary>
@@ -93,9 +94,11 @@ namespace DALTEDOR.DocumentStore.InternalDocumentEventReceiver
         {
             PortalLog.LogString("DALTEDOR.Documents InternalDocumentEventReceiver.ItemUpdated()");
             if ((bool)properties.ListItem["IsPublic"])
-                DocumentStoreService.AddInternalDocument(properties.ListItem.File, new SPSite(properties.Site.ID, SPUserToken.SystemAccount));
+                using (SPSite site = new SPSite(properties.Site.ID, SPUserToken.SystemAccount))
+                    DocumentStoreService.AddInternalDocument(properties.ListItem.File, site);
             else
-                DocumentStoreService.DeleteInternalDocument(properties.ListItem.File, new SPSite(properties.Site.ID, SPUserToken.SystemAccount));
+                using (SPSite site = new SPSite(properties.Site.ID, SPUserToken.SystemAccount))
+                    DocumentStoreService.DeleteInternalDocument(properties.ListItem.File, site);
         }
 
         /// <summary>
@@ -113,7 +116,8 @@ namespace DALTEDOR.DocumentStore.InternalDocumentEventReceiver
                     DepartmentQuickLaunchService.AddChildFolder(properties.Web, properties.ListItem.Folder);
             }
             if ((bool)properties.ListItem["IsPublic"])
-                DocumentStoreService.AddInternalDocument(properties.ListItem.File, new SPSite(properties.Site.ID, SPUserToken.SystemAccount));
+                using (SPSite site = new SPSite(properties.Site.ID, SPUserToken.SystemAccount))
+                    DocumentStoreService.AddInternalDocument(properties.ListItem.File, site);
         }
 
         /// <summary>
@@ -126,7 +130,8 @@ namespace DALTEDOR.DocumentStore.InternalDocumentEventReceiver
             if (properties.ListItem.Folder != null)
                 DepartmentQuickLaunchService.DeleteFolder(properties.Web, properties.ListItem.Folder);
             if ((bool)properties.ListItem["IsPublic"])
-                DocumentStoreService.DeleteInternalDocument(properties.ListItem.File, new SPSite(properties.Site.ID, SPUserToken.SystemAccount));
+                using (SPSite site = new SPSite(properties.Site.ID, SPUserToken.SystemAccount))
+                    DocumentStoreService.DeleteInternalDocument(properties.ListItem.File, site);
         }
     }
 }
