@@ -15,11 +15,13 @@ namespace DALTEDOR.DocumentStore.BL
       PortalLog.LogString("DALTEDOR.Documents Добавление внутреннего документа '{0}' в хранилище.", new object[1]{ (object) internalDocument.Name });
       try
       {
-        SPWeb web = site.RootWeb.Webs["DocumentsStore"];
-        SPList documentStore = web.GetList(SPUtility.ConcatUrls(web.Url, "DocumentStore"));
-        string[] subFolderNames = this.GetSubfoldersFromPath(internalDocument);
-        SPFolder parentFolder = this.EnsureSubFolders(subFolderNames, documentStore, web, internalDocument.Web.Title);
-        parentFolder.Files.Add(internalDocument.Name, internalDocument.OpenBinary(), true);
+        using (SPWeb web = site.RootWeb.Webs["DocumentsStore"])
+        {
+          SPList documentStore = web.GetList(SPUtility.ConcatUrls(web.Url, "DocumentStore"));
+          string[] subFolderNames = this.GetSubfoldersFromPath(internalDocument);
+          SPFolder parentFolder = this.EnsureSubFolders(subFolderNames, documentStore, web, internalDocument.Web.Title);
+          parentFolder.Files.Add(internalDocument.Name, internalDocument.OpenBinary(), true);
+        }
       }
       catch (Exception ex)
       {
@@ -58,24 +60,26 @@ namespace DALTEDOR.DocumentStore.BL
       {
         (object) internalDocument.Name
       });
-      SPWeb web = site.RootWeb.Webs["DocumentsStore"];
-      SPList documentStore = web.GetList(SPUtility.ConcatUrls(web.Url, "DocumentStore"));
-      string[] subFolderNames = this.GetSubfoldersFromPath(internalDocument);
-      string url = SPUtility.ConcatUrls(documentStore.RootFolder.Url, internalDocument.Web.Title);
-      string path2 = String.Join("/", subFolderNames);
-      string url2 = SPUtility.ConcatUrls(url, path2);
-      SPFile file = web.GetFile(SPUtility.ConcatUrls(url2, internalDocument.Name));
-      if (!file.Exists)
+      using (SPWeb web = site.RootWeb.Webs["DocumentsStore"])
       {
-        PortalLog.LogString("DALTEDOR.Documents Файл '{0}' не существует в хранилище", new object[1]
+        SPList documentStore = web.GetList(SPUtility.ConcatUrls(web.Url, "DocumentStore"));
+        string[] subFolderNames = this.GetSubfoldersFromPath(internalDocument);
+        string url = SPUtility.ConcatUrls(documentStore.RootFolder.Url, internalDocument.Web.Title);
+        string path2 = String.Join("/", subFolderNames);
+        string url2 = SPUtility.ConcatUrls(url, path2);
+        SPFile file = web.GetFile(SPUtility.ConcatUrls(url2, internalDocument.Name));
+        if (!file.Exists)
         {
-          (object) url2
-        });
-        return;
+          PortalLog.LogString("DALTEDOR.Documents Файл '{0}' не существует в хранилище", new object[1]
+          {
+            (object) url2
+          });
+          return;
+        }
+        SPFolder folder = web.GetFolder(url2);
+        folder.Files.Delete(internalDocument.Name);
+        this.DeleteSubFoldersIfEmpty(folder, documentStore);
       }
-      SPFolder folder = web.GetFolder(url2);
-      folder.Files.Delete(internalDocument.Name);
-      this.DeleteSubFoldersIfEmpty(folder, documentStore);
     }
 
     private void DeleteSubFoldersIfEmpty(SPFolder folder, SPList documentStore)
