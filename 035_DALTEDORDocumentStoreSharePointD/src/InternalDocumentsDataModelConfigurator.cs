@@ -33,7 +33,7 @@ namespace DALTEDOR.DocumentStore.SharePointDataModel
             dataModel.Module(INT_DOCS_MODULE_NAME).Upgrade(3, 4)
                 .Do(new SetXsltListWebPartJSLink()
                     {
-                        WebPartTitle = "Хранилище документов",
+                        WebPartTitle = INT_DOCS_LIST_TITLE,
                         PageRelativeUrl = "InternalDocuments/Forms/AllItems.aspx",
                         JSLinkURL = JavascriptFilesExtensions.GetJSLink(new[] { JavascriptFiles.Jquery, JavascriptFiles.DaltedorLibJS })
                     })
