@@ -105,7 +105,10 @@ namespace DALTEDOR.LookupColumn.WebControls
                     this.UpdateFieldsValues();
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Trace.TraceError("DualCrossSiteLookupEventReceiver.ProcessUpdate: " + ex.ToString());
+            }
             finally
             {
                 EnableEventFiring();
