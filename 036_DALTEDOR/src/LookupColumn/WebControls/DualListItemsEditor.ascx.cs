@@ -273,7 +273,8 @@ namespace DALTEDOR.LookupColumn.WebControls
         {
             SPFieldDualListItem lookupField = field as SPFieldDualListItem;
             SPWeb web = null;
-
+            try
+            {
             if (!bNewField)
             {
                 web = SPContext.Current.Site.AllWebs[_currentLookupField.LookupWebId];
@@ -306,7 +307,17 @@ namespace DALTEDOR.LookupColumn.WebControls
             lookupField.AllowMultipleValues = this.cbxAllowMultiValue.Checked;
             lookupField.UnlimitedLengthInDocumentLibrary = this.cbxUnlimitedLengthInDocLib.Checked;
 
-            Guid guidLkSelectedList = new Guid(lookupField.LookupList);
+            Guid guidLkSelectedList = Guid.Empty;
+            try
+            {
+                guidLkSelectedList = new Guid(lookupField.LookupList);
+            }
+            catch (FormatException)
+            {
+            }
+            catch (ArgumentNullException)
+            {
+            }
 
             // if the list is empty or the field is empty, disable count relations
 
@@ -361,14 +372,19 @@ namespace DALTEDOR.LookupColumn.WebControls
                 lookupField.ReverseFieldName = this.txtTargetLookupColumnName.Text;
                 lookupField.TargetLookupField = this.ddlCrossSiteLookupFieldTargetFieldTarget.SelectedValue;
                 lookupField.TargetAllowMultipleValues = this.cbxAllowMultiValueTarget.Checked;
+                lookupField.TargetUnlimitedLengthInDocumentLibrary = this.cbxUnlimitedLengthInDocLibTarget.Checked;
                 lookupField.TargetSearchFields = searchFields2;
                 lookupField.TargetSearchLimit = int.Parse(this.ddlSearchLimitTarget.SelectedValue);
                 lookupField.TargetDefaultRows = int.Parse(this.ddlDefaultRowsTarget.SelectedValue);
             }
 
-            if (web != null)
+            }
+            finally
             {
-                web.Close();
+                if (web != null)
+                {
+                    web.Close();
+                }
             }
         }
 
@@ -431,6 +447,7 @@ namespace DALTEDOR.LookupColumn.WebControls
                 }
 
                 ddlSearchLimit.SelectedValue = _currentLookupField.SearchLimit.ToString();
+                ddlDefaultRows.SelectedValue = _currentLookupField.DefaultRows.ToString();
 
                 cbxAllowMultiValue.Checked = _currentLookupField.AllowMultipleValues;
                 cbxUnlimitedLengthInDocLib.Checked = _currentLookupField.UnlimitedLengthInDocumentLibrary;
@@ -450,7 +467,11 @@ namespace DALTEDOR.LookupColumn.WebControls
                     txtTargetLookupColumnName.Text = _currentLookupField.ReverseFieldName;
                     txtTargetLookupColumnName.Enabled = false;
 
-                    this.ddlCrossSiteLookupFieldTargetFieldTarget.Items.FindByValue(_currentLookupField.TargetLookupField).Selected = true;
+                    ListItem targetFieldItem = this.ddlCrossSiteLookupFieldTargetFieldTarget.Items.FindByValue(_currentLookupField.TargetLookupField);
+                    if (targetFieldItem != null)
+                    {
+                        targetFieldItem.Selected = true;
+                    }
 
                     List<string> searchFields2 = _currentLookupField.TargetSearchFields;
                     foreach (string searchFieldId in searchFields2)
@@ -463,6 +484,7 @@ namespace DALTEDOR.LookupColumn.WebControls
                     }
 
                     ddlSearchLimitTarget.SelectedValue = _currentLookupField.TargetSearchLimit.ToString();
+                    ddlDefaultRowsTarget.SelectedValue = _currentLookupField.TargetDefaultRows.ToString();
 
                     this.cbxAllowMultiValueTarget.Checked = _currentLookupField.TargetAllowMultipleValues;
                     this.cbxUnlimitedLengthInDocLibTarget.Checked = _currentLookupField.TargetUnlimitedLengthInDocumentLibrary;
@@ -497,11 +519,13 @@ namespace DALTEDOR.LookupColumn.WebControls
                 {
                     ListItem item = new ListItem(parentWeb.Title, parentWeb.ID.ToString("B"));
                     this.ddlCrossSiteLookupFieldTargetWeb.Items.Add(item);
+                    parentWeb.Dispose();
                 }
 
                 this.ddlCrossSiteLookupFieldTargetList.Visible = true;
 
-                foreach (SPList list in SPContext.Current.Site.AllWebs[new Guid(ddlCrossSiteLookupFieldTargetWeb.SelectedValue)].Lists)
+                rootWeb = SPContext.Current.Site.AllWebs[new Guid(ddlCrossSiteLookupFieldTargetWeb.SelectedValue)];
+                foreach (SPList list in rootWeb.Lists)
                 {
                     if (!list.Hidden && !string.IsNullOrEmpty(list.Title))
                     {
@@ -534,8 +558,7 @@ namespace DALTEDOR.LookupColumn.WebControls
                 }
                 else
                 {
-                    lookupList = SPContext.Current.Site.AllWebs[new Guid(ddlCrossSiteLookupFieldTargetWeb.SelectedValue)]
-                                        .Lists[new Guid(this.ddlCrossSiteLookupFieldTargetList.SelectedValue)];
+                    lookupList = rootWeb.Lists[new Guid(this.ddlCrossSiteLookupFieldTargetList.SelectedValue)];
                 }
 
                 PopulateShowFieldDropDown(ddlCrossSiteLookupFieldTargetField, lookupList, OwnerListId, "Title");
