@@ -16,7 +16,7 @@ namespace DALTEDOR.LookupColumn.WebControls
         const int INDEX_SEARCH_LIMIT = 4;
         const int INDEX_SHOW_FIELDS = 6;
         const int INDEX_DEFAULT_ROWS = 5;
-        private string[] _rawCustomProperties = new string[6];
+        private string[] _rawCustomProperties = new string[7];
 
         #endregion
 
