@@ -164,8 +164,9 @@ namespace DALTEDOR.LookupColumn.WebControls
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                PickerDialog.ErrorMessage = ex.Message;
             }
 
             // Return populated DataTable
