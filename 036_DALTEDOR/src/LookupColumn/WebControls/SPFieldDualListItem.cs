@@ -99,7 +99,7 @@ namespace DALTEDOR.LookupColumn.WebControls
             }
             set
             {
-                if (value < 1 || value > 6)
+                if (value < 1 || value > 5)
                 {
                     throw new ArgumentOutOfRangeException(
                         "value",
@@ -453,7 +453,7 @@ namespace DALTEDOR.LookupColumn.WebControls
             }
             set
             {
-                if (value < 1 || value > 6)
+                if (value < 1 || value > 5)
                 {
                     throw new ArgumentOutOfRangeException(
                         "value",
@@ -788,6 +788,7 @@ namespace DALTEDOR.LookupColumn.WebControls
                     }
                     catch
                     {
+                        throw;
                     }
                     finally
                     {
@@ -855,6 +856,7 @@ namespace DALTEDOR.LookupColumn.WebControls
                     }
                     catch
                     {
+                        throw;
                     }
                     finally
                     {
@@ -908,6 +910,10 @@ namespace DALTEDOR.LookupColumn.WebControls
         {
             get
             {
+                if (SPContext.Current == null || SPContext.Current.FormContext == null)
+                {
+                    return base.JSLink;
+                }
                 switch (SPContext.Current.FormContext.FormMode)
                 {
                     case SPControlMode.Invalid:
