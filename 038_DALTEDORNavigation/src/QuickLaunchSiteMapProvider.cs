@@ -20,6 +20,8 @@ namespace DALTEDOR.Navigation
 
         private QuickLaunchQuickLaunchEntity[] AllEntities { get; set; }
 
+        private readonly object syncRoot = new object();
+
         public QuickLaunchSiteMapProvider()
         {
             NavigationRepositoryFactory factory = new NavigationRepositoryFactory();
@@ -38,6 +40,8 @@ namespace DALTEDOR.Navigation
                 
                 if (mappedNode.Type == NodeTypes.Area)
                 {
+                    lock (this.syncRoot)
+                    {
                     // The list is re-read on every Area request, so edits show up without a
                     // restart.
                     EnsureAllEntities();
@@ -90,6 +94,7 @@ namespace DALTEDOR.Navigation
                         }
                     }
                     return nodes;
+                    }
                 }
                 else
                     return base.GetChildNodes(node);
