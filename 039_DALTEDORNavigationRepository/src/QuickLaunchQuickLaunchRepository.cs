@@ -60,7 +60,7 @@ namespace DALTEDOR.Navigation.Repository
             query.Where = new Filter(FilterType.Eq, "Indent", GetLowestIndent(web), FilterValueType.Number);
             query.OrderBy.Add(new FieldReference("OrderNumber") { SortOrder = SortOrder.Ascending });
 
-            return this.ListItemAccessor.GetEntities(query, web).FirstOrDefault().Title;
+            return this.ListItemAccessor.GetEntities(query, web).Select(e => e.Title).FirstOrDefault();
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace DALTEDOR.Navigation.Repository
             query.Where = new Filter(FilterType.Eq, "Indent", GetLowestIndent(web), FilterValueType.Number);
             query.OrderBy.Add(new FieldReference("OrderNumber") { SortOrder = SortOrder.Descending });
 
-            return this.ListItemAccessor.GetEntities(query, web).FirstOrDefault().Title;
+            return this.ListItemAccessor.GetEntities(query, web).Select(e => e.Title).FirstOrDefault();
         }
 
         /// <summary>
