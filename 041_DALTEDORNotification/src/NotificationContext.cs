@@ -12,6 +12,7 @@ namespace DALTEDOR.Notification
 	public class NotificationContext : IDisposable
 	{
 		private SPWeb securityWeb;
+		private SPSite securitySite;
 
 		public SPWeb SecurityWeb
 		{
@@ -21,7 +22,7 @@ namespace DALTEDOR.Notification
 					return securityWeb;
 				if (Web == null)
 					return null;
-				var securitySite = new SPSite(Site != null ? Site.ID : Web.Site.ID, SPUserToken.SystemAccount);
+				securitySite = new SPSite(Site != null ? Site.ID : Web.Site.ID, SPUserToken.SystemAccount);
 				securityWeb = securitySite.OpenWeb(Web.ID);
 				return securityWeb;
 			}
@@ -119,6 +120,8 @@ namespace DALTEDOR.Notification
 				{
 					if (this.securityWeb != null)
 						this.securityWeb.Dispose();
+					if (this.securitySite != null)
+						this.securitySite.Dispose();
 				}
 			}
 			this.disposedValue = true;
