@@ -16,8 +16,14 @@ namespace DALTEDOR.OfficeDocuments.DocumentsReceiver
         {
             base.ItemUpdated(properties);
             base.EventFiringEnabled = false;
-            DocumentReceiverBL.MoveFileTo(properties);
-            base.EventFiringEnabled = true;
+            try
+            {
+                DocumentReceiverBL.MoveFileTo(properties);
+            }
+            finally
+            {
+                base.EventFiringEnabled = true;
+            }
             DocumentReceiverBL.UpdateLookupConnect(properties);
         }
 
@@ -31,9 +37,15 @@ namespace DALTEDOR.OfficeDocuments.DocumentsReceiver
         public override void ItemAdding(SPItemEventProperties properties)
         {
             base.EventFiringEnabled = false;
-            DocumentReceiverBL.SetDocumentNumbers(properties);
-            DocumentReceiverBL.SetDocumentTitle(properties);
-            base.EventFiringEnabled = true;
+            try
+            {
+                DocumentReceiverBL.SetDocumentNumbers(properties);
+                DocumentReceiverBL.SetDocumentTitle(properties);
+            }
+            finally
+            {
+                base.EventFiringEnabled = true;
+            }
             base.ItemAdding(properties);
         }
     }
