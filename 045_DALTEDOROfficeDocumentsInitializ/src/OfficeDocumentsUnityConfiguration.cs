@@ -12,18 +12,25 @@ namespace DALTEDOR.OfficeDocuments.Initialization
         public const string UnityContainerName = "DALTEDOR.OfficeDocuments.UnityContainer";
         public const string OfficeDocumentsDataModelName = "DALTEDOR.OfficeDocuments";
 
-        private static bool configured = false;
+        private static volatile bool configured = false;
+        private static readonly object configLock = new object();
 
         public static void EnsureConfigured()
         {
-            // no locks necessary, because atomic
+            // lock so that only one caller configures the container
             if (!configured)
             {
-                PortalLog.LogString("DALTEDOR.OfficeDocumentsInitializationHttpModule.Init()");
-                var reg = new UnityContainerRegistration();
-                var container = reg.EnsureUnityContainer(UnityContainerName);
-                InitializeSolution(container);
-                configured = true;
+                lock (configLock)
+                {
+                    if (!configured)
+                    {
+                        PortalLog.LogString("DALTEDOR.OfficeDocumentsInitializationHttpModule.Init()");
+                        var reg = new UnityContainerRegistration();
+                        var container = reg.EnsureUnityContainer(UnityContainerName);
+                        InitializeSolution(container);
+                        configured = true;
+                    }
+                }
             }
         }
 
