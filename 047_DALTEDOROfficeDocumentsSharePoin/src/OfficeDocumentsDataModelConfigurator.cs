@@ -206,21 +206,21 @@ namespace DALTEDOR.OfficeDocuments.SharePointDataModel
                                 ContentTypeName = "Регистрационная карточка. Входящее",
                                 Group = "КорпДок",
                                 ParentContentTypeName = "Регистрационная карточка",
-                                ContentTypeId = new SPContentTypeId("0x010800A499CF554FFC45318709C382AFA0DAA5")
+                                ContentTypeId = new SPContentTypeId("0x0108007F582C9E4E1440A8BB330846C9D5B3FA00A499CF554FFC45318709C382AFA0DAA5")
                             })
                             .Do(new CreateContentType
                             {
                                 ContentTypeName = "Регистрационная карточка. Исходящее",
                                 Group = "КорпДок",
                                 ParentContentTypeName = "Регистрационная карточка",
-                                ContentTypeId = new SPContentTypeId("0x010800C79B795743C843ADAD8BF02262F146A5")
+                                ContentTypeId = new SPContentTypeId("0x0108007F582C9E4E1440A8BB330846C9D5B3FA00C79B795743C843ADAD8BF02262F146A5")
                             })
                             .Do(new CreateContentType
                             {
                                 ContentTypeName = "Регистрационная карточка. Внутренние документы",
                                 Group = "КорпДок",
                                 ParentContentTypeName = "Регистрационная карточка",
-                                ContentTypeId = new SPContentTypeId("0x0108001711811F27B147ED8BD70988040E9441")
+                                ContentTypeId = new SPContentTypeId("0x0108007F582C9E4E1440A8BB330846C9D5B3FA001711811F27B147ED8BD70988040E9441")
                             })
                             .Do(new AddColumnToContentType
                             // Содержимое типа Регистрационная карточка. Входящее
