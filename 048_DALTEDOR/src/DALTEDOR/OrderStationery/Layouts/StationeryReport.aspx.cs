@@ -32,9 +32,14 @@ namespace DALTEDOR.OrderStationery.Layouts
                     GenerateBlank(ordersIds);
                 }
             }
+            catch(System.Threading.ThreadAbortException)
+            {
+                throw;
+            }
             catch(Exception exception)
             {
                 log.Error(exception.Message, exception, "StationeryReport");
+                SPUtility.TransferToErrorPage(exception.Message);
             }
         }
 
