@@ -63,7 +63,6 @@ namespace DALTEDOR.OrderStationery.SharePointDataModel
         {
             DataModel dataModelDefinition = new DataModel("StationeryDataModel");
             Configure(dataModelDefinition);
-            ConfigureUpgrade(dataModelDefinition);
             return dataModelDefinition;
         }
 
@@ -596,7 +595,7 @@ namespace DALTEDOR.OrderStationery.SharePointDataModel
         private Query CreateChoiceTextFilterQuery(string fieldInternalName, string fieldValue)
         {
             Query query = new Query();
-            query.Where = new DALTEDOR.Caml.Filter(DALTEDOR.Caml.FilterType.IsNotNull, fieldInternalName, fieldValue, FilterValueType.ChoiceText);            
+            query.Where = new DALTEDOR.Caml.Filter(DALTEDOR.Caml.FilterType.Eq, fieldInternalName, fieldValue, FilterValueType.ChoiceText);            
             return query;
         }
     }
