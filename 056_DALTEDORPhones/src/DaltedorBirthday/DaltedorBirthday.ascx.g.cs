@@ -33,7 +33,7 @@ namespace DALTEDOR.Phones.DaltedorBirthday
         private void BindBirthdayViewType(object sender, EventArgs e)
         {
             var block = (DataBoundLiteralControl)sender;
-            block.SetDataBoundString(0, Convert.ToString(isAlwaysShowBirthday, CultureInfo.CurrentCulture));
+            block.SetDataBoundString(0, Convert.ToString(isAlwaysShowBirthday, CultureInfo.InvariantCulture).ToLowerInvariant());
         }
 
         private void BuildControlTree(DaltedorBirthday control)
