@@ -30,7 +30,8 @@ namespace DALTEDOR.Phones.BL.Service
             }
             catch (Exception ex)
             {
-                itemListTreeDataResult = ex.ToString();
+                System.Diagnostics.Trace.TraceError(ex.ToString());
+                itemListTreeDataResult = string.Empty;
             }
 
 
