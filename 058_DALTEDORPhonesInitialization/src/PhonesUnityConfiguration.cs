@@ -12,17 +12,21 @@ namespace DALTEDOR.Phones.Initialization
         public const string UnityContainerName = "DALTEDOR.Phones.UnityContainer";
         public const string PhonesDataModelName = "DALTEDOR.Phones";
         private static bool configured = false;
+        private static readonly object configuredLock = new object();
 
         public static void EnsureConfigured()
         {
-            if (!configured)
+            lock (configuredLock)
             {
-                PortalLog.LogString("DALTEDOR.PhonesInitializationHttpModule.Init()");
-                UnityContainerRegistration unityContainerRegistration =
-                    new UnityContainerRegistration();
-                IUnityContainer unityContainer = unityContainerRegistration.EnsureUnityContainer(UnityContainerName);
-                InitializeSolution(unityContainer);
-                configured = true;
+                if (!configured)
+                {
+                    PortalLog.LogString("DALTEDOR.PhonesInitializationHttpModule.Init()");
+                    UnityContainerRegistration unityContainerRegistration =
+                        new UnityContainerRegistration();
+                    IUnityContainer unityContainer = unityContainerRegistration.EnsureUnityContainer(UnityContainerName);
+                    InitializeSolution(unityContainer);
+                    configured = true;
+                }
             }
         }
 
