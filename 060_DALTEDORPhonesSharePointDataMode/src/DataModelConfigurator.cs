@@ -297,19 +297,19 @@ namespace DALTEDOR.Phones.SharePointDataModel
 
         private Query CreateCurrentLeavesQuery(string startDateFieldIntName, string endDateFieldIntName)
         {
-            Filter f1 = new Filter(FilterType.Leq, endDateFieldIntName, new DateTimeValue(DateTimeValues.Today), FilterValueType.DateTime);
-            Filter f2 = new Filter(FilterType.Geq, startDateFieldIntName, new DateTimeValue(DateTimeValues.Today), FilterValueType.DateTime);
+            Filter f1 = new Filter(FilterType.Geq, endDateFieldIntName, new DateTimeValue(DateTimeValues.Today), FilterValueType.DateTime);
+            Filter f2 = new Filter(FilterType.Leq, startDateFieldIntName, new DateTimeValue(DateTimeValues.Today), FilterValueType.DateTime);
 
             return new Query { Where = f1 * f2 };
         }
 
         private Query CreateNearestLeavesQuery(string startDateFieldIntName, string endDateFieldIntName)
         {
-            ComplexExpression c1 = new Filter(FilterType.Leq, endDateFieldIntName, new DateTimeValue(DateTimeValues.Today), FilterValueType.DateTime)
-                * new Filter(FilterType.Geq, startDateFieldIntName, new DateTimeValue(DateTimeValues.Today), FilterValueType.DateTime);
-
-            ComplexExpression c2 = new Filter(FilterType.Geq, startDateFieldIntName, new DateTimeValue(30), FilterValueType.DateTime)
+            ComplexExpression c1 = new Filter(FilterType.Geq, endDateFieldIntName, new DateTimeValue(DateTimeValues.Today), FilterValueType.DateTime)
                 * new Filter(FilterType.Leq, startDateFieldIntName, new DateTimeValue(DateTimeValues.Today), FilterValueType.DateTime);
+
+            ComplexExpression c2 = new Filter(FilterType.Leq, startDateFieldIntName, new DateTimeValue(30), FilterValueType.DateTime)
+                * new Filter(FilterType.Geq, startDateFieldIntName, new DateTimeValue(DateTimeValues.Today), FilterValueType.DateTime);
 
             return new Query { Where = c1 + c2 };
         }
