@@ -206,7 +206,7 @@ namespace DALTEDOR.Phones.SharePointDataModel
                 .Do(new AddNumberColumnToList() { 
                     ListInternalName = "Phones", 
                     InternalName = "BdDay", 
-                    DisplayName = "День рождения",
+                    DisplayName = "День_рождения",
                     CountDecimalPlaces = SPNumberFormatTypes.Automatic,
                     ShowInDisplayForm = false, 
                     ShowInEditForm = false, 
