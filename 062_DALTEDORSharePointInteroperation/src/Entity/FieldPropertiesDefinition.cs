@@ -37,7 +37,8 @@ namespace DALTEDOR.SharePoint.Interoperation.Entity
                     // An explicit value type is wrapped in Nullable unless plain values are
                     // required; for example, an explicit int gives int? when IsStructValueRequired
                     // is false and int when it is true.
-                    if (customFieldPropertyType.IsValueType && !IsStructValueRequired)
+                    if (customFieldPropertyType.IsValueType && !IsStructValueRequired
+                        && Nullable.GetUnderlyingType(customFieldPropertyType) == null)
                         return typeof(Nullable<>).MakeGenericType(new[] { customFieldPropertyType });
 
                     return customFieldPropertyType;
