@@ -70,6 +70,9 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
                         break;
                     }
 
+                if (contentEdWP == null)
+                    return;
+
                 web.AllowUnsafeUpdates = true;
                 webPartManager.DeleteWebPart(contentEdWP);
                 web.AllowUnsafeUpdates = false;
