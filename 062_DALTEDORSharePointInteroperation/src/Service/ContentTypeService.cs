@@ -127,6 +127,8 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         public void DeleteFieldIfExists(SPWeb web, String contentTypeName, String fieldName)
         {
             var schemaType = web.ContentTypes[contentTypeName];
+            if (schemaType == null)
+                return;
            
             web.AllowUnsafeUpdates = true;
             if (schemaType.Fields.ContainsField(fieldName))
