@@ -60,18 +60,32 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             SPWebApplication webApp = web.Site.WebApplication;
             string server = webApp.OutboundMailServiceInstance.Server.Address;
             string senderAddr = webApp.OutboundMailSenderAddress;
-            MailMessage mail = new MailMessage(from, to);
+            using (MailMessage mail = new MailMessage(from, to))
+            {
             var attachments = ToAttachments(attachmentsInfo);
             foreach (var attachment in attachments)
             {
                 mail.Attachments.Add(attachment);
             }
+            try
+            {
             mail.Subject = subject;
             mail.Body = body;
             mail.IsBodyHtml = true;
-            SmtpClient smtpClient = new SmtpClient(server);
+            using (SmtpClient smtpClient = new SmtpClient(server))
+            {
             smtpClient.Credentials = System.Net.CredentialCache.DefaultNetworkCredentials;
             smtpClient.Send(mail);
+            }
+            }
+            finally
+            {
+                // the caller's streams stay open: the same attachments go to every addressee
+                for (int i = 0; i < attachments.Length; i++)
+                    if (String.IsNullOrEmpty(attachmentsInfo[i].Path))
+                        mail.Attachments.Remove(attachments[i]);
+            }
+            }
         }
 
         public void Send(string from, string subject, string to, string body, SPWeb web, Stream attachmentStream, string attachmentName, string attachmentPath)
@@ -108,10 +122,23 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
 
         private delegate void AsyncAttachDelegate(string from, string subject, string to, string body, SPWeb web,params AttachmentInfo[] attachmentsInfo);
 
+        private delegate void AsyncAttachByIdDelegate(string from, string subject, string to, string body, Guid siteId, Guid webId, AttachmentInfo[] attachmentsInfo);
+
+        private void SendWithAttachments(string from, string subject, string to, string body, Guid siteId, Guid webId, AttachmentInfo[] attachmentsInfo)
+        {
+            using (SPSite site = new SPSite(siteId))
+            {
+                using (SPWeb web = site.OpenWeb(webId))
+                {
+                    Send(from, subject, to, body, web, attachmentsInfo);
+                }
+            }
+        }
+
         public void SendAsync(string from, string subject, string to, string body, SPWeb web, AttachmentInfo[] attachmentsInfo)
         {
-            AsyncAttachDelegate asyncDelegate = (AsyncAttachDelegate) Send;
-            IAsyncResult result = asyncDelegate.BeginInvoke(from, subject, to, body, web, attachmentsInfo, null,null);
+            AsyncAttachByIdDelegate asyncDelegate = new AsyncAttachByIdDelegate(SendWithAttachments);
+            IAsyncResult result = asyncDelegate.BeginInvoke(from, subject, to, body, web.Site.ID, web.ID, attachmentsInfo, null,null);
         }
     }
 }
