@@ -30,7 +30,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             }
             else
             {
-                if (properties.ListItem[fieldName] != null)
+                if (properties.ListItem != null && properties.ListItem[fieldName] != null)
                 {
                     retVal = properties.ListItem[fieldName].ToString();
                 }
@@ -41,7 +41,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         public virtual string GetOldValue(SPItemEventProperties properties, string fieldName)
         {
             string retVal = String.Empty;
-            if (properties.ListItem[fieldName] != null)
+            if (properties.ListItem != null && properties.ListItem[fieldName] != null)
             {
                 retVal = properties.ListItem[fieldName].ToString();
             }
