@@ -28,6 +28,11 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         public virtual string GetDefaultValue(SPList list, string fieldName)
         {
             SPField field = list.Fields.TryGetFieldByStaticName(fieldName);
+            if (field == null)
+            {
+                string error = string.Format("Error! Field \"{0}\" not found.", fieldName);
+                throw new Exception(error);
+            }
             return field.DefaultValue;
         }
 
