@@ -38,12 +38,12 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             result = result.Replace("\\", " ");
             result = result.Replace("..", " ");
 
-            if (result.First() == ".".First())
+            if (result.Length > 0 && result.First() == ".".First())
             {
                 result = result.Substring(1);
             }
 
-            if (result.Last() == ".".First())
+            if (result.Length > 0 && result.Last() == ".".First())
             {
                 result = result.Substring(0, result.Length - 1);
             }
@@ -283,7 +283,11 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         {
             SPFolder folder = this.GetFolderByUrl(web, listUrl, folderUrl);
             if (folder == null)
-                folder = this.CreateFolder(web,web.ServerRelativeUrl.MakeUrl(listUrl), null, folderUrl);
+            {
+                string[] names = folderUrl.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(n => this.CreateName(n)).ToArray();
+                this.CreatePath(web, web.GetList(web.ServerRelativeUrl.MakeUrl(listUrl)), folderUrl);
+                folder = this.GetFolderByUrl(web, listUrl, string.Join("/", names));
+            }
             return folder;
         }
         #endregion
