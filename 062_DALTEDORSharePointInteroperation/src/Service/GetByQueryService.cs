@@ -39,12 +39,19 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             CheckHelper.CheckNull(id, "id");
             CheckHelper.CheckNull(listRelativeUrl, "relativeUrl");
             Contract.Assert((id > 0));
-            using (var site = new SPSite(destWebUrl))
+            // The site and web stay open for the returned item; the caller disposes them via item.Web and item.Web.Site.
+            var site = new SPSite(destWebUrl);
+            SPWeb web = null;
+            try
             {
-                using (SPWeb web = site.OpenWeb())
-                {
-                    return GetItemById(web, listRelativeUrl, id);
-                }
+                web = site.OpenWeb();
+                return GetItemById(web, listRelativeUrl, id);
+            }
+            catch
+            {
+                if (web != null) web.Dispose();
+                site.Dispose();
+                throw;
             }
         }
 
@@ -103,12 +110,25 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             CheckHelper.CheckNull(webUrl, "webUrl");
             CheckHelper.CheckNull(relativeUrl, "relativeUrl");
             CheckHelper.CheckNull(fieldData, "fieldData");
-            using (var site = new SPSite(webUrl))
+            // The site and web stay open for the returned items; the caller disposes them via item.Web and item.Web.Site.
+            var site = new SPSite(webUrl);
+            SPWeb web = null;
+            try
             {
-                using (SPWeb web = site.OpenWeb())
+                web = site.OpenWeb();
+                List<SPListItem> items = GetItemsByFieldData(web, relativeUrl, fieldData);
+                if (items.Count == 0)
                 {
-                    return GetItemsByFieldData(web, relativeUrl, fieldData);
+                    web.Dispose();
+                    site.Dispose();
                 }
+                return items;
+            }
+            catch
+            {
+                if (web != null) web.Dispose();
+                site.Dispose();
+                throw;
             }
         }
 
