@@ -98,7 +98,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             CheckHelper.CheckNull(user, "user");
             CheckHelper.CheckNull(groupName, "groupName");
 
-            SPGroup spGroup = web.Groups[groupName];
+            SPGroup spGroup = web.SiteGroups[groupName];
             spGroup.RemoveUser(user);
             spGroup.Update();
         }
