@@ -25,7 +25,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         /// <param name="buffer">Буфер</param>
         public virtual void WritePicture(HttpContext context, byte[] buffer, string pictureExtention)
         {
-            if (pictureExtention.ToLower().Contains("jpg"))
+            if (pictureExtention.ToLower().Contains("jpg") || pictureExtention.ToLower().Contains("jpeg"))
                 WriteFile(context.Response, buffer, "", "image/jpeg");
             else if (pictureExtention.ToLower().Contains("png"))
                 WriteFile(context.Response, buffer, "", "image/png");
