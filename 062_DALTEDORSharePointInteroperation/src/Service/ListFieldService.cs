@@ -81,10 +81,12 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         public virtual void DeleteJSLinkField(SPWeb web, SPList list, string fieldName, string scriptPath)
         {
             Action<SPField> f = (field => {
-                if (field.JSLink.Contains(scriptPath))
+                if (!string.IsNullOrEmpty(field.JSLink) && field.JSLink.Contains(scriptPath))
                 {
                     field.JSLink = field.JSLink.Replace("|" + scriptPath, "");
                     field.JSLink = field.JSLink.Replace(scriptPath + "|", "");
+                    if (field.JSLink == scriptPath)
+                        field.JSLink = string.Empty;
                 }
             });
 
@@ -328,6 +330,8 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             SPField field = GetField(list, fieldName);
             Contract.Assert(field is SPFieldUser, string.Format("Поле {0} имеет тип, отличный от SPFieldUser", field));
             SPGroup group = web.SiteGroups.Cast<SPGroup>().FirstOrDefault(siteGroup => siteGroup.Name.Equals(selectionGroupName, StringComparison.OrdinalIgnoreCase));
+            if (group == null)
+                throw new ArgumentException(string.Format("Группа {0} не найдена", selectionGroupName), "selectionGroupName");
             (field as SPFieldUser).SelectionGroup = group.ID;
             Update(web, field);
         }
@@ -935,7 +939,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             {
                 var schemaXml = new XmlDocument();
                 schemaXml.LoadXml(field.SchemaXml);
-                schemaXml.DocumentElement.SetAttribute("Format", "DateOnly");
+                schemaXml.DocumentElement.SetAttribute("Format", dateTimeFormat.ToString());
                 field.SchemaXml = schemaXml.OuterXml;
             }
 
