@@ -69,6 +69,10 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             string listTitle = item.ParentList.Title;
             string webUrl = item.Web.Url;
 
+            // сохраним предыдущее значение AllowUnsafeUpdates
+            SPWeb web = item.Web;
+            bool allowUnsafeUpdate = web.AllowUnsafeUpdates;
+
             try
             {
                 item.Web.AllowUnsafeUpdates = true;
@@ -80,6 +84,10 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
                 var newEx = new InvalidOperationException(msg, ex);
 
                 throw newEx;
+            }
+            finally
+            {
+                web.AllowUnsafeUpdates = allowUnsafeUpdate;
             }
         }
 
