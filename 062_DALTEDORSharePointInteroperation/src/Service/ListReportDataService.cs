@@ -90,11 +90,11 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             string val = listItem[fieldInternalName].ToString();
 
             if (type == "DateTime")
-                return SPContext.Current.Web.RegionalSettings.TimeZone.UTCToLocalTime(Convert.ToDateTime(val)).ToShortDateString();
+                return Convert.ToDateTime(val).ToShortDateString();
             else if (type.ToUpper().Contains("BOOL"))
                 return val == "False" ? "Нет" : "Да";
-            else if (val.IndexOf('#') > 0)
-                return val.Substring(val.IndexOf('#') + 1);
+            else if (val.IndexOf(";#") > 0)
+                return val.Substring(val.IndexOf(";#") + 2);
             else return val;
         }
 
