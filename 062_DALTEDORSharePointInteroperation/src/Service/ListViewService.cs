@@ -604,7 +604,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service {
 		/// <param name="contentTypeName"></param>
 		public void ReorderFieldsInListForms(SPWeb web, SPList list, string[] InternalNames, string contentTypeName) {
 			web.AllowUnsafeUpdates = true;
-			var contentType = list.ContentTypes[0];
+			var contentType = String.IsNullOrEmpty(contentTypeName) ? list.ContentTypes[0] : list.ContentTypes[contentTypeName];
 			SPFieldLinkCollection Links = contentType.FieldLinks;
 			Links.Reorder(InternalNames);
 			contentType.Update();
