@@ -196,12 +196,14 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         public void ShowNode(SPWeb web, string ServerRelativeWebURL)
         {
             web.AllowUnsafeUpdates = true;
-            SPWeb web1 = web.Webs[ServerRelativeWebURL];
+            using (SPWeb web1 = web.Webs[ServerRelativeWebURL])
+            {
 
             if (web1 == null) throw new FileNotFoundException(string.Format("The Web site at server relative path: {0} does not exists", ServerRelativeWebURL));
 
             Microsoft.SharePoint.Publishing.PublishingWeb publishingWeb = Microsoft.SharePoint.Publishing.PublishingWeb.GetPublishingWeb(web);
             publishingWeb.Navigation.IncludeInNavigation(true, web1.ID);
+            }
             web.AllowUnsafeUpdates = false;
         }
 
@@ -209,12 +211,14 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         {
             web.AllowUnsafeUpdates = true;
 
-            SPWeb web1 = web.Webs[ServerRelativeWebURL];
+            using (SPWeb web1 = web.Webs[ServerRelativeWebURL])
+            {
 
             if (web1 == null) throw new FileNotFoundException(string.Format("The Web site at server relative path: {0} does not exists", ServerRelativeWebURL));
 
             Microsoft.SharePoint.Publishing.PublishingWeb publishingWeb = Microsoft.SharePoint.Publishing.PublishingWeb.GetPublishingWeb(web);
             publishingWeb.Navigation.ExcludeFromNavigation(true, web1.ID);
+            }
             web.AllowUnsafeUpdates = false;
         }
     }
