@@ -21,7 +21,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
 
             if (user != null)
             {
-                var suser = web.SiteUsers[user.LoginName];
+                var suser = web.SiteUsers.OfType<SPUser>().FirstOrDefault(u => u.LoginName.Equals(user.LoginName, StringComparison.InvariantCultureIgnoreCase));
                 return suser;
             }
 
