@@ -40,7 +40,10 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         {
             var node = web.Navigation.GetNodeByUrl(navigationUrl);
             Contract.Assert(node != null, string.Format("Узела с url={0} НЕ существует в панели бытрого запуска", navigationUrl));
-            node.Delete();
+            if (node != null)
+            {
+                node.Delete();
+            }
 
         }
 
