@@ -19,7 +19,8 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             CheckHelper.CheckNull(relativeTemplateLibraryUrl, "relativeLibraryUrl");
             CheckHelper.CheckNull(templateFileName, "templateFileName");
             SPList templateLibrary = ListServiceInst.GetByRelativeUrl(web, relativeTemplateLibraryUrl);
-            SPFile templateFile = (from SPListItem i in templateLibrary.Items where i.File.Name.Contains(templateFileName) select i).FirstOrDefault().File;
+            SPListItem templateItem = (from SPListItem i in templateLibrary.Items where i.File.Name.Contains(templateFileName) select i).FirstOrDefault();
+            SPFile templateFile = templateItem != null ? templateItem.File : null;
             return CreateReport(web, templateFile, data);
         }
 
