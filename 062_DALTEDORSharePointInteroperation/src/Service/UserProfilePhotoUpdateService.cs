@@ -26,7 +26,10 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
                     {
                         this.UploadPhoto(login, imageFullPath, subfolderForPictures);
 
-                        this.SetPictureUrl(login, subfolderForPictures, upm.GetUserProfile(login));
+                        if (System.IO.File.Exists(imageFullPath) && !Path.GetExtension(imageFullPath).Equals(".gif"))
+                        {
+                            this.SetPictureUrl(login, subfolderForPictures, upm.GetUserProfile(login));
+                        }
                     }
                 }
             }
@@ -67,7 +70,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
 
             MethodInfo[] methods = type.GetMethods(BindingFlags.Static | BindingFlags.NonPublic);
 
-            MethodInfo createThumbnail = methods[0];
+            MethodInfo createThumbnail = Array.Find(methods, m => m.Name == "CreateThumbnail" && m.GetParameters().Length == 6);
             if (createThumbnail != null)
             {
                 returnFile = (SPFile)createThumbnail.Invoke(null, new object[] { original, idealWidth, idealHeight, folder, fileName, null });
@@ -106,10 +109,12 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
 
         public virtual byte[] GetFileByteArray(string fotoFullPath)
         {
-            Stream fs = System.IO.File.OpenRead(fotoFullPath);
-            var bytes = new byte[fs.Length];
-            fs.Read(bytes, 0, bytes.Length);
-            return bytes;
+            using (Stream fs = System.IO.File.OpenRead(fotoFullPath))
+            {
+                var bytes = new byte[fs.Length];
+                fs.Read(bytes, 0, bytes.Length);
+                return bytes;
+            }
         }
     }
 }
