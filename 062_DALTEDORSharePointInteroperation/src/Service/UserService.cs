@@ -72,7 +72,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
                 {
                     string tempId =  fieldUserValue.LookupId.ToString();
                     string tempValue =  fieldUserValue.LookupValue;
-                    user = properties.Web.SiteUsers[tempValue];
+                    user = properties.Web.SiteUsers.GetByID(fieldUserValue.LookupId);
                 }          
             }
             catch
