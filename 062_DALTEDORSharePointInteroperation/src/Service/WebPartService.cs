@@ -99,8 +99,11 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             PortalLog.LogString("UpgradeElements. Удаление веб-части '{0}' со страницы '{1}'", wpTitle, pageUrl);
             web.AllowUnsafeUpdates = true;
             var spFile = web.GetFile(pageUrl);
-            if (spFile == null)
+            if (spFile == null || !spFile.Exists)
+            {
                 PortalLog.LogString("UpgradeElements. Cтраница '{0}' не найдена", pageUrl);
+                return;
+            }
 
             using (SPLimitedWebPartManager lwMgr = spFile.GetLimitedWebPartManager(PersonalizationScope.Shared))
             {
@@ -125,8 +128,11 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             PortalLog.LogString("UpgradeElements. Добавление веб-части '{0}' на страницу '{1}'", wp.Title, pageUrl);
             web.AllowUnsafeUpdates = true;
             var spFile = web.GetFile(pageUrl);
-            if (spFile == null)
+            if (spFile == null || !spFile.Exists)
+            {
                 PortalLog.LogString("UpgradeElements. Cтраница '{0}' не найдена", pageUrl);
+                return;
+            }
 
             using (SPLimitedWebPartManager lwMgr = spFile.GetLimitedWebPartManager(PersonalizationScope.Shared))
             {
