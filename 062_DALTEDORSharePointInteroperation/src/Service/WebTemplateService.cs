@@ -71,8 +71,8 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
                 FeatureServiceInst.Install(site, featureDefinition.Id, SPFeatureDefinitionScope.Site);
             }
 
-            site.AllowUnsafeUpdates = true;
-            site.RootWeb.AllowUnsafeUpdates = true;
+            site.AllowUnsafeUpdates = false;
+            site.RootWeb.AllowUnsafeUpdates = false;
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             string fileUrl = SPUtility.ConcatUrls(SolutionServiceInst.SolutionsLibrary(site).RootFolder.Url, templateName);
 
             SPFile file = null;
-            using (var web = site.RootWeb)
+            var web = site.RootWeb;
             {
                 // GetFile does not throw for a path that does not exist; the returned SPFile then
                 // reports Exists as false.
