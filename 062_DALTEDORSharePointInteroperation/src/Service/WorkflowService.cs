@@ -108,13 +108,12 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
 
             try
             {
-                targetList.WorkflowAssociations.GetAssociationByName(WorkflowDisplayName
-                                                                , CultureInfo.CurrentCulture);
-                return false;
+                return targetList.WorkflowAssociations.GetAssociationByName(WorkflowDisplayName
+                                                                , CultureInfo.CurrentCulture) != null;
             }
             catch
             {
-                return true;
+                return false;
             }
         }
     }
