@@ -38,7 +38,7 @@ namespace DALTEDOR.SharePoint.Interoperation
 
         private static string JoinResult(IEnumerable res)
         {
-            return res.Cast<object>().ConcatWith(", ", e => e.ToString());
+            return res.Cast<object>().ConcatWith(", ", e => Convert.ToString(e));
         }
 
         public static string RunServiceAction(String description, Action action)
