@@ -133,15 +133,9 @@ namespace DALTEDOR.SharePointDataModel
         /// <returns></returns>
         public ColumnDefinition CopyWithNewDisplayName(string newDisplayName)
         {
-            return new ColumnDefinition()
-            {
-                InternalName = InternalName,
-                DisplayName = newDisplayName,
-                FieldType = FieldType,
-                IsMultipleValue = IsMultipleValue,
-                IsStructValueRequired = IsStructValueRequired,
-                customFieldPropertyType = customFieldPropertyType
-            };
+            ColumnDefinition copy = ShallowCopy();
+            copy.DisplayName = newDisplayName;
+            return copy;
         }
 
         /// <summary>
