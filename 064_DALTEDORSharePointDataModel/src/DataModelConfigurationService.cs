@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Threading;
 using Microsoft.SharePoint;
+using Microsoft.SharePoint.Utilities;
 using DALTEDOR.SharePointDataModel;
 
 namespace DALTEDOR.SharePointDataModel
@@ -18,7 +19,7 @@ namespace DALTEDOR.SharePointDataModel
 
         private void CheckList(ListDefinition listDefinition, SPWeb web)
         {
-            web.GetList(listDefinition.InternalName);
+            web.GetList(SPUtility.ConcatUrls(web.Url, listDefinition.Url));
         }
 
         public void Upgrade(DataModel dataModel, SPSite site)
