@@ -66,6 +66,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
                     webPart.ChromeType = ChromeType;
                     
                     SPView view = string.IsNullOrEmpty(SourceViewTitle) ? sourceList.DefaultView : sourceList.Views[SourceViewTitle];
+                    webPart.ViewGuid = view.ID.ToString("B").ToUpper();
                     mngr.AddWebPart(webPart, ZoneId, ZoneIndex);
                     PropertyInfo contextViewProperty = webPart.GetType().GetProperty("ContextView", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
                     var contextView = (SPView) contextViewProperty.GetValue(webPart, null);
@@ -86,9 +87,12 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             view.Method = "<Method Name='" + MethodName + "'><Filter Name='" + MethodFilterName + "' Value='{entityId}'/></Method>";
             view.Query = "<OrderBy><FieldRef Name='" + OrderByField + "' Ascending='" + OrderByAscending.ToString().ToUpper() + "'/></OrderBy>";
             
-            view.ViewFields.DeleteAll();
-            foreach (var field in ViewFields)
-                view.ViewFields.Add(field);
+            if (ViewFields != null)
+            {
+                view.ViewFields.DeleteAll();
+                foreach (var field in ViewFields)
+                    view.ViewFields.Add(field);
+            }
             
             view.RowLimit = RowLimit;
             view.DefaultView = true;
