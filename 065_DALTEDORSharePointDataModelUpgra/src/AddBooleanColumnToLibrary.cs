@@ -40,6 +40,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
             var list = ListServiceInst.GetByRelativeUrl(web, "/" + ListInternalName);
 
+            context["ExistBefore"] = false;
             AddFieldToList(web, list);
 
             ListFieldServiceInst.SetRequired(web, list, InternalName, Required);
