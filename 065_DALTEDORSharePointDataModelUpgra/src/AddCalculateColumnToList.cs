@@ -54,6 +54,15 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
         protected override void AddFieldToList(SPWeb web, SPList list)
         {
             ListFieldServiceInst.CreateCalculate(web, list, InternalName, DisplayName, Formula, OutputType, OutputDateFormatType);
+            if (OutputType == SPFieldType.Number || OutputType == SPFieldType.Currency)
+            {
+                var calculatedField = list.Fields.GetFieldByInternalName(InternalName) as SPFieldCalculated;
+                if (calculatedField != null)
+                {
+                    calculatedField.DisplayFormat = OutputNumberFormatType;
+                    calculatedField.Update();
+                }
+            }
         }
     }
 }
