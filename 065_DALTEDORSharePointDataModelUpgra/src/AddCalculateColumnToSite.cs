@@ -50,7 +50,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context)
         {
-            web.Fields.Delete(DisplayName);
+            web.Fields.Delete(InternalName);
         }
 
         private SiteColumnService SiteColumnServiceInst
