@@ -14,6 +14,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements {
 		public string DefaultValue { get; set; }
 		public bool SkipIfExists { get; set; }
 		private SiteColumnService SiteColumnServiceInst { get { return new SiteColumnService(); } }
+		private bool skipped;
 		public AddChoiceColumnToSite() { }
 		public AddChoiceColumnToSite(ChoiceColumnDefinition columnDefinition)
 			: this() {
@@ -26,14 +27,17 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements {
 		}
 
 		public void Apply(DataModel model, SPWeb web, IDictionary<string, object> context) {
-			if (SkipIfExists && web.Fields.ContainsFieldWithStaticName(InternalName))
+			skipped = SkipIfExists && web.Fields.ContainsFieldWithStaticName(InternalName);
+			if (skipped)
 				return;
 			var field = SiteColumnServiceInst.CreateChoiceColumn(web, InternalName, DisplayName, GroupDescription,
 																				IsRequired, ChoiceList, DefaultValue, IsMultiChoice);
 		}
 
 		public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context) {
-			web.Fields.Delete(DisplayName);
+			if (skipped)
+				return;
+			web.Fields.Delete(InternalName);
 			web.Update();
 		}
 	}
