@@ -50,7 +50,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             //добавляем поля
             if (isRootWebField)
             {
-                using (SPWeb rootweb = web.Site.RootWeb)
+                SPWeb rootweb = web.Site.RootWeb;
                 {
                     fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(rootweb, FieldsDisplayNames));
                 }
@@ -69,7 +69,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             {
                 if (this.isRootWebField)
                 {
-                    using (SPWeb rootWeb = web.Site.RootWeb)
+                    SPWeb rootWeb = web.Site.RootWeb;
                     {
                         ContentTypeServiceInst.DeleteFieldIfExists(rootWeb, ContentTypeName, fieldName);
                     }
