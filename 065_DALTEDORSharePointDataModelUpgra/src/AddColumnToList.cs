@@ -89,6 +89,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             if (CheckFieldExists(web))
             {
                 context["ExistBefore"] = true;
+                if (SkipIfColumnExist) return;
                 var msg = string.Format("Колонка InternalName: {0}, DisplayName: {1} уже существует",
                     InternalName, DisplayName);
                 throw new ApplicationException(msg);
