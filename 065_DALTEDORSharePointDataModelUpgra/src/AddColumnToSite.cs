@@ -124,12 +124,16 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             }
         }
 
+        private bool _skippedExisting;
+
         public void Apply(DataModel model, SPWeb web, System.Collections.Generic.IDictionary<string, object> context)
         {
+            _skippedExisting = false;
             if (String.IsNullOrEmpty(SchemaXml))
             {
                 if (SkipIfExists && web.Fields.ContainsFieldWithStaticName(InternalName))
                 {
+                    _skippedExisting = true;
                     return;
                 }
 
@@ -188,9 +192,10 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
                 if (SkipIfExists)
                 {
                     var doc = new System.Xml.XmlDocument() {XmlResolver = null, InnerXml = SchemaXml};
-                    if (doc.FirstChild.Attributes["Name"] != null 
-                        && web.AvailableFields.ContainsFieldWithStaticName(doc.FirstChild.Attributes["Name"].InnerText))
+                    if (doc.DocumentElement.Attributes["Name"] != null 
+                        && web.AvailableFields.ContainsFieldWithStaticName(doc.DocumentElement.Attributes["Name"].InnerText))
                     {
+                        _skippedExisting = true;
                         return;
                     }
                 }
@@ -202,6 +207,10 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public void Rollback(DataModel model, SPWeb web, System.Collections.Generic.IDictionary<string, object> context)
         {
+            if (_skippedExisting)
+            {
+                return;
+            }
             web.Fields.Delete(InternalName);
             web.Update();
         }
