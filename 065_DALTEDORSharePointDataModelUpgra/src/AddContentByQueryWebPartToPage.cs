@@ -132,7 +132,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             webPart.GroupStyle = GroupStyle;
             webPart.ItemStyle = ItemStyle;
 
-            webPart.WebUrl = SPUtility.ConcatUrls("~sitecollection", web.ServerRelativeUrl.Replace(web.Site.RootWeb.ServerRelativeUrl, string.Empty));
+            webPart.WebUrl = SPUtility.ConcatUrls("~sitecollection", web.ServerRelativeUrl.Substring(web.Site.RootWeb.ServerRelativeUrl.Length));
 
             var contentTypeService = new ContentTypeService();
             SPContentType contentType = contentTypeService.GetContentTypeByName(web, ContentTypeName);
