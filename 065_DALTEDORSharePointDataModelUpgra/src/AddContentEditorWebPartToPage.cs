@@ -13,6 +13,8 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
         private const String PageUrlKey = "PageUrl";
         private const String WebPartContentKey = "WebPartContent";
 
+        private readonly String instanceKeySuffix = "_" + Guid.NewGuid().ToString("N");
+
         #region properties
         public string PageUrl { get; set; }
 
@@ -45,7 +47,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
         
         public void Apply(DataModel model, SPWeb web, IDictionary<string, object> context)
         {
-            context.Add(PageUrlKey, this.PageUrl);
+            context.Add(PageUrlKey + instanceKeySuffix, this.PageUrl);
 
             if (!String.IsNullOrEmpty(ContentFilePath))
             {
@@ -56,7 +58,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
                 }
             }
 
-            context.Add(WebPartContentKey, this.Content);
+            context.Add(WebPartContentKey + instanceKeySuffix, this.Content);
 
             var url = SPUtility.ConcatUrls(web.ServerRelativeUrl, PageUrl);
             AddWebPartServiceInst.AddContentEditorWP(web, url, Content, TitleIconImageUrl, DestZoneName, WebPartTitle, DestZoneIndex, WebPartChromeType);
@@ -64,7 +66,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context)
         {
-            AddWebPartServiceInst.RemoveContentEditorWP(web, (String)context[PageUrlKey], (String)context[WebPartContentKey]);
+            AddWebPartServiceInst.RemoveContentEditorWP(web, (String)context[PageUrlKey + instanceKeySuffix], (String)context[WebPartContentKey + instanceKeySuffix]);
         }
 
         #region service
