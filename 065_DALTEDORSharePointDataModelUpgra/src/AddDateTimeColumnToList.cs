@@ -17,6 +17,9 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public AddDateTimeColumnToList(DateTimeColumnDefinition columnDefinition) :base(columnDefinition)
         {
+            DateFormat = columnDefinition.DateTimeFieldFormatType;
+            FriendlyFormat = columnDefinition.DateTimeFieldFriendlyFormat;
+            IsTodayDefaultValue = columnDefinition.IsTodayDefaultValue;
         }
 
         public AddDateTimeColumnToList(ListDefinition listDefinition, DateTimeColumnDefinition columnDefinition) 
