@@ -56,7 +56,11 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             var pageUrl = SPUtility.ConcatUrls(web.ServerRelativeUrl, DestPageRelativeUrl);
             using (SPLimitedWebPartManager mngr = web.GetLimitedWebPartManager(pageUrl, PersonalizationScope.Shared))
             {
-                mngr.SPDisconnectWebParts((SPWebPartConnection)context[connectionId]);
+                if (connectionId == null)
+                    return;
+                var connection = mngr.SPWebPartConnections.Cast<SPWebPartConnection>().FirstOrDefault(c => c.ID == connectionId);
+                if (connection != null)
+                    mngr.SPDisconnectWebParts(connection);
             }
         }
     }
