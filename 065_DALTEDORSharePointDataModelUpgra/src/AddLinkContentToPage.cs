@@ -35,7 +35,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 			if (!webPartContent.StartsWith("/"))
 				webPartContent = "/" + webPartContent;
 				
-            string contentEditorWPContent = string.Format("<a href='{0}'></a>", webPartContent);
+            string contentEditorWPContent = string.Format("<a href='{0}'>{1}</a>", webPartContent, LinkTitle);
             new AddWebPartService().AddContentEditorWP(
                 web, PageUrl, contentEditorWPContent, TitleIconImageUrl, DestZoneName, WebPartTitle, DestZoneIndex, WebPartChromeType);
         }
