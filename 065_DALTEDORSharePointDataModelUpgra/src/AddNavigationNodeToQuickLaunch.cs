@@ -46,7 +46,10 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context)
         {
-            QuickLaunchService.DeleteByUrl(web, NavigationUrl);
+            var navUrl = NavigationUrl;
+            if (AddChildWebUrlPrefix)
+                navUrl = SPUtility.ConcatUrls(web.ServerRelativeUrl, NavigationUrl);
+            QuickLaunchService.DeleteByUrl(web, navUrl);
         }
 
         protected QuickLaunchService QuickLaunchService
