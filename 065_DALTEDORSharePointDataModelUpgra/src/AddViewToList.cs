@@ -43,6 +43,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             ViewInternalName = viewInternalName;
             DisplayName = viewDisplayName;
             FieldsInternalNames = columnDefinitions.Select(columnDefinition => columnDefinition.InternalName).ToArray();
+            Paged = true;
         }
 
         private const string ViewNameKey = "ViewName";
@@ -73,7 +74,8 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             if (RowLimit != 0)
                 listViewService.SetViewRowLimitAndUpdate(web, list, DisplayName, RowLimit);
 
-            view.RowLimit = RowLimit;
+            if (RowLimit != 0)
+                view.RowLimit = RowLimit;
             view.Paged = Paged;
             web.AllowUnsafeUpdates = true;
             view.Scope = ViewScope;
