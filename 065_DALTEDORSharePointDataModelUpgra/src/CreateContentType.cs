@@ -62,8 +62,14 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
         public void Rollback(DataModel model, SPWeb web, IDictionary<String, Object> context)
         {
             web.AllowUnsafeUpdates = true;
-            web.ContentTypes[ContentTypeName].Delete();
-            web.AllowUnsafeUpdates = false;
+            try
+            {
+                web.ContentTypes[ContentTypeName].Delete();
+            }
+            finally
+            {
+                web.AllowUnsafeUpdates = false;
+            }
         }
 
         private ContentTypeService ContentTypeServiceInst
