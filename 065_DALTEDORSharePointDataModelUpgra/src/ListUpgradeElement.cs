@@ -36,6 +36,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context)
         {
+            listService.IsLibrary = IsLibrary;
             RollbackListSettings(web, context);
         }
     }
