@@ -15,6 +15,8 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
         public override void ApplyFieldSettings(DALTEDOR.SharePointDataModel.DataModel model, Microsoft.SharePoint.SPWeb web, Microsoft.SharePoint.SPList list, System.Collections.Generic.IDictionary<string, object> context)
         {
             SPField field = list.Fields.TryGetFieldByStaticName(InternalName);
+            if (field == null)
+                return;
             context.Add(oldColumn, field.SchemaXml);
             fieldServiceInst.Delete(web, list, InternalName);
 
@@ -22,6 +24,8 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public override void RollbackFieldSettings(DALTEDOR.SharePointDataModel.DataModel model, Microsoft.SharePoint.SPWeb web, Microsoft.SharePoint.SPList list, System.Collections.Generic.IDictionary<string, object> context)
         {
+            if (!context.ContainsKey(oldColumn))
+                return;
             web.AllowUnsafeUpdates = true;
             list.Fields.AddFieldAsXml((string)context[oldColumn]);
             web.AllowUnsafeUpdates = false;
