@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
@@ -18,13 +19,19 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements {
 
         protected override void ApplyViewSettings(SPWeb web, SPList list, IDictionary<string, object> context)
         {            
-            SPView oldView = list.Views[ViewTitle];
+            SPView oldView;
+            try {
+                oldView = list.Views[ViewTitle];
+            } catch (ArgumentException) {
+                return;
+            }
             context.Add(oldViewKey, oldView);
             listViewService.DeleteView(web, list, ViewTitle);
         }
 
         protected override void RollbackViewSettings(SPWeb web, SPList list, IDictionary<string, object> context)
         {
+            if (!context.ContainsKey(oldViewKey)) return;
             SPView oldView = ((SPView)context[oldViewKey]);            
             list.Views.Add(oldView.Title, oldView.ViewFields.ToStringCollection(), oldView.Query, oldView.RowLimit, oldView.Paged, oldView.DefaultView);
         }
