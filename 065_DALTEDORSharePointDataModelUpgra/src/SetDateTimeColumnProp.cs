@@ -102,7 +102,11 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public override void RollbackFieldSettings(DataModel model, SPWeb web, SPList list, IDictionary<string, object> context)
         {
-            list.Fields.AddFieldAsXml((string)context[oldColumn]);
+            SPField field = list.Fields.TryGetFieldByStaticName(InternalName);
+            if (field != null)
+                field.SchemaXml = (string)context[oldColumn];
+            else
+                list.Fields.AddFieldAsXml((string)context[oldColumn]);
         }
 
         #endregion
