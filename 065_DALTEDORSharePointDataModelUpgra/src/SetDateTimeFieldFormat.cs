@@ -23,7 +23,15 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             Contract.Requires(!String.IsNullOrEmpty(this.FieldInternalName));
 
             var list = listService.GetList(web, ListInternalName);
+            var field = fieldService.GetField(list, FieldInternalName) as SPFieldDateTime;
+            if (field != null)
+                context[PreviousFormatKey()] = field.DisplayFormat;
             fieldService.SetDateTimeFieldFormat(web, list, FieldInternalName, DisplayFormat);
+        }
+
+        private string PreviousFormatKey()
+        {
+            return "SetDateTimeFieldFormat:" + ListInternalName + ":" + FieldInternalName;
         }
 
         public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context)
@@ -32,8 +40,10 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             Contract.Requires(!String.IsNullOrEmpty(this.FieldInternalName));
 
             var list = listService.GetList(web, ListInternalName);
-            var format = (DisplayFormat == SPDateTimeFieldFormatType.DateOnly)? SPDateTimeFieldFormatType.DateTime: SPDateTimeFieldFormatType.DateOnly;
-            fieldService.SetDateTimeFieldFormat(web, list, FieldInternalName, format);
+            object previous;
+            if (!context.TryGetValue(PreviousFormatKey(), out previous))
+                return;
+            fieldService.SetDateTimeFieldFormat(web, list, FieldInternalName, (SPDateTimeFieldFormatType)previous);
         }
     }
 }
