@@ -31,7 +31,13 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             var previousMasterPageUrlName = context[PreviousCustomMasterPageUrlName] as string;
             var previousSystemMasterPageUrlName = context[PreviousMasterPageUrlName] as string;
 
-            SetMasterPageUrls(web, previousMasterPageUrlName, previousSystemMasterPageUrlName);
+            bool unsafe0 = web.AllowUnsafeUpdates;
+            web.AllowUnsafeUpdates = true;
+
+            web.MasterUrl = previousSystemMasterPageUrlName;
+            web.CustomMasterUrl = previousMasterPageUrlName;
+            web.Update();
+            web.AllowUnsafeUpdates = unsafe0;
         }
 
         #endregion
