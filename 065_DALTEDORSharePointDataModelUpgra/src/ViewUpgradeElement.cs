@@ -39,6 +39,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context)
         {
+            listService.IsLibrary = IsLibrary;
             var list = listService.GetList(web, ListInternalName);
             RollbackViewSettings(web, list, context);
         }
