@@ -1,7 +1,7 @@
 /*
  * Replaces the content of an existing wiki page with the Text property and restores the previous
  * content on rollback. Apply finds the page through GetWikiFile, saves its current text in the
- * shared context under WikiPageTextKey, then writes Text. Rollback finds the page again and writes
+ * shared context under WikiPageTextKey joined with the page url, then writes Text. Rollback finds the page again and writes
  * the saved text back, so both calls must use the same context.
  */
 using System.Collections.Generic;
@@ -19,8 +19,8 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
     {
 
         /// <summary>
-        /// This is the same key string that the HTML-file element uses. Because Add rejects an
-        /// existing key, only one of these two wiki elements can save page text in a given context.
+        /// This is the same key string that the HTML-file element uses. It is joined with the page
+        /// url, so the text of each page is saved under its own key in a given context.
         /// </summary>
         private const string WikiPageTextKey = "WikiPageText";
 
@@ -46,7 +46,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             var file = GetWikiFile(web);
 
             //Get the content of the current wiki page and save it the context
-            context.Add(WikiPageTextKey, PageService.GetTextFromWikiPage(file));
+            context.Add(GetContextKey(file), PageService.GetTextFromWikiPage(file));
 
             
             //Write the text in the wiki
@@ -65,7 +65,17 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             
             // This throws if the context lacks the saved text, which is the case when Apply did
             // not run with this context.
-            PageService.WriteTextToWikiPage(web, file, (string)context[WikiPageTextKey]);
+            PageService.WriteTextToWikiPage(web, file, (string)context[GetContextKey(file)]);
+        }
+
+        /// <summary>
+        /// Gets the context key under which the text of the given page is saved
+        /// </summary>
+        /// <param name="file">SharePoint wiki file</param>
+        /// <returns>Context key for the page</returns>
+        private string GetContextKey(SPFile file)
+        {
+            return WikiPageTextKey + ":" + file.ServerRelativeUrl;
         }
 
         /// <summary>
