@@ -29,15 +29,16 @@ namespace DALTEDOR.OrderStationery.BL
         public byte[] GetOrderFile(SPFile templateFile, int[] ordersIds, SPWeb web)
         {
             ReportGenerator generator = new ReportGenerator();
-            Stream templateStream = templateFile.OpenBinaryStream();
-            MemoryStream stream = new MemoryStream();
+            using (Stream templateStream = templateFile.OpenBinaryStream())
+            using (MemoryStream stream = new MemoryStream())
+            {
+                DataTable dataSource = FillOrderData(ordersIds, web);
+                string title = string.Format("Бланк заказа от {0:dd.MM.yyyy}", DateTime.Now);
 
-            DataTable dataSource = FillOrderData(ordersIds, web);
-            string title = string.Format("Бланк заказа от {0:dd.MM.yyyy}", DateTime.Now);
-
-            generator.ReportParameters.Add(new ReportParameter() { Name = "Title", Value = title });//добавляем в отчет значение из параметра
-            generator.GenerateReport(templateStream, stream, dataSource);
-            return stream.ToArray();
+                generator.ReportParameters.Add(new ReportParameter() { Name = "Title", Value = title });//добавляем в отчет значение из параметра
+                generator.GenerateReport(templateStream, stream, dataSource);
+                return stream.ToArray();
+            }
         }
         /// <summary>
         /// Filles the DataTable with data from the system, to pass it then to report
@@ -79,13 +80,13 @@ namespace DALTEDOR.OrderStationery.BL
                     logger.Info("Added sheet element", className);
                     DataRow row = dataTable.NewRow();
 
-                    row["Title"] = element.CatalogElement.LookupValue;
-                    row["Nomenclature"] = element.Nomenclature.LookupValue;
+                    row["Title"] = element.CatalogElement != null ? element.CatalogElement.LookupValue : "";
+                    row["Nomenclature"] = element.Nomenclature != null ? element.Nomenclature.LookupValue : "";
                     row["Number"] = element.Number.ToString();
                     row["Price"] = "";
                     row["UserName"] = order.Author.User.Name;
                     row["Department"] = department;
-                    row["Description"] = GetCatalogDescriptionByID(catalogNameToDescription, element.CatalogElement.LookupId);
+                    row["Description"] = element.CatalogElement != null ? GetCatalogDescriptionByID(catalogNameToDescription, element.CatalogElement.LookupId) : "";
                     dataTable.Rows.Add(row);
                 }
             }
