@@ -228,8 +228,11 @@ namespace Daltedor.TaskExecution.TaskExecutionListEventReceiver
                     OnMultipleTaskCreated(properties.Web, task);
                 }
 
-                properties.ListItem[Daltedor.TaskExecution.Core.Fields.AssignedTo.InternalName] = firstAssignedTo.ToString();
-                properties.ListItem.Update();
+                using (new DisabledItemEventsScope())
+                {
+                    properties.ListItem[Daltedor.TaskExecution.Core.Fields.AssignedTo.InternalName] = firstAssignedTo.ToString();
+                    properties.ListItem.Update();
+                }
             }
         }
 
