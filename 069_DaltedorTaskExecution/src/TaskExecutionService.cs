@@ -85,7 +85,7 @@ namespace Daltedor.TaskExecution
             {
                 Logger.Error("Ошибка в TaskExecutionService", ex);
 
-                return ex.Message;
+                return JsonHelper.ToJson(new[] { new KeyValuePair<string, object>("result", ex.Message) });
             }
         }
 

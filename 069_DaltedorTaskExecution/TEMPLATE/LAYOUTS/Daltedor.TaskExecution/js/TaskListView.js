@@ -18,7 +18,7 @@ ExecuteOrDelayUntilBodyLoaded(function () {
         xhr.send(data ? JSON.stringify(data) : null);
     }
 
-    // сервис отвечает строкой JSON, при ошибке CheckUserInGroup - текстом ошибки
+    // сервис отвечает строкой JSON (при ошибке - с ее текстом в result)
     function callService(operation, data, done) {
         request('POST', webUrl + '/_vti_bin/Daltedor.TaskExecution/TaskExecutionService.svc/' + operation, data, function (answer) {
             try { done(JSON.parse(answer) || {}); } catch (e) { done({ result: answer }); }
