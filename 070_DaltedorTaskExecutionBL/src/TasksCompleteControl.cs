@@ -38,7 +38,7 @@ namespace Daltedor.TaskExecution.BL
 					.ToArray();
 
                 var failuredTasks = tasksByUsers[user]
-					.Where(t => t.DueDate.HasValue && (Extensions.RoundDate((DateTime)t.DueDate, web) - DateTime.Now).Days < 7)
+					.Where(t => t.DueDate.HasValue && Extensions.RoundDate((DateTime)t.DueDate, web) >= DateTime.Now.Date && (Extensions.RoundDate((DateTime)t.DueDate, web) - DateTime.Now).Days < 7)
 					.ToArray();
 
                 if (expiresTasks.Length > 0 || failuredTasks.Length > 0)
