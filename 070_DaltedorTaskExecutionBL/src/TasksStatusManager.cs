@@ -66,6 +66,8 @@ namespace Daltedor.TaskExecution.BL
 			        ParentTaskChainIds = tasks.Select(t => t.TaskChainIds).Aggregate((tId, row) => tId + ";" + row)
 			    };
 			    redirectedTaskRepository.Add(redEntity, web);
+			    foreach (var task in tasks)
+			        TaskRepository.Update(task, web);
 			}
 			else
 				throw new ApplicationException("Невозможно переназначить поручения из-за их статуса");
