@@ -21,13 +21,10 @@ namespace Daltedor.TaskExecution.Initialization
                 SPFieldUserValueCollection recipients;
                 if (e.Editor.LookupId != e.Author.LookupId)
                 {
-                    if (e.Editor.LookupId != e.AssignedTo.First().LookupId)
+                    recipients = new SPFieldUserValueCollection { e.Author };
+                    if (e.AssignedTo != null)
                     {
-                        recipients = new SPFieldUserValueCollection { e.Author, e.AssignedTo.First() };
-                    }
-                    else
-                    {
-                        recipients = new SPFieldUserValueCollection { e.Author };
+                        recipients.AddRange(e.AssignedTo.Where(a => a.LookupId != e.Editor.LookupId));
                     }
                 }
                 else
