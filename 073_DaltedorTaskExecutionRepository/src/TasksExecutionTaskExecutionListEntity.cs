@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Microsoft.SharePoint;
 using DALTEDOR.Repository.Entities;
 using DALTEDOR.SharePoint.Interoperation;
@@ -65,7 +66,7 @@ namespace Daltedor.TaskExecution.Repository
                 if (assignedUser == null)
                 {
                     SPGroup assignedGroup = web.SiteGroups.GetByID(person.LookupId);
-                    return !assignedGroup.ContainsCurrentUser;
+                    return user.ID == web.CurrentUser.ID ? !assignedGroup.ContainsCurrentUser : !user.Groups.Cast<SPGroup>().Any(g => g.ID == assignedGroup.ID);
 
                 }
             }
