@@ -22,9 +22,10 @@ namespace DALTEDOR.TiffViewer.Layouts.DALTEDOR.TiffViewer
 
             string fileName = item.Attachments.UrlPrefix + attachmentName;
             SPFile file = web.GetFile(fileName);
-            Stream stream = file.OpenBinaryStream();
+            using (Stream stream = file.OpenBinaryStream())
+            {
             BitmapDecoder decoder;
-            if (attachmentName.EndsWith(".tif") || attachmentName.EndsWith(".tiff"))
+            if (attachmentName.EndsWith(".tif", StringComparison.OrdinalIgnoreCase) || attachmentName.EndsWith(".tiff", StringComparison.OrdinalIgnoreCase))
                 decoder = new TiffBitmapDecoder(stream, BitmapCreateOptions.None, BitmapCacheOption.Default);
             else
                 decoder = new JpegBitmapDecoder(stream, BitmapCreateOptions.None, BitmapCacheOption.Default);
@@ -40,6 +41,7 @@ namespace DALTEDOR.TiffViewer.Layouts.DALTEDOR.TiffViewer
             pbEncoder.Save(ms);
             ms.WriteTo(Response.OutputStream);
             Response.End();
+            }
 
         }
 
