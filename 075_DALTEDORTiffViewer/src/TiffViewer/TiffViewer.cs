@@ -53,13 +53,15 @@ namespace DALTEDOR.TiffViewer.TiffViewer
                         string addon = string.Empty;
                         try
                         {
-                            Stream stream = file.OpenBinaryStream();
-                            BitmapDecoder decoder;
-                            if (attachmentName.EndsWith(".tif") || attachmentName.EndsWith(".tiff"))
-                                decoder = new TiffBitmapDecoder(stream, BitmapCreateOptions.None, BitmapCacheOption.Default);
-                            else
-                                decoder = new JpegBitmapDecoder(stream, BitmapCreateOptions.None, BitmapCacheOption.Default);
-                            pagecount = decoder.Frames.Count;
+                            using (Stream stream = file.OpenBinaryStream())
+                            {
+                                BitmapDecoder decoder;
+                                if (attachmentName.EndsWith(".tif") || attachmentName.EndsWith(".tiff"))
+                                    decoder = new TiffBitmapDecoder(stream, BitmapCreateOptions.None, BitmapCacheOption.Default);
+                                else
+                                    decoder = new JpegBitmapDecoder(stream, BitmapCreateOptions.None, BitmapCacheOption.Default);
+                                pagecount = decoder.Frames.Count;
+                            }
                         }
                         catch (Exception)
                         {
@@ -111,8 +113,9 @@ namespace DALTEDOR.TiffViewer.TiffViewer
         {
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                System.Runtime.Serialization.Json.DataContractJsonSerializer serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(int));
-                var listItemId = ((SPListItem)SPContext.Current.ListItem).ID;
+                System.Runtime.Serialization.Json.DataContractJsonSerializer serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(int?));
+                var currentListItem = SPContext.Current.ListItem as SPListItem;
+                int? listItemId = currentListItem != null ? (int?)currentListItem.ID : null;
                 serializer.WriteObject(memoryStream, listItemId);
                 //считываем строку
                 memoryStream.Position = 0;
