@@ -38,9 +38,11 @@ namespace DALTEDOR.Typical.Features.DALTEDOR.Typcal.Department.TableOfContents
                     {
                         SPFile webpartFile = item.File;
                         string errorMessage = string.Empty;
-                        XmlReader webpartReader = XmlReader.Create(webpartFile.OpenBinaryStream());
                         TableOfContentsWebPart tocWebPart = new TableOfContentsWebPart();
-                        tocWebPart = (TableOfContentsWebPart)personalWpm.ImportWebPart(webpartReader, out errorMessage);
+                        using (XmlReader webpartReader = XmlReader.Create(webpartFile.OpenBinaryStream(), new XmlReaderSettings { CloseInput = true }))
+                        {
+                            tocWebPart = (TableOfContentsWebPart)personalWpm.ImportWebPart(webpartReader, out errorMessage);
+                        }
                         tocWebPart.ID = "wpTableOfContents";
                         personalWpm.AddWebPart(tocWebPart, "Left", 1);
                         tocWebPart.Title = "Подразделения";
@@ -55,9 +57,9 @@ namespace DALTEDOR.Typical.Features.DALTEDOR.Typcal.Department.TableOfContents
                         tocWebPart.AllowMinimize = false;
                         tocWebPart.ChromeType = PartChromeType.None;
                         personalWpm.SaveChanges(tocWebPart);
-                        personalWpm.Web.Dispose();
                     }
                 }
+                personalWpm.Web.Dispose();
             }
         }
 
@@ -68,7 +70,7 @@ namespace DALTEDOR.Typical.Features.DALTEDOR.Typcal.Department.TableOfContents
             using (SPLimitedWebPartManager personalWpm = web.GetLimitedWebPartManager(pageName, PersonalizationScope.Shared))
             {
                 ReadOnlyCollectionBase webparts = personalWpm.WebParts;
-                foreach (var item in webparts)
+                foreach (var item in new ArrayList(webparts))
                 {
                     TableOfContentsWebPart wp = item as TableOfContentsWebPart;
                     if (wp != null)
@@ -76,10 +78,10 @@ namespace DALTEDOR.Typical.Features.DALTEDOR.Typcal.Department.TableOfContents
                         if (wp.Title.Equals("Подразделения"))
                         {
                             personalWpm.DeleteWebPart(wp);
-                            personalWpm.Web.Dispose();
                         }
                     }
                 }
+                personalWpm.Web.Dispose();
             }
         }
     }
