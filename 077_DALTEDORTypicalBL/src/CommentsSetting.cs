@@ -178,6 +178,8 @@ namespace DALTEDOR.Typical.BL
             web.AllowUnsafeUpdates = true;
             SPFile file = web.GetFile(displayFormUrl);
             SPLimitedWebPartManager manager = file.GetLimitedWebPartManager(PersonalizationScope.Shared);
+            try
+            {
             Microsoft.SharePoint.WebPartPages.WebPart providerPart =
                 manager.WebParts.Cast<Microsoft.SharePoint.WebPartPages.WebPart>().Where(w => w.GetType() == typeof(ListFormWebPart)).FirstOrDefault();
             Microsoft.SharePoint.WebPartPages.WebPart consumerPart = manager.WebParts.Cast<Microsoft.SharePoint.WebPartPages.WebPart>().Where(w => w.Title == consumerWebPartTitle).FirstOrDefault();
@@ -196,6 +198,12 @@ namespace DALTEDOR.Typical.BL
             ConsumerConnectionPoint connectionPoint2 = manager.GetConsumerConnectionPoints(consumerPart)[consumeName];
 
             manager.SPConnectWebParts(providerPart, connectionPoint, consumerPart, connectionPoint2, transformer);
+            }
+            finally
+            {
+                manager.Web.Dispose();
+                manager.Dispose();
+            }
         }
 
         /// <summary>
