@@ -14,11 +14,13 @@ namespace DALTEDOR.Typical.BL
                 internalDocument.Name );
             try
             {
-                SPWeb web = site.RootWeb.Webs["DocumentsStore"];
+                using (SPWeb web = site.RootWeb.Webs["DocumentsStore"])
+                {
                 SPList documentStore = web.GetList( SPUtility.ConcatUrls( web.Url, "DocumentStore" ) );
                 string[] subFolderNames = GetSubfoldersFromPath( internalDocument );
                 SPFolder documentFolder = EnsureSubFolders( subFolderNames, documentStore, web, internalDocument.Web.Title );
                 documentFolder.Files.Add( internalDocument.Name, internalDocument.OpenBinary(), overwrite: true );
+                }
             }
             catch (Exception e)
             {
@@ -55,7 +57,8 @@ namespace DALTEDOR.Typical.BL
         public void DeleteInternalDocument( SPFile internalDocument, SPSite site )
         {
             PortalLog.LogString( "DALTEDOR.Typical Удаляем внутренний документа '{0}' из хранилища", internalDocument.Name );
-            SPWeb web = site.RootWeb.Webs["DocumentsStore"];
+            using (SPWeb web = site.RootWeb.Webs["DocumentsStore"])
+            {
             SPList documentStore = web.GetList( SPUtility.ConcatUrls( web.Url, "DocumentStore" ) );
             string[] subFolderNames = GetSubfoldersFromPath( internalDocument );
             string pathToInternalDocument = SPUtility.ConcatUrls( documentStore.RootFolder.Url, internalDocument.Web.Title );
@@ -69,6 +72,7 @@ namespace DALTEDOR.Typical.BL
             }
             else
                 PortalLog.LogString( "DALTEDOR.Typical Файл '{0}' не существует в хранилище", pathToInternalDocument );
+            }
         }
 
         private void DeleteSubFoldersIfEmpty( SPFolder folder, SPList documentStore )
