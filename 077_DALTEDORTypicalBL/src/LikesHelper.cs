@@ -57,7 +57,7 @@ namespace DALTEDOR.Typical.BL
                 if (itemIsAdded)
                     likesEntity = new LikesLikesEntity();
 
-                FillEntity(rootWeb, list, likesEntity, itemID, userID);
+                FillEntity(web, list, likesEntity, itemID, userID);
 
                 SaveChanges(userWeb, likesRepository, likesEntity, itemIsAdded);
 
@@ -185,8 +185,8 @@ namespace DALTEDOR.Typical.BL
             }
 
             idx = pageUrl.LastIndexOf('/');
-            tempResult = pageUrl.Substring(0, pageUrl.Length - idx);
-            return tempResult.Substring(0, tempResult.Length - tempResult.LastIndexOf("/"));
+            tempResult = pageUrl.Substring(0, idx);
+            return tempResult.Substring(0, tempResult.LastIndexOf("/"));
         }
 
         protected string ExtractListWebRelativeUrl(string pageUrl)
@@ -198,7 +198,7 @@ namespace DALTEDOR.Typical.BL
             if (pageUrl.Contains(URL_SEPARATORS.Lists))
             {
                 tempResult = pageUrl.Split(new[] { URL_SEPARATORS.Lists }, System.StringSplitOptions.RemoveEmptyEntries)[1];
-                return URL_SEPARATORS.Lists + tempResult.Substring(0, tempResult.IndexOf("/"));
+                return URL_SEPARATORS.Lists + (tempResult.Contains("/") ? tempResult.Substring(0, tempResult.IndexOf("/")) : tempResult);
             }
 
             int idx = 0;
