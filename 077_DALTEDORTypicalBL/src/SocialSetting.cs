@@ -144,7 +144,7 @@ namespace DALTEDOR.Typical.BL
         protected void DeleteControlFromRibbon(SPList list, String id)
         {
             var button =
-                 list.UserCustomActions.FirstOrDefault(c => c.CommandUIExtension.Contains(id));
+                 list.UserCustomActions.FirstOrDefault(c => c.CommandUIExtension != null && c.CommandUIExtension.Contains(id));
 
             if (button == null)
             {
