@@ -21,7 +21,8 @@ namespace DALTEDOR.Typical.Repository
                         SortOrder = SortOrder.Desc
                     });
 
-            return ListItemAccessor.GetEntities(query, web).FirstOrDefault().ListItem.Folder;
+            var entity = ListItemAccessor.GetEntities(query, web).FirstOrDefault();
+            return entity == null ? null : entity.ListItem.Folder;
         }
 
         /// <summary>
@@ -41,7 +42,8 @@ namespace DALTEDOR.Typical.Repository
 
             query.Where = new Filter(FilterType.Neq, "Title", newFolderTitle, FilterValueType.Text);
 
-            return ListItemAccessor.GetEntities(query, web).FirstOrDefault().ListItem.Folder;
+            var entity = ListItemAccessor.GetEntities(query, web).FirstOrDefault();
+            return entity == null ? null : entity.ListItem.Folder;
         }
 
         /// <summary>
