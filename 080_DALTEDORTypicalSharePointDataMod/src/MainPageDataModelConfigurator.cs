@@ -240,7 +240,7 @@ namespace DALTEDOR.Typical.SharePointDataModel
                     ViewInternalName = "ForMainPage",
                     DisplayName = "Рекомендуем",
                     IsDefault = true,
-                    FieldsInternalNames = new String[] { "URL-адрес", "ImageUrl" },
+                    FieldsInternalNames = new String[] { "URL", "ImageUrl" },
                     ViewQuery = SortByModifiedDate()
                 })
                 .Do(new AddViewToList()
@@ -276,7 +276,7 @@ namespace DALTEDOR.Typical.SharePointDataModel
                     ViewInternalName = "ForMainPage",
                     DisplayName = "Опросы",
                     IsDefault = true,
-                    FieldsInternalNames = new String[] { "URL-адрес" },
+                    FieldsInternalNames = new String[] { "URL" },
                     ViewQuery = SortByCreatedDate()
                 })
                 .Do(new AddViewToList()
