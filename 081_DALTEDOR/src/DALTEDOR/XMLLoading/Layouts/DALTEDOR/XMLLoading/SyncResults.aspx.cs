@@ -59,7 +59,7 @@ namespace DALTEDOR.XMLLoading.Layouts.DALTEDOR.XMLLoading
                         logger.OnLogErrorMessage += OnLogErrorMessage;
                         if (setting.Load_File_From_Library)
                             dataReader = new SPLibraryFileReader (Web, setting);
-                        else if (setting.FilePath.StartsWith("http://"))
+                        else if (setting.FilePath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || setting.FilePath.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                             dataReader = new WebReader (setting);
                         else
                             dataReader = new FileReader (setting);
@@ -122,7 +122,7 @@ namespace DALTEDOR.XMLLoading.Layouts.DALTEDOR.XMLLoading
             TableRow tableRow = new TableRow();
 
             AddCellToRow(tableRow, message, color);
-            AddCellToRow(tableRow, DateTime.Now.ToString("dd.MM.yyyy hh:mm:ss"), color);
+            AddCellToRow(tableRow, DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), color);
 
             SyncResultsTable.Rows.Add(tableRow);
         }
@@ -130,7 +130,7 @@ namespace DALTEDOR.XMLLoading.Layouts.DALTEDOR.XMLLoading
         private void AddCellToRow(TableRow row, string message, Color color)
         {
             Label label = new Label();
-            label.Text = message;
+            label.Text = HttpUtility.HtmlEncode(message);
 
             TableCell cell = new TableCell();
             cell.ForeColor = color;
