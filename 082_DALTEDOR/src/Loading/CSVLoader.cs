@@ -89,7 +89,7 @@ namespace DALTEDOR.Loading
         private DataTable ReadData(StreamReader reader, FieldInfoCollection fieldInfoCollection)
         {
             DataTable dataTable = new DataTable();
-            string[] columns = reader.ReadLine().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] columns = reader.ReadLine().Split(new[] { ';' }, StringSplitOptions.None);
 
             string[] columnNames = fieldInfoCollection.Names;
             bool CheckColumnMapping = ValidateColumnMapping(columns, columnNames);
