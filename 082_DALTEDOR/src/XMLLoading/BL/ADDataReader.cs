@@ -25,30 +25,34 @@ namespace DALTEDOR.XMLLoading.BL
             DataTable dataTable = new DataTable();
             AddColumnsToTable(dataTable, setting.FieldInfoCollection);
 
-            DirectoryEntry entry = new DirectoryEntry(DomainPath);
-            DirectorySearcher Searcher = new DirectorySearcher(entry);
-            Searcher.Filter = setting.Selector;
-            foreach (FieldInfo field in setting.FieldInfoCollection.All)
-                Searcher.PropertiesToLoad.Add(field.Selector);
-
-            SearchResultCollection results = Searcher.FindAll();
-
-            if (results != null)
+            using (DirectoryEntry entry = new DirectoryEntry(DomainPath))
+            using (DirectorySearcher Searcher = new DirectorySearcher(entry))
             {
-                for (int counter = 0; counter < results.Count; counter++)
-                {
-                    DataRow row = dataTable.NewRow();
+                Searcher.Filter = setting.Selector;
+                Searcher.PageSize = 1000;
+                foreach (FieldInfo field in setting.FieldInfoCollection.All)
+                    Searcher.PropertiesToLoad.Add(field.Selector);
 
-                    SearchResult result = results[counter];
-                    foreach (FieldInfo field in setting.FieldInfoCollection.All)
+                using (SearchResultCollection results = Searcher.FindAll())
+                {
+                    if (results != null)
                     {
-                        if (result.Properties.Contains(field.Selector))
+                        for (int counter = 0; counter < results.Count; counter++)
                         {
-                            string value = ExtractProperyValue(result, field);
-                            row[field.Name] = value;
+                            DataRow row = dataTable.NewRow();
+
+                            SearchResult result = results[counter];
+                            foreach (FieldInfo field in setting.FieldInfoCollection.All)
+                            {
+                                if (result.Properties.Contains(field.Selector))
+                                {
+                                    string value = ExtractProperyValue(result, field);
+                                    row[field.Name] = value;
+                                }
+                            }
+                            dataTable.Rows.Add(row);
                         }
                     }
-                    dataTable.Rows.Add(row);
                 }
             }
 
