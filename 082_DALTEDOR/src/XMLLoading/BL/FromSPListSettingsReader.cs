@@ -10,6 +10,7 @@ namespace DALTEDOR.XMLLoading.BL
 {
     public class FromSPListSettingsReader : ISettingsReader
     {
+        private SPSite site;
         private SPWeb web;
 
         private string listInternalName;
@@ -23,10 +24,8 @@ namespace DALTEDOR.XMLLoading.BL
 
             var uri = new Uri(webUrl);
 
-            using (var site = new SPSite(uri.AbsoluteUri))
-            {
-                this.web = site.OpenWeb(uri.AbsolutePath);
-            }
+            this.site = new SPSite(uri.AbsoluteUri);
+            this.web = this.site.OpenWeb(uri.AbsolutePath);
 
             InitializeLists(listInternalName);
         }
@@ -123,6 +122,8 @@ namespace DALTEDOR.XMLLoading.BL
         {
             if (web != null)
                 web.Dispose();
+            if (site != null)
+                site.Dispose();
         }
     }
 }
