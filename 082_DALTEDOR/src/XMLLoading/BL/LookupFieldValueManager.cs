@@ -30,7 +30,7 @@ namespace DALTEDOR.XMLLoading.BL
             if (!String.IsNullOrWhiteSpace(value))
             {
                 var lookupItem = lookupList.Items.Cast<SPListItem>()
-                     .FirstOrDefault(searchItem => searchItem[field.LookupField].ToString() == value);
+                     .FirstOrDefault(searchItem => Convert.ToString(searchItem[field.LookupField]) == value);
 
                 SPFieldLookupValue lookupValue = null;
                 if (lookupItem != null)
