@@ -60,6 +60,9 @@ namespace DALTEDOR.XMLLoading.BL
             Dictionary<FieldInfo, IFieldManager> fieldInfoToFieldManagerDict =
                 CreateFieldManagers(site, web, list, fieldsInfo);
 
+            try
+            {
+
             Dictionary<CompositeKey, SPListItem> itemKeyToListItemDict =
                 filteredItems.ToDictionary(
                     item => new CompositeKey(GetKeyValuesFromSPListItem(item, keyFields, fieldInfoToFieldManagerDict)));
@@ -137,11 +140,16 @@ namespace DALTEDOR.XMLLoading.BL
 
             if (log != null)
                 log.Info("Синхронизация прошла успешно!", "Синхронизация списков");
+            }
+            finally
+            {
+            web.AllowUnsafeUpdates = false;
 
             foreach (IFieldManager fieldManager in fieldInfoToFieldManagerDict.Values)
             {
                 if (fieldManager is IDisposable)
                     (fieldManager as IDisposable).Dispose();
+            }
             }
         }
 
@@ -252,7 +260,7 @@ namespace DALTEDOR.XMLLoading.BL
         {
             foreach (FieldInfo fieldInfo in filterFieldsToFilterValuesDict.Keys)
             {
-                if (!filterFieldsToFilterValuesDict[fieldInfo].Contains(item[fieldInfo.Name].ToString()))
+                if (!filterFieldsToFilterValuesDict[fieldInfo].Contains(item[fieldInfo.Name]?.ToString()))
                     return false;
             }
             return true;
