@@ -28,7 +28,12 @@ namespace DALTEDOR.XMLLoading.BL
 
         public string Get(SPListItem item)
         {
-            SPFieldUserValue fieldValue = (SPFieldUserValue)field.GetFieldValue(item[field.Id].ToString());
+            object rawValue = item[field.Id];
+            if (rawValue == null)
+            {
+                return String.Empty;
+            }
+            SPFieldUserValue fieldValue = (SPFieldUserValue)field.GetFieldValue(rawValue.ToString());
             return fieldValue.User.LoginName.ToLower();
         }
     }
