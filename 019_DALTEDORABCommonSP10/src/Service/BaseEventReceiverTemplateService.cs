@@ -65,7 +65,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
                         string key = "{ITEM:" + column.InternalName.ToUpper() + "}";                        
                         string value = GetFieldValue(properties, column);
 
-                        SubstitutionDictionary.Add(key, value);
+                        SubstitutionDictionary.Add(key, SPHttpUtility.HtmlEncode(value));
                     }
                 }
                 catch
