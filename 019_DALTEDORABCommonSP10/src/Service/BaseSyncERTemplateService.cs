@@ -41,7 +41,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
                         String stringBeforeConvert = properties.ListItem[field.InternalName].ToString();
                         String value = ConvertSubstitutionValue(field, stringBeforeConvert);
                        
-                        SubstitutionDictionary.Add(key, value);
+                        SubstitutionDictionary.Add(key, SPHttpUtility.HtmlEncode(value));
                         
                     }
                     else
