@@ -85,7 +85,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
             {
                 currentValue = properties.AfterProperties[field.InternalName].ToString();
             }
-            else if (properties.ListItem[field.InternalName] != null)
+            else if (properties.ListItem != null && properties.ListItem[field.InternalName] != null)
             {
                 currentValue = properties.ListItem[field.InternalName].ToString();
             }
