@@ -36,7 +36,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
                 if (field != null && !field.Hidden && field.CanBeDisplayedInEditForm)
                 {
                     String key = "{ITEM:" + field.InternalName.ToUpper() + ":OLD}";
-                    if (properties.ListItem[field.InternalName] != null && properties.EventType != SPEventReceiverType.ItemAdded)
+                    if (properties.ListItem != null && properties.ListItem[field.InternalName] != null && properties.EventType != SPEventReceiverType.ItemAdded)
                     {
                         String stringBeforeConvert = properties.ListItem[field.InternalName].ToString();
                         String value = ConvertSubstitutionValue(field, stringBeforeConvert);
