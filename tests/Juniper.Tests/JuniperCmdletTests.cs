@@ -1,6 +1,10 @@
 using System.Collections.ObjectModel;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Xml.Linq;
 using JunosSwitch;
 using RenteVik.Dcm.Juniper.Connection;
 using RenteVik.Dcm.Juniper.Protocol;
@@ -66,6 +70,42 @@ public class JuniperCmdletTests : IDisposable
 
         var table = RunOne<EthernetSwitchingTableInformation>("Get-EthernetSwitchingTableInfo", ("mode", "brief")).EthernetSwitchingTable;
         Assert.Equal("guest", table.Entries.Single(e => e.MacAddress == "00:1a:2b:3c:4d:01").MacVLan);
+    }
+
+    [Fact]
+    public void A_Cyrillic_commit_comment_reaches_the_device_intact()
+    {
+        // A relay in front of the stand-in keeps what the library sends; the switch answers in ASCII, so its reply can't show it.
+        var relay = new TcpListener(IPAddress.Loopback, 0);
+        relay.Start();
+        var sent = new MemoryStream();
+        var session = Task.Run(() =>
+        {
+            using var client = relay.AcceptTcpClient();
+            using var device = new TcpClient("127.0.0.1", _port);
+            var down = device.GetStream().CopyToAsync(client.GetStream());
+            var buffer = new byte[4096];
+            for (int n; (n = client.GetStream().Read(buffer)) > 0;)
+            {
+                sent.Write(buffer, 0, n);
+                device.GetStream().Write(buffer, 0, n);
+            }
+        });
+        const string comment = "Изменение настроек VLAN (на ID=30) на интерфейсе ge-0/0/1";
+        using (var conn = new JRpcConnection("127.0.0.1", ((IPEndPoint)relay.LocalEndpoint).Port))
+        {
+            var proxy = new JuniperRpcProxy(conn);
+            proxy.RequestLogin("lab", "lab123");
+            proxy.LockConfiguration();
+            proxy.CommitConfiguration(comment, false);
+            proxy.UnlockConfiguration();
+            proxy.EndSession();
+        }
+        session.Wait();
+        relay.Stop();
+
+        var rpcs = XDocument.Parse(Encoding.ASCII.GetString(sent.ToArray())).Root!.Elements("rpc");
+        Assert.Equal(comment, (string?)rpcs.Elements("commit-configuration").Single().Element("log"));
     }
 
     [Fact]
