@@ -67,5 +67,23 @@ namespace DALTEDOR.Core.Tests
             Assert.Equal(new[] { "2", "1", "5" }, new[] { Text(3, 2), Text(4, 2), Text(6, 2) });
             Assert.Equal(new[] { "C4*2", "C5*2", "C7*2" }, new[] { 3, 4, 6 }.Select(r => sheet.GetRow(r).GetCell(3).CellFormula));
         }
+
+        [Fact]
+        public void GenerateReport_splits_a_long_first_word_without_a_blank_row()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Dept");
+            table.Columns.Add("Name");
+            table.Columns.Add("Amount");
+            table.Rows.Add("Sales", "Alexander Smith", "5");
+
+            var generator = new ReportGenerator { SplitLongTextCells = true, MaxSplitLength = 5 };
+            generator.ReportParameters.Add(new ReportParameter { Name = "Title", Value = "Staff" });
+            var output = new MemoryStream();
+            generator.GenerateReport(new MemoryStream(CreateTemplate()), output, table);
+
+            var sheet = new HSSFWorkbook(new MemoryStream(output.ToArray())).GetSheetAt(0);
+            Assert.Equal(new[] { "Alexander", "Smith" }, new[] { 3, 4 }.Select(r => sheet.GetRow(r).GetCell(1).StringCellValue.Trim()));
+        }
     }
 }
