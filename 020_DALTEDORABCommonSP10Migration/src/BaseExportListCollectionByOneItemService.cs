@@ -98,10 +98,11 @@ namespace DALTEDOR.AB.Common.SP10.Migration
             CheckHelper.CheckNull(settings, "settings");
 
             // starting the export process
-            SPExport export = new SPExport(settings);
-
-            Console.WriteLine("Please wait ...");
-            export.Run();
+            using (SPExport export = new SPExport(settings))
+            {
+                Console.WriteLine("Please wait ...");
+                export.Run();
+            }
         }
 
         public BaseProcessAllWebFolderRecursivelyService ProcessAllWebFolderRecursivelyService
