@@ -19,7 +19,7 @@ namespace DALTEDOR.AB.Common.SP10.Migration
             Guid rootWebId = new Guid();
 
             using (SPSite site = new SPSite(sourceWebUrl))
-            using (SPWeb web = site.RootWeb)
+            using (SPWeb web = site.OpenWeb())
             {
                 rootWebId = web.ID;
 
