@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using DALTEDOR.AB.Common.Entity;
 using DALTEDOR.AB.Common.Service;
 using DALTEDOR.AB.Common.SP10.Migration;
 using DALTEDOR.AB.Common.SP10.Migration.Service.Impl;
@@ -96,6 +98,19 @@ namespace DALTEDOR.AB.Common.Tests
         }
 
         [Fact]
+        public void ListInventoryIsSavedForAListWithoutUrl()
+        {
+            var path = Path.Combine(folder, "inventory.xml");
+            var id = Guid.NewGuid().ToString();
+
+            new BaseListInfoToXmlService().Process(new List<ListInfo> { new ListInfo { title = "Заявки", id = id, itemCount = "2" } }, path);
+
+            var info = Assert.Single(XDocument.Load(path).Root.Elements("listInfo"));
+            Assert.Equal("Заявки", info.Value);
+            Assert.Equal(id, (string)info.Attribute("id"));
+        }
+
+        [Fact]
         public void ListClearDeletesEveryItemOfTheInventoryLists()
         {
             using (var site = CreateSite())
@@ -161,5 +176,6 @@ namespace DALTEDOR.AB.Common.Tests
                 Assert.Equal(new[] { "SPFile", "SPListItem" }, manifest.Select(e => (string)e.Attribute("ObjectType")));
             }
         }
+
     }
 }
