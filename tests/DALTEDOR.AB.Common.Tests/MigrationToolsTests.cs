@@ -177,5 +177,55 @@ namespace DALTEDOR.AB.Common.Tests
             }
         }
 
+        [Fact]
+        public void MetadataClearFindsThePackagesUnderARelativeRootFolder()
+        {
+            using (var site = CreateSite())
+            using (var web = site.OpenWeb())
+            {
+                var documents = AddList(web, "Документы", SPListTemplateType.DocumentLibrary);
+                documents.RootFolder.Files.Add("Договор.docx", Encoding.UTF8.GetBytes("договор"));
+                var export = Path.Combine(folder, "export");
+                new BaseExportListCollectionService().Process(site.Url, export, WriteInventory(documents));
+
+                var current = Environment.CurrentDirectory;
+                Environment.CurrentDirectory = folder;
+                try
+                {
+                    new BaseExportManifestMetadataClearService().Process("export");
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = current;
+                }
+
+                var package = Directory.GetDirectories(export).Single();
+                Assert.Equal(new[] { "SPFile", "SPListItem" }, XDocument.Load(Path.Combine(package, "Manifest.xml")).Root.Elements().Select(e => (string)e.Attribute("ObjectType")));
+                var schema = XDocument.Load(Path.Combine(package, "SystemData.xml")).Root.Descendants().Single(e => e.Name.LocalName == "SchemaVersion");
+                Assert.Equal("14.0.0.0", (string)schema.Attribute("Version"));
+            }
+        }
+
+        [Fact]
+        public void MetadataClearSetsTheSchemaVersionWhereAnAttributeIsMissing()
+        {
+            using (var site = CreateSite())
+            using (var web = site.OpenWeb())
+            {
+                var requests = AddList(web, "Заявки", SPListTemplateType.GenericList, "Первая");
+                var export = Path.Combine(folder, "export");
+                new BaseExportListCollectionService().Process(site.Url, export, WriteInventory(requests));
+                var systemDataPath = Path.Combine(Directory.GetDirectories(export).Single(), "SystemData.xml");
+                var systemData = XDocument.Load(systemDataPath);
+                systemData.Root.Descendants().Single(e => e.Name.LocalName == "SchemaVersion").Attribute("DatabaseVersion").Remove();
+                systemData.Save(systemDataPath);
+
+                new BaseExportManifestMetadataClearService().Process(export);
+
+                var schema = XDocument.Load(systemDataPath).Root.Descendants().Single(e => e.Name.LocalName == "SchemaVersion");
+                Assert.Equal(new[] { "14.0.0.0", "14.0.4762.1000", "1430072" },
+                    new[] { "Version", "Build", "DatabaseVersion" }.Select(a => (string)schema.Attribute(a)));
+            }
+        }
     }
 }
