@@ -1,7 +1,9 @@
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using Daltedor.Core.Fiscalization;
+using Daltedor.Core.Journal;
 using Daltedor.Core.Pos;
 using Daltedor.Core.Reports;
 using Daltedor.Core.Storage;
@@ -51,6 +53,39 @@ public sealed class FiscalizationTests : CoreTest
         Assert.Equal("2800", error.Code.ToCode());
         Assert.Equal(0, Get<IInvoiceRecordStore>().Count());
         Assert.Equal(0, Get<IPendingSignStore>().CountAll());
+    }
+
+    [Fact]
+    public void A_refund_whose_referent_number_is_only_blanks_is_refused()
+    {
+        var ex = Assert.Throws<InvoiceValidationException>(() => Sign(Invoice(10m, DaltedorTransactionType.Refund, "   ")));
+
+        Assert.Contains(new ValidationError("referentDocumentNumber", ValidationCode.FieldRequired), ex.Errors);
+        Assert.Equal(0, Get<IInvoiceRecordStore>().Count());
+    }
+
+    [Fact]
+    public void A_payment_list_of_plain_numbers_is_reported_per_index()
+    {
+        var request = JsonSerializer.Deserialize<InvoiceRequestStringV3>(
+            """{"invoiceType":"Normal","transactionType":"Sale","payment":[1,"cash"],"items":[{"name":"Bread","quantity":1,"unitPrice":5,"labels":["A"],"totalAmount":5}]}""",
+            new JsonSerializerOptions(JsonSerializerDefaults.Web))!;
+
+        InvoiceRequestParserV3.Parse(request, out var errors);
+
+        Assert.Equal(
+            [new ValidationError("payment[0]", ValidationCode.FieldValueInvalid), new ValidationError("payment[1]", ValidationCode.FieldValueInvalid)],
+            errors);
+    }
+
+    [Fact]
+    public void A_journal_header_line_that_fills_all_40_columns_is_kept_whole()
+    {
+        var text = JournalGenerator.Create(new JournalModel { Tin = Cert.Tin, Address = "Bulevar kralja Aleksandra 73, lokal 12a, Beograd" });
+
+        var lines = text.ReplaceLineEndings("\n").Split('\n');
+        Assert.Contains("Bulevar kralja Aleksandra 73, lokal 12a,", lines);
+        Assert.Contains("Beograd", lines.Select(l => l.Trim()));
     }
 
     [Fact]
