@@ -37,7 +37,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             List<SPField> fields = new List<SPField>();
             if (IsRootWebField)
             {
-                using (SPWeb webSite = web.Site.RootWeb)
+                SPWeb webSite = web.Site.RootWeb;
                 {
                     fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(webSite, new[] { InternalName }));
 
@@ -64,7 +64,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             List<SPField> fields = new List<SPField>();
             if (IsRootWebField)
             {
-                using (SPWeb webSite = web.Site.RootWeb)
+                SPWeb webSite = web.Site.RootWeb;
                 {
                     fields.AddRange(this.SiteColumnServiceInst.GetSiteColumnsByNames(webSite, new[] { InternalName }));
                 }
