@@ -1,7 +1,7 @@
 /*
  * Replaces the text of an existing wiki page with the contents of a local HTML file, and puts the
  * earlier text back on rollback. Apply locates the page through GetWikiFile, stores its current
- * text in the shared context under WikiPageTextKey, reads the whole file, then writes it to the
+ * text in the shared context under WikiPageTextKey joined with the page url, reads the whole file, then writes it to the
  * page. Rollback locates the same page again and writes the stored text back, so it needs the
  * context that Apply filled.
  */
@@ -20,7 +20,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
     public class WriteHTMLFileContentOnWikiPage : IUpgardeElement
     {
         /// <summary>
-        /// Rollback can only restore what Apply stored under this exact key.
+        /// Joined with the page url, so the text of each page is saved under its own key in a given context.
         /// </summary>
         private const string WikiPageTextKey = "WikiPageText";
 
@@ -41,13 +41,11 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
         /// <param name="context">Context of execution of the data model, to share information between elements if needed</param>
         public void Apply(DataModel model, SPWeb web, IDictionary<string, object> context)
         {
-            // The old text is saved before the file is read or the page is written, and
-            // IDictionary.Add throws if the key is already present, so a second Apply with the
-            // same context fails before the page changes.
+            // The old text is saved before the file is read or the page is written.
             var file = GetWikiFile(web);
 
             //Get the content of the current wiki page and save it the context
-            context.Add(WikiPageTextKey, PageService.GetTextFromWikiPage(file));
+            context.Add(WikiPageTextKey + ":" + file.ServerRelativeUrl, PageService.GetTextFromWikiPage(file));
 
             //Get the html file data
             string htmlFileContent = "";
@@ -78,7 +76,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
             // Apply must have run with this same context, because the lookup throws when the saved
             // text is missing, before the page is touched.
-            PageService.WriteTextToWikiPage(web, file, (string)context[WikiPageTextKey]);
+            PageService.WriteTextToWikiPage(web, file, (string)context[WikiPageTextKey + ":" + file.ServerRelativeUrl]);
         }
 
         /// <summary>
