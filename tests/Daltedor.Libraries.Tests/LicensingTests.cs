@@ -99,6 +99,62 @@ public sealed class LicensingTests : IDisposable
         Assert.False(FreeEditionRules.IsLimited(DaltedorInvoiceType.Training, DaltedorTransactionType.Sale));
     }
 
+    [Fact]
+    public async Task The_seat_listing_of_an_unlimited_licence_keeps_its_seats()
+    {
+        var sls = new SlsClient(new HttpClient(new Answering(HttpStatusCode.OK,
+            "{\"seat_limit\":null,\"seats_in_use\":null,\"activations\":[" +
+            "{\"label\":\"Till 1\",\"device_fingerprint\":\"fp-1\"},{\"label\":\"Till 2\",\"device_fingerprint\":\"fp-2\"}]}"))
+        { BaseAddress = new Uri("https://sls.vendor.example/") });
+
+        var listing = await sls.ListActivationsAsync("PRO-KEY-1");
+
+        Assert.True(listing.Ok, listing.Error);
+        Assert.Equal(["fp-1", "fp-2"], listing.Seats.Select(s => s.DeviceFingerprint));
+        Assert.Equal(2, listing.SeatsInUse);
+    }
+
+    [Fact]
+    public async Task A_filed_turnover_row_with_a_year_in_quotes_is_dropped_and_the_others_kept()
+    {
+        var sls = new SlsClient(new HttpClient(new Answering(HttpStatusCode.OK,
+            "{\"entries\":[{\"tin\":\"123456789\",\"year\":\"2026\",\"total_net\":5}," +
+            "{\"tin\":\"123456789\",\"year\":2026,\"device_sales\":10,\"device_refunds\":1,\"total_net\":9}]}"))
+        { BaseAddress = new Uri("https://sls.vendor.example/") });
+
+        var filed = await sls.ReportTurnoverAsync(_fingerprint, "TILL-1", "1.0", null, [("123456789", 2026, 10m, 1m)]);
+
+        Assert.NotNull(filed);
+        var row = Assert.Single(filed);
+        Assert.Equal(2026, row.Year);
+        Assert.Equal(9m, row.TotalNet);
+    }
+
+    [Fact]
+    public async Task Sign_in_takes_the_callback_while_an_earlier_loopback_connection_stays_silent()
+    {
+        int Free() { var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0); l.Start(); var p = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop(); return p; }
+        int port = Free();
+        // The issuer's port is closed, so discovery falls back to the conventional paths at once.
+        var signIn = new DefyAccountSignIn(new OidcConfig($"http://127.0.0.1:{Free()}", "xpos-esdc", [port])) { Timeout = TimeSpan.FromSeconds(15) };
+        var result = signIn.SignInAsync();
+
+        using var silent = new System.Net.Sockets.TcpClient();
+        for (var i = 0; ; i++)
+        {
+            try { await silent.ConnectAsync(IPAddress.Loopback, port); break; }
+            catch (System.Net.Sockets.SocketException) when (i < 50) { await Task.Delay(100); }
+        }
+        await Task.Delay(500);
+        using var callback = new System.Net.Sockets.TcpClient();
+        await callback.ConnectAsync(IPAddress.Loopback, port);
+        await callback.GetStream().WriteAsync(Encoding.ASCII.GetBytes("GET /callback?error=access_denied HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n"));
+
+        var signedIn = await result;
+        Assert.False(signedIn.Ok);
+        Assert.Equal("Sign-in was declined.", signedIn.Error);
+    }
+
     /// <summary>A well-formed Pro token for this device, signed with a key that is not the built-in one.</summary>
     private static string ForeignProToken(string device)
     {
