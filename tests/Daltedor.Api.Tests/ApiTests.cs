@@ -252,3 +252,17 @@ public sealed class ApiTests(ApiHost host) : IClassFixture<ApiHost>
         Assert.Contains("Wrong PIN entered for card " + ApiHost.Uid, DiagnosticsLogFilter.WarningsAndErrors(new StreamReader(stream).ReadToEnd()));
     }
 }
+
+/// <summary>The listen address the service binds, resolved from its options.</summary>
+public sealed class ListenTests
+{
+    [Fact]
+    public void An_ipv6_interface_address_gives_a_url_the_server_can_bind()
+    {
+        var binding = EsdcListener.Resolve(new Daltedor.Configuration.ListenOptions { AllowNetworkAccess = true, NetworkInterface = "::1", Port = 18890 });
+
+        Assert.True(Uri.TryCreate(binding.Url, UriKind.Absolute, out var url), binding.Url);
+        Assert.Equal("[::1]", url.Host);
+        Assert.Equal(binding.Port, url.Port);
+    }
+}
