@@ -117,6 +117,118 @@ namespace DALTEDOR.SharePoint.Interoperation.Tests
         }
 
         [Fact]
+        public void WorkflowServiceReportsAnAttachedWorkflowAsExisting()
+        {
+            var features = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TEMPLATE", "FEATURES", "InteroperationTests");
+            Directory.CreateDirectory(features);
+            File.WriteAllText(Path.Combine(features, "Elements.xml"),
+                "<Elements xmlns=\"http://schemas.microsoft.com/sharepoint/\"><Workflow Name=\"Согласование\" Id=\"7b1e2c3d-4f50-4a6b-8c7d-9e0f1a2b3c4d\" /></Elements>");
+            using (var site = CreateSite())
+            {
+                var web = site.RootWeb;
+                var lists = new ListService();
+                lists.CreateWithDisplayName(web, "Orders", "Заказы", SPListTemplateType.GenericList, false);
+                lists.CreateWithDisplayName(web, "Tasks", "Задачи", SPListTemplateType.Tasks, false);
+                lists.CreateWithDisplayName(web, "History", "История", SPListTemplateType.WorkflowHistory, false);
+                var workflows = new WorkflowService();
+
+                workflows.AddWorkflowToList(web, "Orders", "Tasks", "History", "Согласование", "Согласование заказа");
+
+                Assert.True(workflows.IsExists(web, "Orders", "Согласование заказа"));
+                Assert.False(workflows.IsExists(web, "Orders", "Согласование договора"));
+            }
+        }
+
+        [Fact]
+        public void FolderServiceEnsuresANestedFolderPath()
+        {
+            using (var site = CreateSite())
+            {
+                var web = site.RootWeb;
+                new ListService { IsLibrary = true }.CreateWithDisplayName(web, "Contracts", "Договоры", SPListTemplateType.DocumentLibrary, false);
+                var folders = new FolderService();
+
+                var folder = folders.EnsureFolder(web, "Contracts", "2026/Март");
+
+                Assert.Equal("Contracts/2026/Март", folder.Url);
+                Assert.Equal(folder.Url, folders.EnsureFolder(web, "Contracts", "2026/Март").Url);
+                Assert.Equal(new[] { "2026" }, folders.GetRootSubFolders(web, "Contracts").Where(n => n != "Forms").ToArray());
+            }
+        }
+
+        [Fact]
+        public void ListItemServiceDeleteRestoresUnsafeUpdates()
+        {
+            using (var site = CreateSite())
+            {
+                var web = site.RootWeb;
+                var lists = new ListService();
+                lists.CreateWithDisplayName(web, "Orders", "Заказы", SPListTemplateType.GenericList, false);
+                var orders = lists.GetByInternalName(web, "Orders");
+                var item = orders.AddItem();
+                item["Title"] = "Бумага";
+                item.Update();
+                web.AllowUnsafeUpdates = false;
+
+                new ListItemService().Delete(item);
+
+                Assert.Empty(orders.Items.Cast<SPListItem>());
+                Assert.False(web.AllowUnsafeUpdates);
+            }
+        }
+
+        [Fact]
+        public void ListReportDataKeepsTextWithAHashSign()
+        {
+            using (var site = CreateSite())
+            {
+                var web = site.RootWeb;
+                SPContext.Current = new SPContext { Web = web };
+                var lists = new ListService();
+                lists.CreateWithDisplayName(web, "Orders", "Заказы", SPListTemplateType.GenericList, false);
+                var orders = lists.GetByInternalName(web, "Orders");
+                var item = orders.AddItem();
+                item["Title"] = "Заказ #12";
+                item.Update();
+
+                var table = new ListReportDataService().GetData(web, orders)[0];
+
+                Assert.Equal("Заказ #12", table.Rows[0]["Title"]);
+            }
+        }
+
+        [Fact]
+        public void ListReportDataIsBuiltOutsideAWebRequest()
+        {
+            using (var site = CreateSite())
+            {
+                var web = site.RootWeb;
+                SPContext.Current = null;
+                var lists = new ListService();
+                lists.CreateWithDisplayName(web, "Orders", "Заказы", SPListTemplateType.GenericList, false);
+                var orders = lists.GetByInternalName(web, "Orders");
+                new ListFieldService().Create(web, orders, SPFieldType.DateTime, "Due", "Срок");
+                var item = orders.AddItem();
+                item["Title"] = "Бумага";
+                item["Due"] = new DateTime(2026, 3, 1);
+                item.Update();
+
+                var table = new ListReportDataService().GetData(web, orders)[0];
+
+                Assert.Equal(new DateTime(2026, 3, 1).ToShortDateString(), table.Rows[0]["Due"]);
+            }
+        }
+
+        [Fact]
+        public void ServiceFunctionReturningANullElementIsReportedAsSuccess()
+        {
+            var response = WebServiceResponseWrapper.RunServiceFunc("Поиск", () => new[] { "Бумага", null });
+
+            Assert.Contains("success", response);
+            Assert.DoesNotContain("error", response);
+        }
+
+        [Fact]
         public void ListReportServiceExportsTheListThroughTheTemplate()
         {
             using (var site = CreateSite())
