@@ -101,6 +101,42 @@ namespace DALTEDOR.SharePoint.Interoperation.Tests
         }
 
         [Fact]
+        public void ListFieldServiceRemovesTheOnlyScriptOfAField()
+        {
+            using (var site = CreateSite())
+            {
+                var web = site.RootWeb;
+                var lists = new ListService();
+                lists.CreateWithDisplayName(web, "Orders", "Заказы", SPListTemplateType.GenericList, false);
+                var orders = lists.GetByInternalName(web, "Orders");
+                var fields = new ListFieldService();
+                fields.Create(web, orders, SPFieldType.Text, "Code", "Код");
+                fields.SetJSLinkToField(web, orders, "Code", "~sitecollection/Style Library/code.js");
+
+                fields.DeleteJSLinkField(web, orders, "Code", "~sitecollection/Style Library/code.js");
+
+                Assert.True(string.IsNullOrEmpty(orders.Fields.GetFieldByInternalName("Code").JSLink));
+            }
+        }
+
+        [Fact]
+        public void ListFieldServiceCreatesACalculatedDateAndTimeField()
+        {
+            using (var site = CreateSite())
+            {
+                var web = site.RootWeb;
+                var lists = new ListService();
+                lists.CreateWithDisplayName(web, "Orders", "Заказы", SPListTemplateType.GenericList, false);
+                var orders = lists.GetByInternalName(web, "Orders");
+
+                new ListFieldService().CreateCalculate(web, orders, "Due", "Срок", "=Created+1", SPFieldType.DateTime, SPDateTimeFieldFormatType.DateTime);
+
+                var due = (SPFieldCalculated)orders.Fields.GetFieldByInternalName("Due");
+                Assert.Equal(SPDateTimeFieldFormatType.DateTime, due.DateFormat);
+            }
+        }
+
+        [Fact]
         public void EmailServiceDropsTheMailInTheMailFolder()
         {
             MailDrop.Folder = Path.Combine(Path.GetTempPath(), "sp-mail-" + Guid.NewGuid().ToString("N"));
