@@ -52,6 +52,18 @@ namespace DALTEDOR.DocumentStore.Tests
         }
 
         [Fact]
+        public void InternalDocumentsFeature_SetsTheScriptLinkOfTheLibrarysListView()
+        {
+            var web = Department(out _);
+
+            using (var manager = web.GetFile("InternalDocuments/Forms/AllItems.aspx").GetLimitedWebPartManager(System.Web.UI.WebControls.WebParts.PersonalizationScope.Shared))
+            {
+                var view = manager.WebParts.OfType<Microsoft.SharePoint.WebPartPages.XsltListViewWebPart>().Single(p => p.Title == "Внутренние документы");
+                Assert.False(string.IsNullOrEmpty(view.JSLink));
+            }
+        }
+
+        [Fact]
         public void PublicDocument_IsCopiedUnderTheDepartmentInTheStoreAndRemovedWhenUnpublished()
         {
             var web = Department(out var store);
