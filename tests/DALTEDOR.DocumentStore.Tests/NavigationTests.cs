@@ -50,6 +50,16 @@ namespace DALTEDOR.Navigation.Tests
         }
 
         [Fact]
+        public void ParentTitles_AreNullWhileTheQuickLaunchIsEmpty()
+        {
+            var web = WebWithQuickLaunch();
+            var repository = new NavigationRepositoryFactory().QuickLaunchModule.QuickLaunchRepository;
+
+            Assert.Null(repository.GetFirstParentTitle(web));
+            Assert.Null(repository.GetLastParentTitle(web));
+        }
+
+        [Fact]
         public void AddLinkToList_AddsItsLinkWhenTheUpgradeRuns()
         {
             var web = WebWithQuickLaunch();
