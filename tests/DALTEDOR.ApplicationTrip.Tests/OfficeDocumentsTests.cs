@@ -83,6 +83,21 @@ namespace DALTEDOR.OfficeDocuments.Tests
         }
 
         [Fact]
+        public void CardThatFailsItsTitling_LeavesItemEventsOnForTheNextCard()
+        {
+            var web = OfficeDocumentsWeb("Входящие");
+            var cards = web.Lists["Регистрационные карточки"];
+            var failed = cards.Items.Add("", SPFileSystemObjectType.File, null);
+            failed["ContentType"] = "Регистрационная карточка. Входящее";
+            failed["DocNumber"] = "ВХ-1"; // numbered by hand, without a registration date
+            Assert.ThrowsAny<Exception>(() => failed.Update());
+
+            var card = AddCard(web, "Регистрационная карточка. Входящее", ("FolderPath", "/Входящие"));
+
+            Assert.Equal(cards.RootFolder.Url + "/Входящие/" + card.ID + "_.000", cards.GetItemById(card.ID).Url);
+        }
+
+        [Fact]
         public void Folder_IsAddedToTheCardsThoughItHasNoNumber()
         {
             var web = OfficeDocumentsWeb();
