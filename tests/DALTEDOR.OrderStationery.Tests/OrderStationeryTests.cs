@@ -214,6 +214,45 @@ namespace DALTEDOR.OrderStationery.Tests
         }
 
         [Fact]
+        public void AcceptedView_ShowsOnlyTheAcceptedOrders()
+        {
+            var web = Install();
+            var orders = web.Lists["Заказы"];
+            var accepted = Add(orders, ("Status", "Принят")).ID;
+            Add(orders, ("Status", "Новый"));
+            Add(orders, ("Status", "Отклонен"));
+
+            var view = orders.Views.Cast<SPView>().Single(v => v.Title == "Принятые");
+
+            Assert.Equal(new[] { accepted }, orders.GetItems(new SPQuery { Query = view.Query }).Cast<SPListItem>().Select(i => i.ID));
+        }
+
+        /// <summary>The report page, its Page_Load raised as ASP.NET does.</summary>
+        private class ReportPage : StationeryReport
+        {
+            public void Load() => Page_Load(this, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void StationeryReport_ShowsTheErrorWhenTheOrderIdIsNotANumber()
+        {
+            Install();
+            var request = new Request("DALTEDOR.OrderStationery/StationeryReport.aspx", "orderId=abc");
+            HttpContext.Current = new HttpContext(request);
+
+            try
+            {
+                RequestPage(new ReportPage()).Load();
+            }
+            catch (System.Threading.ThreadAbortException)
+            {
+                System.Threading.Thread.ResetAbort(); // Response.End
+            }
+
+            Assert.Equal(500, HttpContext.Current.Response.StatusCode);
+        }
+
+        [Fact]
         public void StationeryReport_SendsTheOrderFormAndMarksTheOrdersDone()
         {
             var web = Install();
