@@ -120,6 +120,47 @@ namespace DALTEDOR.Phones.Tests
         }
 
         [Fact]
+        public void BirthdayWebPartGivesItsFlagToTheScriptAsABoolean()
+        {
+            var web = Install();
+
+            var html = Render(web, "welcome.aspx", "Дни рождения", part =>
+            {
+                ((DaltedorBirthday.DaltedorBirthday)part).isAlwaysShowBirthday = true;
+                part.Load += (sender, e) => part.DataBind(); // as a page that data-binds its controls
+            });
+
+            Assert.Contains("getBirthdayViewType = function () {\r\n        return true;", html);
+        }
+
+        [Fact]
+        public void BirthdayDayColumnHasItsOwnNameBesideTheBirthday()
+        {
+            var phones = Install().Lists["Адресная книга"];
+
+            Assert.Equal("День рождения", phones.Fields.GetFieldByInternalName("Birthday").Title);
+            Assert.Equal("День_рождения", phones.Fields.GetFieldByInternalName("BdDay").Title);
+        }
+
+        private static int[] InView(SPList list, string view) =>
+            list.GetItems(new SPQuery { Query = list.Views.Cast<SPView>().Single(v => v.Title == view).Query }).Cast<SPListItem>().Select(i => i.ID).ToArray();
+
+        [Fact]
+        public void LeaveViewsShowTheOngoingLeaveAsAbsentAndTheOngoingAndComingOnesAsNearest()
+        {
+            var web = Install();
+            var employee = Add(web.Lists["Адресная книга"], ("Title", "Иванов"));
+            var leaves = web.Lists["Отсутствующие сотрудники"];
+            var today = DateTime.Today;
+            var ongoing = Add(leaves, ("Employee", new SPFieldLookupValue(employee.ID, "Иванов")), ("EventDate", today.AddDays(-1)), ("EndDate", today.AddDays(1))).ID;
+            var coming = Add(leaves, ("Employee", new SPFieldLookupValue(employee.ID, "Иванов")), ("EventDate", today.AddDays(7)), ("EndDate", today.AddDays(10))).ID;
+            Add(leaves, ("Employee", new SPFieldLookupValue(employee.ID, "Иванов")), ("EventDate", today.AddDays(-10)), ("EndDate", today.AddDays(-5)));
+
+            Assert.Equal(new[] { ongoing }, InView(leaves, "Сейчас отсутствуют"));
+            Assert.Equal(new[] { ongoing, coming }, InView(leaves, "Ближайшее время"));
+        }
+
+        [Fact]
         public void AddingAnEmployeeSetsTheBirthdaySortFields()
         {
             var phones = Install().Lists["Адресная книга"];
