@@ -120,6 +120,17 @@ namespace DALTEDOR.Phones.Tests
         }
 
         [Fact]
+        public void DepartmentTreeOfASiteWithoutTheDepartmentsListShowsNoErrorText()
+        {
+            var url = "http://p" + Guid.NewGuid().ToString("N") + ".test";
+            var web = SPWebApplication.Lookup(new Uri(url)).Sites.Add(url, "Портал", "", 1049, "STS#0", Owner, "Владелец", "owner@contoso.test").RootWeb;
+
+            var tree = new DALTEDOR.Phones.BL.Service.DepartmentTreeDataService().Get(web, false);
+
+            Assert.DoesNotContain("Exception", tree);
+        }
+
+        [Fact]
         public void BirthdayWebPartGivesItsFlagToTheScriptAsABoolean()
         {
             var web = Install();
