@@ -114,10 +114,29 @@ namespace Daltedor.TaskExecution.Tests
             Assert.Equal(new[] { User(web, "ivanov").ID, User(web, "petrov").ID },
                 items.Select(i => new SPFieldUserValueCollection(web, i["AssignedTo"].ToString()).Single().LookupId));
             Assert.Equal(new[] { items[0].ID + ";", items[1].ID + ";" }, items.Select(i => (string)i["TaskChainIds"]));
-            // the first task's assignees change from both to one as it is split: its assignee is also mailed for that
-            var mail = Mail(web, 3);
+            // the first task keeps one of its assignees as it is split: no mail of a changed assignee follows
+            Thread.Sleep(1000);
+            var mail = Mail(web, 2);
+            Assert.Equal(2, mail.Length);
             Assert.Contains(mail, m => m.Contains("to: ivanov@contoso.test") && m.Contains("Вам назначена задача «Отчёт за квартал»") && m.Contains("DispForm.aspx?ID=" + items[0].ID));
             Assert.Contains(mail, m => m.Contains("to: petrov@contoso.test") && m.Contains("Вам назначена задача «Отчёт за квартал»") && m.Contains("DispForm.aspx?ID=" + items[1].ID));
+        }
+
+        [Fact]
+        public void AStatusChangeByAnotherUserOfATaskWithoutAssigneeIsMailedToTheAuthor()
+        {
+            var web = InstalledSite();
+            var item = web.Lists["Поручения"].AddItem();
+            item["Title"] = "Без исполнителя";
+            item["TaskCreated"] = DateTime.Today;
+            item.Update();
+
+            CurrentUser.Login = @"CONTOSO\petrov";
+            var task = web.Lists["Поручения"].GetItemById(item.ID);
+            task["Status"] = "В работе";
+            task.Update();
+
+            Assert.Contains(Mail(web, 1), m => m.Contains("to: owner@contoso.test") && m.Contains("Изменился статус задачи «Без исполнителя»"));
         }
 
         [Fact]
@@ -173,6 +192,22 @@ namespace Daltedor.TaskExecution.Tests
         }
 
         [Fact]
+        public void TheDailyJobListsAnOverdueTaskOnlyAsOverdue()
+        {
+            var web = InstalledSite();
+            new JobsReceiver().FeatureActivated(new SPFeatureReceiverProperties(web.Features.Add(new Guid("b7a4d2e9-0c3f-4e8a-8d15-6f2c9e0a4b02"))));
+            AddTask(web, "Просроченная", DateTime.Today.AddDays(-2), User(web, "ivanov"));
+            Mail(web, 1);
+            Directory.Delete(MailDrop.Folder, true);
+
+            web.Site.WebApplication.JobDefinitions.Cast<SPJobDefinition>().Single(j => j.Title == TaskStateCheckingJob.JobTitle).Execute(Guid.NewGuid());
+
+            var mail = Assert.Single(Mail(web, 1));
+            Assert.Contains("Просроченные задачи:", mail);
+            Assert.DoesNotContain("Задачи со сроком не позже чем через неделю", mail);
+        }
+
+        [Fact]
         public void TheServiceChecksTheGroupAndChangesStatusByTheRules()
         {
             var web = InstalledSite();
@@ -193,6 +228,21 @@ namespace Daltedor.TaskExecution.Tests
             Assert.Equal("В работе", accepted["Status"]);
             Assert.Contains("Принято", (string)accepted["ExecutionNote"]);
             Assert.Contains("Невозможно переназначить поручения из-за их статуса", service.ChangeTaskStatus(web.Url, "Redirect", new[] { task.ID.ToString() }, ""));
+        }
+
+        [Fact]
+        public void RedirectingTasksKeepsTheCommentOnThem()
+        {
+            var web = InstalledSite();
+            var task = AddTask(web, "Согласовать смету", DateTime.Today.AddDays(5), User(web, "ivanov"));
+            var status = web.Lists["Поручения"].GetItemById(task.ID)["Status"];
+            SPContext.Current = new SPContext { Web = web };
+
+            Assert.Contains("\"result\":\"OK\"", new TaskExecutionService().ChangeTaskStatus(web.Url, "Redirect", new[] { task.ID.ToString() }, "Передано в юридический отдел"));
+
+            var redirected = web.Lists["Поручения"].GetItemById(task.ID);
+            Assert.Contains("Передано в юридический отдел", (string)redirected["ExecutionNote"]);
+            Assert.Equal(status, redirected["Status"]);
         }
     }
 }
