@@ -115,6 +115,17 @@ namespace DALTEDOR.XMLLoading.Tests
         }
 
         [Fact]
+        public void CsvFile_WithATrailingSeparatorOnEachLine_IsRead()
+        {
+            var web = CreateWeb();
+            AddSetting(web, TempFile("\uFEFFPhone;Title;Department;\r\n101;Иванов;IT;\r\n", ".csv"), "csv", null);
+
+            Synchronize(web, new FileReader(Setting(web)));
+
+            Assert.Equal(new[] { "Иванов|101|IT" }, Rows(web));
+        }
+
+        [Fact]
         public void JsonFile_IsReadThroughTheSelector()
         {
             var web = CreateWeb();
@@ -179,6 +190,37 @@ namespace DALTEDOR.XMLLoading.Tests
             AddSetting(filtered, TempFile(Xml, ".xml"), "xml", "person", filterByDepartment: true);
             Synchronize(filtered, new FileReader(Setting(filtered)));
             Assert.Equal(new[] { "Иванов|101|IT", "Петров|202|IT", "Сидоров|300|HR" }, Rows(filtered));
+        }
+
+        [Fact]
+        public void AnItemWithAnEmptyFilterField_IsLeftOutsideTheFilter()
+        {
+            var web = CreateWeb();
+            AddEmployee(web, "Сидоров", "300", null);
+            AddSetting(web, TempFile(Xml, ".xml"), "xml", "person", filterByDepartment: true);
+
+            Synchronize(web, new FileReader(Setting(web)));
+
+            Assert.Equal(new[] { "Иванов|101|IT", "Петров|202|IT", "Сидоров|300|" }, Rows(web));
+        }
+
+        [Fact]
+        public void ALookupField_IsSetAlthoughAnItemOfTheLookupListIsEmpty()
+        {
+            var web = CreateWeb();
+            var departments = web.Lists[web.Lists.Add("Departments", "", SPListTemplateType.GenericList)];
+            departments.AddItem().Update();
+            var it = departments.AddItem();
+            it["Title"] = "IT";
+            it.Update();
+            Employees(web).Fields.Delete("Department");
+            Employees(web).Fields.AddLookup("Department", departments.ID, web.ID, false);
+            AddSetting(web, TempFile(Xml, ".xml"), "xml", "person");
+
+            Synchronize(web, new FileReader(Setting(web)));
+
+            Assert.Equal(new[] { "Иванов|IT", "Петров|IT" }, Employees(web).Items.Cast<SPListItem>()
+                .Select(i => i["Title"] + "|" + new SPFieldLookupValue(Convert.ToString(i["Department"])).LookupValue).OrderBy(r => r));
         }
 
         [Fact]
