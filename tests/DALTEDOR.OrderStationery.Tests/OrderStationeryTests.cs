@@ -282,5 +282,28 @@ namespace DALTEDOR.OrderStationery.Tests
             Assert.Equal(new[] { "Бумага А4", "P-4", "3", "", "Владелец", "Бухгалтерия", "500 листов" }, Enumerable.Range(0, 7).Select(i => row.GetCell(i).StringCellValue));
             Assert.Equal("Выполнен", web.Lists["Заказы"].GetItemById(orderId)["Status"]);
         }
+
+        [Fact]
+        public void StationeryReport_ShowsALineWithoutCatalogElementBlank()
+        {
+            var web = Install();
+            var orderId = Add(web.Lists["Заказы"], ("Status", "Принят")).ID;
+            Add(web.Lists["Элементы заказов"], ("StationeryOrder", new SPFieldLookupValue(orderId, orderId.ToString())), ("Number", 2));
+            var request = new Request("DALTEDOR.OrderStationery/StationeryReport.aspx", "orderId=" + orderId);
+            HttpContext.Current = new HttpContext(request);
+
+            try
+            {
+                RequestPage(new StationeryReport()).GenerateBlank(new[] { orderId });
+            }
+            catch (System.Threading.ThreadAbortException)
+            {
+                System.Threading.Thread.ResetAbort(); // Response.End
+            }
+
+            HttpContext.Current.Response.Flush();
+            var row = new HSSFWorkbook(new MemoryStream(request.Body.ToArray())).GetSheetAt(0).GetRow(2);
+            Assert.Equal(new[] { "", "", "2" }, Enumerable.Range(0, 3).Select(i => row.GetCell(i).StringCellValue));
+        }
     }
 }
