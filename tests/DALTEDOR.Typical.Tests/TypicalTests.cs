@@ -125,6 +125,47 @@ namespace DALTEDOR.Typical.Tests
         }
 
         [Fact]
+        public void LikesServiceRecordsTheWebOfTheLikedList()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                new Features.DALTEDOR.Typical.Likes.DALTEDORTypicalEventReceiver().FeatureActivated(Feature(root, "60b254bb-39cd-4435-96ac-ea83c9561168"));
+                var web = root.Webs.Add("press", "Пресс-центр", "", 1049, "STS#0", false, false);
+                var news = web.Lists[web.Lists.Add("News", "", SPListTemplateType.GenericList)];
+                var item = Add(news, ("Title", "Новость"));
+                SPContext.Current = new SPContext { Web = root };
+                var user = root.EnsureUser(@"CONTOSO\first").ID;
+
+                new LikesService().LikeItem(site.MakeFullUrl(news.DefaultDisplayFormUrl) + "?ID=" + item.ID, user, item.ID);
+
+                var like = new Repository.DALTEDORTypicalRepositoryFactory().LikesModule.LikesRepository.GetEntityByUserListItem(root, user, news.ID, item.ID);
+                Assert.Equal(web.ID, like.Web);
+                Assert.Equal("Пресс-центр", like.WebTitle);
+            }
+        }
+
+        [Fact]
+        public void LikesServiceTakesAPageInTheRootFolderOfALibrary()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                new Features.DALTEDOR.Typical.Likes.DALTEDORTypicalEventReceiver().FeatureActivated(Feature(root, "60b254bb-39cd-4435-96ac-ea83c9561168"));
+                var web = root.Webs.Add("press", "Пресс-центр", "", 1049, "STS#0", false, false);
+                var pages = web.Lists[web.Lists.Add("Pages", "", SPListTemplateType.DocumentLibrary)];
+                var item = pages.RootFolder.Files.Add("default.aspx", new byte[0], true).Item;
+                SPContext.Current = new SPContext { Web = root };
+                var user = root.EnsureUser(@"CONTOSO\first").ID;
+                var page = web.Url + "/Pages/default.aspx";
+
+                new LikesService().LikeItem(page, user, item.ID);
+
+                Assert.Equal("True", new LikesService().ItemIsLiked(page, user, item.ID));
+            }
+        }
+
+        [Fact]
         public void LikesSettingSwitchesLikesOnAndOffForAList()
         {
             using (var site = CreateSite())
