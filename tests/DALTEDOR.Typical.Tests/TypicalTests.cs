@@ -189,6 +189,27 @@ namespace DALTEDOR.Typical.Tests
         }
 
         [Fact]
+        public void LikesSettingTakesItsButtonAwayBesideAMenuItemOfTheList()
+        {
+            using (var site = CreateSite())
+            {
+                var root = site.RootWeb;
+                var news = root.Lists[root.Lists.Add("News", "", SPListTemplateType.GenericList)];
+                var menuItem = news.UserCustomActions.Add();
+                menuItem.Location = "EditControlBlock";
+                menuItem.Name = "PrintItem";
+                menuItem.Update();
+                var setting = new LikesSetting();
+                setting.EnableSetting(root, news.ID);
+
+                setting.DisableSetting(root, news.ID);
+
+                using (var web = site.OpenWeb(root.ID))
+                    Assert.Equal(new[] { "PrintItem" }, web.Lists[news.ID].UserCustomActions.Cast<SPUserCustomAction>().Select(a => a.Name));
+            }
+        }
+
+        [Fact]
         public void CommentsSettingSwitchesCommentsOnAndOffForAList()
         {
             using (var site = CreateSite())
