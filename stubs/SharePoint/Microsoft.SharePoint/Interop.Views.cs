@@ -130,7 +130,16 @@ namespace Microsoft.SharePoint
 
         public static readonly SPContentTypeId Empty = new SPContentTypeId("0x");
 
-        public SPContentTypeId Parent => new SPContentTypeId(id.Length <= 4 ? "0x" : id.EndsWith("00") || id.Length < 38 ? id.Substring(0, id.Length - 2) : id.Substring(0, id.Length - 34));
+        /// <summary>The id less its last part, read from the start: two hex digits, or "00" and a GUID's 32 (a GUID may end in "00" too).</summary>
+        public SPContentTypeId Parent
+        {
+            get
+            {
+                var last = 2;
+                for (var i = 2; i < id.Length; i += id.Substring(i, 2) == "00" ? 34 : 2) last = i;
+                return new SPContentTypeId(id.Substring(0, last));
+            }
+        }
 
         public bool IsChildOf(SPContentTypeId parent) => id.StartsWith(parent.id, StringComparison.OrdinalIgnoreCase);
 
