@@ -11,8 +11,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string Create(UserDefinition userDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.USER_ADMIN_SERVICE_URL, userDefinition.Server.IpAddress);
-            var userAdminSoapClient = new svcUserAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return Create(userDefinition, userAdminSoapClient);
+            using (var userAdminSoapClient = new svcUserAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return Create(userDefinition, userAdminSoapClient);
+            }
         }
 
         protected virtual string Create(UserDefinition userDefinition, svcUserAdminSoapClient UserAdminSoapClient)
@@ -27,8 +29,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string Delete(UserDefinition userDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.USER_ADMIN_SERVICE_URL, userDefinition.Server.IpAddress);
-            var userAdminSoapClient = new svcUserAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return Delete(userDefinition, userAdminSoapClient);
+            using (var userAdminSoapClient = new svcUserAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return Delete(userDefinition, userAdminSoapClient);
+            }
         }
 
         protected virtual string Delete(UserDefinition userDefinition, svcUserAdminSoapClient UserAdminSoapClient)
@@ -43,8 +47,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string Update(UserDefinition userDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.USER_ADMIN_SERVICE_URL, userDefinition.Server.IpAddress);
-            var userAdminSoapClient = new svcUserAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return Update(userDefinition, userAdminSoapClient);
+            using (var userAdminSoapClient = new svcUserAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return Update(userDefinition, userAdminSoapClient);
+            }
         }
 
         protected virtual string Update(UserDefinition userDefinition, svcUserAdminSoapClient UserAdminSoapClient)
@@ -59,8 +65,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual UserDefinition Get(UserDefinition userDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.USER_ADMIN_SERVICE_URL, userDefinition.Server.IpAddress);
-            var UserAdminSoapClient = new svcUserAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return Get(userDefinition, UserAdminSoapClient);
+            using (var UserAdminSoapClient = new svcUserAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return Get(userDefinition, UserAdminSoapClient);
+            }
         }
 
         protected virtual UserDefinition Get(UserDefinition userDefinition, svcUserAdminSoapClient UserAdminSoapClient)
@@ -73,7 +81,7 @@ namespace SmarterMail.Wrapper.Service
             keys.Add("maxsize");
             var settingsRequestResult = UserAdminSoapClient.GetRequestedUserSettings(userDefinition.Server.AdminLogin, userDefinition.Server.AdminPassword, userDefinition.EMailAddress, keys);
             if (!settingsRequestResult.Result)
-                throw new Exception(userInfoResult.Message);
+                throw new Exception(settingsRequestResult.Message);
 
             string s = settingsRequestResult.settingValues[0];
             string maxSize = s.Substring("maxsize=".Length);
