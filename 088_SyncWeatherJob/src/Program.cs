@@ -50,7 +50,7 @@ namespace SyncWeatherJob
         
         private static Options ExtractOptions(string optionsFileUrl)
         {
-            using (FileStream fs = new FileStream(optionsFileUrl, FileMode.OpenOrCreate))
+            using (FileStream fs = new FileStream(optionsFileUrl, FileMode.Open, FileAccess.Read))
             {
                 XmlSerializer xmlser = new XmlSerializer(typeof(Options));
                 Options deserializedPerson = (Options)xmlser.Deserialize(fs);

@@ -95,6 +95,16 @@ namespace SyncWeatherJob.Tests
         }
 
         [Fact]
+        public void A_missing_options_file_is_not_created()
+        {
+            var optionsFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+
+            typeof(WeatherSynchronizer).Assembly.EntryPoint.Invoke(null, new object[] { new[] { optionsFile } });
+
+            Assert.False(File.Exists(optionsFile));
+        }
+
+        [Fact]
         public void Unknown_city_fails_before_the_list_is_touched()
         {
             var web = NewSiteWithWeatherList("http://weather.test/sites/unknown");
