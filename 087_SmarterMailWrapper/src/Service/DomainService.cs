@@ -12,8 +12,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string Create(DomainDefinition domainDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.DOMAIN_ADMIN_SERVICE_URL, domainDefinition.Server.IpAddress);
-            var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return Create(domainDefinition, svcDomainAdminSoapClient);
+            using (var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return Create(domainDefinition, svcDomainAdminSoapClient);
+            }
         }
 
         protected virtual string Create(DomainDefinition domainDefinition, svcDomainAdminSoapClient DomainAdminSoapClient)
@@ -28,8 +30,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string Delete(DomainDefinition domainDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.DOMAIN_ADMIN_SERVICE_URL, domainDefinition.Server.IpAddress);
-            var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return Delete(domainDefinition, svcDomainAdminSoapClient);
+            using (var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return Delete(domainDefinition, svcDomainAdminSoapClient);
+            }
         }
 
         protected virtual string Delete(DomainDefinition domainDefinition, svcDomainAdminSoapClient DomainAdminSoapClient)
@@ -47,8 +51,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string AddAlias(DomainAliasDefinition domainAliasDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.DOMAIN_ALIAS_ADMIN_SERVICE_URL, domainAliasDefinition.Server.IpAddress);
-            var domainAliasAdminSoapClient = new svcDomainAliasAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return AddAlias(domainAliasDefinition, domainAliasAdminSoapClient);
+            using (var domainAliasAdminSoapClient = new svcDomainAliasAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return AddAlias(domainAliasDefinition, domainAliasAdminSoapClient);
+            }
         }
 
         protected virtual string AddAlias(DomainAliasDefinition domainAliasDefinition, svcDomainAliasAdminSoapClient domainAliasAdminSoapClient)
@@ -63,8 +69,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string DeleteAlias(DomainAliasDefinition domainAliasDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.DOMAIN_ALIAS_ADMIN_SERVICE_URL, domainAliasDefinition.Server.IpAddress);
-            var domainAliasAdminSoapClient = new svcDomainAliasAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return DeleteAlias(domainAliasDefinition, domainAliasAdminSoapClient);
+            using (var domainAliasAdminSoapClient = new svcDomainAliasAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return DeleteAlias(domainAliasDefinition, domainAliasAdminSoapClient);
+            }
         }
 
         protected virtual string DeleteAlias(DomainAliasDefinition domainAliasDefinition, svcDomainAliasAdminSoapClient domainAliasAdminSoapClient)
@@ -81,8 +89,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string Disable(DomainDefinition domainDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.DOMAIN_ADMIN_SERVICE_URL, domainDefinition.Server.IpAddress);
-            var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return Disable(domainDefinition, svcDomainAdminSoapClient);
+            using (var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return Disable(domainDefinition, svcDomainAdminSoapClient);
+            }
         }
 
         protected virtual string Disable(DomainDefinition domainDefinition, svcDomainAdminSoapClient DomainAdminSoapClient)
@@ -97,8 +107,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string Enable(DomainDefinition domainDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.DOMAIN_ADMIN_SERVICE_URL, domainDefinition.Server.IpAddress);
-            var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return Enable(domainDefinition, svcDomainAdminSoapClient);
+            using (var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return Enable(domainDefinition, svcDomainAdminSoapClient);
+            }
         }
 
         protected virtual string Enable(DomainDefinition domainDefinition, svcDomainAdminSoapClient DomainAdminSoapClient)
@@ -113,8 +125,10 @@ namespace SmarterMail.Wrapper.Service
         public virtual string Set(DomainDefinition domainDefinition)
         {
             var endPointAddress = WebServiceHelper.CreateEndpointAddress(ServiceConstants.URL.DOMAIN_ADMIN_SERVICE_URL, domainDefinition.Server.IpAddress);
-            var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress);
-            return Set(domainDefinition, svcDomainAdminSoapClient);
+            using (var svcDomainAdminSoapClient = new svcDomainAdminSoapClient(new System.ServiceModel.BasicHttpBinding(), endPointAddress))
+            {
+                return Set(domainDefinition, svcDomainAdminSoapClient);
+            }
         }
 
         protected virtual string Set(DomainDefinition domainDefinition, svcDomainAdminSoapClient DomainAdminSoapClient)
