@@ -15,8 +15,8 @@ fi
 if [ -f .config/dotnet-tools.json ]; then dotnet tool restore; fi
 
 # jQuery 1.9.1, which the TIFF viewer's and the department tree's own markup call, from its npm package (not in git)
-jq075=075_DALTEDORTiffViewer/TEMPLATE/LAYOUTS/jQuery/jquery-1.9.1.min.js
-jq056=056_DALTEDORPhones/TEMPLATE/LAYOUTS/jquery-1.9.1.js
+jq075=DALTEDOR.TiffViewer/TEMPLATE/LAYOUTS/jQuery/jquery-1.9.1.min.js
+jq056=DALTEDOR.Phones/TEMPLATE/LAYOUTS/jquery-1.9.1.js
 if [ ! -f $jq075 ] || [ ! -f $jq056 ]; then
   jq=$(mktemp -d)
   npm pack -s jquery@1.9.1 --pack-destination "$jq" >/dev/null
@@ -30,7 +30,7 @@ fi
 export MONO_IOMAP=all
 dotnet build Daltedor.sln -nologo -v q
 # the syntax of the solution's own client scripts
-find [0-9]*/TEMPLATE -name '*.js' ! -name 'jquery-*' -print0 | xargs -0 -n1 node --check
+find */TEMPLATE -name '*.js' ! -name 'jquery-*' -print0 | xargs -0 -n1 node --check
 bash stubs/make-certs.sh
 # One TaxCore stand-in for every test project that needs it (they reuse a running one).
 (cd stubs/TaxCoreServer && exec dotnet bin/Debug/net10.0/TaxCoreServer.dll) >/tmp/daltedor-taxcore-tests.log 2>&1 &

@@ -1,4 +1,4 @@
-// Stands in for a Juniper EX switch's JUNOScript (Junos XML protocol, clear-text TCP) service, as 016
+// Stands in for a Juniper EX switch's JUNOScript (Junos XML protocol, clear-text TCP) service, as RenteVik.Dcm.Juniper
 // RenteVik.Dcm.Juniper talks to it. It answers the RPCs that library sends (request-login, request-end-session,
 // get-dhcp-snoop-binding, get-ethernet-switching-table-information [summary|brief|detail|extensive],
 // lock-configuration, load-configuration, commit-configuration [check], get-commit-information,

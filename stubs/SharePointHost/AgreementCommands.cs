@@ -1,4 +1,4 @@
-// The example host's commands for the agreement feature (021-025): the approval workflow (WF3) does not run on Mono, so
+// The example host's commands for the agreement feature (DALTEDOR.Agreement.*): the approval workflow (WF3) does not run on Mono, so
 // its notifications are raised as its code activities raise them (AgreementWorkflow.stageStarted_ExecuteCode and
 // processCompletedActivityCode_ExecuteCode: the agreement container's EmailNotifier and policy), and the mail the
 // stand-in drops (SPUtility.SendEmail: SP_MAIL_DROP, else "mail" beside the program) is shown.

@@ -1,5 +1,5 @@
 // The example host's data-model commands: install, upgrade and uninstall modules of an example data model (declared
-// here with the solution's own upgrade steps, 065 and 036, as the solution's configurators declare theirs), add list
+// here with the solution's own upgrade steps, DALTEDOR.SharePointDataModel.UpgradeElements and DALTEDOR.LookupColumn, as the solution's configurators declare theirs), add list
 // items through the fields' own controls, show a list, and activate a feature (running its receiver). The model has
 // two releases: release 1 makes the lists of module "Contracts"; release 2 adds a column and a lookup to the list of
 // module "Regions".

@@ -1,4 +1,4 @@
-// The example host's commands for the document store and the navigation (031-040): make a subweb, add a folder,
+// The example host's commands for the document store and the navigation (DALTEDOR.DocumentStore.*, DALTEDOR.Navigation.*): make a subweb, add a folder,
 // change or delete an item (SharePoint fires the list's receivers on each), add a quick-launch link through the
 // Navigation's own upgrade step (AddLinkToList), and show the global navigation as ASP.NET builds it: the site-map
 // providers registered in web.config (system.web/siteMap, beside the program) are made from their type names and the

@@ -1,6 +1,6 @@
-// The example host's commands for the older layer's migration tools (014, 018, 020 over 019), which no program of the
-// solution starts: they call the tools' entry points as their console programs would, with what 014 reads from
-// Settings.xml beside the program (copied here with 014): the list inventory file, the migrate date, the import folder.
+// The example host's commands for the older layer's migration tools (FinalUpdateSP2010.Common.Service, DALTEDOR.AB.Common, DALTEDOR.AB.Common.SP10.Migration over DALTEDOR.AB.Common.SP10), which no program of the
+// solution starts: they call the tools' entry points as their console programs would, with what FinalUpdateSP2010.Common.Service reads from
+// Settings.xml beside the program (copied here with FinalUpdateSP2010.Common.Service): the list inventory file, the migrate date, the import folder.
 using System;
 using System.Collections.Generic;
 using DALTEDOR.AB.Common.Service;

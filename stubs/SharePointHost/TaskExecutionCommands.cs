@@ -1,4 +1,4 @@
-// The example host's commands for task execution (069-074): make a group of the site's users, run a web application's
+// The example host's commands for task execution (Daltedor.TaskExecution.*): make a group of the site's users, run a web application's
 // timer job as SharePoint's timer service does (Execute on the job kept with the farm), and serve a web service as its
 // .svc under _vti_bin does: the service class the .svc names is made for each request, with SPContext on the web the
 // request is for, and its [WebInvoke] operations take a wrapped JSON body and answer JSON (what WCF's webHttp dispatch

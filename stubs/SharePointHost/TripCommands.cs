@@ -1,4 +1,4 @@
-// The example host's commands for what 043 fills: where a list's items are (the registration cards filed into their
+// The example host's commands for what DALTEDOR.OfficeDocuments fills: where a list's items are (the registration cards filed into their
 // folders), and what a user sees of a web part page (the task page) without its rendering: the web's quick launch, and
 // the page's web parts with their zone and, for a list view, the list it shows, on which web, and for whom (its
 // audience filter), for a content editor its content.

@@ -1,4 +1,4 @@
-// The example host's commands for the typical site (007, 076-080): a user likes or unlikes a list item as the likes
+// The example host's commands for the typical site (DALTEDOR.Typical.BL.EventReceiver.Service, DALTEDOR.Typical.*): a user likes or unlikes a list item as the likes
 // script does (LikesHelper, with the item's display-form URL), likes or comments are switched on or off for a list
 // (LikesSetting, CommentsSetting), a web property is set as a site template's property bag sets it, and a library folder becomes the root of a department's quick launch
 // (DepartmentQuickLaunchService). Each prints the lists the job writes. add-site-pages makes the wiki library a team site has

@@ -1,4 +1,4 @@
-// The example host's part for receivers whose Unity container (063) is named by [UnityContainer]: 063 makes a missing
+// The example host's part for receivers whose Unity container (DALTEDOR.SharePoint.Unity) is named by [UnityContainer]: DALTEDOR.SharePoint.Unity makes a missing
 // container by convention over the loaded assemblies, and under Mono that scan throws as soon as a loaded assembly
 // holds a type whose base is missing (the agreement workflow's WF3 activities: Mono's System.Workflow is empty), so
 // the receiver would get no container. Its convention registrations map each class to itself, as a bare container

@@ -1,6 +1,6 @@
-// The example host's command for the weather sync (088): installs a module of the typical site's data model (080) on
-// a web, as 007's FeatureERModuleService does when a feature is activated. No feature of the solution installs module
-// "WeatherModule" (the weather list "Данные о погоде" that 088 fills), so this is how the list gets onto a site here.
+// The example host's command for the weather sync (SyncWeatherJob): installs a module of the typical site's data model (DALTEDOR.Typical.SharePointDataModel) on
+// a web, as DALTEDOR.Typical.BL.EventReceiver.Service's FeatureERModuleService does when a feature is activated. No feature of the solution installs module
+// "WeatherModule" (the weather list "Данные о погоде" that SyncWeatherJob fills), so this is how the list gets onto a site here.
 using System;
 using System.Collections.Generic;
 using DALTEDOR.SharePointDataModel;

@@ -39,7 +39,7 @@ namespace SharePointHost
                 case "add-webpart":
                     OnWeb(Arg(1), web =>
                     {
-                        // As a user adds one from the gallery: the solution's own service (062) imports it onto the page.
+                        // As a user adds one from the gallery: the solution's own service (DALTEDOR.SharePoint.Interoperation) imports it onto the page.
                         new DALTEDOR.SharePoint.Interoperation.Service.AddCustomWebPartService()
                             .Add(web, Arg(2), "RightColumn", 0, Arg(3), Arg(4), PartChromeType.Default, System.Web.UI.WebControls.Unit.Empty);
                         Console.WriteLine("added web part '" + Arg(4) + "' (" + Arg(3) + ") to " + Arg(2));

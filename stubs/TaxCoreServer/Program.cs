@@ -1,6 +1,6 @@
 /*
  * Stand-in for the tax authority's TaxCore API, answering only the calls the fiscal service makes
- * (013 EnvironmentConfigurationClient, the token and API clients, 030 Audit/Commands, 011):
+ * (Daltedor.Networking EnvironmentConfigurationClient, the token and API clients, Daltedor.Core Audit/Commands, Daltedor.Api):
  *   GET  /ca.cer                              the test CA certificate (the card certificate's AIA URL)
  *   GET  api/v3/configuration                 the environment parameters (environment.json)
  *   GET  api/v3/daltedor/token                a bearer token for the UID of the client certificate

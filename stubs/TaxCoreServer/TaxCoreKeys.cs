@@ -38,7 +38,7 @@ public sealed class TaxCoreKeys
             .FirstOrDefault(value => !string.IsNullOrWhiteSpace(value));
 
     /// <summary>
-    /// Opens an audit package as 030 AuditPackager builds it: key and IV RSA-PKCS#1 encrypted under
+    /// Opens an audit package as Daltedor.Core AuditPackager builds it: key and IV RSA-PKCS#1 encrypted under
     /// the TaxCore public key, the invoice JSON AES-CBC/PKCS7 under them.
     /// </summary>
     public string DecryptPackage(AuditPackage package)

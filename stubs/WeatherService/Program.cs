@@ -1,5 +1,5 @@
-// Stands in for the weather web service that 088's WeatherSynchronizer calls, in the shape of the public weather
-// API its options name (Appid, CityID, Units, Lang; the city codes of 080's weather list are that API's city ids):
+// Stands in for the weather web service that SyncWeatherJob's WeatherSynchronizer calls, in the shape of the public weather
+// API its options name (Appid, CityID, Units, Lang; the city codes of DALTEDOR.Typical.SharePointDataModel's weather list are that API's city ids):
 //   GET /data/2.5/weather?id=&units=&lang=&appid=               current weather of a city
 //   GET /data/2.5/forecast/daily?id=&cnt=&units=&lang=&appid=   one entry per day from today
 // The cities it knows come from its settings ("Cities": id -> name); an unknown id answers 404 "city not found",

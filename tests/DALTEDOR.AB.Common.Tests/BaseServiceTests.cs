@@ -12,7 +12,7 @@ using Microsoft.SharePoint.WebControls;
 
 namespace DALTEDOR.AB.Common.Tests
 {
-    /// <summary>The services of the older SharePoint 2010 common layer (019) on the SharePoint stand-in.</summary>
+    /// <summary>The services of the older SharePoint 2010 common layer (DALTEDOR.AB.Common.SP10) on the SharePoint stand-in.</summary>
     public class BaseServiceTests
     {
         private static SPSite CreateSite()

@@ -28,7 +28,7 @@ namespace DALTEDOR.Agreement.Tests
             // the web application the _layouts pages run in (what ApplicationHost gives an ASP.NET app domain)
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            // 063 builds the container by convention over the loaded assemblies; under Mono that scan throws on the WF3
+            // DALTEDOR.SharePoint.Unity builds the container by convention over the loaded assemblies; under Mono that scan throws on the WF3
             // types (System.Workflow is empty there). Its registrations map each class to itself, as a bare container does.
             if (UnityLocator.GetUnityContainer(AgreementUnityConfiguration.UnityContainerName) == null)
                 UnityLocator.RegisterUnityContainer(new UnityContainer(), AgreementUnityConfiguration.UnityContainerName);

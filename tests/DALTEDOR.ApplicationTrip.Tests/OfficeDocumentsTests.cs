@@ -24,7 +24,7 @@ namespace DALTEDOR.OfficeDocuments.Tests
         private static SPWeb OfficeDocumentsWeb(params string[] folders)
         {
             var web = CreateWeb();
-            // the root web's site column "Контрагент", as the typical site's module Contragents (080) makes it
+            // the root web's site column "Контрагент", as the typical site's module Contragents (DALTEDOR.Typical.SharePointDataModel) makes it
             web.Fields.Add("Contractor", SPFieldType.Text, false);
             web.Fields.GetFieldByInternalName("Contractor").Title = "Контрагент";
             web.Fields.GetFieldByInternalName("Contractor").Update();

@@ -128,7 +128,7 @@ namespace DALTEDOR.SharePointDataModel.Tests
             Assert.Equal("Acme", read.LookupValue);
         }
 
-        /// <summary>067's layouts page, its Page_Load raised as ASP.NET does.</summary>
+        /// <summary>DALTEDOR.SharePointReporting2013's layouts page, its Page_Load raised as ASP.NET does.</summary>
         private class ExportPage : SharePointReporting2013.exportToExcel
         {
             public void Load() => Page_Load(this, EventArgs.Empty);

@@ -7,7 +7,7 @@ using Microsoft.SharePoint.Administration;
 
 namespace DALTEDOR.SharePointDataModel.Tests
 {
-    /// <summary>Single steps of 065 run by the engine of 064: what they leave on the web, also when a later step fails.</summary>
+    /// <summary>Single steps of DALTEDOR.SharePointDataModel.UpgradeElements run by the engine of DALTEDOR.SharePointDataModel: what they leave on the web, also when a later step fails.</summary>
     public class UpgradeStepTests
     {
         private readonly DataModelConfigurationService service = new DataModelConfigurationService();

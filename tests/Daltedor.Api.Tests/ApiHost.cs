@@ -41,7 +41,7 @@ public sealed class ApiHost : IAsyncLifetime
 
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions
         {
-            ContentRootPath = Path.Combine(_taxCore.Stubs, "..", "011_DaltedorApi"),
+            ContentRootPath = Path.Combine(_taxCore.Stubs, "..", "Daltedor.Api"),
             Args =
             [
                 "--Daltedor:DataDirectory=" + DataDirectory,

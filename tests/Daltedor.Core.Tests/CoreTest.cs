@@ -12,7 +12,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Daltedor.Core.Tests;
 
 /// <summary>
-/// Each test gets its own data directory and the container 011 builds (AddDaltedor); all share one
+/// Each test gets its own data directory and the container Daltedor.Api builds (AddDaltedor); all share one
 /// private copy of the stand-in card (stubs/PCSC) and its keys (stubs/certs).
 /// </summary>
 public abstract class CoreTest : IDisposable

@@ -6,7 +6,7 @@ using Microsoft.Extensions.Options;
 namespace Daltedor.Core.Tests;
 
 /// <summary>
-/// The licence service as 011 registers it (the core's alerts go through it). No licence server is
+/// The licence service as Daltedor.Api registers it (the core's alerts go through it). No licence server is
 /// reachable here: its address is a closed port on this machine, so every call is refused.
 /// </summary>
 internal static class TestLicensing

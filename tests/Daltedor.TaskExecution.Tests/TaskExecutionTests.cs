@@ -24,7 +24,7 @@ namespace Daltedor.TaskExecution.Tests
 
         static TaskExecutionTests()
         {
-            // 063 builds a missing container by convention over the loaded assemblies; its registrations map each class to
+            // DALTEDOR.SharePoint.Unity builds a missing container by convention over the loaded assemblies; its registrations map each class to
             // itself, as a bare container does (the host registers it the same way).
             if (UnityLocator.GetUnityContainer(TaskExecutionConstants.UnityContainerName) == null)
                 UnityLocator.RegisterUnityContainer(new UnityContainer(), TaskExecutionConstants.UnityContainerName);

@@ -10,7 +10,7 @@ using RenteVik.Dcm.Juniper.Connection;
 using RenteVik.Dcm.Juniper.Protocol;
 using RenteVik.Dcm.Juniper.Protocol.Juniper;
 
-// The cmdlets of 015 imported into a PowerShell runspace, run against the stand-in switch (its own table per test).
+// The cmdlets of Juniper imported into a PowerShell runspace, run against the stand-in switch (its own table per test).
 public class JuniperCmdletTests : IDisposable
 {
     readonly Switch _switch = new(SwitchSettings.Load(Path.Combine(AppContext.BaseDirectory, "switch.json")));

@@ -16,7 +16,7 @@ public sealed class MailServerFixture : IAsyncLifetime
     public async Task DisposeAsync() => await App.DisposeAsync();
 }
 
-// Each cmdlet of 086 run through the PowerShell engine with the module imported, against the stand-in.
+// Each cmdlet of SmarterMail.Command run through the PowerShell engine with the module imported, against the stand-in.
 public class CmdletTests(MailServerFixture server) : IClassFixture<MailServerFixture>
 {
     const string Server = "-mailServerIp 127.0.0.1 -mailServerAdminLogin admin -mailServerAdminPassword admin";

@@ -1,4 +1,4 @@
-// Stand-in for the overridable item events of Microsoft.SharePoint.SPItemEventReceiver that 036's cross-site
+// Stand-in for the overridable item events of Microsoft.SharePoint.SPItemEventReceiver that DALTEDOR.LookupColumn's cross-site
 // lookup receiver handles; whoever fires item events calls them.
 namespace Microsoft.SharePoint
 {

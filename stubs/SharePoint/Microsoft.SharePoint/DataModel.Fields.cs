@@ -1,4 +1,4 @@
-// Stand-in for what custom field types (036's lookup with a picker) rest on: SPField's overridable members and the
+// Stand-in for what custom field types (DALTEDOR.LookupColumn's lookup with a picker) rest on: SPField's overridable members and the
 // "new field" constructors, SPAddFieldOptions, SPContext's list and form context, SPSecurity's access-denied switch,
 // SPResource, and the farm's field type registrations: fldtypes_*.xml files in TEMPLATE/XML beside the program,
 // as SharePoint reads them from its TEMPLATE\XML folder. A field whose type one of them names is made as that class.

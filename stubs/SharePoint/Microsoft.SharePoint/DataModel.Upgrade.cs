@@ -1,4 +1,4 @@
-// Stand-in for the members the data model's upgrade steps (065) call beyond the service layer: list forms
+// Stand-in for the members the data model's upgrade steps (DALTEDOR.SharePointDataModel.UpgradeElements) call beyond the service layer: list forms
 // (SPList.Forms, SPForm), master page URLs, calculated field formats, view methods, the list view web parts'
 // parameter bindings and closing, web part connections by ID, the filter transformer, ListViewWebPart,
 // and the farm's feature definitions by ID. Called members only.

@@ -1,4 +1,4 @@
-// Stand-in for the members of Microsoft.SharePoint the data model (064) and the lookup field (036) call beyond
+// Stand-in for the members of Microsoft.SharePoint the data model (DALTEDOR.SharePointDataModel) and the lookup field (DALTEDOR.LookupColumn) call beyond
 // the service layer: SPSite.AllWebs (every web of the site collection) and the value types it names.
 using System;
 using System.Collections.Generic;

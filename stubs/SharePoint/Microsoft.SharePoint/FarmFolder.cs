@@ -1,5 +1,5 @@
 // Stand-in for the farm connection a program on a SharePoint server gets from the machine (the configuration
-// database it is joined to): a program other than the example host, e.g. 088 SyncWeatherJob, opens the farm that
+// database it is joined to): a program other than the example host, e.g. SyncWeatherJob, opens the farm that
 // the host keeps by setting SP_FARM_FOLDER to the host's farm folder. The farm is loaded before the first SPSite is
 // opened and saved when the program ends. Also SPSite(url, SPUserToken).
 using System;

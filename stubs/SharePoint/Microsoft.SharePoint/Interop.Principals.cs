@@ -1,5 +1,5 @@
 // Stand-in for the members of Microsoft.SharePoint's principals, user and group collections, role assignment
-// collections, user field values and item event properties that the service layers (019, 062) read.
+// collections, user field values and item event properties that the service layers (DALTEDOR.AB.Common.SP10, DALTEDOR.SharePoint.Interoperation) read.
 using System;
 using System.Collections.Generic;
 using System.Linq;

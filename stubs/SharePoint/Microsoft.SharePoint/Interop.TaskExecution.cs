@@ -1,4 +1,4 @@
-// Stand-in for the members of Microsoft.SharePoint that task execution (069-074) calls: SPBasePermissions and
+// Stand-in for the members of Microsoft.SharePoint that task execution (Daltedor.TaskExecution.*) calls: SPBasePermissions and
 // SPList.DoesUserHavePermissions (the rights of the roles the user, or a group the user is in, holds on the list or on
 // what it inherits from; a site admin has all), SPUser.RegionalSettings (null: the user follows the web's settings) with
 // SPTimeZone.Information (the machine's zone, as SPTimeZone converts with it), the parameterless SPFieldUserValue,

@@ -1,5 +1,5 @@
 // Stand-in for the parts of Microsoft.SharePoint.SPWeb, SPSite, SPList, SPListItem and SPFolder that the service
-// layer (062) calls: list settings, fields, views, content types, property bags, files and folders, forms, catalogs.
+// layer (DALTEDOR.SharePoint.Interoperation) calls: list settings, fields, views, content types, property bags, files and folders, forms, catalogs.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for what SharePoint keeps private in a list view web part and a view and that the data model reaches by
-// reflection (065 SetXsltListViewWebPartToolbarType): XsltListViewWebPart.EnsureView fills its field "view" with the
+// reflection (DALTEDOR.SharePointDataModel.UpgradeElements SetXsltListViewWebPartToolbarType): XsltListViewWebPart.EnsureView fills its field "view" with the
 // view it shows (ViewGuid, else the list's default view, of the list ListName on the context's web), and
 // SPView.SetToolbarType keeps the toolbar type the view's page shows ("None", "Standard", "FreeForm").
 using System;

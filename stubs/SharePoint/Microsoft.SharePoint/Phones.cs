@@ -1,4 +1,4 @@
-// Stand-in for the members of Microsoft.SharePoint the phone book (056) uses: the "-ing" item events of
+// Stand-in for the members of Microsoft.SharePoint the phone book (DALTEDOR.Phones) uses: the "-ing" item events of
 // SPItemEventReceiver, the hive path of SPUtility (the folder beside the program, as SharePoint's 15 hive), and the
 // CssRegistration and ScriptLink controls of Microsoft.SharePoint.WebControls, which write the link and script tags.
 using System;

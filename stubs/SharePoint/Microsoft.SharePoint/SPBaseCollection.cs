@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.SharePoint.SPBaseCollection, the base of the object model's collections; the folder
-// collection is one (032 enumerates SubFolders through it).
+// collection is one (DALTEDOR.DocumentStore.BL enumerates SubFolders through it).
 using System.Collections;
 
 namespace Microsoft.SharePoint

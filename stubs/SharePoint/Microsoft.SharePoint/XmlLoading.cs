@@ -1,4 +1,4 @@
-// Stand-in for the members of Microsoft.SharePoint that the XML loading feature (082) calls: a field parsing a text
+// Stand-in for the members of Microsoft.SharePoint that the XML loading feature (DALTEDOR.XMLLoading.BL) calls: a field parsing a text
 // value into an item, a user field's value object, a web ensuring a user by login, a file's stream opened with options,
 // a long operation ended with a page only, and the site and query of a _layouts page.
 using System;

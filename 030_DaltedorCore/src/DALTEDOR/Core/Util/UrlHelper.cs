@@ -1,9 +1,0 @@
-namespace DALTEDOR.Core.Util
-{
-    /// <summary>
-    /// Хелпер манипуляций с конструкцией URL: тот же, что и DALTEDOR.AB.Common.Util.UrlHelper (018).
-    /// </summary>
-    public class UrlHelper : DALTEDOR.AB.Common.Util.UrlHelper
-    {
-    }
-}
