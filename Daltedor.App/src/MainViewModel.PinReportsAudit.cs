@@ -463,7 +463,7 @@ public partial class MainViewModel : ObservableObject
                 // The next audit is due 10 minutes after the last start when AmountFraction is at
                 // least 0.75, otherwise 30. Example: last start 14:00 with 0.8 gives 14:10; at
                 // 14:03:30 it shows "14:10:00  (~7 min)", because 6.5 minutes rounds up.
-                var dueIn = AmountFraction >= 0.75 ? TimeSpan.FromMinutes(10) : TimeSpan.FromMinutes(30);
+                var dueIn = AmountFraction >= 0.75 ? AuditCadence.MinBetweenStarts : TimeSpan.FromMinutes(30);
                 var next = last + dueIn;
                 AuditNext = next <= DateTime.Now
                     ? "Due now"

@@ -397,7 +397,7 @@ public partial class MainViewModel : ObservableObject
         // Page count is at least 1, even when nothing matches; for example, 51 matches give
         // ceil(51 / 25) = 3 pages. The clamp on the next line pulls a stale page number back into
         // range after a filter or search shrinks the list.
-        InvoicePageCount = Math.Max(1, (int)Math.Ceiling(filtered.Count / 25d));
+        InvoicePageCount = Math.Max(1, (int)Math.Ceiling(filtered.Count / (double)InvoicePageSize));
         InvoicePage = Math.Clamp(InvoicePage, 1, InvoicePageCount);
 
         var pageItems = filtered.Skip((InvoicePage - 1) * InvoicePageSize)

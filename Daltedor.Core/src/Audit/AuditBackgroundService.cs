@@ -52,7 +52,7 @@ public sealed class AuditBackgroundService : BackgroundService
     /// This is the minimum gap between Starts while near the limit, and also the earliest point at
     /// which a pending POA can be superseded.
     /// </summary>
-    private static readonly TimeSpan MinBetweenStarts = TimeSpan.FromMinutes(10);
+    private static readonly TimeSpan MinBetweenStarts = AuditCadence.MinBetweenStarts;
     /// <summary>
     /// A tick that throws waits this long instead of the period the tick would have returned.
     /// </summary>

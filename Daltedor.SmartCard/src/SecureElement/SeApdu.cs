@@ -68,7 +68,7 @@ public static class SeApdu
     /// Returns the DER-encoded certificate.</summary>
     public static byte[] GetPkiCertificate() => new byte[]
     {
-        0x00, 0xCB, 0xA0, 0x10, 0x07, 0x5C, 0x00, 0x02, 0xDF, 0x02, 0x04, 0x00,
+        ClaIso, 0xCB, 0xA0, 0x10, 0x07, 0x5C, 0x00, 0x02, 0xDF, 0x02, 0x04, 0x00,
     };
 
     /// <summary>PKI applet VERIFY PIN (CLA=00, INS=0x20, P1=0x00, P2=0x80, ASCII digits).
@@ -78,7 +78,7 @@ public static class SeApdu
         // Short one-byte Lc; the PIN bytes are copied as given, with no length or digit check,
         // unlike the SE VerifyPin.
         var apdu = new byte[5 + pin.Length];
-        apdu[0] = 0x00;
+        apdu[0] = ClaIso;
         apdu[1] = 0x20;
         apdu[2] = 0x00;
         apdu[3] = 0x80;
@@ -91,7 +91,7 @@ public static class SeApdu
     /// u32: major, minor, patch); use <see cref="SeVersion.Parse"/> to decode and <see
     /// cref="SeVersion.SupportsCrc"/> to decide whether subsequent commands need the CRC32
     /// (CRC-32/ISO-HDLC) trailer.</summary>
-    public static byte[] GetVersion() => new byte[] { 0x88, 0x08, 0x00, 0x00, 0x00 };
+    public static byte[] GetVersion() => new byte[] { ClaSe, 0x08, 0x00, 0x00, 0x00 };
 
     // -------------------------------------- VERIFY PIN --------------------------------------
 
