@@ -37,8 +37,7 @@ public static class EsdcListener
         string addr;
         if (listen.AllowNetworkAccess)
         {
-            var iface = string.IsNullOrWhiteSpace(listen.NetworkInterface) ? "0.0.0.0" : listen.NetworkInterface.Trim();
-            addr = iface; // 0.0.0.0, or a specific interface IP
+            addr = string.IsNullOrWhiteSpace(listen.NetworkInterface) ? "0.0.0.0" : listen.NetworkInterface.Trim(); // 0.0.0.0, or a specific interface IP
         }
         else
         {

@@ -29,7 +29,7 @@ namespace Juniper
       if (!loadConfigResponse.LoadSuccess)
         throw new ApplicationException(string.Format("Загрузка конфигурации завершилась с ошибкой. Количество ошибок: {0}", loadConfigResponse.LoadErrorCount));
       String comment = String.Format("Изменение настроек VLAN (на ID={0}) на интерфейсе {1}", VLANID, Interface);
-      CommitConfigurationResponse commitResponse = juniperRpcProxy.CommitConfiguration(comment, false);
+      juniperRpcProxy.CommitConfiguration(comment, false);
 
       return juniperRpcProxy.GetCommitInformation();
     }

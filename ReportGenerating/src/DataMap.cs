@@ -46,9 +46,7 @@ namespace ReportGenerating
                         stringValue = value.ToString();
                 }
 
-                var splittedValues = GetSplittedValues(stringValue);
-
-                values[column.Cell.ColumnIndex] = splittedValues;
+                values[column.Cell.ColumnIndex] = GetSplittedValues(stringValue);
             }
         }
 
@@ -60,8 +58,7 @@ namespace ReportGenerating
                 var splittedValues = stringValue.Split(new string[] { newCellSplitter }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (var item in splittedValues)
                 {
-                    var arr = GetSplittedWords(item);
-                    newSplittedValues.AddRange(arr);
+                    newSplittedValues.AddRange(GetSplittedWords(item));
                 }
 
                 return newSplittedValues.ToArray();

@@ -53,8 +53,7 @@ namespace SyncWeatherJob
             using (FileStream fs = new FileStream(optionsFileUrl, FileMode.Open, FileAccess.Read))
             {
                 XmlSerializer xmlser = new XmlSerializer(typeof(Options));
-                Options deserializedPerson = (Options)xmlser.Deserialize(fs);
-                return deserializedPerson;
+                return (Options)xmlser.Deserialize(fs);
             }
         }
 

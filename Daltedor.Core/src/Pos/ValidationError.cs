@@ -8,8 +8,7 @@ public static class ValidationCodeExtensions
 {
     public static string ToCode(this ValidationCode code)
     {
-        var num4Digits = ((int)code).ToString().PadLeft(4, '0');
-        return num4Digits;
+        return ((int)code).ToString().PadLeft(4, '0');
     }
 }
 

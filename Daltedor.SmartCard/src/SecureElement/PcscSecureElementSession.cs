@@ -163,11 +163,10 @@ internal sealed class PcscSecureElementSession : ISecureElementSession
         // Any other status means the card did NOT accept the confirmation — most commonly it is
         // a confirmation of an OLDER audit, which a newer audit has staled. That is expected, not
         // an error: the app keeps it and the flow waits for the matching one.
-        var outcome = EndAuditOutcome.Superseded;
         // A refusal such as 0x6A80 ends here as Superseded, with a warning log and no exception.
         _logger.LogWarning("The card refused an audit confirmation from FRCS (card code 0x{Sw:X4}); it was for an older audit. Nothing to do: the app waits for the current one.",
             resp.StatusWord);
-        return outcome;
+        return EndAuditOutcome.Superseded;
     }
 
     public byte[] ExportAuditData()

@@ -47,8 +47,7 @@ namespace RenteVik.Dcm.Juniper.Protocol
         public override object DeserializeResult(XElement contents, Type bindingType)
         {
             XmlSerializer xSerializer = new XmlSerializer(bindingType);
-            object result = xSerializer.DeserializeXElement(contents);
-            return result;
+            return xSerializer.DeserializeXElement(contents);
         }
     }
 

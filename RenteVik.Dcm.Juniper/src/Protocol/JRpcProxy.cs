@@ -91,8 +91,7 @@ namespace RenteVik.Dcm.Juniper.Protocol
 
         protected virtual JRpcResponse ExecuteRequest(JRpcRequest request)
         {
-            JRpcResponse response = Connection.Execute(request);
-            return response;
+            return Connection.Execute(request);
         }
 
 

@@ -27,8 +27,7 @@ namespace SmarterMail.Wrapper.Service
         public virtual XDocument GetConfig()
         {
             string configFile = (new Uri(Assembly.GetExecutingAssembly().CodeBase)).LocalPath;
-            XDocument config = XDocument.Load(configFile + CONFIG_EXTENTION);
-            return config;
+            return XDocument.Load(configFile + CONFIG_EXTENTION);
         }
     }
 }

@@ -86,7 +86,7 @@ namespace SmarterMail.Wrapper.Service
             string s = settingsRequestResult.settingValues[0];
             string maxSize = s.Substring("maxsize=".Length);
 
-            var defUser = new UserDefinition()
+            return new UserDefinition()
             {
                 Server = userDefinition.Server,
                 UserName = userDefinition.UserName,
@@ -97,8 +97,6 @@ namespace SmarterMail.Wrapper.Service
                 IsDomainAdmin = userInfoResult.UserInfo.IsDomainAdmin,
                 MaxMailboxSize = Int32.Parse(maxSize)
             };
-
-            return defUser;
         }
     }
 }

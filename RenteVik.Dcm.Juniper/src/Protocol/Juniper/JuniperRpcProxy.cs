@@ -136,7 +136,7 @@ namespace RenteVik.Dcm.Juniper.Protocol.Juniper
         }
         public void CommitConfigurationWithConfirm(int? rollbackDelayInMinutes)
         {
-            var tmp = CommitConfigurationWithConfirm_Internal(EmptyTag.Instance, rollbackDelayInMinutes);
+            CommitConfigurationWithConfirm_Internal(EmptyTag.Instance, rollbackDelayInMinutes);
         }
 
 
