@@ -326,7 +326,7 @@ public static class DaltedorApiHost
                 cardUnavailable = true;
             }
 
-            if (ClearCacheIfForeignCardOrRemoved(pinCache, uid, cardUnavailable, cards))
+            if (ShouldClearPinCache(pinCache, uid, cardUnavailable, cards))
                 pinCache.Clear();
 
             bool isPinRequired = !pinCache.TryGet(out _);
@@ -402,7 +402,7 @@ public static class DaltedorApiHost
             .ExcludeFromDescription();
 
         v3.MapGet("/encryption-certificate", (ISecureElementService se, ITaxCorePublicKeyProvider keyProvider, ILoggerFactory lf, string? reader) =>
-            TaxCoreSpec(se, reader, lf, s =>
+            RunOnCard(se, reader, lf, s =>
             {
                 string uid = TaxCoreCertificate.Parse(s.ExportCertificate()).Uid;
                 RSA rsa = keyProvider.EnsureLoaded(s, uid);
@@ -659,17 +659,17 @@ public static class DaltedorApiHost
             .ExcludeFromDescription();
 
         v3.MapGet("/se/version", (ISecureElementService se, ILoggerFactory lf, string? reader) =>
-            TaxCoreSpec(se, reader, lf, s => new { version = s.Version.ToString() }))
+            RunOnCard(se, reader, lf, s => new { version = s.Version.ToString() }))
             .WithName("GetSeVersion")
             .ExcludeFromDescription();
 
         v3.MapGet("/se/pin-tries", (ISecureElementService se, ILoggerFactory lf, string? reader) =>
-            TaxCoreSpec(se, reader, lf, s => new { triesLeft = s.GetPinTriesLeft() }))
+            RunOnCard(se, reader, lf, s => new { triesLeft = s.GetPinTriesLeft() }))
             .WithName("GetPinTries")
             .ExcludeFromDescription();
 
         v3.MapGet("/se/amount-status", (ISecureElementService se, ILoggerFactory lf, string? reader) =>
-            TaxCoreSpec(se, reader, lf, s =>
+            RunOnCard(se, reader, lf, s =>
             {
                 AmountStatus amounts = s.GetAmountStatus();
                 return new { saleRefund = amounts.SaleRefund, limit = amounts.Limit };
@@ -765,7 +765,7 @@ public static class DaltedorApiHost
             .ExcludeFromDescription();
 
         v3.MapGet("/se/safety", (ISecureElementService se, ILoggerFactory lf, string? reader) =>
-            TaxCoreSpec(se, reader, lf, s =>
+            RunOnCard(se, reader, lf, s =>
             {
                 CardSafetyStatus safety = CardSafety.GetStatus(s);
                 return new
@@ -783,7 +783,7 @@ public static class DaltedorApiHost
             .ExcludeFromDescription();
 
         v3.MapGet("/se/identity", (ISecureElementService se, ITaxCoreEndpoint endpoint, ILoggerFactory lf, string? reader) =>
-            TaxCoreSpec(se, reader, lf, s =>
+            RunOnCard(se, reader, lf, s =>
             {
                 byte[] der = s.ExportCertificate();
                 TaxCoreCertificateInfo info = TaxCoreCertificate.Parse(der);
@@ -1362,7 +1362,7 @@ public static class DaltedorApiHost
     /// Runs <paramref name="op"/> on a card session and returns its result, or the card error.
     /// A missing card is logged once until a card is seen again.
     /// </summary>
-    private static IResult TaxCoreSpec<T>(ISecureElementService se, string? reader, ILoggerFactory lf, Func<ISecureElementSession, T> op)
+    private static IResult RunOnCard<T>(ISecureElementService se, string? reader, ILoggerFactory lf, Func<ISecureElementSession, T> op)
     {
         try
         {
@@ -1658,7 +1658,7 @@ public static class DaltedorApiHost
     /// Returns true when the cached PIN belongs to a different card than the one in the reader,
     /// or when the card could not be read and no reader holds a card any more.
     /// </summary>
-    private static bool ClearCacheIfForeignCardOrRemoved(ISePinCache pinCache, string? cardUid, bool cardReadFailed, ISmartCardService cards)
+    private static bool ShouldClearPinCache(ISePinCache pinCache, string? cardUid, bool cardReadFailed, ISmartCardService cards)
     {
         if (pinCache.Uid is null) return false;
         if (!cardReadFailed) return !string.Equals(pinCache.Uid, cardUid, StringComparison.OrdinalIgnoreCase);
@@ -1712,7 +1712,7 @@ public static class DaltedorApiHost
         }
 
         // A cached PIN is only worth something on the card it was typed for.
-        if (ClearCacheIfForeignCardOrRemoved(pinCache, uid, cardUnavailable, cards))
+        if (ShouldClearPinCache(pinCache, uid, cardUnavailable, cards))
             pinCache.Clear();
 
         bool isPinRequired = !pinCache.TryGet(out _);

@@ -337,7 +337,7 @@ public sealed class DaltedorSwaggerFilter : IOperationFilter
         ["POST /api/v3/invoices/validate"] = InvoiceExamples(),
         ["POST /api/v3/invoices/preview"] = InvoiceExamples(),
         ["POST /api/v3/invoices/v2/validate"] = V2InvoiceExamples(),
-        ["POST /api/v3/se/verify-pin"] = new() { ["PIN"] = new("The operator PIN", ToAny("{ \"pin\": \"3456\" }")) },
+        ["POST /api/v3/se/verify-pin"] = new() { ["PIN"] = new("The operator PIN", ParseJson("{ \"pin\": \"3456\" }")) },
 
         // ── Legacy V2 routes ──
         ["POST /api/pin"] = new() { ["PIN"] = new("The operator PIN (plain text)", "3456") },
@@ -350,9 +350,9 @@ public sealed class DaltedorSwaggerFilter : IOperationFilter
     /// </summary>
     private static Dictionary<string, Ex> InvoiceExamples() => new()
     {
-        ["Normal sale"] = new("Cash sale of two items", ToAny(NormalSaleJson)),
-        ["Refund"] = new("Refund that references an original invoice", ToAny(RefundJson)),
-        ["Split payment"] = new("One item paid by card + mobile money", ToAny(SplitPaymentJson))
+        ["Normal sale"] = new("Cash sale of two items", ParseJson(NormalSaleJson)),
+        ["Refund"] = new("Refund that references an original invoice", ParseJson(RefundJson)),
+        ["Split payment"] = new("One item paid by card + mobile money", ParseJson(SplitPaymentJson))
     };
 
     /// <summary>
@@ -360,7 +360,7 @@ public sealed class DaltedorSwaggerFilter : IOperationFilter
     /// </summary>
     private static Dictionary<string, Ex> V2InvoiceExamples() => new()
     {
-        ["Normal sale"] = new("Cash sale of two items", ToAny(V2NormalSaleJson))
+        ["Normal sale"] = new("Cash sale of two items", ParseJson(V2NormalSaleJson))
     };
 
     /// <summary>
@@ -369,5 +369,5 @@ public sealed class DaltedorSwaggerFilter : IOperationFilter
     /// returning null, which happens only for the JSON literal null, and none of the samples is
     /// that.
     /// </summary>
-    private static JsonNode ToAny(string json) => JsonNode.Parse(json)!;
+    private static JsonNode ParseJson(string json) => JsonNode.Parse(json)!;
 }

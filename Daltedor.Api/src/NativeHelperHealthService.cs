@@ -59,11 +59,11 @@ public sealed class NativeHelperHealthService : BackgroundService
         var nextFull = DateTime.MinValue;
         while (!stoppingToken.IsCancellationRequested)
         {
-            var file = File.Exists(HelperPath);
-            var recovered = State == NativeHelperState.Missing && file;
+            var helperExists = File.Exists(HelperPath);
+            var recovered = State == NativeHelperState.Missing && helperExists;
             // A full probe runs at most hourly, or at once when the file disappears or comes
             // back; between those the check is a single File.Exists.
-            if ((DateTime.UtcNow >= nextFull || (!file && State != NativeHelperState.Missing)) || recovered)
+            if ((DateTime.UtcNow >= nextFull || (!helperExists && State != NativeHelperState.Missing)) || recovered)
             {
                 // A watcher wake-up doesn't force a probe by itself; it only shortens the wait
                 // before the conditions are checked. If the helper is deleted while Ok, the probe

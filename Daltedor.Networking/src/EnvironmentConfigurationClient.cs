@@ -56,9 +56,9 @@ public sealed class EnvironmentConfigurationClient : IEnvironmentConfigurationCl
         // Any non-2xx status throws HttpRequestException before the body is read.
         response.EnsureSuccessStatusCode();
         var payload = await response.Content.ReadAsByteArrayAsync(cancellationToken).ConfigureAwait(false);
-        var public_ = JsonSerializer.Deserialize<TaxCorePublicConfiguration>(payload, JsonOptions);
-        _log.LogInformation("Fetched environment configuration for {Env} from {Uri}", public_?.EnvironmentName, requestUri);
-        return public_;
+        var configuration = JsonSerializer.Deserialize<TaxCorePublicConfiguration>(payload, JsonOptions);
+        _log.LogInformation("Fetched environment configuration for {Env} from {Uri}", configuration?.EnvironmentName, requestUri);
+        return configuration;
     }
 
     /// <summary>

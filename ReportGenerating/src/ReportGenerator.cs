@@ -511,12 +511,12 @@ namespace ReportGenerating
                 SetCellValue(cell, cellValue);
             }
 
-            var params_ = ReportParameters.ToDictionary(p => p.Name);
+            var parametersByName = ReportParameters.ToDictionary(p => p.Name);
             foreach (var item in reportStructure.HeaderFooters)
             {
                 var parameterName = Regex.Replace(item.Value, @"^.*\{Parameter\:", "");
                 parameterName = parameterName.Remove(parameterName.Length - 1);
-                item.Value = item.Value.Replace("{Parameter:" + parameterName + "}", params_[parameterName].Value);
+                item.Value = item.Value.Replace("{Parameter:" + parameterName + "}", parametersByName[parameterName].Value);
             }
         }
 
@@ -592,8 +592,8 @@ namespace ReportGenerating
             IRow newRow = worksheet.GetRow(destinationRowNum);
             IRow sourceRow = worksheet.GetRow(sourceRowNum);
             //Если строка новая и не существует, то ее нужно создать
-            Boolean isTemplateRow = newRow != null;
-            if (isTemplateRow)
+            Boolean destinationRowExists = newRow != null;
+            if (destinationRowExists)
             {
                 worksheet.ShiftRows(destinationRowNum, worksheet.LastRowNum, 1);
             }

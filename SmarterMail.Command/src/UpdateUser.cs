@@ -58,29 +58,29 @@ namespace SmarterMail.Command
         {
             ServerDefinition serverDefinition = new ServerDefinition(mailServerIp, mailServerAdminLogin, mailServerAdminPassword);
 
-            var userDefaultDefinition = DefaultUserDefinitionServiceInst.Get();
-            userDefaultDefinition.Server = serverDefinition;
-            userDefaultDefinition.DomainName = mailDomainName;
-            userDefaultDefinition.UserName = mailUserName;
+            var userDefinition = DefaultUserDefinitionServiceInst.Get();
+            userDefinition.Server = serverDefinition;
+            userDefinition.DomainName = mailDomainName;
+            userDefinition.UserName = mailUserName;
 
-            userDefaultDefinition = UserServiceInst.Get(userDefaultDefinition);
+            userDefinition = UserServiceInst.Get(userDefinition);
 
             if (!String.IsNullOrEmpty(mailUserPassword))
-                userDefaultDefinition.Password = mailUserPassword;
+                userDefinition.Password = mailUserPassword;
 
             if (!String.IsNullOrEmpty(mailUserFirstName))
-                userDefaultDefinition.FirstName = mailUserFirstName;
+                userDefinition.FirstName = mailUserFirstName;
 
             if (!String.IsNullOrEmpty(mailUserLastName))
-                userDefaultDefinition.LastName = mailUserLastName;
+                userDefinition.LastName = mailUserLastName;
 
             if (IsDomainAdmin != null)
-                userDefaultDefinition.IsDomainAdmin = (bool)IsDomainAdmin;
+                userDefinition.IsDomainAdmin = (bool)IsDomainAdmin;
 
             if (maxMailboxSize != null)
-                userDefaultDefinition.MaxMailboxSize = (int)maxMailboxSize;
+                userDefinition.MaxMailboxSize = (int)maxMailboxSize;
 
-            WriteObject(UserServiceInst.Update(userDefaultDefinition));
+            WriteObject(UserServiceInst.Update(userDefinition));
         }
     }
 }

@@ -314,9 +314,9 @@ public sealed class AuditBackgroundService : BackgroundService
 
         // Inspect card safety to decide the next poll period and whether to act.
         CardSafetyStatus status;
-        using (var botSession = _secureElement.OpenSession(_options.ReaderName))
+        using (var session = _secureElement.OpenSession(_options.ReaderName))
         {
-            status = CardSafety.GetStatus(botSession);
+            status = CardSafety.GetStatus(session);
         }
 
         var nearLimit = status.AmountLimit > 0m && status.UsedFraction >= _safety.WarnAtLimitFraction;

@@ -131,8 +131,8 @@ public sealed class LocalAuditService : ILocalAuditService
         var arpWritten = false;
         // The card's raw amount decides whether anything is unaudited; zero or less never starts a
         // new request.
-        var se = session.GetAmountStatus();
-        if (se.SaleRefundRaw > 0 && _cadence.MayStart(AuditCadence.MinBetweenStarts))
+        var amounts = session.GetAmountStatus();
+        if (amounts.SaleRefundRaw > 0 && _cadence.MayStart(AuditCadence.MinBetweenStarts))
         {
             var proof = _auditService.BuildProofRequest(session);
             // The boundary pairs the request with the invoice numbers exported for this card in
@@ -143,9 +143,9 @@ public sealed class LocalAuditService : ILocalAuditService
             // Import reads this saved boundary back to decide which queue packages to delete and
             // then clears it.
             _boundaryStore.Save(uid, boundary);
-            _cadence.MarkStarted(uid, se.SaleRefund); // the card's own number — used for the ~95% advisory
+            _cadence.MarkStarted(uid, amounts.SaleRefund); // the card's own number — used for the ~95% advisory
             _eventLog.Record(uid, AuditEventKind.Started,
-                $"Local Audit Start accepted (SE amount {se.SaleRefund:C}/{se.Limit:C}); polling for the POA.");
+                $"Local Audit Start accepted (SE amount {amounts.SaleRefund:C}/{amounts.Limit:C}); polling for the POA.");
             arpWritten = true;
         }
         else if (_boundaryStore.Get(uid) is { } outstanding)
@@ -157,7 +157,7 @@ public sealed class LocalAuditService : ILocalAuditService
             arpWritten = true;
             _logger.LogInformation("Local export: reused the outstanding ARP for {Uid} — a Proof-of-Audit is already pending.", uid);
         }
-        else if (se.SaleRefundRaw <= 0)
+        else if (amounts.SaleRefundRaw <= 0)
             _logger.LogInformation("Local export: Start Audit skipped for {Uid} — nothing unaudited (SE amount $0.00).", uid);
         else
             _logger.LogInformation(

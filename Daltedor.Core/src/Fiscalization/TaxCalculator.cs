@@ -96,15 +96,15 @@ namespace Daltedor.Core.Fiscalization
             Dictionary<char, DaltedorTaxRate> rates,
             Dictionary<char, DaltedorTaxRate> perQuantity)
         {
-            decimal denominator = 0, subtract = 0;
+            decimal rateSum = 0, subtract = 0;
             foreach (char label in labels)
             {
                 if (perQuantity.TryGetValue(label, out DaltedorTaxRate? r))
                     subtract += (r.Rate * quantity).HalfRoundUp4();
                 if (rates.TryGetValue(label, out DaltedorTaxRate? rate))
-                    denominator += rate.Rate;
+                    rateSum += rate.Rate;
             }
-            return (baseAmount - subtract) / (1 + denominator / 100);
+            return (baseAmount - subtract) / (1 + rateSum / 100);
         }
 
         private static void AddTax(List<ComputedTaxItem> list,

@@ -51,7 +51,7 @@ public static class JournalA4Renderer
 
         using var ink = new SKPaint { IsAntialias = true, Color = SKColors.Black };
         using var faint = new SKPaint { IsAntialias = true, Color = new SKColor(0xCC, 0xCC, 0xCC), StrokeWidth = 0.6f };
-        using var faint2 = new SKPaint { IsAntialias = true, Color = new SKColor(0x55, 0x55, 0x55), StrokeWidth = 0.8f };
+        using var headerRule = new SKPaint { IsAntialias = true, Color = new SKColor(0x55, 0x55, 0x55), StrokeWidth = 0.8f };
 
         // The PDF is written into this stream, and the document is closed before ToArray copies
         // it, so the returned bytes are complete.
@@ -63,7 +63,7 @@ public static class JournalA4Renderer
 
             // This is the right edge of every row, rule and table, 42 points in from the page's
             // right side.
-            var contentWidth = PageW - Margin; // 553
+            var rightEdge = PageW - Margin; // 553
 
             // QR top-right
             if (qrCodeBase64 is not null)
@@ -82,7 +82,7 @@ public static class JournalA4Renderer
                         using var img = SKImage.FromBitmap(small ?? bm);
                         // With the constants above, the QR square spans x 433 to 553 and y 42 to
                         // 162.
-                        canvas.DrawImage(img, new SKRect(contentWidth - QrSize, Margin, contentWidth, Margin + QrSize),
+                        canvas.DrawImage(img, new SKRect(rightEdge - QrSize, Margin, rightEdge, Margin + QrSize),
                             new SKSamplingOptions(SKFilterMode.Linear), null);
                     }
                     finally
@@ -128,21 +128,21 @@ public static class JournalA4Renderer
             var rightY = 178f;
             // The right column starts at 178, below the QR square's bottom at 162, so the two do
             // not overlap.
-            rightY = Field(canvas, MidX, contentWidth, rightY, "Invoice No:", m.InvoiceNumber, fLabel, fValue, ink, faint);
+            rightY = Field(canvas, MidX, rightEdge, rightY, "Invoice No:", m.InvoiceNumber, fLabel, fValue, ink, faint);
             // These two plain-text lines are advanced by hand, 20 and 24 points, because they have
             // no Field rule.
             canvas.DrawText("Invoice is verified", MidX, rightY, fValue, ink);
             rightY += 20f;
             canvas.DrawText(fiscal, MidX, rightY, fErr, ink);
             rightY += 24f;
-            rightY = Field(canvas, MidX, contentWidth, rightY, "Total Purchase:", m.TotalAmount.ToString("N2", inv), fLabel, fValue, ink, faint);
-            rightY = Field(canvas, MidX, contentWidth, rightY, "Total Tax:", taxTotal.ToString("N2", inv), fLabel, fValue, ink, faint);
-            rightY = Field(canvas, MidX, contentWidth, rightY, "Payment Method:", pmName, fLabel, fValue, ink, faint);
-            rightY = Field(canvas, MidX, contentWidth, rightY, "Invoice Type:", typeLine, fLabel, fValue, ink, faint);
+            rightY = Field(canvas, MidX, rightEdge, rightY, "Total Purchase:", m.TotalAmount.ToString("N2", inv), fLabel, fValue, ink, faint);
+            rightY = Field(canvas, MidX, rightEdge, rightY, "Total Tax:", taxTotal.ToString("N2", inv), fLabel, fValue, ink, faint);
+            rightY = Field(canvas, MidX, rightEdge, rightY, "Payment Method:", pmName, fLabel, fValue, ink, faint);
+            rightY = Field(canvas, MidX, rightEdge, rightY, "Invoice Type:", typeLine, fLabel, fValue, ink, faint);
             // The secure element time is converted to the machine's local time before formatting,
             // while POS Time is formatted as stored.
-            rightY = Field(canvas, MidX, contentWidth, rightY, "Secure Element Time:", Dt(m.DaltedorDateTimeUtc.ToLocalTime()), fLabel, fValue, ink, faint);
-            rightY = Field(canvas, MidX, contentWidth, rightY, "Invoice Counter:", m.InvoiceCounter, fLabel, fValue, ink, faint);
+            rightY = Field(canvas, MidX, rightEdge, rightY, "Secure Element Time:", Dt(m.DaltedorDateTimeUtc.ToLocalTime()), fLabel, fValue, ink, faint);
+            rightY = Field(canvas, MidX, rightEdge, rightY, "Invoice Counter:", m.InvoiceCounter, fLabel, fValue, ink, faint);
 
             // Tables start 22 points below whichever header column ends lower.
             var itemsTop = Math.Max(leftY, rightY) + 22f;
@@ -153,15 +153,15 @@ public static class JournalA4Renderer
             var cName = Margin;
             // The column right edges fall at 343, 453 and 553, and each header and value is
             // right-aligned to them.
-            var cPrice = contentWidth - 210f;
-            var cQty = contentWidth - 100f;
-            var cTotal = contentWidth;
+            var cPrice = rightEdge - 210f;
+            var cQty = rightEdge - 100f;
+            var cTotal = rightEdge;
             canvas.DrawText("Name", cName, yCur, fLabel, ink);
             RightText(canvas, "Price", cPrice, yCur, fLabel, ink);
             RightText(canvas, "Quantity", cQty, yCur, fLabel, ink);
             RightText(canvas, "Total Price", cTotal, yCur, fLabel, ink);
             yCur += 5f;
-            canvas.DrawLine(Margin, yCur, contentWidth, yCur, faint2);
+            canvas.DrawLine(Margin, yCur, rightEdge, yCur, headerRule);
             yCur += 17f;
 
             foreach (var it in m.Items)
@@ -182,7 +182,7 @@ public static class JournalA4Renderer
                     RightText(canvas, "Quantity", cQty, yCur, fLabel, ink);
                     RightText(canvas, "Total Price", cTotal, yCur, fLabel, ink);
                     yCur += 5f;
-                    canvas.DrawLine(Margin, yCur, contentWidth, yCur, faint2);
+                    canvas.DrawLine(Margin, yCur, rightEdge, yCur, headerRule);
                     yCur += 17f;
                 }
 
@@ -201,7 +201,7 @@ public static class JournalA4Renderer
                 yCur += 16f;
                 // Each rule is drawn 4 points above the next baseline, so it sits under the row
                 // just written.
-                canvas.DrawLine(Margin, yCur - 4f, contentWidth, yCur - 4f, faint);
+                canvas.DrawLine(Margin, yCur - 4f, rightEdge, yCur - 4f, faint);
             }
 
             // Taxes table
@@ -220,14 +220,14 @@ public static class JournalA4Renderer
             yCur += 16f;
             var tLabel = Margin;
             var tName = Margin + 120f;
-            var tRate = contentWidth - 110f;
-            var tTax = contentWidth;
+            var tRate = rightEdge - 110f;
+            var tTax = rightEdge;
             canvas.DrawText("Label", tLabel, yCur, fLabel, ink);
             canvas.DrawText("Name", tName, yCur, fLabel, ink);
             RightText(canvas, "Rate", tRate, yCur, fLabel, ink);
             RightText(canvas, "Tax", tTax, yCur, fLabel, ink);
             yCur += 5f;
-            canvas.DrawLine(Margin, yCur, contentWidth, yCur, faint2);
+            canvas.DrawLine(Margin, yCur, rightEdge, yCur, headerRule);
             yCur += 17f;
 
             foreach (var tx in m.TaxItems)
@@ -245,7 +245,7 @@ public static class JournalA4Renderer
                     RightText(canvas, "Rate", tRate, yCur, fLabel, ink);
                     RightText(canvas, "Tax", tTax, yCur, fLabel, ink);
                     yCur += 5f;
-                    canvas.DrawLine(Margin, yCur, contentWidth, yCur, faint2);
+                    canvas.DrawLine(Margin, yCur, rightEdge, yCur, headerRule);
                     yCur += 17f;
                 }
 
@@ -257,7 +257,7 @@ public static class JournalA4Renderer
                 RightText(canvas, rate, tRate, yCur, fValue, ink);
                 RightText(canvas, tx.Amount.ToString("N2", inv), tTax, yCur, fValue, ink);
                 yCur += 16f;
-                canvas.DrawLine(Margin, yCur - 4f, contentWidth, yCur - 4f, faint);
+                canvas.DrawLine(Margin, yCur - 4f, rightEdge, yCur - 4f, faint);
             }
 
             // EndPage ends whichever page holds the last row, and Close then finishes the PDF in

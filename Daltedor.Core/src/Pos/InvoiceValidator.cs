@@ -322,11 +322,11 @@ public static partial class InvoiceValidator
     /// </summary>
     public static bool IsReferenceNumberValid(string value)
     {
-        return ReferenceNumberRegex1().IsMatch(value) || ReferenceNumberRegex2().IsMatch(value);
+        return OneGroupReferenceNumberRegex().IsMatch(value) || TwoGroupReferenceNumberRegex().IsMatch(value);
     }
 
     [GeneratedRegex("^[a-zA-Z0-9]{8}-[1-9][0-9]{0,98}$")]
-    private static partial Regex ReferenceNumberRegex1();
+    private static partial Regex OneGroupReferenceNumberRegex();
     [GeneratedRegex("^[a-zA-Z0-9]{8}-[a-zA-Z0-9]{8}-[1-9][0-9]{0,98}$")]
-    private static partial Regex ReferenceNumberRegex2();
+    private static partial Regex TwoGroupReferenceNumberRegex();
 }

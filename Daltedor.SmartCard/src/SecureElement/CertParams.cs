@@ -25,8 +25,8 @@ public sealed record CertParams(
         // Both times are signed big-endian millisecond counts since the Unix epoch;
         // FromUnixTimeMilliseconds returns them at UTC offset and throws
         // ArgumentOutOfRangeException for values outside its range.
-        var nb = BinaryPrimitives.ReadInt64BigEndian(twentyFourBytes.Slice(8, 8));
-        var na = BinaryPrimitives.ReadInt64BigEndian(twentyFourBytes.Slice(16, 8));
-        return new CertParams(uid, DateTimeOffset.FromUnixTimeMilliseconds(nb), DateTimeOffset.FromUnixTimeMilliseconds(na));
+        var notBeforeMs = BinaryPrimitives.ReadInt64BigEndian(twentyFourBytes.Slice(8, 8));
+        var notAfterMs = BinaryPrimitives.ReadInt64BigEndian(twentyFourBytes.Slice(16, 8));
+        return new CertParams(uid, DateTimeOffset.FromUnixTimeMilliseconds(notBeforeMs), DateTimeOffset.FromUnixTimeMilliseconds(notAfterMs));
     }
 }

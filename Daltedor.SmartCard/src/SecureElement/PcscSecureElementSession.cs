@@ -68,9 +68,9 @@ internal sealed class PcscSecureElementSession : ISecureElementSession
     /// <summary>Remaining wrong-PIN attempts before the SE PIN locks; 0 if the card returns no data.</summary>
     public int GetPinTriesLeft()
     {
-        var pin = Transmit(SeApdu.GetPinTriesLeft()).EnsureSuccess("Get PIN tries left");
+        var reply = Transmit(SeApdu.GetPinTriesLeft()).EnsureSuccess("Get PIN tries left");
         // Only the first data byte is read, so a reply whose data starts with 03 gives 3.
-        return pin.Data.Length == 0 ? 0 : pin.Data[0];
+        return reply.Data.Length == 0 ? 0 : reply.Data[0];
     }
 
     /// <summary>PIN value is derived by the caller; this class only knows the 4-digit SE-PIN.</summary>
@@ -241,8 +241,8 @@ internal sealed class PcscSecureElementSession : ISecureElementSession
         {
             // For example, a first reply ending 61 80 sends 00 C0 00 00 80; if that returns 128
             // bytes and 90 00, the loop ends with both data parts joined and status 9000.
-            var gr = new byte[] { 0x00, 0xC0, 0x00, 0x00, resp.Sw2 };
-            rxLen = _reader.Transmit(gr, rx);
+            var getResponse = new byte[] { 0x00, 0xC0, 0x00, 0x00, resp.Sw2 };
+            rxLen = _reader.Transmit(getResponse, rx);
             var part = ApduResponse.FromRaw(rx.AsSpan(0, rxLen));
             var combined = new byte[resp.Data.Length + part.Data.Length];
             resp.Data.CopyTo(combined, 0);

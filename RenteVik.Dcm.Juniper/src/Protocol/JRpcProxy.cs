@@ -204,11 +204,11 @@ namespace RenteVik.Dcm.Juniper.Protocol
         {
             if (binderType == null) return XmlSerializerBinder.Instance;
 
-            JRpcBinder argumentBinder = Activator.CreateInstance(binderType) as JRpcBinder;
-            if (argumentBinder == null) throw new ApplicationException(
+            JRpcBinder binder = Activator.CreateInstance(binderType) as JRpcBinder;
+            if (binder == null) throw new ApplicationException(
                 string.Format("Unable to create JRpcBinder of type {0}.", binderType.Name));
 
-            return argumentBinder;
+            return binder;
 
         }
 
