@@ -567,16 +567,16 @@ namespace DALTEDOR.Agreement.TaskTracking
 
             if (Fields.ContainsKey("Status"))
             {
-                Guid _guid = (Guid)Fields["Status"];
-                SPTaskProperties.ExtendedProperties[_guid] = Status;
+                Guid statusFieldId = (Guid)Fields["Status"];
+                SPTaskProperties.ExtendedProperties[statusFieldId] = Status;
             }
             else
                 throw new IndexOutOfRangeException("Коллекция полей списка задач не содержит поля с внутренним именем Status");
 
             if (Fields.ContainsKey("Priority"))
             {
-                Guid _uid = (Guid)Fields["Priority"];
-                SPTaskProperties.ExtendedProperties[_uid] = Priority;
+                Guid priorityFieldId = (Guid)Fields["Priority"];
+                SPTaskProperties.ExtendedProperties[priorityFieldId] = Priority;
             }
             else
                 throw new IndexOutOfRangeException("Коллекция полей списка задач не содержит поля с внутренним именем Priority");
@@ -598,15 +598,15 @@ namespace DALTEDOR.Agreement.TaskTracking
             //Обработка изменения статуса/выполнения задачи
             if (Fields.ContainsKey("Status"))
             {
-                Guid StatusId = (Guid)Fields["Status"];
-                Guid PercentComplete = (Guid)Fields["PercentComplete"];
+                Guid statusFieldId = (Guid)Fields["Status"];
+                Guid percentCompleteFieldId = (Guid)Fields["PercentComplete"];
 
 
-                string _Status = SPAfterProperties.ExtendedProperties[StatusId].ToString();
+                string _Status = SPAfterProperties.ExtendedProperties[statusFieldId].ToString();
                 if (_Status.Equals("Завершена") || _Status.Equals("Completed"))
                     Complete = true;
 
-                var _PercentComplate = double.Parse(SPAfterProperties.ExtendedProperties[PercentComplete].ToString());
+                var _PercentComplate = double.Parse(SPAfterProperties.ExtendedProperties[percentCompleteFieldId].ToString());
                 if (_PercentComplate >= 1)
                     this.Complete = true;
 

@@ -39,16 +39,16 @@ namespace DALTEDOR.DocumentStore.BL
       if (entity == null)
         return;
       string url = SPUtility.ConcatUrls(folder.ParentFolder.ServerRelativeUrl, "/" + entity.Title);
-      SPFolder folder1 = web.GetFolder(url);
+      SPFolder entityFolder = web.GetFolder(url);
       this.quickLaunchRepository.Add(new QuickLaunchQuickLaunchEntity()
       {
-        Title = folder1.Name,
-        LinkURL = new SPFieldUrlValue(web.Url + "/" + folder1.Url),
+        Title = entityFolder.Name,
+        LinkURL = new SPFieldUrlValue(web.Url + "/" + entityFolder.Url),
         Indent = nextIndent,
         OrderNumber = orderNumber
       }, web);
       ++nextIndent;
-      foreach (SPFolder subFolder in (SPBaseCollection) folder1.SubFolders)
+      foreach (SPFolder subFolder in (SPBaseCollection) entityFolder.SubFolders)
       {
         ++orderNumber;
         this.quickLaunchRepository.Add(new QuickLaunchQuickLaunchEntity()
@@ -79,12 +79,12 @@ namespace DALTEDOR.DocumentStore.BL
 
     public void DeleteFolder(SPWeb web, SPFolder folder)
     {
-      string strA = this.GetRootFolderName(web);
-      if (folder.Name == strA)
+      string rootFolderName = this.GetRootFolderName(web);
+      if (folder.Name == rootFolderName)
         this.DeleteRootFolderWithChilds(web);
       else
       {
-        if (!(folder.ParentFolder.Name == strA))
+        if (!(folder.ParentFolder.Name == rootFolderName))
           return;
         this.quickLaunchRepository.Delete(this.quickLaunchRepository.GetByTitle(web, folder.Name), web);
       }
@@ -96,22 +96,22 @@ namespace DALTEDOR.DocumentStore.BL
       string rootFolderName = this.GetRootFolderName(web);
       this.allQuickLaunch.OrderBy<QuickLaunchQuickLaunchEntity, double>((Func<QuickLaunchQuickLaunchEntity, double>) (ql => ql.OrderNumber));
       QuickLaunchQuickLaunchEntity rootEntity = ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).FirstOrDefault<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, bool>) (ql => ql.Title == this.GetRootFolderName(web)));
-      List<QuickLaunchQuickLaunchEntity> objList = ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).Where<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, bool>) (ql => ql.Indent != ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).Min<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, double>) (q => q.Indent)) && ql.OrderNumber >= rootEntity.OrderNumber)).ToList<QuickLaunchQuickLaunchEntity>();
-      objList.Add(rootEntity);
-      this.quickLaunchRepository.DeleteRange((IEnumerable<QuickLaunchQuickLaunchEntity>) objList, web);
+      List<QuickLaunchQuickLaunchEntity> linksToDelete = ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).Where<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, bool>) (ql => ql.Indent != ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).Min<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, double>) (q => q.Indent)) && ql.OrderNumber >= rootEntity.OrderNumber)).ToList<QuickLaunchQuickLaunchEntity>();
+      linksToDelete.Add(rootEntity);
+      this.quickLaunchRepository.DeleteRange((IEnumerable<QuickLaunchQuickLaunchEntity>) linksToDelete, web);
     }
 
     private void DeleteAllDocsLinks(SPWeb web, QuickLaunchQuickLaunchEntity[] allQuickLauncEntities, string[] intDocsNames)
     {
-      IEnumerable<string> strings = ((IEnumerable<QuickLaunchQuickLaunchEntity>) allQuickLauncEntities).Select<QuickLaunchQuickLaunchEntity, string>((Func<QuickLaunchQuickLaunchEntity, string>) (i => i.Title));
+      IEnumerable<string> quickLaunchTitles = ((IEnumerable<QuickLaunchQuickLaunchEntity>) allQuickLauncEntities).Select<QuickLaunchQuickLaunchEntity, string>((Func<QuickLaunchQuickLaunchEntity, string>) (i => i.Title));
       foreach (string entityName in intDocsNames)
       {
-        if (strings.Contains<string>(entityName))
+        if (quickLaunchTitles.Contains<string>(entityName))
         {
           QuickLaunchQuickLaunchEntity entityToDelete = ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).FirstOrDefault<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, bool>) (ql => ql.Title == entityName));
-          List<QuickLaunchQuickLaunchEntity> objList = ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).Where<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, bool>) (ql => ql.Indent != ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).Min<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, double>) (q => q.Indent)) && ql.OrderNumber >= entityToDelete.OrderNumber)).ToList<QuickLaunchQuickLaunchEntity>();
-          objList.Add(entityToDelete);
-          this.quickLaunchRepository.DeleteRange((IEnumerable<QuickLaunchQuickLaunchEntity>) objList, web);
+          List<QuickLaunchQuickLaunchEntity> linksToDelete = ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).Where<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, bool>) (ql => ql.Indent != ((IEnumerable<QuickLaunchQuickLaunchEntity>) this.allQuickLaunch).Min<QuickLaunchQuickLaunchEntity>((Func<QuickLaunchQuickLaunchEntity, double>) (q => q.Indent)) && ql.OrderNumber >= entityToDelete.OrderNumber)).ToList<QuickLaunchQuickLaunchEntity>();
+          linksToDelete.Add(entityToDelete);
+          this.quickLaunchRepository.DeleteRange((IEnumerable<QuickLaunchQuickLaunchEntity>) linksToDelete, web);
         }
       }
     }

@@ -31,13 +31,13 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             var previousMasterPageUrlName = context[PreviousCustomMasterPageUrlName] as string;
             var previousSystemMasterPageUrlName = context[PreviousMasterPageUrlName] as string;
 
-            bool unsafe0 = web.AllowUnsafeUpdates;
+            bool previousAllowUnsafeUpdates = web.AllowUnsafeUpdates;
             web.AllowUnsafeUpdates = true;
 
             web.MasterUrl = previousSystemMasterPageUrlName;
             web.CustomMasterUrl = previousMasterPageUrlName;
             web.Update();
-            web.AllowUnsafeUpdates = unsafe0;
+            web.AllowUnsafeUpdates = previousAllowUnsafeUpdates;
         }
 
         #endregion
@@ -46,13 +46,13 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         private void SetMasterPageUrls(Microsoft.SharePoint.SPWeb web, string customMasterUrl, string masterUrl)
         {
-            bool unsafe0 = web.AllowUnsafeUpdates;
+            bool previousAllowUnsafeUpdates = web.AllowUnsafeUpdates;
             web.AllowUnsafeUpdates = true;
 
             web.MasterUrl = SPUtility.ConcatUrls(web.ServerRelativeUrl, masterUrl);
             web.CustomMasterUrl = SPUtility.ConcatUrls(web.ServerRelativeUrl, customMasterUrl);
             web.Update();
-            web.AllowUnsafeUpdates = unsafe0;
+            web.AllowUnsafeUpdates = previousAllowUnsafeUpdates;
         }
 
         #endregion

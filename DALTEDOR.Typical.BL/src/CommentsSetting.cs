@@ -137,14 +137,14 @@ namespace DALTEDOR.Typical.BL
         private void SetWebPartTollbar(WebPart webPart)
         {
             var ensureView = webPart.GetType().GetMethod("EnsureView", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            object[] threeParams = {  };
-            ensureView.Invoke(webPart, threeParams);
+            object[] noArguments = {  };
+            ensureView.Invoke(webPart, noArguments);
             var viewField = webPart.GetType().GetField("view", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             var view = viewField.GetValue(webPart) as SPView;
-            var ts = new Type[] { Type.GetType("System.String") };
-            var set = view.GetType().GetMethod("SetToolbarType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,null, ts, null);
-            object[] p = { "None" };
-            set.Invoke(view, p);
+            var parameterTypes = new Type[] { Type.GetType("System.String") };
+            var set = view.GetType().GetMethod("SetToolbarType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,null, parameterTypes, null);
+            object[] toolbarTypeArguments = { "None" };
+            set.Invoke(view, toolbarTypeArguments);
             view.Update();
         }
 
@@ -188,16 +188,16 @@ namespace DALTEDOR.Typical.BL
 
             string provideName = "ListFormRowProvider_WPQ_";
             string consumeName = "DFWP Filter Consumer ID";
-            ProviderConnectionPoint connectionPoint;
+            ProviderConnectionPoint providerConnectionPoint;
             if (providerPart.GetType() == typeof(ListFormWebPart))
-                connectionPoint = manager.GetProviderConnectionPoints(providerPart)[provideName];
+                providerConnectionPoint = manager.GetProviderConnectionPoints(providerPart)[provideName];
             else
                 throw new ApplicationException("Веб часть " + providerPart.Title + "должна быть типа ListFormWebPart");
 
 
-            ConsumerConnectionPoint connectionPoint2 = manager.GetConsumerConnectionPoints(consumerPart)[consumeName];
+            ConsumerConnectionPoint consumerConnectionPoint = manager.GetConsumerConnectionPoints(consumerPart)[consumeName];
 
-            manager.SPConnectWebParts(providerPart, connectionPoint, consumerPart, connectionPoint2, transformer);
+            manager.SPConnectWebParts(providerPart, providerConnectionPoint, consumerPart, consumerConnectionPoint, transformer);
             }
             finally
             {

@@ -21,10 +21,10 @@ namespace DALTEDOR.Typical.BL
 
         public DepartmentQuickLaunchService()
         {
-            var repositoryFactory = new DALTEDORTypicalRepositoryFactory();
-            var repositoryFactory2 = new NavigationRepositoryFactory();
-            internalDocumentsRepository = repositoryFactory.InternalDocumentsModule.InternalDocumentsRepository;
-            quickLaunchRepository = repositoryFactory2.QuickLaunchModule.QuickLaunchRepository;
+            var typicalRepositoryFactory = new DALTEDORTypicalRepositoryFactory();
+            var navigationRepositoryFactory = new NavigationRepositoryFactory();
+            internalDocumentsRepository = typicalRepositoryFactory.InternalDocumentsModule.InternalDocumentsRepository;
+            quickLaunchRepository = navigationRepositoryFactory.QuickLaunchModule.QuickLaunchRepository;
             securityPolicyConfiguration = new SecurityPolicyConfiguration();
             securityManager = new ElevatedPrivilegesSecurityManager();
             securityPolicy = securityPolicyConfiguration.GetSecurityPolicy();

@@ -14,7 +14,7 @@ namespace Daltedor.TaskExecution.Initialization
     {
         public NotificationPolicy GetNotificationPolicy()
         {
-            NotificationPolicy p = new NotificationPolicy();
+            NotificationPolicy policy = new NotificationPolicy();
 
             Func<TasksExecutionTaskExecutionListEntity, SPFieldUserValueCollection> getNotificationRecipients = e =>
             {
@@ -34,19 +34,19 @@ namespace Daltedor.TaskExecution.Initialization
                 return recipients;
             };
 
-            p.Rule<TasksExecutionTaskExecutionListEntity>()
+            policy.Rule<TasksExecutionTaskExecutionListEntity>()
                 .WhenEvent("StatusChanged")
                 .SendTo(getNotificationRecipients, true)
                 .Notification(e => $"Исполнение поручений. Изменился статус задачи «{e.Title}»",
                     "TaskNotificationTemplate.cshtml");
 
-            p.Rule<TasksExecutionTaskExecutionListEntity>()
+            policy.Rule<TasksExecutionTaskExecutionListEntity>()
                 .WhenEvent("AssignedToChanged")
                 .SendTo(getNotificationRecipients, true)
                 .Notification(e => $"Исполнение поручений. Вам назначена задача «{e.Title}»",
                     "TaskNotificationTemplate.cshtml");
 
-            p.Rule<TasksExecutionTaskExecutionListEntity>()
+            policy.Rule<TasksExecutionTaskExecutionListEntity>()
                 .WhenEvent(SPEventReceiverType.ItemAdded)
                 .When(e => e.AssignedTo != null && e.AssignedTo.First().LookupId != e.Author.LookupId)
                 .SendTo(e => e.AssignedTo, true)
@@ -54,19 +54,19 @@ namespace Daltedor.TaskExecution.Initialization
                     "TaskNotificationTemplate.cshtml");
 
 
-            p.Rule<TasksExecutionTaskExecutionListEntity>()
+            policy.Rule<TasksExecutionTaskExecutionListEntity>()
                 .WhenEvent("TaskExpires")
                 .SendTo(c => (c as TaskExecutionNotificationContext).SendToUser, true)
                 .Notification("Исполнение поручений. Истекает срок завершения задач",
                     "TaskFailureStatisticsTemplate.cshtml");
 
-            p.Rule<TasksExecutionTaskExecutionListEntity>()
+            policy.Rule<TasksExecutionTaskExecutionListEntity>()
                 .WhenEvent("TaskFailed")
                 .SendTo(c => (c as TaskExecutionNotificationContext).SendToUser, true)
                 .Notification("Исполнение поручений. Имеются просроченные задачи",
                     "TaskFailureStatisticsTemplate.cshtml");
 
-            return p;
+            return policy;
         }
 
                 readonly CustomizedComparer<SPUser> SPUserByIDComparer = new CustomizedComparer<SPUser>((u1, u2) => u1.ID == u2.ID, u => u.ID);

@@ -63,12 +63,12 @@ namespace DALTEDOR.OrderToSupport.OrderToSupportReceiver
         {
             string displayName = properties.UserLoginName;
 
-            SPGroup g = properties.Web.SiteGroups.GetByName("Служба поддержки - сотрудники");
+            SPGroup supportStaffGroup = properties.Web.SiteGroups.GetByName("Служба поддержки - сотрудники");
 
             //created by
             string creator = (new SPFieldUserValue(properties.Web, (string)properties.ListItem["Author"])).User.LoginName;
 
-            if (g.ContainsCurrentUser)
+            if (supportStaffGroup.ContainsCurrentUser)
             {
                 return true;
             }

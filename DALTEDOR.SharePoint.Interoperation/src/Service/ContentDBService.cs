@@ -10,8 +10,8 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
     {
         public SPContentDatabase Create(string webApplicationUrl, ContentDBCreationalData creationalData)
         {
-            var www = SPWebApplication.Lookup(new Uri(webApplicationUrl));
-            var cd = www.ContentDatabases.Add(creationalData.DbServer, creationalData.DbName, 
+            var webApplication = SPWebApplication.Lookup(new Uri(webApplicationUrl));
+            var cd = webApplication.ContentDatabases.Add(creationalData.DbServer, creationalData.DbName, 
                                                 creationalData.DbUserName, 
                                                 creationalData.DbPassword, 
                                                 creationalData.WarningSiteCount, 

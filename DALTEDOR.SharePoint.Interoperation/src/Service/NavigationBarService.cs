@@ -186,9 +186,9 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
                 if (parentNode == null)
                     throw new FileNotFoundException(string.Format("Не найден родительский узел {0} для вставки дочернего узла {1}", ParentTitle, ChildTitle));
 
-                SPNavigationNode node1 = new SPNavigationNode(ChildTitle, childNode.Url);
-                parentNode.Children.AddAsLast(node1);
-                node1.Update();
+                SPNavigationNode newChildNode = new SPNavigationNode(ChildTitle, childNode.Url);
+                parentNode.Children.AddAsLast(newChildNode);
+                newChildNode.Update();
                 web.AllowUnsafeUpdates = false;
             }
         }
@@ -196,13 +196,13 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         public void ShowNode(SPWeb web, string ServerRelativeWebURL)
         {
             web.AllowUnsafeUpdates = true;
-            using (SPWeb web1 = web.Webs[ServerRelativeWebURL])
+            using (SPWeb subWeb = web.Webs[ServerRelativeWebURL])
             {
 
-            if (web1 == null) throw new FileNotFoundException(string.Format("The Web site at server relative path: {0} does not exists", ServerRelativeWebURL));
+            if (subWeb == null) throw new FileNotFoundException(string.Format("The Web site at server relative path: {0} does not exists", ServerRelativeWebURL));
 
             Microsoft.SharePoint.Publishing.PublishingWeb publishingWeb = Microsoft.SharePoint.Publishing.PublishingWeb.GetPublishingWeb(web);
-            publishingWeb.Navigation.IncludeInNavigation(true, web1.ID);
+            publishingWeb.Navigation.IncludeInNavigation(true, subWeb.ID);
             }
             web.AllowUnsafeUpdates = false;
         }
@@ -211,13 +211,13 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         {
             web.AllowUnsafeUpdates = true;
 
-            using (SPWeb web1 = web.Webs[ServerRelativeWebURL])
+            using (SPWeb subWeb = web.Webs[ServerRelativeWebURL])
             {
 
-            if (web1 == null) throw new FileNotFoundException(string.Format("The Web site at server relative path: {0} does not exists", ServerRelativeWebURL));
+            if (subWeb == null) throw new FileNotFoundException(string.Format("The Web site at server relative path: {0} does not exists", ServerRelativeWebURL));
 
             Microsoft.SharePoint.Publishing.PublishingWeb publishingWeb = Microsoft.SharePoint.Publishing.PublishingWeb.GetPublishingWeb(web);
-            publishingWeb.Navigation.ExcludeFromNavigation(true, web1.ID);
+            publishingWeb.Navigation.ExcludeFromNavigation(true, subWeb.ID);
             }
             web.AllowUnsafeUpdates = false;
         }

@@ -68,14 +68,14 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
 
             web.AllowUnsafeUpdates = true;
             web.Fields.AddLookup(internalName, lookupList.ID, false);
-            SPFieldLookup addedzadachaLookupColumn = (SPFieldLookup)web.Fields.GetField(internalName);
-            addedzadachaLookupColumn.Title = displayName;
-            addedzadachaLookupColumn.Group = group;
-            addedzadachaLookupColumn.LookupField = lookupList.Fields.GetField(lookupListFieldDisplayName).InternalName;
-            addedzadachaLookupColumn.AllowMultipleValues = isMultipleValue;
-            addedzadachaLookupColumn.Indexed = true;
-            addedzadachaLookupColumn.RelationshipDeleteBehavior = SPRelationshipDeleteBehavior.None;
-            addedzadachaLookupColumn.Update();
+            SPFieldLookup addedLookupColumn = (SPFieldLookup)web.Fields.GetField(internalName);
+            addedLookupColumn.Title = displayName;
+            addedLookupColumn.Group = group;
+            addedLookupColumn.LookupField = lookupList.Fields.GetField(lookupListFieldDisplayName).InternalName;
+            addedLookupColumn.AllowMultipleValues = isMultipleValue;
+            addedLookupColumn.Indexed = true;
+            addedLookupColumn.RelationshipDeleteBehavior = SPRelationshipDeleteBehavior.None;
+            addedLookupColumn.Update();
             web.AllowUnsafeUpdates = false;
         }
 

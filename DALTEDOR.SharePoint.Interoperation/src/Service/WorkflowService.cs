@@ -82,10 +82,10 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
             web.AllowUnsafeUpdates = true;
             // Looks the association up by its display name in the current culture, the same name
             // passed as workflowDisplayName when it was added.
-            SPWorkflowAssociation ass = targetList.WorkflowAssociations.GetAssociationByName(workflowDisplayName
+            SPWorkflowAssociation association = targetList.WorkflowAssociations.GetAssociationByName(workflowDisplayName
                                                                                              , CultureInfo.CurrentCulture);
 
-            targetList.WorkflowAssociations.Remove(ass);
+            targetList.WorkflowAssociations.Remove(association);
             targetList.Update();
             web.Update();
             web.AllowUnsafeUpdates = false;

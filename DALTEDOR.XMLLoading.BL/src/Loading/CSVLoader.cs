@@ -28,20 +28,20 @@ namespace DALTEDOR.Loading
                 Encoding encoding = Encoding.UTF8;
                 if (stream.Length >= 4)
                 {
-                    var bytesFirst4files = new byte[4];
-                    stream.Read(bytesFirst4files, 0, 4);
+                    var firstFourBytes = new byte[4];
+                    stream.Read(firstFourBytes, 0, 4);
 
-                    if (bytesFirst4files[0] == 0x2b && bytesFirst4files[1] == 0x2f && bytesFirst4files[2] == 0x76)
+                    if (firstFourBytes[0] == 0x2b && firstFourBytes[1] == 0x2f && firstFourBytes[2] == 0x76)
                         encoding = Encoding.UTF7;
-                    else if (bytesFirst4files[0] == 0xef && bytesFirst4files[1] == 0xbb && bytesFirst4files[2] == 0xbf)
+                    else if (firstFourBytes[0] == 0xef && firstFourBytes[1] == 0xbb && firstFourBytes[2] == 0xbf)
                         encoding = Encoding.UTF8;
-                    else if (bytesFirst4files[0] == 0xff && bytesFirst4files[1] == 0xfe)
+                    else if (firstFourBytes[0] == 0xff && firstFourBytes[1] == 0xfe)
                         encoding = Encoding.Unicode;
 
-                    else if (bytesFirst4files[0] == 0xfe && bytesFirst4files[1] == 0xff)
+                    else if (firstFourBytes[0] == 0xfe && firstFourBytes[1] == 0xff)
                         encoding = Encoding.BigEndianUnicode;
 
-                    else if (bytesFirst4files[0] == 0x00 && bytesFirst4files[1] == 0x00 && bytesFirst4files[2] == 0xfe && bytesFirst4files[3] == 0xff)
+                    else if (firstFourBytes[0] == 0x00 && firstFourBytes[1] == 0x00 && firstFourBytes[2] == 0xfe && firstFourBytes[3] == 0xff)
                         encoding = Encoding.UTF32;
                     else encoding = Encoding.GetEncoding(1251);
 
@@ -60,20 +60,20 @@ namespace DALTEDOR.Loading
             Encoding encoding = Encoding.UTF8;
             if (stream.Length >= 4)
             {
-                var bytesFirst4files = new byte[4];
-                stream.Read(bytesFirst4files, 0, 4);
+                var firstFourBytes = new byte[4];
+                stream.Read(firstFourBytes, 0, 4);
 
-                if (bytesFirst4files[0] == 0x2b && bytesFirst4files[1] == 0x2f && bytesFirst4files[2] == 0x76)
+                if (firstFourBytes[0] == 0x2b && firstFourBytes[1] == 0x2f && firstFourBytes[2] == 0x76)
                     encoding = Encoding.UTF7;
-                else if (bytesFirst4files[0] == 0xef && bytesFirst4files[1] == 0xbb && bytesFirst4files[2] == 0xbf)
+                else if (firstFourBytes[0] == 0xef && firstFourBytes[1] == 0xbb && firstFourBytes[2] == 0xbf)
                     encoding = Encoding.UTF8;
-                else if (bytesFirst4files[0] == 0xff && bytesFirst4files[1] == 0xfe)
+                else if (firstFourBytes[0] == 0xff && firstFourBytes[1] == 0xfe)
                     encoding = Encoding.Unicode;
 
-                else if (bytesFirst4files[0] == 0xfe && bytesFirst4files[1] == 0xff)
+                else if (firstFourBytes[0] == 0xfe && firstFourBytes[1] == 0xff)
                     encoding = Encoding.BigEndianUnicode;
 
-                else if (bytesFirst4files[0] == 0x00 && bytesFirst4files[1] == 0x00 && bytesFirst4files[2] == 0xfe && bytesFirst4files[3] == 0xff)
+                else if (firstFourBytes[0] == 0x00 && firstFourBytes[1] == 0x00 && firstFourBytes[2] == 0xfe && firstFourBytes[3] == 0xff)
                     encoding = Encoding.UTF32;
                 else encoding = Encoding.GetEncoding(1251);
 

@@ -100,9 +100,9 @@ namespace DALTEDOR.Loading
 
             foreach (var pair in columnNameToSelectorDict)
             {
-                bool success1 = TrySetFieldFromNodeToRow(root, row, "@" + pair.Value, pair.Key);
-                if (success1)
-                    flags[pair.Key] = success1;
+                bool foundAsAttribute = TrySetFieldFromNodeToRow(root, row, "@" + pair.Value, pair.Key);
+                if (foundAsAttribute)
+                    flags[pair.Key] = foundAsAttribute;
                 else flags[pair.Key] = TrySetFieldFromNodeToRow(root, row, pair.Value, pair.Key);
             }
 

@@ -359,13 +359,13 @@ namespace DALTEDOR.LookupColumn.WebControls
             {
                 // for the target field
 
-                List<string> searchFields2 = new List<string>();
+                List<string> targetSearchFields = new List<string>();
 
                 foreach (ListItem item in this.chkSearchFieldsTarget.Items)
                 {
                     if (item.Selected)
                     {
-                        searchFields2.Add(item.Value);
+                        targetSearchFields.Add(item.Value);
                     }
                 }
 
@@ -373,7 +373,7 @@ namespace DALTEDOR.LookupColumn.WebControls
                 lookupField.TargetLookupField = this.ddlCrossSiteLookupFieldTargetFieldTarget.SelectedValue;
                 lookupField.TargetAllowMultipleValues = this.cbxAllowMultiValueTarget.Checked;
                 lookupField.TargetUnlimitedLengthInDocumentLibrary = this.cbxUnlimitedLengthInDocLibTarget.Checked;
-                lookupField.TargetSearchFields = searchFields2;
+                lookupField.TargetSearchFields = targetSearchFields;
                 lookupField.TargetSearchLimit = int.Parse(this.ddlSearchLimitTarget.SelectedValue);
                 lookupField.TargetDefaultRows = int.Parse(this.ddlDefaultRowsTarget.SelectedValue);
             }
@@ -473,8 +473,8 @@ namespace DALTEDOR.LookupColumn.WebControls
                         targetFieldItem.Selected = true;
                     }
 
-                    List<string> searchFields2 = _currentLookupField.TargetSearchFields;
-                    foreach (string searchFieldId in searchFields2)
+                    List<string> targetSearchFields = _currentLookupField.TargetSearchFields;
+                    foreach (string searchFieldId in targetSearchFields)
                     {
                         ListItem li = this.chkSearchFieldsTarget.Items.FindByValue(searchFieldId);
                         if (li != null)
@@ -492,9 +492,9 @@ namespace DALTEDOR.LookupColumn.WebControls
                     using (SPWeb rootWebTarget = SPContext.Current.Site.OpenWeb(WebId))
                     {
                         SPList lookupListTarget = rootWebTarget.Lists[new Guid(_currentLookupField.LookupList)];
-                        SPFieldLookup strLookupFieldTarget = lookupListTarget.Fields.GetFieldByInternalName(this._currentLookupField.InternalReverseFieldName) as SPFieldLookup;
+                        SPFieldLookup reverseLookupField = lookupListTarget.Fields.GetFieldByInternalName(this._currentLookupField.InternalReverseFieldName) as SPFieldLookup;
                         this.cbxAllowMultiValueTarget.Enabled =
-                            !strLookupFieldTarget.CountRelated;
+                            !reverseLookupField.CountRelated;
                     }
                 }
                 else

@@ -691,15 +691,15 @@ namespace DALTEDOR.LookupColumn.WebControls
 
         private void DisableEventsReceivers(SPList parentList, SPList targetList)
         {
-            int count = 0;
-            int count2 = 0;
+            int otherDualFieldsInParent = 0;
+            int otherDualFieldsInTarget = 0;
 
             foreach (SPField field in parentList.Fields)
             {
                 if (field is SPFieldDualListItem)
                 {
                     if (string.Compare(field.InternalName, this.InternalName, true) != 0)
-                        count++;
+                        otherDualFieldsInParent++;
                 }
             }
             foreach (SPField field in targetList.Fields)
@@ -707,11 +707,11 @@ namespace DALTEDOR.LookupColumn.WebControls
                 if (field is SPFieldDualListItem)
                 {
                     if (string.Compare(field.InternalName, this.InternalReverseFieldName, true) != 0)
-                        count2++;
+                        otherDualFieldsInTarget++;
                 }
             }
 
-            if ((count > 0) || (count2 > 0))
+            if ((otherDualFieldsInParent > 0) || (otherDualFieldsInTarget > 0))
                 return;
 
             Type eventReceiverType = typeof(DualCrossSiteLookupEventReceiver);
