@@ -663,8 +663,7 @@ namespace DALTEDOR.Agreement.TaskTracking
             context.Site = WebSite;
             context.CurrentEntity = agreementRepo.GetEntityById(this.Web, this.TaskListItemId);
 
-            SPUser u = Web.EnsureUser(this.Initiator);
-            context.CustomObjects.Add("Initiator", u);
+            context.CustomObjects.Add("Initiator", Web.EnsureUser(this.Initiator));
 
             Notifier.Notify(Policy, context);
         }
@@ -685,8 +684,7 @@ namespace DALTEDOR.Agreement.TaskTracking
             context.Site = WebSite;
             context.CurrentEntity = agreementRepo.GetEntityById(this.Web, this.TaskListItemId);
             context.EventType = "Создана задача";
-            SPUser u = Web.EnsureUser(this.Initiator);
-            context.CustomObjects.Add("Initiator", u);
+            context.CustomObjects.Add("Initiator", Web.EnsureUser(this.Initiator));
             Notifier.Notify(Policy, context);
         }
 

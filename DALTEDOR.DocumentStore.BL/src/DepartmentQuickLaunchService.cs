@@ -72,8 +72,8 @@ namespace DALTEDOR.DocumentStore.BL
       {
         Title = folder.Name,
         LinkURL = new SPFieldUrlValue(web.Url + "/" + folder.Url),
-        Indent = (double) this.quickLaunchRepository.GetLowestIndent(web).Value + 1.0,
-        OrderNumber = (double) this.quickLaunchRepository.GetMaxOrderNumber(web).Value + 1.0
+        Indent = this.quickLaunchRepository.GetLowestIndent(web).Value + 1.0,
+        OrderNumber = this.quickLaunchRepository.GetMaxOrderNumber(web).Value + 1.0
       }, web);
     }
 

@@ -32,8 +32,7 @@ namespace DALTEDOR.DocumentStore.BL
 
     private string[] GetSubfoldersFromPath(SPFile internalDocument)
     {
-      string[] array = ((IEnumerable<string>) internalDocument.ParentFolder.Url.Split('/')).Skip<string>(1).ToArray<string>();
-      return ((IEnumerable<string>) array).ToArray<string>();
+      return internalDocument.ParentFolder.Url.Split('/').Skip(1).ToArray();
     }
 
     private SPFolder EnsureSubFolders(string[] subFolderNames, SPList documentStore, SPWeb web, string departmentTitle)

@@ -17,8 +17,7 @@ namespace DALTEDOR.Navigation
         /// </summary>
         public void Install(SPWeb web, string module)
         {
-            DataModelConfigurationService srv = new DataModelConfigurationService();
-            srv.Install(this.Model, module, web);
+            new DataModelConfigurationService().Install(this.Model, module, web);
         }
     }
 }

@@ -10,9 +10,7 @@ namespace DALTEDOR.Notification.RazorAdapter
             conf.Debug = false;
 
             var service = new TemplateService(conf);
-            var str = service.Parse(templateText, dataModel, null, null);
-
-            return str;
+            return service.Parse(templateText, dataModel, null, null);
         }
 
         public static readonly RazorEngine Instance = new RazorEngine();

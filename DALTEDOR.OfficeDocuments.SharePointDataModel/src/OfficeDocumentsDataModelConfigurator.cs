@@ -36,7 +36,7 @@ namespace DALTEDOR.OfficeDocuments.SharePointDataModel
 
         public void Configure(DataModel dataModel)
         {
-            var newModule = dataModel
+            dataModel
                 .Module("OfficeDocuments")                
                             .List(new ListDefinition
                 // Характеристики списка Регистрационные карточки:
@@ -72,7 +72,7 @@ namespace DALTEDOR.OfficeDocuments.SharePointDataModel
                  })
             ;
 
-            var newModule2 = dataModel
+            dataModel
                                 .Module("OfficeDocuments")
                 // Характеристики списка Счетчики:
                                 .List(new ListDefinition
@@ -95,7 +95,7 @@ namespace DALTEDOR.OfficeDocuments.SharePointDataModel
                  })
              ;
 
-            var module3 = dataModel
+            dataModel
                                 .Module("OfficeDocuments")
                 // Характеристики списка шаблонов нумерации:
                                 .List(new ListDefinition

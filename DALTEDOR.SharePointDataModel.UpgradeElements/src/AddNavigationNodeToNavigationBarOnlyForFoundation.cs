@@ -19,9 +19,8 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         private bool IsFoundation()
         {
-            var d = SPFarm.Local.FeatureDefinitions[new Guid("f6924d36-2fa8-4f0b-b16d-06b7250180fa")] ==
+            return SPFarm.Local.FeatureDefinitions[new Guid("f6924d36-2fa8-4f0b-b16d-06b7250180fa")] ==
                     null;
-            return d;
         }
     }
 }

@@ -13,8 +13,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public void Apply(DataModel model, SPWeb web, IDictionary<string, object> context)
         {
-            PageService srvice = new PageService();
-            srvice.AddPageToLibrary(web, PageName, LibraryInternalName, Layout);
+            new PageService().AddPageToLibrary(web, PageName, LibraryInternalName, Layout);
         }
 
         public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context)

@@ -10,8 +10,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
 
         public void Apply(DataModel model, SPWeb web, IDictionary<string, object> context)
         {
-            PageService srvice = new PageService();
-            srvice.SetAsHome(web, WebRelativeURL);
+            new PageService().SetAsHome(web, WebRelativeURL);
         }
 
         public void Rollback(DataModel model, SPWeb web, IDictionary<string, object> context)

@@ -26,8 +26,7 @@ namespace DALTEDOR.SharePointDataModel
         /// </summary>
         public ListDefinition List(string title, string internalName)
         {
-            var p = new ListDefinition { Title = title, InternalName = internalName };
-            return List(p);
+            return List(new ListDefinition { Title = title, InternalName = internalName });
         }
 
         /// <summary>

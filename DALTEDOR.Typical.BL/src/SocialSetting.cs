@@ -126,8 +126,7 @@ namespace DALTEDOR.Typical.BL
             else if ((list.BaseTemplate == SPListTemplateType.Tasks || (int)list.BaseTemplate == 171)
                 && list.BaseType == SPBaseType.GenericList)
             {
-                string uriString = "Ribbon.Tasks.Share";
-                ribbonCustomAction.AddControl(control, uriString, 10);
+                ribbonCustomAction.AddControl(control, "Ribbon.Tasks.Share", 10);
             }
             else if (list.BaseType == SPBaseType.GenericList)
             {

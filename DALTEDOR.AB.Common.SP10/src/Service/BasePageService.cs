@@ -16,8 +16,7 @@ namespace DALTEDOR.AB.Common.SP10.Service
         {
             CheckHelper.CheckNull(web, "web");
             CheckHelper.CheckNull(relativeUrl, "relativeUrl");
-            string rep = SPUtility.ConcatUrls(web.ServerRelativeUrl, "_layouts/" + relativeUrl);
-            return web.Site.MakeFullUrl(rep);
+            return web.Site.MakeFullUrl(SPUtility.ConcatUrls(web.ServerRelativeUrl, "_layouts/" + relativeUrl));
         }
         public virtual StringDictionary ConvertQueryString(NameValueCollection queryString)
         {

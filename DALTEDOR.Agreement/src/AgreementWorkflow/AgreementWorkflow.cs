@@ -34,8 +34,7 @@ namespace DALTEDOR.Agreement.AgreementWorkflow
 
         private void onAgreementWorkflowActivated_Invoked(object sender, ExternalDataEventArgs e)
         {
-            string s = workflowProperties.InitiationData;        
-            ProcessID = Int32.Parse(s);
+            ProcessID = Int32.Parse(workflowProperties.InitiationData);
 
             InternalNameToGuidHash = new Hashtable(workflowProperties.TaskList.Fields.Count);
 

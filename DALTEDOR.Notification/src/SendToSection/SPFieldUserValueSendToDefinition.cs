@@ -13,8 +13,8 @@ namespace DALTEDOR.Notification.SendToSection
 
         public IEnumerable<NotificationSendTo> GetAddressee(NotificationContext context)
         {
-            var currentEntity = (T)(object)context.CurrentEntity;
-            var previousEntity = (T)(object)context.PreviousEntity;
+            var currentEntity = (T)context.CurrentEntity;
+            var previousEntity = (T)context.PreviousEntity;
 
             var currentUserValue = AddresseeUserFunc(currentEntity);
 

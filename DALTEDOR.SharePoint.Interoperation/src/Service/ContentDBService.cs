@@ -11,13 +11,12 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         public SPContentDatabase Create(string webApplicationUrl, ContentDBCreationalData creationalData)
         {
             var webApplication = SPWebApplication.Lookup(new Uri(webApplicationUrl));
-            var cd = webApplication.ContentDatabases.Add(creationalData.DbServer, creationalData.DbName, 
+            return webApplication.ContentDatabases.Add(creationalData.DbServer, creationalData.DbName, 
                                                 creationalData.DbUserName, 
                                                 creationalData.DbPassword, 
                                                 creationalData.WarningSiteCount, 
                                                 creationalData.MaxSiteCount, 
                                                 creationalData.Status);
-            return cd;
         }
 
         public string GetSharePointSQLServerName()

@@ -497,8 +497,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         public virtual string AttachFile(SPList list, int itemId, string fileName, Stream stream)
         {
             SPListItem item = list.GetItemById(itemId);
-            StreamConverter sc = new StreamConverter();
-            byte[] data = sc.ReadToEnd(stream);
+            byte[] data = new StreamConverter().ReadToEnd(stream);
             return item.Attachments.AddNow(fileName, data);
         }
 

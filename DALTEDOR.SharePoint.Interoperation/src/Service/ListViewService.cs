@@ -176,9 +176,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service {
 				viewFields.Add(columnName);
 			}
 
-			string strQuery = query;
-
-			var view = list.Views.Add(viewName, viewFields, strQuery, 100, true, isDefault);
+			var view = list.Views.Add(viewName, viewFields, query, 100, true, isDefault);
 
 			view.Title = displayTitle;
 

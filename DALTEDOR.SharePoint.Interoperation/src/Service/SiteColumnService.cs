@@ -63,8 +63,7 @@ namespace DALTEDOR.SharePoint.Interoperation.Service
         public void CreateLookup(SPWeb web, string internalName, string displayName, string group,
             string lookupListInternalName, string lookupListFieldDisplayName, bool isMultipleValue)
         {
-            ListService ser = new ListService();
-            SPList lookupList = ser.GetByInternalName(web, lookupListInternalName);
+            SPList lookupList = new ListService().GetByInternalName(web, lookupListInternalName);
 
             web.AllowUnsafeUpdates = true;
             web.Fields.AddLookup(internalName, lookupList.ID, false);

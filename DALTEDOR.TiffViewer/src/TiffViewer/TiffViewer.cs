@@ -114,7 +114,7 @@ namespace DALTEDOR.TiffViewer.TiffViewer
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 System.Runtime.Serialization.Json.DataContractJsonSerializer serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(int?));
-                var currentListItem = SPContext.Current.ListItem as SPListItem;
+                var currentListItem = SPContext.Current.ListItem;
                 int? listItemId = currentListItem != null ? (int?)currentListItem.ID : null;
                 serializer.WriteObject(memoryStream, listItemId);
                 //считываем строку

@@ -29,8 +29,7 @@ namespace DALTEDOR.Navigation.Features.DALTEDOR.Navigation
             // Expects the feature to be web-scoped; Parent is cast to SPWeb.
             SPWeb web = properties.Feature.Parent as SPWeb;
 
-            NavigationSharePointDataModelConfigurator cfg = new NavigationSharePointDataModelConfigurator();
-            DataModel model = cfg.Configure();
+            DataModel model = new NavigationSharePointDataModelConfigurator().Configure();
             NavigationSetup setup = new NavigationSetup(model);
             setup.Install(web, "QuickLaunch");
 
@@ -45,8 +44,7 @@ namespace DALTEDOR.Navigation.Features.DALTEDOR.Navigation
                 .Permission(ADMIN_GROUP_NAME, SPRoleType.Contributor)
                 .Permission(ALL_USERS, SPRoleType.Reader);
 
-            ElevatedPrivilegesSecurityManager sm = new ElevatedPrivilegesSecurityManager();
-            sm.AssignPermissions(list, new SecurityContext() { Web = web, List = list }, policy);
+            new ElevatedPrivilegesSecurityManager().AssignPermissions(list, new SecurityContext() { Web = web, List = list }, policy);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace DALTEDOR.OrderStationery.StationeryWP
                 StationeryOrdersElementsEntity element = new StationeryOrdersElementsEntity();
                 element.CatalogElement = new SPFieldLookupValue(pair.Key, String.Empty);
                 element.Number = pair.Value;
-                element.StationeryOrder = new SPFieldLookupValue((int)order.ID, String.Empty);
+                element.StationeryOrder = new SPFieldLookupValue(order.ID, String.Empty);
                 this.StationeryOrdersElementsRepository.Add(element, SPContext.Current.Web);
             }
 
