@@ -123,7 +123,7 @@ namespace DALTEDOR.Typical.BL
             {
                 ribbonCustomAction.AddControl(control, "Ribbon.Calendar.Events.Share", 10);
             }
-            else if ((list.BaseTemplate == SPListTemplateType.Tasks || (int)list.BaseTemplate == 171)
+            else if ((list.BaseTemplate == SPListTemplateType.Tasks || list.BaseTemplate == SPListTemplateType.TasksWithTimelineAndHierarchy)
                 && list.BaseType == SPBaseType.GenericList)
             {
                 ribbonCustomAction.AddControl(control, "Ribbon.Tasks.Share", 10);
