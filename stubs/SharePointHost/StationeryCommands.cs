@@ -1,4 +1,4 @@
-// The example host's commands for the stationery orders and the support requests (DALTEDOR.OrderStationery.*, DALTEDOR.OrderToSupport.*, DALTEDOR.OrderStationery.BL): a command runs as a
+// The example host's commands for the stationery orders and the support requests (DALTEDOR.OrderStationery.*, DALTEDOR.OrderToSupport.*): a command runs as a
 // signed-in user (as), a user with an e-mail address joins the site and a group (add-user), and a user control from
 // TEMPLATE/CONTROLTEMPLATES is posted back as its page does (post-control): the control is made from its markup's
 // Inherits, the posted fields fill the controls the markup declares (by ID), and the handler the markup binds to the
