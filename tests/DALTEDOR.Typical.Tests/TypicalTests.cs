@@ -257,7 +257,7 @@ namespace DALTEDOR.Typical.Tests
         }
 
         [Fact]
-        public void CarBookingThatOverlapsAnotherIsRefusedAndTheCarBecomesTheLocation()
+        public void CarBookingThatOverlapsAnotherIsRefusedItsOwnEditIsNotAndTheCarBecomesTheLocation()
         {
             using (var site = CreateSite())
             {
@@ -278,10 +278,14 @@ namespace DALTEDOR.Typical.Tests
                 var booked = Add(bookings, ("Title", "Поездка"), ("Car", lookup), ("EventDate", new DateTime(2026, 12, 1)), ("EndDate", new DateTime(2026, 12, 3)));
                 var refused = Assert.Throws<SPException>(() => Add(bookings, ("Title", "Ещё"), ("Car", lookup), ("EventDate", new DateTime(2026, 12, 2)), ("EndDate", new DateTime(2026, 12, 5))));
                 Add(bookings, ("Title", "Позже"), ("Car", lookup), ("EventDate", new DateTime(2026, 12, 4)), ("EndDate", new DateTime(2026, 12, 5)));
+                var edited = bookings.GetItemById(booked.ID);
+                edited["Title"] = "Поездка в офис";
+                edited.Update();
 
                 Assert.StartsWith("Выбранная машина недоступна в данное время", refused.Message);
                 Assert.Equal(2, bookings.Items.Count);
                 Assert.Equal("Volvo", bookings.GetItemById(booked.ID)["Location"]);
+                Assert.Equal("Поездка в офис", bookings.GetItemById(booked.ID)["Title"]);
             }
         }
 

@@ -75,8 +75,10 @@ namespace DALTEDOR.Typical.BL.Reserving
             DateTime till;
             DateTime.TryParse(properties.AfterProperties["EndDate"].ToString(), out till);
 
-            var machinesEnties = machinesRepository.GetMachinesEventByMachinesAndDateTime(properties.Web, selectCarId, since, till);
-            // Any non-empty result blocks the save; the check does not look at how much the
+            // The booking being edited is not a conflict with itself; on an add ListItemId is 0.
+            var machinesEnties = machinesRepository.GetMachinesEventByMachinesAndDateTime(properties.Web, selectCarId, since, till)
+                .Where(e => e.ID != properties.ListItemId).ToArray();
+            // Any other booking found blocks the save; the check does not look at how much the
             // bookings overlap.
             if (machinesEnties != null && machinesEnties.Length > 0)
             {
