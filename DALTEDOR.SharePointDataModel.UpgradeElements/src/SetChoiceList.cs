@@ -51,7 +51,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             var choiceField = fields.Single() as SPFieldChoice;
             if (choiceField != null)
             {
-                context.Add(this.InternalName, choiceField.Choices);
+                context.Add(this.InternalName, choiceField.Choices.Cast<string>().ToArray());
                 choiceField.Choices.Clear();
                 choiceField.Choices.AddRange(ChoiceList);
                 choiceField.DefaultValue = DefaultValue;
@@ -79,7 +79,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             if (choiceField != null)
             {
                 choiceField.Choices.Clear();
-                choiceField.Choices.AddRange((context[this.InternalName] as StringCollection).OfType<string>().ToArray());
+                choiceField.Choices.AddRange((string[])context[this.InternalName]);
                 choiceField.DefaultValue = "";
                 choiceField.Update();
             }
