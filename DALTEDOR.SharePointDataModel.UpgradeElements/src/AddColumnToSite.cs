@@ -116,6 +116,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             IsRequired = columnDefinition.IsRequired;
             LinkToItem = columnDefinition.LinkToItem;
             ListItemMenu = columnDefinition.ListItemMenu;
+            EnforseUniqueValue = columnDefinition.EnforceUniqueValues;
             DefaultValue = columnDefinition.DefaultValue;
 
             if (columnDefinition is NumberColumnDefinition)
