@@ -83,6 +83,29 @@ namespace DALTEDOR.SharePointDataModel.Tests
         }
 
         [Fact]
+        public void SetChoiceList_RollbackRestoresTheFormerChoices()
+        {
+            var web = CreateWeb();
+            var kind = (SPFieldChoice)web.Fields.GetFieldByInternalName(web.Fields.Add("Kind", SPFieldType.Choice, false));
+            kind.Choices.AddRange(new[] { "Купля", "Аренда" });
+            kind.Update();
+
+            RunAndFail(web, new SetChoiceList { InternalName = "Kind", ChoiceList = new[] { "Дарение" } });
+
+            Assert.Equal(new[] { "Купля", "Аренда" }, ((SPFieldChoice)web.Fields.GetFieldByInternalName("Kind")).Choices.Cast<string>());
+        }
+
+        [Fact]
+        public void EnsureSiteField_ColumnWithUniqueValues_SiteColumnEnforcesThem()
+        {
+            var web = CreateWeb();
+
+            Run(web, new EnsureSiteField(new ColumnDefinition("Code", "Код") { EnforceUniqueValues = true }));
+
+            Assert.True(web.Fields.GetFieldByInternalName("Code").EnforceUniqueValues);
+        }
+
+        [Fact]
         public void AddBooleanColumnToLibrary_RollbackRemovesTheColumnItAdded()
         {
             var web = CreateWeb();
