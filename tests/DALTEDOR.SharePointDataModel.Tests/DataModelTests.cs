@@ -128,6 +128,24 @@ namespace DALTEDOR.SharePointDataModel.Tests
             Assert.Equal("Acme", read.LookupValue);
         }
 
+        [Fact]
+        public void LookupWithPicker_ListOnAnotherSiteCollection_IsLookedUpThere()
+        {
+            var other = CreateWeb();
+            var web = CreateWeb();
+            var model = new DataModel("Test");
+            model.Module("Regions").Upgrade(0, 1, "Регионы").Do(new CreateList { InternalName = "Regions", Title = "Регионы", ListTemplateType = SPListTemplateType.GenericList });
+            model.Module("Contracts").Upgrade(0, 1, "Договоры")
+                .Do(new CreateList { InternalName = "Contracts", Title = "Договоры", ListTemplateType = SPListTemplateType.GenericList })
+                .Do(new AddLookupColumnWithPicker { ListInternalName = "Contracts", InternalName = "Region", DisplayName = "Регион", LookupListInternalName = "Regions", LookupListFieldName = "Title", LookupListParentSite = other.Site.Url, LookupListParentWeb = other.ServerRelativeUrl });
+            service.Install(model, "Regions", other);
+            service.Install(model, "Contracts", web);
+
+            var region = (SPFieldLookup)Contracts(web).Fields.GetFieldByInternalName("Region");
+            Assert.Equal(other.GetList(other.ServerRelativeUrl + "/Lists/Regions").ID, new Guid(region.LookupList));
+            Assert.Equal(other.ID, region.LookupWebId);
+        }
+
         /// <summary>DALTEDOR.SharePointReporting2013's layouts page, its Page_Load raised as ASP.NET does.</summary>
         private class ExportPage : SharePointReporting2013.exportToExcel
         {

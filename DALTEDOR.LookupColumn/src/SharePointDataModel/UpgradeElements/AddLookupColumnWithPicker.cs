@@ -72,7 +72,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             string parentWeb = this.LookupListParentWeb ?? web.ServerRelativeUrl;
 
             ListFieldServiceInst.CreateLookupWithPicker
-            (web, list, InternalName, DisplayName, parentWeb, LookupListInternalName, LookupListFieldName, IsMultipleValue, RelationshipDeleteBehavior, SearchFields, ShowFields);
+            (web, list, InternalName, DisplayName, LookupListParentSite ?? web.Site.Url, parentWeb, LookupListInternalName, LookupListFieldName, IsMultipleValue, RelationshipDeleteBehavior, SearchFields, ShowFields);
         }
 
     }

@@ -79,6 +79,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
                     , list
                     , InternalName
                     , DisplayName
+                    , this.LookupListParentSite ?? web.Site.Url
                     , LookupListParentWeb
                     , LookupListInternalName
                     , LookupListFieldName
