@@ -18,7 +18,7 @@ namespace DALTEDOR.Core.Tests
         [Fact]
         public void Case_helpers_change_first_letters_and_reject_null()
         {
-            Assert.Equal("IvanPetrov", "ivan petrov".UppercaseFirstLetterEachWord());
+            Assert.Equal("Ivan Petrov", "ivan petrov".UppercaseFirstLetterEachWord());
             Assert.Equal("ivan", "Ivan".LowcaseFirstLetter());
             Assert.Throws<System.ArgumentNullException>(() => ((string)null).UppercaseFirstLetter());
         }

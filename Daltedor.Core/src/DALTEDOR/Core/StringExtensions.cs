@@ -61,10 +61,10 @@ namespace DALTEDOR.Core
             var words = sourceString.Split(' ');
             foreach (var word in words)
             {
-                buffer.Append(UppercaseFirstLetter(word));
+                buffer.Append(UppercaseFirstLetter(word)).Append(' ');
             }
 
-            return buffer.ToString();
+            return buffer.ToString(0, buffer.Length - 1);
         }
 
         public static string UppercaseFirstLetter(this string sourceString)
@@ -85,10 +85,10 @@ namespace DALTEDOR.Core
             var words = sourceString.Split(' ');
             foreach (var word in words)
             {
-                buffer.Append(LowcaseFirstLetter(word));
+                buffer.Append(LowcaseFirstLetter(word)).Append(' ');
             }
 
-            return buffer.ToString();
+            return buffer.ToString(0, buffer.Length - 1);
         }
 
         public static string LowcaseFirstLetter(this string sourceString)
