@@ -29,7 +29,9 @@ namespace Juniper
       if (!loadConfigResponse.LoadSuccess)
         throw new ApplicationException(string.Format("Загрузка конфигурации завершилась с ошибкой. Количество ошибок: {0}", loadConfigResponse.LoadErrorCount));
       String comment = String.Format("Изменение настроек VLAN (на ID={0}) на интерфейсе {1}", VLANID, Interface);
-      juniperRpcProxy.CommitConfiguration(comment, false);
+      CommitConfigurationResponse commitResponse = juniperRpcProxy.CommitConfiguration(comment, false);
+      if (commitResponse.RoutingEngine == null || !commitResponse.RoutingEngine.CommitSuccess)
+        throw new ApplicationException("Фиксация конфигурации завершилась с ошибкой");
 
       return juniperRpcProxy.GetCommitInformation();
     }

@@ -134,7 +134,15 @@ public class Switch : IDisposable
                 return Load(s, command);
             case "commit-configuration":
                 if (_lockOwner != null && _lockOwner != s) return Error($"configuration database locked by: {_lockOwner.User}");
-                var engine = new XElement("routing-engine", new XElement("name", "re0"), new XElement("commit-check-success"));
+                // As on the device, a VLAN id that no VLAN has loads, and the commit check refuses it inside routing-engine.
+                var engine = new XElement("routing-engine", new XElement("name", "re0"));
+                var undefined = _candidate.Values.Where(id => _table.Vlans.All(v => v.Id != id)).ToList();
+                if (undefined.Count > 0)
+                {
+                    engine.Add(undefined.Select(id => Error($"vlan {id} does not exist")));
+                    return new XElement("commit-results", engine);
+                }
+                engine.Add(new XElement("commit-check-success"));
                 if (command.Element("check") == null)
                 {
                     foreach (var change in _candidate) _table.Interfaces.First(i => i.Name == change.Key).VlanId = change.Value;
@@ -173,7 +181,7 @@ public class Switch : IDisposable
             string? vlan = (string?)iface.Elements("unit").Elements("family").Elements("ethernet-switching").Elements("native-vlan-id").FirstOrDefault();
             if (_table.Interfaces.All(i => i.Name != name)) errors.Add(Error($"interface {name} does not exist"));
             else if (vlan == null) continue;
-            else if (!int.TryParse(vlan, out int id) || _table.Vlans.All(v => v.Id != id)) errors.Add(Error($"vlan {vlan} does not exist"));
+            else if (!int.TryParse(vlan, out int id)) errors.Add(Error($"vlan {vlan} does not exist"));
             else changes[name!] = id;
         }
         if (errors.Count > 0) return new XElement("load-configuration-results", errors, new XElement("load-error-count", errors.Count));

@@ -112,7 +112,7 @@ public class JuniperCmdletTests : IDisposable
     public void SetInterface_to_an_unknown_VLAN_fails_and_leaves_the_port()
     {
         var e = Assert.ThrowsAny<RuntimeException>(() => Run("Set-Interface", "lab123", ("Interface", "ge-0/0/1"), ("VLANID", "99")));
-        Assert.IsType<JuniperException>(e.InnerException);
+        Assert.Equal("Фиксация конфигурации завершилась с ошибкой", e.InnerException?.Message);
 
         var table = RunOne<EthernetSwitchingTableInformation>("Get-EthernetSwitchingTableInfo").EthernetSwitchingTable;
         Assert.Equal("office", table.Entries.Single(e => e.MacAddress == "00:1a:2b:3c:4d:01").MacVLan);

@@ -34,6 +34,22 @@ namespace RenteVik.Dcm.Juniper.Protocol.Juniper
             [XmlIgnore]
             public bool CommitCheckSuccess { get; set; }
 
+            [XmlElement("commit-success")]
+            public EmptyTag __CommitSuccess
+            {
+                get
+                {
+                    return (EmptyTag)CommitSuccess;
+                }
+                set
+                {
+                    CommitSuccess = (bool)value;
+                }
+            }
+
+            [XmlIgnore]
+            public bool CommitSuccess { get; set; }
+
         }
     }
 }
