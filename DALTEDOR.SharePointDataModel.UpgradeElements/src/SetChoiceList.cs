@@ -52,6 +52,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             if (choiceField != null)
             {
                 context.Add(this.InternalName, choiceField.Choices.Cast<string>().ToArray());
+                context.Add("DefaultValue", choiceField.DefaultValue);
                 choiceField.Choices.Clear();
                 choiceField.Choices.AddRange(ChoiceList);
                 choiceField.DefaultValue = DefaultValue;
@@ -80,7 +81,7 @@ namespace DALTEDOR.SharePointDataModel.UpgradeElements
             {
                 choiceField.Choices.Clear();
                 choiceField.Choices.AddRange((string[])context[this.InternalName]);
-                choiceField.DefaultValue = "";
+                choiceField.DefaultValue = (string)context["DefaultValue"];
                 choiceField.Update();
             }
         }

@@ -83,16 +83,18 @@ namespace DALTEDOR.SharePointDataModel.Tests
         }
 
         [Fact]
-        public void SetChoiceList_RollbackRestoresTheFormerChoices()
+        public void SetChoiceList_RollbackRestoresTheFormerChoicesAndDefault()
         {
             var web = CreateWeb();
             var kind = (SPFieldChoice)web.Fields.GetFieldByInternalName(web.Fields.Add("Kind", SPFieldType.Choice, false));
             kind.Choices.AddRange(new[] { "Купля", "Аренда" });
+            kind.DefaultValue = "Аренда";
             kind.Update();
 
             RunAndFail(web, new SetChoiceList { InternalName = "Kind", ChoiceList = new[] { "Дарение" } });
 
             Assert.Equal(new[] { "Купля", "Аренда" }, ((SPFieldChoice)web.Fields.GetFieldByInternalName("Kind")).Choices.Cast<string>());
+            Assert.Equal("Аренда", web.Fields.GetFieldByInternalName("Kind").DefaultValue);
         }
 
         [Fact]
