@@ -134,7 +134,7 @@ public class Switch : IDisposable
                 return Load(s, command);
             case "commit-configuration":
                 if (_lockOwner != null && _lockOwner != s) return Error($"configuration database locked by: {_lockOwner.User}");
-                // As on the device, a VLAN id that no VLAN has loads, and the commit check refuses it inside routing-engine.
+                // As on the device, an undefined VLAN id loads, and the commit check refuses it inside routing-engine.
                 var engine = new XElement("routing-engine", new XElement("name", "re0"));
                 var undefined = _candidate.Values.Where(id => _table.Vlans.All(v => v.Id != id)).ToList();
                 if (undefined.Count > 0)
